@@ -1,0 +1,469 @@
+using System;
+
+/// <summary>
+/// Static paging state shared by the sector-table report; PfSectorTable resets it before each run,
+/// so only one report can be written at a time.
+/// </summary>
+public class PfCode1
+{
+    public static int g_maxline;
+    public static int g_maxsepline;
+    public static int g_maxchar;
+    public static int g_linecount;
+    public static int g_seplinecount;
+    public static int g_page;
+    public static int g_subtitleline;
+    public static string g_date;
+    public static string g_title;
+    public static string[] g_subtitle;
+    public static AFS g_afs;
+
+    /// <summary>
+    /// Reserves lines on the current page, starting a new page with header and subtitles when they
+    /// would not fit. Separator blank lines are counted against g_maxline too. Always returns 0.
+    /// </summary>
+    public static int LineCountUp(int lines)
+    {
+        // Callers set g_linecount to g_maxline before the first row, so the first call always
+        // opens page 1.
+        if (lines + g_linecount > g_maxline)
+        {
+            g_page = g_page + 1;
+            // Counts the title line and the blank line written below.
+            g_linecount = 2;
+            g_seplinecount = 0;
+            if (g_page > 1)
+            {
+                // A form feed separates pages; page 1 gets none so the file does not begin with an
+                // empty page.
+                g_afs.Write("\u000C");
+            }
+            // Page number is zero-padded to three digits in a four-wide field, e.g. page 7 prints
+            // as " 007".
+            g_afs.WriteLine(string.Format("  <ADAM>   {0} {1} {2,4:D3}", new object[] { g_title, g_date, g_page }));
+            g_afs.WriteLine("");
+            if (g_subtitleline > 0)
+            {
+                int index = 0;
+                if (0 < g_subtitleline)
+                {
+                    do
+                    {
+                        g_afs.WriteLine(g_subtitle[index]);
+                        index++;
+                    }
+                    while (index < g_subtitleline);
+                }
+                g_afs.WriteLine("");
+                // Subtitle lines plus the blank line after them; with g_subtitleline 2 the header
+                // takes 2 + 3 = 5 lines.
+                g_linecount += g_subtitleline + 1;
+            }
+        }
+        // After every g_maxsepline rows a blank line is inserted, e.g. with the default 5 a blank
+        // follows rows 5, 10, 15. Checked after the page break, which already zeroed the counter,
+        // so a page never starts with a blank.
+        if (g_seplinecount >= g_maxsepline)
+        {
+            g_afs.WriteLine("");
+            g_linecount++;
+            g_seplinecount = 0;
+        }
+        g_linecount += lines;
+        g_seplinecount++;
+        return 0;
+    }
+
+    /// <summary>
+    /// Parses the file(...), sectortable(...) and psize(...) options, then writes the sector
+    /// table's row codes and names followed by its column codes and names. Returns 0 on success and
+    /// -99999 on any error.
+    /// </summary>
+    public static int PfSectorTable()
+    {
+        int result;
+        int delimiter;
+        int index;
+        int beginPos;
+        int namePos;
+        string key;
+        string sectorName = null;
+        string fileName = null;
+        int rowCount = 0;
+        int columnCount = 0;
+        int fileSet = 0;
+        int sectorSet = 0;
+        int sizeSet = 0;
+        // Defaults of 85 lines per page, 114 characters per line and a blank line every 5 rows,
+        // kept unless psize overrides them.
+        g_maxline = 0x55;
+        g_maxchar = 0x72;
+        g_maxsepline = 5;
+        key = Root.commandarea[Root.nctLine[Tools.comVector.parameter[0x26]]];
+        // Drops the last three characters of the command text before it becomes the title.
+        key = key.Remove(key.Length - 3, 3);
+        // Leaves 36 characters of the line width for the rest of the page header.
+        g_title = key.Substring(0, Math.Min(key.Length, g_maxchar - 0x24));
+        // The command name must be followed by a space before any options.
+        if (Tools.comVector.extractdelimiter != 0x20)
+        {
+            Tools.PutNL(Msg.MsgString(165001));
+            Msg.ErrComDisp(2);
+            Tools.PutNL(Msg.MsgString(442001));
+            Tools.comVector.parameter[3] = 1;
+            return -99999;
+        }
+        result = Tools.ExtractForce(0);
+        if (result == -99999)
+        {
+            return -99999;
+        }
+        // Each pass reads one option name and its parenthesised arguments; the loop ends only at
+        // ';'.
+        while (true)
+        {
+            if (result != 2)
+            {
+                Msg.ErrMc(442002);
+                return -99999;
+            }
+            Tools.comVector.extractstring = Tools.ConvertChar(Tools.comVector.extractstring);
+            // Option names are compared after ConvertChar, so the match depends on how that
+            // converts case.
+            if (Tools.comVector.extractstring == "file")
+            {
+                // Each option needs '(' right after its name and may appear only once; a repeat is
+                // an error.
+                if (Tools.comVector.extractdelimiter != 40)
+                {
+                    Msg.ErrMc(442003);
+                    return -99999;
+                }
+                if (fileSet == 1)
+                {
+                    Msg.ErrMc(442004);
+                    return -99999;
+                }
+                fileSet = 1;
+                result = Tools.ExtractForce(5);
+                if (result == -99999)
+                {
+                    return -99999;
+                }
+                if (result != 2)
+                {
+                    Msg.ErrMc(442005);
+                    return -99999;
+                }
+                fileName = Tools.comVector.extractstring;
+                if (Tools.comVector.extractdelimiter != 0x29)
+                {
+                    Msg.ErrMc(442006);
+                    return -99999;
+                }
+                // Option 5 set to 440 echoes every parsed option.
+                if (Tools.comVector.parameter[5] == 440)
+                {
+                    Tools.PutNL(string.Format("file<{0}>", fileName));
+                }
+            }
+            else if (Tools.comVector.extractstring == "sectortable")
+            {
+                if (Tools.comVector.extractdelimiter != 40)
+                {
+                    Msg.ErrMc(442007);
+                    return -99999;
+                }
+                if (sectorSet == 1)
+                {
+                    Msg.ErrMc(442008);
+                    return -99999;
+                }
+                sectorSet = 1;
+                result = Tools.ExtractForce(0);
+                if (result == -99999)
+                {
+                    return -99999;
+                }
+                if (result != 2)
+                {
+                    Msg.ErrMc(442009);
+                    return -99999;
+                }
+                sectorName = Tools.comVector.extractstring;
+                // Sector tables are indexed under "S:" plus the name; the row and column counts
+                // come from that entry.
+                key = "S:" + sectorName;
+                index = 0;
+                while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+                {
+                    index++;
+                }
+                if (index >= Tools.comVector.parameter[0x25])
+                {
+                    Msg.ErrMc(442010);
+                    return -99999;
+                }
+                rowCount = Root.ndxarraysz[index, 0];
+                columnCount = Root.ndxarraysz[index, 1];
+                if (Tools.comVector.extractdelimiter != 0x29)
+                {
+                    Msg.ErrMc(442011);
+                    return -99999;
+                }
+                if (Tools.comVector.parameter[5] == 440)
+                {
+                    Tools.PutNL(string.Format("sectortable<{0}>", sectorName));
+                }
+            }
+            else
+            {
+                if (Tools.comVector.extractstring != "psize")
+                {
+                    Msg.ErrMc(442024);
+                    return -99999;
+                }
+                if (Tools.comVector.extractdelimiter != 40)
+                {
+                    Msg.ErrMc(442012);
+                    return -99999;
+                }
+                if (sizeSet == 1)
+                {
+                    Msg.ErrMc(442013);
+                    return -99999;
+                }
+                sizeSet = 1;
+                result = Tools.ExtractForce(0);
+                if (result == -99999)
+                {
+                    return -99999;
+                }
+                // psize(lines, chars, seps) lets any field be empty: an empty field leaves its
+                // default, and a trailing ')' ends the list early. Allowed ranges are 20-200
+                // lines, 30-300 characters and 1-100 rows between blank lines.
+                if (result == 1)
+                {
+                    delimiter = Tools.comVector.extractdelimiter;
+                    if (delimiter != 0x29 && delimiter != 0x2c)
+                    {
+                        Msg.ErrMc(442014);
+                        return -99999;
+                    }
+                }
+                else
+                {
+                    if (result != 3)
+                    {
+                        Msg.ErrMc(442015);
+                        return -99999;
+                    }
+                    g_maxline = Tools.comVector.extractint32;
+                    if ((g_maxline < 20) || (g_maxline > 200))
+                    {
+                        Msg.ErrMc(442016);
+                        return -99999;
+                    }
+                }
+                delimiter = Tools.comVector.extractdelimiter;
+                if (delimiter == 0x20 || delimiter == 0x2c)
+                {
+                    result = Tools.ExtractForce(0);
+                    if (result == -99999)
+                    {
+                        return -99999;
+                    }
+                    if (result == 1)
+                    {
+                        delimiter = Tools.comVector.extractdelimiter;
+                        if (delimiter != 0x29 && delimiter != 0x2c)
+                        {
+                            Msg.ErrMc(442017);
+                            return -99999;
+                        }
+                    }
+                    else
+                    {
+                        if (result != 3)
+                        {
+                            Msg.ErrMc(442018);
+                            return -99999;
+                        }
+                        g_maxchar = Tools.comVector.extractint32;
+                        if ((g_maxchar < 30) || (g_maxchar > 300))
+                        {
+                            Msg.ErrMc(442019);
+                            return -99999;
+                        }
+                    }
+                }
+                delimiter = Tools.comVector.extractdelimiter;
+                if (delimiter == 0x20 || delimiter == 0x2c)
+                {
+                    result = Tools.ExtractForce(0);
+                    if (result == -99999)
+                    {
+                        return -99999;
+                    }
+                    if (result == 1)
+                    {
+                        // After the last field only ',' is accepted here, and the check below then
+                        // requires ')'.
+                        if (Tools.comVector.extractdelimiter != 0x2c)
+                        {
+                            Msg.ErrMc(442020);
+                            return -99999;
+                        }
+                    }
+                    else
+                    {
+                        if (result != 3)
+                        {
+                            Msg.ErrMc(442021);
+                            return -99999;
+                        }
+                        g_maxsepline = Tools.comVector.extractint32;
+                        if ((g_maxsepline < 1) || (g_maxsepline > 100))
+                        {
+                            Msg.ErrMc(442022);
+                            return -99999;
+                        }
+                    }
+                }
+                if (Tools.comVector.extractdelimiter != 0x29)
+                {
+                    Msg.ErrMc(442023);
+                    return -99999;
+                }
+                if (Tools.comVector.parameter[5] == 440)
+                {
+                    Tools.PutNL(string.Format("psize<{0},{1},{2}>", g_maxline, g_maxchar, g_maxsepline));
+                }
+            }
+            result = Tools.ExtractForce(0);
+            if (result == -99999)
+            {
+                return -99999;
+            }
+            // Options are separated by ',' or a space; a comma reads one more token so the next
+            // pass starts on the option name.
+            if (result == 1)
+            {
+                delimiter = Tools.comVector.extractdelimiter;
+                if (delimiter == 0x3b)
+                {
+                    break;
+                }
+                if (delimiter == 0x2c)
+                {
+                    result = Tools.ExtractForce(0);
+                    if (result == -99999)
+                    {
+                        return -99999;
+                    }
+                }
+            }
+        }
+        // file and sectortable are required; psize is optional.
+        if (fileSet == 0)
+        {
+            Tools.PutNL(Msg.MsgString(165001));
+            Msg.ErrComDisp(0);
+            Tools.PutNL(Msg.MsgString(442025));
+            Tools.comVector.parameter[3] = 1;
+            return -99999;
+        }
+        if (sectorSet == 0)
+        {
+            Tools.PutNL(Msg.MsgString(165001));
+            Msg.ErrComDisp(0);
+            Tools.PutNL(Msg.MsgString(442026));
+            Tools.comVector.parameter[3] = 1;
+            return -99999;
+        }
+        // Opened only after all options check out, so a bad command creates no file.
+        g_afs = new AFS();
+        if (g_afs.OpenWrite(Tools.comVector.projfolderpath + fileName) == -99999)
+        {
+            return -99999;
+        }
+        g_subtitle = new string[2];
+        // Row codes and row names live in vectors named "_rc_" and "_rn_" plus the sector name;
+        // each one starts at its ndxbeginpos in stringdata.
+        key = "V:_rc_" + sectorName;
+        index = 0;
+        while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+        {
+            index++;
+        }
+        if (index >= Tools.comVector.parameter[0x25])
+        {
+            Msg.ErrMsg(442027);
+            return -99999;
+        }
+        beginPos = Root.ndxbeginpos[index];
+        key = "V:_rn_" + sectorName;
+        index = 0;
+        while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+        {
+            index++;
+        }
+        if (index >= Tools.comVector.parameter[0x25])
+        {
+            Msg.ErrMsg(442028);
+            return -99999;
+        }
+        namePos = Root.ndxbeginpos[index];
+        // Title padded to 50 characters so the date and page number line up on every page.
+        g_title = string.Format("{0,-50}", sectorName + " : " + Msg.MsgString(442029));
+        g_page = 0;
+        g_subtitleline = 0;
+        // Makes the first LineCountUp call start page 1.
+        g_linecount = g_maxline;
+        g_date = Tools.CurrentTime();
+        for (int row = 0; row < rowCount; row++)
+        {
+            LineCountUp(1);
+            // Each line holds a 1-based number six wide, the code left-aligned in ten characters,
+            // and then the name.
+            string rowLine = string.Format("{0,6:D}   {1,-10}{2}", row + 1, Root.stringdata[beginPos + row], Root.stringdata[namePos + row]);
+            g_afs.WriteLine(rowLine);
+        }
+        key = "V:_cc_" + sectorName;
+        index = 0;
+        while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+        {
+            index++;
+        }
+        if (index >= Tools.comVector.parameter[0x25])
+        {
+            Msg.ErrMsg(442030);
+            return -99999;
+        }
+        beginPos = Root.ndxbeginpos[index];
+        key = "V:_cn_" + sectorName;
+        index = 0;
+        while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+        {
+            index++;
+        }
+        if (index >= Tools.comVector.parameter[0x25])
+        {
+            Msg.ErrMsg(442031);
+            return -99999;
+        }
+        namePos = Root.ndxbeginpos[index];
+        // The column list starts a fresh page with a new title; g_page carries on from the row
+        // list.
+        g_title = string.Format("{0,-50}", sectorName + " : " + Msg.MsgString(442032));
+        g_linecount = g_maxline;
+        for (int column = 0; column < columnCount; column++)
+        {
+            LineCountUp(1);
+            string columnLine = string.Format("{0,6:D}   {1,-10}{2}", column + 1, Root.stringdata[beginPos + column], Root.stringdata[namePos + column]);
+            g_afs.WriteLine(columnLine);
+        }
+        g_afs.CloseWrite();
+        return 0;
+    }
+}

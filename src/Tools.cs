@@ -1,0 +1,4919 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using ADAM;
+
+public partial class Tools
+{
+	public static ComVector comVector;
+
+	public Tools()
+	{
+	}
+
+	/// <summary>
+	/// Splits path at the last backslash into tempstring1 (directory with trailing backslash) and
+	/// tempstring2 (file name). For "C:\\a\\b.txt", this gives "C:\\a\\" and "b.txt". With no
+	/// backslash, the whole path is the file name.
+	/// </summary>
+	public static void PathSplit(string path)
+	{
+		comVector.tempstring1 = "";
+		comVector.tempstring2 = "";
+
+		int pend = path.Length;
+
+		// ファイル名の分割
+		int sepid = path.LastIndexOf(comVector.char_backslash);
+
+		if (sepid < 0)
+		{
+			comVector.tempstring1 = "";
+			comVector.tempstring2 = path;
+		}
+		else
+		{
+			int sepid2 = sepid + 1;
+			comVector.tempstring1 = string.Copy(path.Substring(0, sepid2));
+			comVector.tempstring2 = string.Copy(path.Substring(sepid2, pend - sepid - 1));
+		}
+
+		if (comVector.parameter[5] == 0x65)
+		{
+			string debugtext = string.Format("path<{0}>", path);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+
+			debugtext = string.Format("string1<{0}> leng<{1}>", comVector.tempstring1, comVector.tempstring1.Length);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+
+			debugtext = string.Format("string2<{0}> leng<{1}>", comVector.tempstring2, comVector.tempstring2.Length);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+		}
+	}
+
+	/// <summary>
+	/// Reads config.inf line by line. Each line's first word is matched against
+	/// configitem[0..parameter[40]), and the value is stored in the slot for that item. Unknown
+	/// keys are ignored. Afterwards the combo box and label are filled from the loaded values.
+	/// </summary>
+	public static void ConfigGetin()
+	{
+		string sequence;
+		int i;
+		int k;
+		AFS afs;
+		int param;
+
+		int maxitem = comVector.parameter[0x28];
+
+		// 設定ディレクトリがなければ作る
+		//
+		if (!Directory.Exists("C:\\adamconfig\\"))
+		{
+			Directory.CreateDirectory("C:\\adamconfig\\");
+		}
+
+		sequence = "C:\\adamconfig\\config.inf";
+
+		afs = new AFS();
+		if (afs.OpenRead(sequence) == 0)
+		{
+			sequence = afs.ReadLine();
+
+			if (sequence != null)
+			{
+				do
+				{
+					// The key is taken from column 0. Its end index i is where the value's parse
+					// starts.
+					i = CGString(sequence, 0);
+
+					for (k = 0; k < maxitem; k++)
+					{
+						if (comVector.extractstring == comVector.configitem[k])
+						{
+							switch (k)
+							{
+
+								case 0:
+									CGNumber(sequence, i);
+									comVector.parameter[11] = comVector.extractint32;
+									break;
+
+								case 1:
+									CGNumber(sequence, i);
+									comVector.parameter[13] = comVector.extractint32;
+									break;
+
+								case 2:
+									CGNumber(sequence, i);
+									comVector.parameter[15] = comVector.extractint32;
+									break;
+
+								case 3:
+									CGNumber(sequence, i);
+									comVector.parameter[17] = comVector.extractint32;
+									break;
+
+								case 4:
+								case 5:
+								case 6:
+								case 7:
+								case 8:
+								case 9:
+									break;
+
+								case 10:
+									CGNumber(sequence, i);
+									comVector.parameter[19] = comVector.extractint32;
+									break;
+
+								case 11:
+									CGString(sequence, i);
+									comVector.combofilename[0] = comVector.extractstring;
+									break;
+
+								case 12:
+									CGString(sequence, i);
+									comVector.combofilename[1] = comVector.extractstring;
+									break;
+
+								case 13:
+									CGString(sequence, i);
+									comVector.combofilename[2] = comVector.extractstring;
+									break;
+
+								case 14:
+									CGString(sequence, i);
+									comVector.combofilename[3] = comVector.extractstring;
+									break;
+
+								case 15:
+									CGString(sequence, i);
+									comVector.combofilename[4] = comVector.extractstring;
+									break;
+
+								case 16:
+									CGString(sequence, i);
+									comVector.combofilename[5] = comVector.extractstring;
+									break;
+
+								case 17:
+									CGString(sequence, i);
+									comVector.combofilename[6] = comVector.extractstring;
+									break;
+
+								case 18:
+									CGString(sequence, i);
+									comVector.combofilename[7] = comVector.extractstring;
+									break;
+
+								case 19:
+									CGString(sequence, i);
+									comVector.combofilename[8] = comVector.extractstring;
+									break;
+
+								case 20:
+									CGString(sequence, i);
+									comVector.combofilename[9] = comVector.extractstring;
+									break;
+
+								case 21:
+									CGNumber(sequence, i);
+									comVector.parameter[21] = comVector.extractint32;
+									break;
+
+								case 22:
+									CGString(sequence, i);
+									comVector.datafolderpath[0] = comVector.extractstring;
+									break;
+
+								case 23:
+									CGString(sequence, i);
+									comVector.datafolderpath[1] = comVector.extractstring;
+									break;
+
+								case 24:
+									CGString(sequence, i);
+									comVector.datafolderpath[2] = comVector.extractstring;
+									break;
+
+								case 25:
+									CGString(sequence, i);
+									comVector.datafolderpath[3] = comVector.extractstring;
+									break;
+
+								case 26:
+									CGString(sequence, i);
+									comVector.datafolderpath[4] = comVector.extractstring;
+									break;
+
+								case 27:
+									CGString(sequence, i);
+									comVector.datafolderpath[5] = comVector.extractstring;
+									break;
+
+								case 28:
+								case 29:
+									break;
+
+								case 30:
+									CGNumber(sequence, i);
+									comVector.parameter[23] = comVector.extractint32;
+									break;
+
+								case 31:
+									CGString(sequence, i);
+									comVector.procfolderpath[0] = comVector.extractstring;
+									break;
+
+								case 32:
+									CGString(sequence, i);
+									comVector.procfolderpath[1] = comVector.extractstring;
+									break;
+
+								case 33:
+									CGString(sequence, i);
+									comVector.procfolderpath[2] = comVector.extractstring;
+									break;
+
+								case 34:
+									CGString(sequence, i);
+									comVector.procfolderpath[3] = comVector.extractstring;
+									break;
+
+								case 35:
+									CGString(sequence, i);
+									comVector.procfolderpath[4] = comVector.extractstring;
+									break;
+
+								case 36:
+									CGString(sequence, i);
+									comVector.procfolderpath[5] = comVector.extractstring;
+									break;
+
+								case 37:
+								case 38:
+									break;
+
+								case 39:
+									CGString(sequence, i);
+									comVector.projfolderpath = comVector.extractstring;
+									break;
+
+								case 40:
+									CGString(sequence, i);
+									comVector.execfilename = comVector.extractstring;
+									break;
+
+								case 41:
+									CGString(sequence, i);
+									comVector.rowsectortablepath = comVector.extractstring;
+									break;
+
+								case 42:
+									CGString(sequence, i);
+									comVector.colsectortablepath = comVector.extractstring;
+									break;
+
+								case 43:
+								case 44:
+								case 45:
+									break;
+
+								case 46:
+									CGNumber(sequence, i);
+									comVector.parameter[25] = comVector.extractint32;
+									break;
+
+								case 47:
+									CGNumber(sequence, i);
+									comVector.parameter[27] = comVector.extractint32;
+									break;
+
+								case 48:
+									CGNumber(sequence, i);
+									comVector.parameter[29] = comVector.extractint32;
+									break;
+
+								case 49:
+									CGNumber(sequence, i);
+									comVector.parameter[63] = comVector.extractint32;
+									break;
+
+								case 50:
+									CGNumber(sequence, i);
+									comVector.parameter[32 + 1] = comVector.extractint32;
+									break;
+
+								case 51:
+									CGNumber(sequence, i);
+									comVector.parameter[30 + 1] = comVector.extractint32;
+									break;
+
+								case 52:
+									CGNumber(sequence, i);
+									comVector.parameter[8 + 1] = comVector.extractint32;
+									break;
+
+								case 53:
+									CGNumber(sequence, i);
+									comVector.parameter[70 + 1] = comVector.extractint32;
+									break;
+
+								case 54:
+									CGNumber(sequence, i);
+									comVector.parameter[64 + 1] = comVector.extractint32;
+									break;
+
+								default:
+									break;
+							}
+							// Stops at the first matching item name, so a duplicate name in
+							// configitem uses only the first.
+							break;
+						}
+					}
+
+					sequence = afs.ReadLine();
+
+				} while (sequence != null);
+			}
+
+			Form1.refForm.textBox1.Clear();
+			Form1.refForm.label1.Text = "";
+			Form1.refForm.comboBox1.Text = "";
+			if (comVector.execfilename != "")
+			{
+				Form1.refForm.comboBox1.Text = comVector.execfilename;
+			}
+			
+			if (comVector.projfolderpath != "")
+			{
+				Form1.refForm.label1.Text = PathCutDown(comVector.projfolderpath, 70);
+			}
+			
+			// parameter[19] counts how many combofilename entries were loaded into the list.
+			param = comVector.parameter[19];
+			if (param > 0)
+			{
+				k = 0;
+				if (0 < param)
+				{
+					do
+					{
+						Form1.refForm.comboBox1.Items.Add(comVector.combofilename[k]);
+						k ++;
+					} while (k < comVector.parameter[19]);
+				}
+			}
+			
+		}
+	}
+
+	/// <summary>
+	/// Extracts a space-delimited word or a double-quoted string starting at startpoint into
+	/// extractstring. It returns the index after it, past the closing quote for quoted text. The
+	/// line must contain a terminating space or quote, or Substring throws.
+	/// </summary>
+	public static int CGString(string position, int startpoint)
+	{
+		int rp = startpoint;
+		if (position.Substring(startpoint, 1) == comVector.char_space)
+		{
+			do
+			{
+				rp ++;
+			} while (position.Substring(rp, 1) == comVector.char_space);
+		}
+		int or;
+		
+		if (position.Substring(rp, 1) == comVector.char_dquotation)
+		{
+			rp += 1;
+			or = rp;
+			string nchar = position.Substring(rp, 1);
+			if (nchar != comVector.char_dquotation)
+			{
+				do
+				{
+					or += 1;
+					nchar = position.Substring(or, 1);
+				} while (nchar != comVector.char_dquotation);
+			}
+			comVector.extractstring = position.Substring(rp, or - rp);
+			or += 1;
+		}
+		else
+		{
+			or = rp;
+			string nchar = position.Substring(rp, 1);
+			if (nchar != comVector.char_space)
+			{
+				do
+				{
+					or += 1;
+					nchar = position.Substring(or, 1);
+				} while (nchar != comVector.char_space);
+			}
+			comVector.extractstring = position.Substring(rp, or - rp);
+		}
+		return (or);
+	}
+
+	//--------------------------
+	// 数列 [digit]の整数抜き取り
+	//
+	public static int CGNumber(string position, int startpoint)
+	{
+		string wchar;
+		int dig;
+		int rp;
+		int Family = 0;
+		
+		rp = startpoint;
+		if (position.Substring(startpoint, 1) == comVector.char_space)
+		{
+			do 
+			{
+				rp ++;
+			} while (position.Substring(rp, 1) == comVector.char_space);
+		}
+		do 
+		{
+			wchar = position.Substring(rp, 1);
+			if (wchar == comVector.char_0)
+			{
+				dig = 0;
+			}
+			else if (wchar == comVector.char_1)
+			{
+				dig = 1;
+			}
+			else if (wchar == comVector.char_2)
+			{
+				dig = 2;
+			}
+			else if (wchar == comVector.char_3)
+			{
+				dig = 3;
+			}
+			else if (wchar == comVector.char_4)
+			{
+				dig = 4;
+			}
+			else if (wchar == comVector.char_5)
+			{
+				dig = 5;
+			}
+			else if (wchar == comVector.char_6)
+			{
+				dig = 6;
+			}
+			else if (wchar == comVector.char_7)
+			{
+				dig = 7;
+			}
+			else if (wchar == comVector.char_8)
+			{
+				dig = 8;
+			}
+			else if (wchar == comVector.char_9)
+			{
+				dig = 9;
+			}
+			else
+			{
+				break;
+			}
+			Family = Family * 10 + dig;
+			rp ++;
+		} while (true);
+		
+		comVector.extractint32 = Family;
+		return (rp);
+	}
+	
+	/// <summary>
+	/// Writes the settings back in the format ConfigGetin reads: "name value" with strings in
+	/// double quotes. Paired parameters (even slot for the default, odd slot for current) are
+	/// written only when they differ from the default.
+	/// </summary>
+	public static void ConfigPutout()
+	{
+		int item; 
+		int elem;
+		int[] parameterPointer; 
+		int sideE; 
+		int sideS;
+		AFS afs;
+
+		if (!Directory.Exists("C:\\adamconfig\\"))
+		{
+			Directory.CreateDirectory("C:\\adamconfig\\");
+		}
+		
+		string sequence = "C:\\adamconfig\\config.inf";
+
+		afs = new AFS();
+		if (afs.OpenWrite(sequence) == 0)
+		{
+			
+			afs.WriteLine(string.Format("{0} {1}", comVector.configitem[0], comVector.parameter[11]));
+			afs.WriteLine(string.Format("{0} {1}", comVector.configitem[1], comVector.parameter[13]));
+			afs.WriteLine(string.Format("{0} {1}", comVector.configitem[2], comVector.parameter[15]));
+			afs.WriteLine(string.Format("{0} {1}", comVector.configitem[3], comVector.parameter[17]));
+			
+			int param = comVector.parameter[19];
+			if (param > 0)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[10], param));
+				item = 0;
+				if (0 < comVector.parameter[19])
+				{
+					do
+					{
+						string dq = comVector.char_dquotation;
+						afs.WriteLine(string.Format("{0} " + dq + "{1}" + dq, 
+							comVector.configitem[item + 11], comVector.combofilename[item]));
+						item ++;
+					} while (item < comVector.parameter[19]);
+				}
+			}
+			
+			afs.WriteLine(string.Format("{0} {1}", comVector.configitem[21], comVector.parameter[21]));
+			item = 0;
+			if (0 <= comVector.parameter[21])
+			{
+				do
+				{
+					string dq = comVector.char_dquotation;
+					afs.WriteLine(string.Format("{0} " + dq + "{1}" + dq, 
+						comVector.configitem[item + 22], comVector.datafolderpath[item]));
+					item ++;
+				} while (item <= comVector.parameter[21]);
+			}
+
+			afs.WriteLine(string.Format("{0} {1}", comVector.configitem[30], comVector.parameter[23]));
+			elem = 0;
+			if (0 <= comVector.parameter[23])
+			{
+				do
+				{
+					string dq = comVector.char_dquotation;
+					afs.WriteLine(string.Format("{0} " + dq + "{1}" + dq, 
+						comVector.configitem[elem + 31], comVector.procfolderpath[elem]));
+					elem ++;
+				} while (elem <= comVector.parameter[23]);
+			}
+
+			if (comVector.projfolderpath != "")
+			{
+				string dq = comVector.char_dquotation;
+				afs.WriteLine(string.Format("{0} " + dq + "{1}" + dq, 
+					comVector.configitem[39], comVector.projfolderpath));
+			}
+
+			if (comVector.execfilename != "")
+			{
+				string dq = comVector.char_dquotation;
+				afs.WriteLine(string.Format("{0} " + dq + "{1}" + dq, 
+					comVector.configitem[40], comVector.execfilename));
+			}
+
+			if (comVector.rowsectortablepath != "")
+			{
+				string dq = comVector.char_dquotation;
+				afs.WriteLine(string.Format("{0} " + dq + "{1}" + dq, 
+					comVector.configitem[41], comVector.rowsectortablepath));
+			}
+
+			if (comVector.colsectortablepath != "")
+			{
+				string dq = comVector.char_dquotation;
+				afs.WriteLine(string.Format("{0} " + dq + "{1}" + dq, 
+					comVector.configitem[42], comVector.colsectortablepath));
+			}
+
+			parameterPointer = comVector.parameter;
+			sideS = parameterPointer[25]; 
+			if (parameterPointer[24] != sideS)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[46], sideS));
+			}
+			
+			parameterPointer = comVector.parameter;
+			sideS = parameterPointer[27]; 
+			if (parameterPointer[26] != sideS)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[47], sideS));
+			}
+			
+			parameterPointer = comVector.parameter;
+			sideS = parameterPointer[29]; 
+			if (parameterPointer[28] != sideS)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[48], sideS));
+			}
+			
+			parameterPointer = comVector.parameter;
+			sideE = parameterPointer[64 + 1]; 
+			if (parameterPointer[64] != sideE)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[49], sideE));
+			}
+			
+			parameterPointer = comVector.parameter;
+			sideS = parameterPointer[33]; 
+			if (parameterPointer[32] != sideS)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[50], sideS));
+			}
+			
+			parameterPointer = comVector.parameter;
+			sideS = parameterPointer[31]; 
+			if (parameterPointer[30] != sideS)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[51], sideS));
+			}
+			
+			parameterPointer = comVector.parameter;
+			sideS = parameterPointer[9]; 
+			if (parameterPointer[8] != sideS)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[52], sideS));
+			}
+			
+			parameterPointer = comVector.parameter;
+			sideE = parameterPointer[71]; 
+			if (parameterPointer[70] != sideE)
+			{
+				afs.WriteLine(string.Format("{0} {1}", comVector.configitem[53], sideE));
+			}
+
+			afs.CloseWrite();
+		}
+	}
+
+	//
+	// file 存在確認 : 存在 0, 不存在 -1
+	//
+	public static int Exists(string path)
+	{
+		bool endecide = true;
+		int existence = 0;
+		
+		if (System.IO.File.Exists (path) !=  endecide)
+		{
+			existence = ~ existence;
+		}
+		
+		return (existence);
+	}
+	
+	//
+	// file 削除
+	//
+	public static void Delete(string path)
+	{
+		File.Delete(path);
+	}
+
+	// ------------------------------
+	// string data の並べ変えは　小 → 大
+	//
+	public static void StringCharOrder(string[] hoge, int tlength)
+	{
+		int i;
+		uint u;
+		int sx, sx1;
+		int meet;
+		
+		sx = tlength - 1;
+		if (0 < sx)
+		{
+			u = (uint) sx;
+			do
+			{
+				for (sx1 = 0; sx1 < sx; sx1++)
+				{
+					if (string.Compare(hoge[sx1], hoge[sx1 + 1]) > 0)
+					{
+						string temp = hoge[sx1];
+						hoge[sx1] = hoge[sx1 + 1];
+						hoge[sx1 + 1] = temp;
+					}
+				}
+				u--;
+			} while (u > 0);
+		}
+		
+		Form1.refForm.textBox1.AppendText("--- Order of String Character ---");
+		
+		i = 0;
+		if (0 < tlength)
+		{
+			do
+			{
+				meet = i % 16;
+				if (meet == 0)
+				{
+					string spacestring = " ";
+					Form1.refForm.textBox1.AppendText(spacestring + System.Environment.NewLine);
+				}
+				if (meet == 0)
+				{
+					string spacestring = " ";
+					Form1.refForm.textBox1.AppendText(spacestring + System.Environment.NewLine);
+				}
+				
+				
+				string sioara = string.Format("{0}  ", hoge[i]);
+				Form1.refForm.textBox1.AppendText(sioara);
+				
+				i ++;
+			} while (i < tlength);
+		}
+	}
+
+	//------------------------------------------
+	//  nct[] 内の sequence の character
+	//
+	public static int ConfirmChar(int line, int bpos)
+	{
+		// Past the end of the current nesting level's text, 150 is returned like a line end, so
+		// scanners stop instead of reading beyond it.
+		if (line >= Root.nctEndLine[comVector.parameter[38]])
+		{
+			if (line > Root.nctEndLine[comVector.parameter[38]] || bpos >= Root.nctEndPos[comVector.parameter[38]])
+			{
+				return (150);
+			}
+		}
+		
+		if (comVector.parameter[5] == 0x70)
+		{
+			string debugtext = string.Format("Line<{0}> bcol<{1}> param[38]<{2}> EndLine<{3}> EndPos<{4}> Len<{5}>", 
+											  Root.commandline[line], bpos, comVector.parameter[38], 
+											  Root.nctEndLine[comVector.parameter[38]], Root.nctEndPos[comVector.parameter[38]], Root.commandarea[line].Length);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+		}
+		
+		comVector.extractchar = Root.commandarea[line].Substring(bpos, 1);
+		string cch1 = comVector.extractchar;
+		
+		if (comVector.parameter[5] == 0x70)
+		{
+			string debugtext = string.Format("ch1<{0}>", cch1);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+		}
+
+		string ch1 = " ";
+		int i_comchar = bpos + 1;
+		// At the last character of a line, the peek defaults to a space, so no two-character token
+		// is matched.
+		if (i_comchar < Root.commandarea[line].Length)
+		{
+			ch1 = Root.commandarea[line].Substring(i_comchar, 1);
+		}
+
+		// This relies on ordinal-like ordering of the comparison under the current culture.
+		// Letters at or after char_a become identifier characters (300), except d/e (304/305),
+		// which ExtractNumber uses as exponent markers.
+		if (string.Compare(cch1, comVector.char_a) >= 0)
+		{
+			if (cch1 == comVector.char_d || cch1 == comVector.char_D || cch1 == comVector.CHAR_d || cch1 == comVector.CHAR_D)
+			{
+				return (304);
+			}
+
+			if (cch1 == comVector.char_e || cch1 == comVector.char_E || cch1 == comVector.CHAR_e || cch1 == comVector.CHAR_E)
+			{
+				return (305);
+			}
+
+			return (300);
+		}
+		
+		if (cch1 == comVector.char_underscore || cch1 == comVector.CHAR_underscore)
+		{
+			return (300);
+		}
+		
+		if (string.Compare(cch1, comVector.char_0) >= 0 && string.Compare(cch1, comVector.CHAR_9) <= 0)
+		{
+			if (string.Compare(cch1, comVector.CHAR_4) <= 0)
+			{
+				if (string.Compare(cch1, comVector.CHAR_2) <= 0)
+				{
+					if (cch1 == comVector.char_0)
+					{
+						return (0);
+					}
+					if (cch1 == comVector.char_1) 
+					{
+						return (1);
+					}    
+					if (cch1 == comVector.char_2) 
+					{
+						return (2);
+					}
+					
+					
+					if (cch1 == comVector.CHAR_0) 
+					{
+						return (0);
+					}
+					if (cch1 == comVector.CHAR_1) 
+					{
+						return (1);
+					}
+					if (cch1 == comVector.CHAR_2)
+					{
+						return (2);
+					}
+					
+					return (-1);
+				}
+				if (cch1 == comVector.char_3) 
+				{
+					return (3);
+				}
+				if (cch1 == comVector.char_4) 
+				{
+					return (4);
+				}
+				
+				if (cch1 == comVector.CHAR_3)
+				{
+					return (3);
+				}
+				if (cch1 == comVector.CHAR_4)
+				{
+					return (4);
+				}
+				return (-1);
+			}
+			if (string.Compare(cch1, comVector.CHAR_7) <= 0)
+			{
+				if (cch1 == comVector.char_5) 
+				{
+					return (5);
+				}
+				if (cch1 == comVector.char_6) 
+				{
+					return (6);
+				}   
+				if (cch1 == comVector.char_7) 
+				{
+					return (7);
+				}   
+				
+				if (cch1 == comVector.CHAR_5) 
+				{
+					return (5);
+				}
+				if (cch1 == comVector.CHAR_6)
+				{
+					return (6);
+				}
+				if (cch1 == comVector.CHAR_7)
+				{
+					return (7);
+				}
+				return (-1);
+			}
+			if (cch1 == comVector.char_8)
+			{
+				return (8);
+			}
+			if (cch1 == comVector.char_9) 
+			{
+				return (9);
+			}   
+			
+			if (cch1 == comVector.CHAR_8)
+			{
+				return (8);
+			}
+			if (cch1 == comVector.CHAR_9)
+			{
+				return (9);
+			}
+			return (-1);
+		}
+		
+		if (cch1 == comVector.char_slash || cch1 == comVector.CHAR_slash)
+		{
+			if (ch1 == comVector.char_slash || ch1 == comVector.CHAR_slash)
+			{
+				return (130);
+			}
+			if (ch1 == comVector.char_aster || ch1 == comVector.CHAR_aster)
+			{
+				return (131);
+			}
+			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			{
+				return (140);
+			}
+
+			return (47);
+		}
+		if (cch1 == comVector.char_aster || cch1 == comVector.CHAR_aster)
+		{
+			if (ch1 == comVector.char_slash || ch1 == comVector.CHAR_slash)
+			{
+				return (132);
+			}
+			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			{
+				return (139);
+			}
+
+			return (42);
+		}
+		if (cch1 == comVector.char_space || cch1 == comVector.CHAR_space)
+		{
+			return (32);
+		}
+		if (cch1 == comVector.char_lparen || cch1 == comVector.CHAR_lparen)
+		{
+			return (40);
+		}
+		if (cch1 == comVector.char_rparen || cch1 == comVector.CHAR_rparen)
+		{
+			return (41);
+		}
+		if (cch1 == comVector.char_plus || cch1 == comVector.CHAR_plus)
+		{
+			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			{
+				return (137);
+			}
+			if (ch1 == comVector.char_plus || ch1 == comVector.CHAR_plus)
+			{
+				return (148);
+			}
+
+			return (43);
+		}
+		if (cch1 == comVector.char_minus || cch1 == comVector.CHAR_minus)
+		{
+			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			{
+				return (138);
+			}
+			if (ch1 == comVector.char_minus || ch1 == comVector.CHAR_minus)
+			{
+				return (149);
+			}
+
+			return (45);
+		}
+		if (cch1 == comVector.char_equal || cch1 == comVector.CHAR_equal)
+		{
+			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			{
+				return (143);
+			}
+
+			return (61);
+		}
+		if (cch1 == comVector.char_lbracket || cch1 == comVector.CHAR_lbracket)
+		{
+			return (91);
+		}
+		if (cch1 == comVector.char_rbracket || cch1 == comVector.CHAR_rbracket)
+		{
+			return (93);
+		}
+		if (cch1 == comVector.char_sharp || cch1 == comVector.CHAR_sharp)
+		{
+			return (35);
+		}
+		if (cch1 == comVector.char_period || cch1 == comVector.CHAR_period)
+		{
+			return (46);
+		}
+		if (cch1 == comVector.char_comma || cch1 == comVector.CHAR_comma)
+		{
+			return (44);
+		}
+		if (cch1 == comVector.char_dollar || cch1 == comVector.CHAR_dollar)
+		{
+			return (36);
+		}
+		if (cch1 == comVector.char_lbrace || cch1 == comVector.CHAR_lbrace)
+		{
+			return (123);
+		}
+		if (cch1 == comVector.char_rbrace || cch1 == comVector.CHAR_rbrace)    
+		{
+			return (125);
+		}
+		if (cch1 == comVector.char_parcent || cch1 == comVector.CHAR_parcent)
+		{
+			return (37);
+		}
+		if (cch1 == comVector.char_colon || cch1 == comVector.CHAR_colon)
+		{
+			return (58);
+		}
+		if (cch1 == comVector.char_at || cch1 == comVector.CHAR_at)
+		{
+			if (ch1 == comVector.char_at || ch1 == comVector.CHAR_at)
+			{
+				return (135);
+			}
+
+			return (64);
+		}
+		if (cch1 == comVector.char_semicolon || cch1 == comVector.CHAR_semicolon)
+		{
+			if (ch1 == comVector.char_semicolon || ch1 == comVector.CHAR_semicolon)
+			{
+				return (136);
+			}
+
+			return (59);
+		}
+		if (cch1 == comVector.char_dquotation || cch1 == comVector.CHAR_dquotation)
+		{
+			if (ch1 == comVector.char_dquotation || ch1 == comVector.CHAR_dquotation)
+			{
+				return (133);
+			}
+
+			return (34);
+		}
+		if (cch1 == comVector.char_squotation || cch1 == comVector.CHAR_squotation)
+		{
+			if (ch1 == comVector.char_squotation || ch1 == comVector.CHAR_squotation)
+			{
+				return (134);
+			}
+
+			return (39);
+		}
+		if (cch1 == comVector.char_less || cch1 == comVector.CHAR_less)
+		{
+			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			{
+				return (145);
+			}
+
+			return (60);
+		}
+		if (cch1 == comVector.char_greater || cch1 == comVector.CHAR_greater)
+		{
+			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			{
+				return (146);
+			}
+
+			return (62);
+		}
+		if (cch1 == comVector.char_ampersand || cch1 == comVector.CHAR_ampersand)
+		{
+			if (ch1 == comVector.char_ampersand || ch1 == comVector.CHAR_ampersand)
+			{
+				return (142);
+			}
+
+			return (38);
+		}
+		if (cch1 == comVector.char_yen || cch1 == comVector.CHAR_yen)
+		{
+			return (92);
+		}
+		if (cch1 == comVector.char_exclamation || cch1 == comVector.CHAR_exclamation)
+		{
+			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			{
+				return (144);
+			}
+			if (ch1 == comVector.char_lparen || ch1 == comVector.CHAR_lparen)
+			{
+				return (147);
+			}
+
+			return (33);
+		}
+		if (cch1 == comVector.char_vline || cch1 == comVector.CHAR_vline)
+		{
+			if (ch1 == comVector.char_vline || ch1 == comVector.CHAR_vline)
+			{
+				return (141);
+			}
+
+			return (124);
+		}
+		// A CR followed by the LF that makes up Environment.NewLine ends the line.
+		if (string.Concat(cch1, ch1) == System.Environment.NewLine)
+		{
+			return (150);
+		}
+		
+		if (cch1 == comVector.char_esc_b)
+		{
+			return (32);
+		}
+		if (cch1 == comVector.char_esc_t)
+		{
+			return (32);
+		}
+		if (cch1 == comVector.char_esc_n)
+		{
+			return (32);
+		}
+		if (cch1 == comVector.char_esc_v)
+		{
+			return (32);
+		}
+		if (cch1 == comVector.char_esc_f)
+		{
+			return (32);
+		}
+		if (cch1 == comVector.char_esc_r)
+		{
+			return (32);
+		}
+		if (cch1 == comVector.char_control)
+		{
+			return (30);
+		}
+
+		return (999);
+		
+	}
+
+	//
+	//  Subprocedure:
+	//
+	public static int SubProc()
+	{
+		// Handles an '@name' call. It reads the name, finds its "D:" entry in the index, and
+		// pushes a new nesting level whose text is the body appended to the end of commandarea[0].
+		// That level's start and end positions cover just that appended span. On failure it sets
+		// parameter[3] and returns -99999.
+		int bl;
+		int numb, temppointer, rval;
+		string sname;
+		sname = "D:";
+
+		bl = comVector.parameter[38];
+		int line = Root.nctLine[bl];
+		int bpoint = Root.nctPos[bl] + 1;
+		rval = ConfirmChar(line, bpoint);
+
+		// Digits or identifier characters make up the name. Any other character ends it.
+		while (rval >= 0 && rval <= 0x9 || rval >= 0x12C)
+		{
+			sname = sname + comVector.extractchar;
+			bpoint ++;
+			rval = ConfirmChar(line, bpoint);
+		}
+		
+		Root.nctPos[bl] = bpoint;
+		
+		// A '.' right after the name is a terminator and is skipped.
+		if (rval == 0x2E)
+		{
+			Root.nctPos[bl] ++;
+		}
+		
+		temppointer = 0;
+		if (0 < comVector.parameter[37])
+		{
+			while (Root.ndxindexname[temppointer] != sname)
+			{
+				temppointer ++;
+				if (temppointer >= comVector.parameter[37])
+				{
+					break;
+				}
+			}
+		}
+		
+		int[] copyparameter = comVector.parameter;
+		if (temppointer == copyparameter[37])
+		{
+			string debugtext = Msg.MsgString(165001);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+			Msg.ErrComDisp(1);
+			
+			debugtext = Msg.MsgString(111001);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+			
+			comVector.parameter[3] = 1;
+			return (-99999) ;
+		}
+		
+		bl ++;
+		// The nesting depth is limited to parameter[36] levels.
+		if (bl >= copyparameter[36])
+		{
+			string debugtext = Msg.MsgString(165001);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+			Msg.ErrComDisp(1);
+			
+			debugtext = Msg.MsgString(111002);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+			
+			comVector.parameter[3] = 1;
+			return (-99999) ;
+		}
+		
+		copyparameter[38] = bl;
+		Root.nctEndLine[bl] = 0;
+		Root.nctLine[bl] = 0;
+		
+		int[] copyparameter2 = comVector.parameter;
+		Root.nctPos[bl] = copyparameter2[39];
+		
+		Root.nctBeginPos[bl] = Root.nctPos[bl];
+		Root.nctOrgPos[bl] = Root.nctBeginPos[bl];
+		
+		Root.nctName[bl] = sname;
+		
+		// The body is appended after existing text, and parameter[39] tracks the end of
+		// commandarea[0]. CommandLineFeed cuts the text back to nctOrgPos when the level ends.
+		Root.commandarea[0] = Root.commandarea[0] + Root.ndxstring[temppointer];
+		
+		comVector.parameter[39] = Root.commandarea[0].Length;
+		
+		int[] copyparameter3 = comVector.parameter;
+		Root.nctEndPos[bl] = copyparameter3[39];
+
+		int[] acopyparameter = comVector.parameter;
+		if (acopyparameter[5] == 0x71)//q
+		{
+			numb = 0;
+			if (numb <= acopyparameter[38])
+			{
+				do
+				{
+					if (Root.nctName[numb].Substring(0, 2) == "D:")
+					{
+						string sx;
+						temppointer = Root.nctOrgPos[numb];
+						if (ConfirmChar(0, temppointer) != 150)
+						{
+							do
+							{
+								temppointer ++;
+							} while (ConfirmChar(0, temppointer) != 150);
+						}
+						
+						object[] ox = new object[4] {numb, Root.commandarea[0].Substring(Root.nctOrgPos[numb], temppointer - Root.nctOrgPos[numb]), Root.nctOrgPos[numb], Root.nctPos[numb]};
+						sx = string.Format("SubProc lv<{0}> command<{1}> OrgPos<{2}> Pos<{3}>", ox);
+						Form1.refForm.textBox1.AppendText(sx + System.Environment.NewLine);
+					}
+					numb ++;
+				} while (numb <= comVector.parameter[38]);
+			}
+		}
+		
+		
+		return (0);
+	}
+
+	//
+	// Confirm:
+	//
+	public static int Confirm()
+	{
+		// Sets fixed values in parameter[75] and version. It always returns 0.
+		comVector.parameter[75] = 20150401;
+		
+		comVector.version = "Version : 6.0";
+		
+		return (0);
+	}
+
+	//
+	// FindFileName:
+	//
+	public static int FindFileName(int category, string fileName)
+	{
+		bool endecide = true;
+		
+		if (category == 1) 
+		{
+			comVector.extractstring2 = comVector.projfolderpath + fileName;
+			if (System.IO.File.Exists (comVector.extractstring2) !=  endecide)
+			{
+				Msg.ErrMc(113002);
+				return (-99999);
+			}
+		}
+		else
+		{
+			comVector.extractstring2 = comVector.projfolderpath + fileName;
+			if (System.IO.File.Exists (comVector.extractstring2) !=  endecide)
+			{
+				int i = 0;
+				if (0 < comVector.parameter[21])
+				{
+					do
+					{
+						comVector.extractstring2 = comVector.datafolderpath[i] + fileName;
+						if (System.IO.File.Exists (comVector.extractstring2) ==  endecide)
+						{
+							return (0);
+						}
+						i ++;
+					} while (i < comVector.parameter[21]);
+				}
+
+				string debugtext = Msg.MsgString(165001);
+				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+				Msg.ErrComDisp(2);
+				
+				debugtext = Msg.MsgString(113003);
+				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+				
+				comVector.parameter[3] = 1;
+				return (-99999);
+			}
+		}
+
+		return (0);
+	}
+
+	/////////////////////////////////////
+	/// ultities
+	
+	
+	// [command line] 更新
+	//
+	public static int CommandLineFeed()
+	{
+		// Moves to the next line of the current level. When the level is exhausted it pops a
+		// level. For a "D:" level it first truncates the appended body from commandarea[0]. At
+		// level 0, end of script sets parameter[4] and returns -99999.
+		int[] localparameter;
+		int bl;
+		
+		Root.nctLine[comVector.parameter[38]] ++;
+		
+		if (Root.nctLine[comVector.parameter[38]] <= Root.nctEndLine[comVector.parameter[38]])
+		{
+			Root.nctPos[comVector.parameter[38]] = 0;
+		}
+		else
+		{
+			localparameter = comVector.parameter;
+			bl = localparameter[38];
+			
+			if (bl == 0)
+			{
+				if (localparameter[2] == 0)
+				{
+					Msg.ErrMsg(114001);
+				}
+
+				localparameter[4] = 1;
+				
+				return (-99999);
+			}
+			
+			if (Root.nctName[bl].Substring(0, 2) == "D:")
+			{
+				comVector.parameter[39] = Root.nctOrgPos[comVector.parameter[38]];
+				Root.commandarea[0] = Root.commandarea[0].Remove(comVector.parameter[39]);
+			}
+
+			localparameter = comVector.parameter;
+			localparameter[38] = localparameter[38] - 1;
+		}
+		
+		return (0);
+	}
+	
+	
+	// [ch in nct] 取得 - 行の流れ
+	//
+	public static int TakeChar()
+	{
+		// Returns the next significant character and advances past it. Line comments (130), line
+		// ends (150) and block comments (131 to 132) are skipped, and '@' (64) triggers SubProc
+		// unless parameter[7] or parameter[47] is 1.
+		int rechar, dpoint;
+		int[] localparameter; 
+		
+		rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
+		
+		while (rechar == 64 || rechar == 130 || rechar == 131 || rechar == 150)
+		{
+			if (rechar == 130 || rechar == 150)
+			{
+				if (CommandLineFeed() == -99999)
+				{
+					return (-99999);
+				}
+				
+				rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
+			}
+			
+			if (rechar == 131) 
+			{
+				Root.nctPos[comVector.parameter[38]] += 2;
+
+				do 
+				{
+					Root.nctPos[comVector.parameter[38]] ++;
+					rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
+
+					if (rechar == 150) 
+					{
+						if (CommandLineFeed() == -99999)
+						{
+							return (-99999);
+						}
+						
+						rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
+					}
+				} while (rechar != 132) ;
+		
+				Root.nctPos[comVector.parameter[38]] += 2;
+				rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
+			}
+			
+			if (rechar == 64)
+			{
+				localparameter = comVector.parameter;
+				if (localparameter[7] == 1 || localparameter[47] == 1)
+				{
+					// With either flag set, '@' is returned as an ordinary character instead of
+					// starting a call.
+					break;
+				}
+
+				if (SubProc() == -99999)
+				{
+					return (-99999);
+				}
+				
+				rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
+			}
+		}
+
+		int[] copyparameter = comVector.parameter;
+		dpoint = Root.nctPos[copyparameter[38]] + 1;
+		Root.nctPos[copyparameter[38]] = dpoint;
+		
+		
+		if (copyparameter[6] > 0x10)
+		{
+			string debugtext = string.Format("ch<{0}><{1}>", comVector.extractchar, rechar);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+		}
+		
+		
+		return (rechar);
+	}
+	
+	
+	// [space, comment, cr] 飛ばす
+	//
+	public static int SkipSpace()
+	{
+		// Skips blanks, comments and line ends, then steps back one. The position is left on the
+		// first significant character without consuming it, and that character's code is returned.
+		int rechar;
+		
+		rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
+
+		if (rechar == 32 || rechar == 130 || rechar == 131 || rechar == 150)
+		{
+			while (rechar == 32 || rechar == 130 || rechar == 131 || rechar == 150)
+			{
+				rechar = TakeChar();
+			}
+				
+			Root.nctPos[comVector.parameter[38]] --;
+		}
+
+		return (rechar);
+	}
+	
+	
+	// [数値] 抜き取り extract number
+	//
+	public static int ExtractNumber()
+	{
+		// Reads an optional sign, integer digits, an optional fraction and an optional d/e
+		// exponent. parameter[1] is set to 3 for an integer and 4 for a real. Results go to
+		// extractint64, extractint32, extractdouble, and extractdelimiter receives the character
+		// that ended the number.
+		int rechar;
+		long llnumb;
+		int exponentPN;
+		double doublenumb;
+		int signoffloat;
+		
+		rechar = TakeChar();
+		if (rechar == -99999)
+		{
+			return (-99999) ;
+		}
+
+		signoffloat = 1;
+
+		if (rechar == '+' || rechar == '-')
+		{
+			if (rechar == '-')
+			{
+				signoffloat = -1;
+			}
+
+			if (SkipSpace() == -99999)
+			{
+				return (-99999);
+			}
+
+			rechar = TakeChar();
+			if (rechar == -99999)
+			{
+				return (-99999);
+			}
+		}
+
+		llnumb = 0;
+
+		if (rechar >= 0)
+		{
+			do
+			{
+				if (rechar > 0x9)
+				{
+					break;
+				}
+
+				// The guard keeps llnumb * 10 + digit within long range. The bound is slightly
+				// below long.MaxValue / 10.
+				if (llnumb > 922337293685477500L)
+				{
+					Msg.ErrMc(118001);
+					return (-99999);
+				}
+		
+				llnumb = llnumb * 10 + rechar;
+		
+				rechar = TakeChar();
+				if (rechar == -99999)
+				{
+					return (-99999);
+				}
+			} while (rechar >= 0);
+		}
+		
+		comVector.parameter[1] = 3;
+		doublenumb = llnumb;
+		exponentPN = 0;
+
+		if (rechar == '.')
+		{
+			comVector.parameter[1] = 4;
+			
+			rechar = TakeChar();
+			if (rechar == -99999)
+			{
+				return (-99999) ;
+			}
+
+			if (rechar >= 0) 
+			{
+				do 
+				{
+					if (rechar > 0x9)
+					{
+						break;
+					}
+					
+					// Fraction digits are folded into the mantissa and counted in exponentPN. For
+					// "12.34", this gives 1234 with exponentPN 2.
+					doublenumb = doublenumb * 10.000000 + rechar;
+					exponentPN ++;
+
+					rechar = TakeChar() ;
+					if (rechar == -99999)
+					{
+						return (-99999);
+					}
+				} while (rechar >= 0) ;
+			}
+		}
+
+		int numb = 0;
+		int mlength = 1;
+		if (rechar == 304 || rechar == 305)
+		{
+			comVector.parameter[1] = 4;
+			if (SkipSpace() == -99999)
+			{
+				return (-99999);
+			}
+
+			rechar = TakeChar();
+			if (rechar == -99999) 
+			{
+				return (-99999) ;
+			}
+
+			if (rechar == '+' || rechar == '-')
+			{
+				if (rechar == '-')
+				{
+					mlength = -1;
+				}
+
+				if (SkipSpace() == -99999) 
+				{
+					return (-99999) ;
+				}
+
+				rechar = TakeChar() ;
+				if (rechar == -99999) 
+				{
+					return (-99999) ;
+				}
+			}
+
+			if (rechar >= 0)
+			{
+				do
+				{
+					if (rechar > 0x9)
+					{
+						break;
+					}
+
+					numb = numb * 10 + rechar;
+					// Exponent magnitudes above 300 are rejected, which keeps Math.Pow within
+					// double range.
+					if (numb > 300) 
+					{
+						Msg.ErrMb(118002);
+						return (-99999);
+					}
+
+					rechar = TakeChar();
+					if (rechar == -99999) 
+					{
+						return (-99999) ;
+					}
+				} while (rechar >= 0);
+			}
+		}
+		
+		comVector.extractint64 = signoffloat * llnumb;
+		// For a real, the int fields hold only the integer part. The cast to int wraps values
+		// outside its range.
+		comVector.extractint32 = (int) comVector.extractint64;
+
+		// The value is mantissa × 10^(exp − fraction digits). For "12.34e1", this gives 10^(1−2) ×
+		// 1234 = 123.4.
+		comVector.extractdouble = Math.Pow(10, mlength * numb - exponentPN) * doublenumb * signoffloat;
+		comVector.extractdelimiter = rechar;
+		
+		int[] copyparameter = comVector.parameter;
+		if (copyparameter[5] == 0x76)
+		{
+			object[] ox = new object[4] {copyparameter[1], comVector.extractint64, comVector.extractdouble, comVector.extractdelimiter};
+			PutNL(string.Format("ExtractNumber type<{0}> int64<{1}> double<{2}> dlm<{3}>", ox));
+		}
+		
+		return (rechar);
+	}
+	
+	
+	//
+	// [?] 抜き取り - extract character
+	//
+	public static int ExtractString(int param1)
+	{
+		// Reads one or more quoted strings joined by '+', or an unquoted word. With 200 the word
+		// is made of letters and digits. With 201 '.' and '\\' are also allowed, for file paths.
+		// Sets parameter[1] = 2.
+		int rechar, cv;
+		
+		comVector.parameter[1] = 2;
+		comVector.extractstring = "";
+		
+		rechar = TakeChar();
+		if (rechar == -99999)
+		{
+			return (-99999);
+		}
+		
+		if (rechar == 133)
+		{
+			rechar = '"';
+		}
+		else if (rechar == 134)
+		{
+			rechar = '\'';
+		}
+
+		while (rechar == '"' || rechar == '\'')
+		{
+			cv = rechar;
+			while (true)
+			{
+
+				rechar = TakeChar();
+				if (rechar == -99999)
+				{
+					return (-99999);
+				}
+				if (rechar == cv)
+				{
+					break;
+				}
+		
+				comVector.extractstring = comVector.extractstring + comVector.extractchar;
+
+				// A doubled quote (code 133 or 134) inside a string stands for one quote
+				// character. The extra one is skipped.
+				if (cv == '"')
+				{
+					if (rechar == 133)
+					{
+						rechar = TakeChar();
+						if (rechar == -99999)
+						{
+							return (-99999);
+						}
+					}
+				}
+				else
+				{
+					if (cv == '\'' && rechar == 134)
+					{
+						if (TakeChar() == -99999) 
+						{
+							return (-99999);
+						}
+					}
+				}
+		
+				// Outside a "D:" body a string may not run to the end of a line.
+				if (Root.nctName[comVector.parameter[38]].Substring(0, 2) != "D:" &&
+					ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]) == 150)
+				{
+					Msg.ErrMc(119001);
+					return (-99999);
+				}
+			}
+		
+			rechar = TakeChar();
+			if (rechar == -99999)
+			{
+				return (-99999);
+			}
+
+			comVector.extractdelimiter = rechar;
+			if (rechar != '+')
+			{
+				int[] copyparameter = comVector.parameter;
+				if (copyparameter[5] == 0x77)
+				{
+					PutNL(string.Format("ExtractString type<{0}> string<{1}> dlm<{2}>", copyparameter[1], comVector.extractstring, comVector.extractdelimiter));
+				}
+				
+				return (rechar);
+			}
+
+			SkipSpace();
+			rechar = TakeChar();
+			if (rechar == -99999)
+			{
+				return (-99999);
+			}
+	
+			if (rechar == 133)
+			{
+				rechar = '"' ;
+			}
+			else if (rechar == 134)
+			{
+				rechar = '\'' ;
+			}
+		}
+		
+		if (param1 == 200)
+		{
+			while ((rechar >= 0 && rechar <= 0x9) || rechar >= 0x12C)
+			{
+				comVector.extractstring = comVector.extractstring + comVector.extractchar;
+				rechar = TakeChar();
+				if (rechar == -99999)
+				{
+					return (-99999);
+				}
+			}
+		}
+		else if (param1 == 201)
+		{
+			while ((rechar >= 0 && rechar <= 0x9) || rechar >= 0x12C || rechar == '.' || rechar == '\\')
+			{
+				comVector.extractstring = comVector.extractstring + comVector.extractchar;
+				rechar = TakeChar();
+				if (rechar == -99999)
+				{
+					return (-99999);
+				}
+			}
+		}
+
+		comVector.extractdelimiter = rechar;
+		
+		int[] copyparameter2 = comVector.parameter;
+		if (copyparameter2[5] == 0x77)
+		{
+			PutNL(string.Format("ExtractString type<{0}> string<{1}> dlm<{2}>", copyparameter2[1], comVector.extractstring, comVector.extractdelimiter));
+		}
+		
+		return (rechar);
+	}
+	
+	//---------------------------------------------------------
+	// def symbol, def value, token の抜き取り
+	//
+	public static int Extract(int param1)
+	{
+		// 0xb reads a definition symbol and 0xc reads a definition value, both without skipping
+		// comments through TakeChar. 5 and 6 read path-like or plain strings, 3 reads a number and
+		// 0 reads any token. Returns the token kind: 1 symbol, 2 string, 3 or 4 number.
+		int checker, rp2, rp3, endmax;
+		
+		//
+		// def symbol
+		//
+		if (param1 == 0xb) 
+		{
+			comVector.extractstring = "";
+			int sy = comVector.parameter[38];
+			int line = Root.nctLine[sy];
+			int bpos = Root.nctPos[sy];
+			
+			checker = ConfirmChar(line, bpos);
+			if (checker == 0x20)
+			{
+				do
+				{
+					bpos ++;
+					checker = ConfirmChar(line, bpos);
+				} while (checker == 0x20);
+			}
+			
+			// A symbol must start with a digit or identifier character.
+			if ((checker < 0 || checker > 0x9) && checker < 0x12C)
+			{
+				Msg.ErrMb(120001);
+				return (-99999);
+			}
+			
+			while (checker != 0x20 && checker != 150 && checker != 136)
+			{
+				comVector.extractstring = comVector.extractstring + comVector.extractchar;
+				bpos ++;
+				checker = ConfirmChar(line, bpos);
+			}
+			
+			if (checker == 0x20)
+			{
+				do
+				{
+					bpos ++;
+					checker = ConfirmChar(line, bpos);
+				} while (checker == 0x20);
+			}
+			
+			Root.nctPos[sy] = bpos;
+			
+			// ";;" (136) ends the definition on the same line, so both characters are skipped.
+			if (checker == 136)
+			{
+				Root.nctPos[comVector.parameter[38]] = Root.nctPos[comVector.parameter[38]] + 2;
+			}
+			else if (checker != 150)
+			{
+				checker = 0x20;
+			}
+
+			int[] copyparameter = comVector.parameter;
+			if (copyparameter[5] == 0x78)
+			{
+				string debugtext = string.Format("def-symbol<{0}>", comVector.extractstring);
+				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+			}
+			
+			return (checker);
+		}
+
+		//
+		// param1 == defvalue
+		//
+		
+		if (param1 == 0xc) 
+		{
+			comVector.extractstring = "";
+			int ve = comVector.parameter[38];
+			int line = Root.nctLine[ve];
+			int bpos = Root.nctPos[ve];
+			
+			checker = ConfirmChar(line, bpos);
+			if (checker == 0x20)
+			{
+				do
+				{
+					bpos ++;
+					checker = ConfirmChar(line, bpos);
+				} while (checker == 0x20);
+			}
+			
+			while (checker != 130 && checker != 136 && checker != 150)
+			{
+				comVector.extractstring = comVector.extractstring + comVector.extractchar;
+				
+				bpos ++;
+				checker = ConfirmChar(line, bpos);
+			}
+			
+			// A trailing "//" comment is skipped up to the line end or a ";;".
+			if (checker == 130)
+			{
+				while (checker != 150)
+				{
+					bpos ++;
+					checker = ConfirmChar(line, bpos);
+					if (checker == 136)
+					{
+						break;
+					}
+				}
+			}
+			
+			// Trailing blanks, including full-width ones, are removed from the value.
+			endmax = comVector.extractstring.Length - 1;
+			if (endmax >= 0)
+			{
+				do
+				{
+					string ch = comVector.extractstring.Substring(endmax, 1);
+					if (ch != comVector.char_space && ch != comVector.CHAR_space)
+					{
+						break;
+					}
+
+					comVector.extractstring = comVector.extractstring.Remove(endmax, 1);
+					endmax --;
+				} while (endmax >= 0);
+			}
+			
+			Root.nctPos[ve] = bpos;
+			if (checker == 136)
+			{
+				rp2 = Root.nctPos[ve] + 2;
+				Root.nctPos[ve] = rp2;
+			}
+
+			int[] copyparameter2 = comVector.parameter;
+			if (copyparameter2[5] == 0x78)
+			{
+				string debugtext = string.Format("def-value<{0}>", comVector.extractstring);
+				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+			}
+			
+			return (checker);
+		}
+
+		checker = SkipSpace();
+		if (checker == -99999)
+		{
+			return (-99999);
+		}
+		
+		int[] copyparameter3 = comVector.parameter;
+		Root.nctBeginPos[copyparameter3[38]] = Root.nctPos[comVector.parameter[38]];
+		
+		if (param1 == 5)
+		{
+			if (ExtractString(201) == -99999)
+			{
+				return (-99999);
+			}
+			
+			return (comVector.parameter[1]);
+		}
+		
+		if (param1 == 6)
+		{
+			if (ExtractString(200) == -99999)
+			{
+				return (-99999);
+			}
+			
+			return (comVector.parameter[1]);
+		}
+
+		checker = TakeChar();
+		if (checker == -99999)
+		{
+			return (-99999);
+		}
+		
+		// The character is only peeked: TakeChar advanced, and this steps back.
+		rp3 = Root.nctPos[comVector.parameter[38]] - 1;
+		Root.nctPos[comVector.parameter[38]] = rp3;
+		
+		int[] copyparameter4 = comVector.parameter;
+		if (param1 == 0)
+		{
+			if (checker < 0x12C && checker != '"' && checker != '\'' && checker != 133 && checker != 134)
+			{
+				// Any symbol other than '.' is returned as a type-1 token, with the symbol itself
+				// in extractdelimiter. A '.' or a digit starts a number.
+				if (checker > 0x9 && checker != '.')
+				{
+					comVector.extractdelimiter = TakeChar();
+					if (comVector.extractdelimiter == -99999)
+					{
+						return (-99999);
+					}
+					comVector.parameter[1] = 1;
+
+					if (copyparameter4[5] == 0x78)
+					{
+						PutNL(string.Format("Extract type<{0}> dlm<{1}>", copyparameter4[1], comVector.extractdelimiter));
+					}
+					
+					return (comVector.parameter[1]);
+				}
+				
+				if (ExtractNumber() == -99999) 
+				{
+					return (-99999);
+				}
+				
+				return (comVector.parameter[1]);
+			}
+			
+			if (ExtractString(200) == -99999)
+			{
+				return (-99999);
+			}
+
+			return (comVector.parameter[1]);
+		}
+		
+		if (param1 == 3)
+		{
+			if (ExtractNumber() == -99999)
+			{
+				return (-99999);
+			}
+
+			return (comVector.parameter[1]);
+		}
+		
+		return (0);
+	}
+	
+	
+	//---------------------
+	//
+	// extract and checker
+	//
+	public static int ExtractForce(int param1)
+	{
+		// As Extract, but when the delimiter is blank it looks past spaces. A following
+		// operator-like symbol becomes the delimiter. Quotes, '$', '@' or an identifier leave
+		// 0x20, so the next token is not consumed.
+		int dlcond;
+		string rpcon;
+		
+		int cch = Extract(param1);
+		dlcond = comVector.extractdelimiter;
+
+		if (dlcond == 0x20)
+		{
+			dlcond = SkipSpace();
+			if (dlcond == -99999)
+			{
+				return (-99999);
+			}
+
+			if ((dlcond >= 10 && dlcond <= 299) && 
+				dlcond != '"' && dlcond != '$' && dlcond != '\'' && dlcond != '@' && 
+				dlcond != 133 && dlcond != 134)
+			{
+				dlcond = TakeChar();
+				if (dlcond == -99999)
+				{
+					return (-99999);
+				}
+			}
+			else
+			{
+				dlcond = 0x20;
+			}
+		}
+		
+		comVector.extractdelimiter = dlcond;
+			
+		int[] copyparameter = comVector.parameter;
+		if (copyparameter[5] == 0x78)
+		{
+			rpcon = string.Format("ExtractForce dlm2<{0}>", comVector.extractdelimiter);
+			Form1.refForm.textBox1.AppendText(rpcon + System.Environment.NewLine);
+		}
+
+		return (cch);
+		
+	}
+
+	
+	//
+	// subscriptions ave [] を返す for function Subscript
+	//
+	public static int SubsUnit()
+	{
+		// Evaluates one integer subscript expression from the current script position, supporting
+		// + - * /, parentheses, unary minus, numbers, integer variables, $label and index(...). It
+		// returns the value, -10 or -20 as start markers, or -99999 on error. The stacks are sized
+		// by parameter[52], which bounds nesting depth and operand count.
+		int recon, rechar, cix;
+		string Subject;
+		string debugtext;
+		int dind;
+		int i;
+		int opstp;
+		int first;
+		int ch1 = 0;
+		int priorcon;
+		bool finished = false;
+		
+		int nsvarsz;
+		nsvarsz = comVector.parameter[52];
+
+		int[] nsopstack = new int[nsvarsz];
+		int[] nsvalstack = new int[nsvarsz];
+		
+		cix = 0;
+		opstp = 0; 
+		recon = 1;
+		first = 1;
+
+		while (!finished)
+		{
+
+			rechar = ExtractForce(0);
+
+			if (rechar == -99999)
+			{
+				return (-99999);
+			}
+
+			// Special cases for the first token only: a bare word "exc" or "exclude" returns -20,
+			// and a lone symbol that cannot start an expression returns -10. Subscript and Count
+			// use these codes to detect exclusions and braces.
+			if (first == 1)
+			{
+				first = 0;
+				if (rechar == 2)
+				{
+					if (comVector.extractdelimiter == 0x20)
+					{
+						Subject = ConvertChar(comVector.extractstring);
+						if (Subject == "exc" || Subject == "exclude")
+						{
+							return (-20);
+						}
+					}
+				}
+				else if (rechar == 1)
+				{
+					// Only '(', a sign or '$' may open an expression. Any other leading symbol,
+					// such as '{' or ',', is handed back as -10 with the delimiter left in
+					// extractdelimiter.
+					int first_dlm = comVector.extractdelimiter;
+					if (first_dlm != '(' && first_dlm != '-' && first_dlm != '+' && first_dlm != '$')
+					{
+						return (-10);
+					}
+				}
+			}
+				
+			if (rechar == 1)
+			{
+				int temp_dlm = comVector.extractdelimiter;
+				if (temp_dlm == '(')
+				{
+					nsopstack[opstp] = 1;
+					opstp ++;
+					recon = 1;
+					continue;
+				}
+
+				// recon is 1 when a value is expected next, so + or - here is a sign, not a binary
+				// operator. A leading '+' is dropped, and '-' pushes unary minus.
+				if (recon == 1)
+				{
+					if (temp_dlm == '+' || temp_dlm == '-')
+					{
+						if (temp_dlm == '-')
+						{
+							nsopstack[opstp] = 18;
+							opstp ++;
+						}
+
+						recon = 0;
+						continue;
+					}
+				}
+			}
+
+			recon = 0;
+			
+			if (rechar == 1)
+			{
+				if (comVector.extractdelimiter != '$')
+				{
+					break;
+				}
+
+				rechar = ExtractForce(6);
+				if (rechar == -99999)
+				{
+					return (-99999);
+				}
+
+				if (rechar != 2)
+				{
+					Msg.ErrMb(122002);
+					return (-99999);
+				}
+
+				comVector.extractint32 = IndexDollar();
+				if (comVector.extractint32 == -99999)
+				{
+					return (-99999);
+				}
+
+				nsvalstack[cix] = comVector.extractint32;
+				cix ++;
+			}
+			else if (rechar == 2)
+			{
+				if (ConvertChar(comVector.extractstring) == "index" && comVector.extractdelimiter == '(')
+				{
+					rechar = IndexFunction();
+					if (rechar == -99999)
+					{
+						return (-99999);
+					}
+
+					comVector.extractint32 = IndexSearch(rechar, comVector.tempstring1);
+					int found = comVector.extractint32;
+					if (found == -99999)
+					{
+						return (-99999);
+					}
+					if (found < 0)
+					{
+						return (-99999);
+					}
+
+					int nextch = SkipSpace();
+					if (nextch == -99999)
+					{
+						return (-99999);
+					}
+
+					if (nextch >= 10 && nextch <= 299)
+					{
+						comVector.extractdelimiter = TakeChar();
+					}
+					else
+					{
+						comVector.extractdelimiter = 0x20;
+					}
+
+					nsvalstack[cix] = comVector.extractint32;
+					cix ++;
+				}
+				else
+				{
+					// Names are looked up with the "V:" prefix and in lower case, which is how
+					// variables are keyed in ndxindexname. Only type 3 entries are accepted, and
+					// their first int64 cell is read as the value.
+					Subject = "V:" + ConvertChar(comVector.extractstring);
+					dind = 0;
+					
+					if (0 < comVector.parameter[37])
+					{
+						while (Root.ndxindexname[dind] != Subject)
+						{
+							dind ++;
+							if (dind >= comVector.parameter[37]) 
+							{
+								break;
+							}
+						}
+					}
+					
+					if (dind >= comVector.parameter[37]) 
+					{
+						debugtext = Msg.MsgString(165001);
+						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+						Msg.ErrComDisp(2);
+						
+						debugtext = Msg.MsgString(122003);
+						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+						
+						comVector.parameter[3] = 1;
+						return (-99999);
+					}
+					
+					if (Root.ndxvartype[dind] != 3)
+					{
+						debugtext = Msg.MsgString(165001);
+						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+						Msg.ErrComDisp(2);
+						
+						debugtext = Msg.MsgString(122004);
+						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+						
+						comVector.parameter[3] = 1;
+						return (-99999);
+					}
+					
+					// The int64 value is narrowed to int. Values outside the int range wrap
+					// silently.
+					nsvalstack[cix] = (int) Root.int64data[Root.ndxbeginpos[dind]];
+					cix ++;
+				}
+			}
+			else if (rechar == 3)
+			{
+				nsvalstack[cix] = comVector.extractint32;
+				cix ++;
+			}
+			else
+			{
+				break;
+			}
+
+			
+			int temp_dlm2 = comVector.extractdelimiter;
+
+			// Operator-precedence loop. The pending operator's priority (priorcon) decides how
+			// many stacked operators are applied first: 10 for + and -, 13 for * and /, 1 for a
+			// closing paren, 0 for end of expression. For example, with "2*3+4", * is reduced when
+			// + arrives, leaving 6, then 4 is added.
+			while (true)
+			{
+				if (temp_dlm2 == '+')
+				{
+					ch1 = 11;
+					priorcon = 10;
+				}
+				else if (temp_dlm2 == '-')
+				{
+					ch1 = 12;
+					priorcon = 10;
+				}
+				else if (temp_dlm2 == '*')
+				{
+					ch1 = 14;
+					priorcon = 13;
+				}
+				else if (temp_dlm2 == '/')
+				{
+					ch1 = 15;
+					priorcon = 13;
+				}
+				else if (temp_dlm2 == ')')
+				{
+					ch1 = 1;
+					priorcon = 1;
+				}
+				else
+				{
+					priorcon = 0;
+				}
+
+				i = 0;
+				if (opstp > 0)
+				{
+					int cixPreviously = cix - 1;
+					
+					do
+					{
+						int chy = opstp - 1;
+						i = nsopstack[chy];
+						// Stops reducing once the stacked operator binds no tighter than the
+						// incoming one. Equal priority also stops, so a later operator of the same
+						// level waits on the stack.
+						if (i <= priorcon)
+						{
+							break;
+						}
+
+						// Opcode 18 is unary minus. It negates only the top value and pops one
+						// operator without consuming a value.
+						if (i == 18)
+						{
+							if (cix < 1)
+							{
+								Msg.ErrMc(122005);
+								return (-99999);
+							}
+
+							int[] localparameter172 = comVector.parameter;
+							if (localparameter172[5] == 'z')
+							{
+								PutNL(string.Empty);
+								Put("valuestack<");
+								int num172 = 0;
+								if (0 < cix)
+								{
+									do
+									{
+										Put(string.Format(" {0}", nsvalstack[num172]));
+										num172 ++;
+									} while (num172 < cix);
+								}
+								PutNL(" >");
+								
+								Put("opstack<");
+								num172 = 0;
+								if (0 < opstp)
+								{
+									do
+									{
+										Put(string.Format(" {0}", nsopstack[num172]));
+										num172 ++;
+									} while (num172 < opstp);
+								}
+							}
+
+							nsvalstack[cixPreviously] = -nsvalstack[cixPreviously];
+							
+							localparameter172 = comVector.parameter;
+							if (localparameter172[5] == 'z')
+							{
+								Put(string.Format(" >  op<{0}> value<{1}>", 18, nsvalstack[cixPreviously]));
+							}
+							
+							opstp = chy;
+							continue;
+						}
+	
+						// An open paren (opcode 1) reached while reducing for a lower-priority
+						// operator means unbalanced parentheses here.
+						if (i == 1)
+						{
+							Msg.ErrMc(122006);
+							return (-99999);
+						}
+
+						if (cix < 2)
+						{
+							Msg.ErrMc(122007);
+							return (-99999);
+						}
+						
+						// numb is the left operand and numb1 the right, so subtraction and
+						// division keep source order. For "7-2", numb is 7 and numb1 is 2, giving
+						// 5.
+						int numb = nsvalstack[cixPreviously - 1];
+						int numb1 = nsvalstack[cixPreviously];
+						int numb3;
+				
+						if (i == 11)
+						{
+							numb3 = numb1 + numb;
+						}
+						else if (i == 12)
+						{
+							numb3 = numb - numb1;
+						}
+						else if (i == 14)
+						{
+							numb3 = numb1 * numb;
+						}
+						else
+						{
+							// Division by zero yields 0 instead of throwing. Integer division
+							// truncates toward zero, so -7/2 gives -3.
+							numb3 = 0;
+							if (numb1 != 0)
+							{
+								numb3 = numb / numb1;
+							}
+						}
+
+						int[] localparameter243 = comVector.parameter;
+						if (localparameter243[5] == 'z')
+						{
+							PutNL(string.Empty);
+							Put("valuestack<");
+							int num243 = 0;
+							if (0 < cix)
+							{
+								do
+								{
+									Put(string.Format(" {0}", nsvalstack[num243]));
+									num243 ++;
+								} while (num243 < cix);
+							}
+							
+							PutNL(" >");
+							Put("opstack<");
+							num243 = 0;
+							if (0 < opstp)
+							{
+								do
+								{
+									Put(string.Format(" {0}", nsopstack[num243]));
+									num243 ++;
+								} while (num243 < opstp);
+							}
+
+							Put(string.Format(" >  op<{0}> value<{1}>", i, numb3));
+						}
+
+						nsvalstack[cixPreviously - 1] = numb3;
+						cix --;
+
+						cixPreviously --;
+						opstp = chy;
+						
+					} while (opstp > 0);
+				}
+				
+				if (priorcon == 0)
+				{
+					finished = true;
+					break;
+				}
+				
+				if (priorcon != 1)
+				{
+					nsopstack[opstp] = ch1;
+					opstp ++;
+					break;
+				}
+				
+				// A ')' that found no matching '(' on the stack ends this subscript unit. This
+				// happens when the paren belongs to an enclosing call such as index(...). The
+				// position steps back one so the caller can read the ')'.
+				if (i != 1)
+				{
+					if (opstp != 0 || cix != 1)
+					{
+						Msg.ErrMc(122008);
+						return (-99999);
+					}
+
+					// The position is stepped back one because the ')' was already consumed as the
+					// delimiter.
+					Root.nctPos[comVector.parameter[38]] --;
+					break;
+				}
+
+				opstp --;
+				
+				// After a matched ')', the next non-blank character decides whether the expression
+				// continues. Only another operator or ')' keeps evaluating. Anything else ends the
+				// unit with a space delimiter.
+				temp_dlm2 = SkipSpace();
+				if (temp_dlm2 == -99999)
+				{
+					return (-99999);
+				}
+		
+				if (temp_dlm2 != ')' && temp_dlm2 != '*' && temp_dlm2 != '+' && temp_dlm2 != '-' && temp_dlm2 != '/')
+				{
+					comVector.extractdelimiter = 0x20;
+					finished = true;
+					break;
+				}
+				
+				temp_dlm2 = TakeChar();
+				if (temp_dlm2 == -99999)
+				{
+					return (-99999);
+				}
+			}
+				
+		}
+
+		// A well-formed expression leaves exactly one value and no pending operators. Anything
+		// else is reported as a syntax error with parameter[3] set.
+		if (opstp == 0 && cix == 1)
+		{
+			return (nsvalstack[0]);
+		}
+
+		string st1 = Msg.MsgString(165001);
+		Form1.refForm.textBox1.AppendText(st1 + System.Environment.NewLine);
+		Msg.ErrComDisp(2);
+		
+		string st2 = Msg.MsgString(122009);
+		Form1.refForm.textBox1.AppendText(st2 + System.Environment.NewLine);
+		
+		comVector.parameter[3] = 1;
+		return (-99999);
+	}
+	
+	
+	
+	//
+	// convert_char 小～大文字
+	//
+	public static string ConvertChar(string sequence)
+	{
+		
+		string resample;
+		int i;
+		int lsensep;
+		string targetText;
+
+		targetText = "";
+		lsensep = sequence.Length;
+		i = 0;
+		if (0 < lsensep)
+		{
+			do
+			{
+				resample = sequence.Substring(i, 1);
+				
+				if (string.Compare(resample, comVector.char_a) < 0)
+				{
+
+					if (string.Compare(resample, comVector.CHAR_5) < 0)
+					{
+						if (resample == comVector.CHAR_0)
+						{
+							resample = comVector.char_0;
+						}
+						else if (resample == comVector.CHAR_1)
+						{
+							resample = comVector.char_1;
+						}
+						else if (resample == comVector.CHAR_2)
+						{
+							resample = comVector.char_2;
+						}
+						else if (resample == comVector.CHAR_3)
+						{
+							resample = comVector.char_3;
+						}
+						else if (resample == comVector.CHAR_4)
+						{
+							resample = comVector.char_4;
+						}
+					}
+					else if (resample == comVector.CHAR_5)
+					{
+						resample = comVector.char_5;
+					}
+					else if (resample == comVector.CHAR_6)
+					{
+						resample = comVector.char_6;
+					}
+					else if (resample == comVector.CHAR_7)
+					{
+						resample = comVector.char_7;
+					}
+					else if (resample == comVector.CHAR_8)
+					{
+						resample = comVector.char_8;
+					}
+					else if (resample == comVector.CHAR_9)
+					{
+						resample = comVector.char_9;
+					}
+				}
+				else if (string.Compare(resample, comVector.char_n) < 0)
+				{
+					if (string.Compare(resample, comVector.char_g) < 0)
+					{
+						if (string.Compare(resample, comVector.char_d) < 0)
+						{
+							if (resample == comVector.char_A)
+							{
+								resample = comVector.char_a;
+							}
+							else if (resample == comVector.char_B)
+							{
+								resample = comVector.char_b;
+							}
+							else if (resample == comVector.char_C)
+							{
+								resample = comVector.char_c;
+							}
+							else if (resample == comVector.CHAR_a)
+							{
+								resample = comVector.char_a;
+							}
+							else if (resample == comVector.CHAR_b)
+							{
+								resample = comVector.char_b;
+							}
+							else if (resample == comVector.CHAR_c)
+							{
+								resample = comVector.char_c;
+							}
+							else if (resample == comVector.CHAR_A)
+							{
+								resample = comVector.char_a;
+							}
+							else if (resample == comVector.CHAR_B)
+							{
+								resample = comVector.char_b;
+							}
+							else if (resample == comVector.CHAR_C)
+							{
+								resample = comVector.char_c;
+							}
+						}
+						else if (resample == comVector.char_D)
+						{
+							resample = comVector.char_d;
+						}
+						else if (resample == comVector.char_E)
+						{
+							resample = comVector.char_e;
+						}
+						else if (resample == comVector.char_F)
+						{
+							resample = comVector.char_f;
+						}
+						else if (resample == comVector.CHAR_d)
+						{
+							resample = comVector.char_d;
+						}
+						else if (resample == comVector.CHAR_e)
+						{
+							resample = comVector.char_e;
+						}
+						else if (resample == comVector.CHAR_f)
+						{
+							resample = comVector.char_f;
+						}
+						else if (resample == comVector.CHAR_D)
+						{
+							resample = comVector.char_d;
+						}
+						else if (resample == comVector.CHAR_E)
+						{
+							resample = comVector.char_e;
+						}
+						else if (resample == comVector.CHAR_F)
+						{
+							resample = comVector.char_f;
+						}
+					}
+					else if (string.Compare(resample, comVector.char_j) < 0)
+					{
+						if (resample == comVector.char_G)
+						{
+							resample = comVector.char_g;
+						}
+						else if (resample == comVector.char_H)
+						{
+							resample = comVector.char_h;
+						}
+						else if (resample == comVector.char_I)
+						{
+							resample = comVector.char_i;
+						}
+						else if (resample == comVector.CHAR_g)
+						{
+							resample = comVector.char_g;
+						}
+						else if (resample == comVector.CHAR_h)
+						{
+							resample = comVector.char_h;
+						}
+						else if (resample == comVector.CHAR_i)
+						{
+							resample = comVector.char_i;
+						}
+						else if (resample == comVector.CHAR_G)
+						{
+							resample = comVector.char_g;
+						}
+						else if (resample == comVector.CHAR_H)
+						{
+							resample = comVector.char_h;
+						}
+						else if (resample == comVector.CHAR_I)
+						{
+							resample = comVector.char_i;
+						}
+					}
+					else if (resample == comVector.char_J)
+					{
+						resample = comVector.char_j;
+					}
+					else if (resample == comVector.char_K)
+					{
+						resample = comVector.char_k;
+					}
+					else if (resample == comVector.char_L)
+					{
+						resample = comVector.char_l;
+					}
+					else if (resample == comVector.char_M)
+					{
+						resample = comVector.char_m;
+					}
+					else if (resample == comVector.CHAR_j)
+					{
+						resample = comVector.char_j;
+					}
+					else if (resample == comVector.CHAR_k)
+					{
+						resample = comVector.char_k;
+					}
+					else if (resample == comVector.CHAR_l)
+					{
+						resample = comVector.char_l;
+					}
+					else if (resample == comVector.CHAR_m)
+					{
+						resample = comVector.char_m;
+					}
+					else if (resample == comVector.CHAR_J)
+					{
+						resample = comVector.char_j;
+					}
+					else if (resample == comVector.CHAR_K)
+					{
+						resample = comVector.char_k;
+					}
+					else if (resample == comVector.CHAR_L)
+					{
+						resample = comVector.char_l;
+					}
+					else if (resample == comVector.CHAR_M)
+					{
+						resample = comVector.char_m;
+					}
+				}
+				else if (string.Compare(resample, comVector.char_t) < 0)
+				{
+					if (string.Compare(resample, comVector.char_q) < 0)
+					{
+						if (resample == comVector.char_N)
+						{
+							resample = comVector.char_n;
+						}
+						else if (resample == comVector.char_O) 
+						{
+							resample = comVector.char_o;
+						}
+						else if (resample == comVector.char_P) 
+						{
+							resample = comVector.char_p;
+						}
+						else if (resample == comVector.CHAR_n) 
+						{
+							resample = comVector.char_n;
+						}
+						else if (resample == comVector.CHAR_o)
+						{
+							resample = comVector.char_o;
+						}
+						else if (resample == comVector.CHAR_p)
+						{
+							resample = comVector.char_p;
+						}
+						else if (resample == comVector.CHAR_N)
+						{
+							resample = comVector.char_n;
+						}
+						else if (resample == comVector.CHAR_O)
+						{
+							resample = comVector.char_o;
+						}
+						else if (resample == comVector.CHAR_P)
+						{
+							resample = comVector.char_p;
+						}
+					}
+					else if (resample == comVector.char_Q)
+					{
+						resample = comVector.char_q;
+					}
+					else if (resample == comVector.char_R)
+					{
+						resample = comVector.char_r;
+					}
+					else if (resample == comVector.char_S)
+					{
+						resample = comVector.char_s;
+					}
+					else if (resample == comVector.CHAR_q)
+					{
+						resample = comVector.char_q;
+					}
+					else if (resample == comVector.CHAR_r)
+					{
+						resample = comVector.char_r;
+					}
+					else if (resample == comVector.CHAR_s)
+					{
+						resample = comVector.char_s;
+					}
+					else if (resample == comVector.CHAR_Q)
+					{
+						resample = comVector.char_q;
+					}
+					else if (resample == comVector.CHAR_R)
+					{
+						resample = comVector.char_r;
+					}
+					else if (resample == comVector.CHAR_S)
+					{
+						resample = comVector.char_s;
+					}
+				}
+				else if (string.Compare(resample, comVector.char_w) < 0)
+				{
+					if (resample == comVector.char_T)
+					{
+						resample = comVector.char_t;
+					}
+					else if (resample == comVector.char_U)
+					{
+						resample = comVector.char_u;
+					}
+					else if (resample == comVector.char_V)
+					{
+						resample = comVector.char_v;
+					}
+					else if (resample == comVector.CHAR_t)
+					{
+						resample = comVector.char_t;
+					}
+					else if (resample == comVector.CHAR_u)
+					{
+						resample = comVector.char_u;
+					}
+					else if (resample == comVector.CHAR_v)
+					{
+						resample = comVector.char_v;
+					}
+					else if (resample == comVector.CHAR_T)
+					{
+						resample = comVector.char_t;
+					}
+					else if (resample == comVector.CHAR_U)
+					{
+						resample = comVector.char_u;
+					}
+					else if (resample == comVector.CHAR_V)
+					{
+						resample = comVector.char_v;
+					}
+				}
+				else if (resample == comVector.char_W)
+				{
+					resample = comVector.char_w;
+				}
+				else if (resample == comVector.char_X)
+				{
+					resample = comVector.char_x;
+				}
+				else if (resample == comVector.char_Y)
+				{
+					resample = comVector.char_y;
+				}
+				else if (resample == comVector.char_Z)
+				{
+					resample = comVector.char_z;
+				}
+				else if (resample == comVector.CHAR_w)
+				{
+					resample = comVector.char_w;
+				}
+				else if (resample == comVector.CHAR_x)
+				{
+					resample = comVector.char_x;
+				}
+				else if (resample == comVector.CHAR_y)
+				{
+					resample = comVector.char_y;
+				}
+				else if (resample == comVector.CHAR_z)
+				{
+					resample = comVector.char_z;
+				}
+				else if (resample == comVector.CHAR_W)
+				{
+					resample = comVector.char_w;
+				}
+				else if (resample == comVector.CHAR_X)
+				{
+					resample = comVector.char_x;
+				}
+				else if (resample == comVector.CHAR_Y)
+				{
+					resample = comVector.char_y;
+				}
+				else if (resample == comVector.CHAR_Z)
+				{
+					resample = comVector.char_z;
+				}
+				
+				targetText = targetText + resample;
+			
+				i ++;
+			} while (i < lsensep);
+		}
+		
+		return (targetText);
+	}
+	
+	//
+	// Subscript
+	//
+	public static int Subscript()
+	{
+		// Parses the subscript list for the current table dimension by dimension. The selected
+		// 0-based positions are appended to subscriptarea from parameter[67] onward, and each
+		// dimension's slice is recorded in cttsubsfrom/cttsubsto. Returns 0 or -99999.
+		int sp4, sp2, cse, j, tpos;
+		int[] nnp2 = new int[3];
+		Root.cttdimcount = 0;
+		int up, s3, sp3, ms, ss;
+		int maxlen;
+		int lop;
+		int more, next;
+		int alienint;
+		string debugtext;
+		int[] localparameter;
+		int[] localparameter2;
+		int[] localparameter3;
+		int[] localparameter4;
+		
+		maxlen = comVector.parameter[65] * 1000;
+		
+		lop = SubsUnit();
+		if (lop == -99999) 
+		{
+			return (-99999);
+		}
+		
+		more = 1;
+		do 
+		{
+			up = 0; s3 = 0; sp3 = 0;
+			next = 0;
+			
+			tpos = Root.cttarraysz[Root.cttposition, Root.cttdimcount];
+			
+			Root.cttsubsfrom[Root.cttposition, Root.cttdimcount] = comVector.parameter[67];
+			
+			while (true) 
+			{
+				// '{' opens a group. up records where the group's entries start, so a later
+				// exclusion can filter them.
+				if (lop == -10 && comVector.extractdelimiter == '{')
+				{
+					s3 ++;
+					up = comVector.parameter[67];
+					lop = SubsUnit() ;
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+		
+					continue;
+				}
+				
+				// "exc" inside a group marks the point where excluded values begin. It needs an
+				// open group (up != 0) and may appear only once per group (sp3 == 0).
+				if (lop == -20)
+				{
+					if (up == 0)
+					{
+						debugtext = Msg.MsgString(165001);
+						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+						Msg.ErrComDisp(2);
+						
+						debugtext = Msg.MsgString(124001);
+						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+						
+						comVector.parameter[3] = 1;
+						return (-99999);
+					}
+
+					if (sp3 != 0) 
+					{
+						debugtext = Msg.MsgString(165001);
+						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+						Msg.ErrComDisp(2);
+						
+						debugtext = Msg.MsgString(124002);
+						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+						
+						comVector.parameter[3] = 1;
+						return (-99999);
+					}
+					
+					sp3 = comVector.parameter[67];
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+		
+					continue;
+				}
+				
+				ss = 0;
+				while (true) 
+				{
+					if (ss < 2 && lop < 0)
+					{
+						Msg.ErrMc(124003);
+						return (-99999);
+					}
+					
+					if (lop == 0)
+					{
+						Msg.ErrMc(124004);
+						return (-99999);
+					}
+
+					if (ss >= 3) 
+					{
+						Msg.ErrMc(124005);
+						return (-99999);
+					}
+					
+					// A range is first:last[:step]. A single value becomes first:first, and a step
+					// of 0 means it will be inferred from direction. So "3" gives 3:3:1, and "5:2"
+					// gives step -1.
+					nnp2[ss] = lop;
+					if (ss == 0)
+					{
+						nnp2[1] = nnp2[0];
+						nnp2[2] = 0;
+					}
+
+					if (comVector.extractdelimiter != ':') 
+					{
+						break;
+					}
+					
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+		
+					ss ++;
+				}
+
+				cse = nnp2[2];
+				
+				// An explicit step that points away from the end is rejected. For example,
+				// "1:5:-1" would never reach 5.
+				if (cse > 0 && nnp2[0] > nnp2[1] || cse < 0 && nnp2[0] < nnp2[1])
+				{
+					Msg.ErrMc(124006);
+					return (-99999);
+				}
+
+				if (cse == 0)
+				{
+					nnp2[2] = 1;
+					if (nnp2[0] > nnp2[1])
+					{
+						nnp2[2] = -1;
+					}
+				}
+
+				if (nnp2[2] > 0)
+				{
+					alienint = nnp2[0];
+					if (alienint <= nnp2[1])
+					{
+						do
+						{
+							int copyParameterCopy = comVector.parameter[67];
+							// Total stored subscripts are capped at parameter[65] * 1000 entries
+							// of subscriptarea.
+							if (copyParameterCopy >= maxlen)
+							{
+								Msg.ErrMc(124007);
+								return (-99999);
+							}
+							// Positions are 1-based in the script and stored 0-based. Each value
+							// must not exceed the dimension size tpos, and 0 is rejected earlier
+							// as lop == 0. Negative values other than the codes are also rejected
+							// there.
+							if (alienint > tpos)
+							{
+								Msg.ErrMc(124008);
+								return (-99999);
+							}
+
+							Root.subscriptarea[copyParameterCopy] = alienint - 1;
+							localparameter = comVector.parameter;
+							localparameter[67] = localparameter[67] + 1;
+							alienint = nnp2[2] + alienint;
+						} while (alienint <= nnp2[1]);
+					}
+				}
+				else
+				{
+					alienint = nnp2[0];
+					if (alienint >= nnp2[1])
+					{
+						do
+						{
+							int copyParameterCopy2 = comVector.parameter[67];
+							if (copyParameterCopy2 >= maxlen)
+							{
+								Msg.ErrMc(124009);
+								return (-99999);
+							}
+							if (alienint > tpos)
+							{
+								Msg.ErrMc(124010);
+								return (-99999);
+							}
+							Root.subscriptarea[copyParameterCopy2] = alienint - 1;
+							
+							localparameter2 = comVector.parameter;
+							localparameter2[67] = localparameter2[67] + 1;
+							
+							alienint = nnp2[2] + alienint;
+						} while (alienint >= nnp2[1]);
+					}
+				}
+
+				int extDelim = comVector.extractdelimiter;
+				if (extDelim == 0x20 || extDelim == 0x2c) 
+				{
+					if (s3 == 0)
+					{
+						next = 2;
+						break;
+					}
+
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+	
+					continue;
+				}
+				
+				if (extDelim != '}')
+				{
+					next = 0;
+					break;
+				}
+
+				// Closing a group that had an exclusion. Every included entry in [up, sp3) that
+				// matches any excluded entry in [sp3, end) is marked -1. The survivors are then
+				// compacted back starting at up, which drops the excluded block. For example, {1:5
+				// exc 2,4} keeps the positions for 1, 3 and 5.
+				if (sp3 != 0)
+				{
+					int tempPoint = comVector.parameter[67];
+					// An "exc" with nothing after it is an error.
+					if (sp3 == tempPoint)
+					{
+						Msg.ErrMc(124011);
+						return (-99999);
+					}
+
+					sp4 = sp3;
+					if (sp3 < tempPoint)
+					{
+						do 
+						{
+							int localsubsidiary = Root.subscriptarea[sp4];
+							sp2 = up;
+							if (up < sp3)
+							{
+								do
+								{
+									if (localsubsidiary == Root.subscriptarea[sp2])
+									{
+										Root.subscriptarea[sp2] = -1;
+									}
+									sp2 ++;
+								} while (sp2 < sp3);
+							}
+							sp4 ++;
+						} while (sp4 < comVector.parameter[67]);
+					}
+
+					localparameter3 = comVector.parameter;
+					localparameter3[67] = up;
+					
+					int temppositionB = up;
+					if (up < sp3)
+					{
+						do
+						{
+							if (Root.subscriptarea[temppositionB] >= 0)
+							{
+								int[] copyparameter3 = comVector.parameter;
+								Root.subscriptarea[copyparameter3[67]] = Root.subscriptarea[temppositionB];
+								localparameter4 = comVector.parameter;
+								localparameter4[67] = localparameter4[67] + 1;
+							}
+							temppositionB ++;
+						} while (temppositionB < sp3);
+					}
+
+					up = 0;
+					sp3 = 0;
+				}
+				
+				// Consumes consecutive '}' closers, decrementing the nesting depth once for each.
+				do 
+				{
+					if (s3 < 0)
+					{
+						Msg.ErrMc(124012);
+						return (-99999);
+					}
+
+					s3 --;
+
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+				} while (lop == -10 && comVector.extractdelimiter == '}');
+				
+				if (s3 <= 0)
+				{
+					next = 0;
+					if (s3 == 0 && lop == -10 && (comVector.extractdelimiter == ',' || comVector.extractdelimiter == '{'))
+					{
+						next = 1;
+					}
+					break;
+				}
+				
+				if (lop == -10 && comVector.extractdelimiter == ',')
+				{
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+				}
+			}
+			
+			// next 0 means this dimension's list ended without a separator. If it was the last
+			// dimension the parse is done. Otherwise the next dimension must start with '{'.
+			if (next == 0)
+			{
+				if (1 + Root.cttdimcount == Root.cttdim[Root.cttposition])
+				{
+					more = 0;
+					next = 1;
+				}
+				else
+				{
+					if (s3 != 0 || comVector.extractdelimiter != '{')
+					{
+						Msg.ErrMc(124013);
+						return (-99999);
+					}
+					
+					// Fakes the '{' marker so the next pass treats the brace just seen as opening
+					// the next dimension's group.
+					lop = -10;
+					next = 2;
+				}
+			}
+			
+			if (next == 1 && s3 != 0)
+			{
+				debugtext = Msg.MsgString(165001);
+				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+				Msg.ErrComDisp(2);
+				
+				debugtext = Msg.MsgString(124014);
+				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+				
+				comVector.parameter[3] = 1;
+				return (-99999);
+			} 
+			
+			// cttsubsto is the exclusive end. The dimension's subscripts are
+			// subscriptarea[from..to).
+			Root.cttsubsto[Root.cttposition, Root.cttdimcount] = comVector.parameter[67];
+			
+			int[] copyparameter4 = comVector.parameter;
+			if (copyparameter4[5] == 0x7C)
+			{
+				string uu = "  ";
+				Form1.refForm.textBox1.AppendText(uu + System.Environment.NewLine);
+				debugtext = string.Format("dim<{0}> from<{1}> to<{2}>", Root.cttdimcount, 
+												 Root.cttsubsfrom[Root.cttposition, Root.cttdimcount], 
+												 Root.cttsubsto[Root.cttposition, Root.cttdimcount]);
+				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
+				sp2 = Root.cttsubsfrom[Root.cttposition, Root.cttdimcount];
+				if (sp2 < Root.cttsubsto[Root.cttposition, Root.cttdimcount])
+				{
+					// The debug dump prints ten entries per row.
+					j = sp2 + 10;
+					do
+					{
+						ms = Root.cttsubsto[Root.cttposition, Root.cttdimcount];
+						if (ms > j)
+						{
+							ms = j;
+						}
+
+						sp4 = sp2;
+						if (sp2 < ms)
+						{
+							do
+							{
+								string u1 = string.Format("{0,5}", Root.subscriptarea[sp4]);
+								Form1.refForm.textBox1.AppendText(u1);
+								sp4 ++;
+							} while (sp4 < ms);
+						}
+						PutNL("  ");
+
+						sp2 = sp2 + 10;
+						j = j + 10;
+					} while (sp2 < Root.cttsubsto[Root.cttposition, Root.cttdimcount]);
+				}
+			}
+			
+			Root.cttdimcount ++;
+			
+			int extDelimiterCopy = comVector.extractdelimiter;
+			if (extDelimiterCopy == 0x20 || extDelimiterCopy == 0x2c)
+			{
+				lop = SubsUnit();
+				if (lop == -99999)
+				{
+					return (-99999);
+				}
+			} 
+		} while (more == 1);
+		
+		return (0) ;
+	}
+
+
+	//
+	// count function
+	//
+	public static int Count()
+	{
+		// Parses the same range, group and exclusion syntax as Subscript into subscriptarea from
+		// parameter[67]. It does not advance parameter[67] and checks no dimension sizes. It
+		// requires a closing ')' and returns the number of entries produced.
+		int emp, sp, ev, orgev;
+		int[] nnp2 = new int[3];
+		Root.cttdimcount = 0;
+		int up, ss, ms;
+		int lop, rp, cse, j, ds;
+		int mlen;
+		int next;
+		
+		string msn2, msn3;
+		
+		mlen = 1000 * comVector.parameter[65];
+		
+		lop = SubsUnit();
+		if (lop == -99999)
+		{
+			return (-99999);
+		}
+		
+		ev = comVector.parameter[67];
+		orgev = ev;
+
+		while (true)
+		{
+			ms = 0;
+			up = 0;
+			ss = 0;
+			next = 0;
+
+			while (true) 
+			{
+				if (lop == -10 && comVector.extractdelimiter == '{')
+				{
+					ss ++;
+					ms = ev;
+					
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+					
+					continue;
+				}
+				
+				if (lop == -20)
+				{
+					if (ms == 0)
+					{
+						msn3 = Msg.MsgString (165001);
+						Form1.refForm.textBox1.AppendText (msn3 + System.Environment.NewLine) ;
+						Msg.ErrComDisp(2);
+						
+						msn2 = Msg.MsgString(126001);
+						Form1.refForm.textBox1.AppendText (msn2 + System.Environment.NewLine) ;
+						
+						comVector.parameter[3] = 1;
+						return (-99999) ;
+					}
+
+					if (up != 0) 
+					{
+						msn3 = Msg.MsgString (165001);
+						Form1.refForm.textBox1.AppendText (msn3 + System.Environment.NewLine) ;
+						Msg.ErrComDisp(2);
+
+						msn2 = Msg.MsgString(126002);
+						Form1.refForm.textBox1.AppendText (msn2 + System.Environment.NewLine) ;
+						
+						comVector.parameter[3] = 1;
+						return (-99999) ;
+					}
+
+					up = ev;
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+					
+					continue;
+				}
+				
+				rp = 0;
+
+				while (true)
+				{
+
+					if (rp < 2 && lop < 0)
+					{
+						Msg.ErrMc(126003);
+						return (-99999) ;
+					}
+					
+					if (lop == 0)
+					{
+						Msg.ErrMc(126004);
+						return (-99999) ;
+					}
+
+					if (rp >= 3)
+					{
+						Msg.ErrMc(126005);
+						return (-99999) ;
+					}
+
+					nnp2[rp] = lop;
+					if (rp == 0) 
+					{
+						nnp2[1] = nnp2[0] ;
+						nnp2[2] = 0 ;
+					}
+
+					if (comVector.extractdelimiter != ':')
+					{
+						break;
+					}
+					
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+		
+					rp = rp + 1;
+				}
+
+				cse = nnp2[2];
+				
+				if (cse > 0 && nnp2[0] > nnp2[1] || cse < 0 && nnp2[0] < nnp2[1])
+				{
+					Msg.ErrMc(126006);
+					return (-99999) ;
+				}
+
+				if (cse == 0) 
+				{
+					nnp2[2] = 1;
+					if (nnp2[0] > nnp2[1])
+					{
+						nnp2[2] = -1;
+					}
+				}
+
+				int ab;
+
+				if (nnp2[2] > 0)
+				{
+					ab = nnp2[0];
+					if (ab <= nnp2[1])
+					{
+						do
+						{
+							if (ev >= mlen)
+							{
+								Msg.ErrMc(126007);
+								return (-99999) ;
+							}
+							
+							Root.subscriptarea[ev] = ab - 1;
+							ev = ev + 1;
+							ab = nnp2[2] + ab;
+							
+						} while (ab <= nnp2[1]);
+					}
+				}
+				else
+				{
+					ab = nnp2[0];
+					if (ab >= nnp2[1])
+					{
+						do
+						{
+							if (ev >= mlen) 
+							{
+								Msg.ErrMc(126008);
+								return (-99999) ;
+							}
+							
+							Root.subscriptarea[ev] = ab - 1;
+							ev = ev + 1;
+							ab = nnp2[2] + ab;
+						} while (ab >= nnp2[1]);
+					}
+				}
+
+				rp = comVector.extractdelimiter;
+				if (rp == 0x20 || rp == 0x2c) 
+				{
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+					
+					if (ss > 0) 
+					{
+						continue;
+					}
+					
+					if (ss == 0) 
+					{
+						next = 0;
+						break;
+					}
+				}
+
+				if (comVector.extractdelimiter != '}')
+				{
+					next = 2;
+					break;
+				}
+
+				// Same exclusion filtering as in Subscript. Here ms marks the group start and up
+				// marks where excluded values begin.
+				if (up != 0) 
+				{
+					if (up == ev) 
+					{
+						Msg.ErrMc(126009);
+						return (-99999) ;
+					}
+
+					sp = up;
+					if (up < ev)
+					{
+						do
+						{
+							ds = Root.subscriptarea[sp];
+							emp = ms;
+							if (ms < up)
+							{
+								do
+								{
+									if (ds == Root.subscriptarea[emp]) 
+									{
+										Root.subscriptarea[emp] = -1;
+									}
+									emp ++;
+								} while (emp < up);
+							}
+							sp ++;
+						} while (sp < ev);
+					}
+					
+					
+					ev = ms;
+					emp = ms;
+					
+					if (ms < up) 
+					{
+						do
+						{
+							if (Root.subscriptarea[emp] >= 0)
+							{
+								Root.subscriptarea[ev] = Root.subscriptarea[emp];
+								ev ++;
+							}
+							emp ++;
+						} while (emp < up);
+					}
+
+					ms = 0;
+					up = 0;
+				}
+
+				do
+				{
+					if (ss < 0)
+					{
+						Msg.ErrMc(126010);
+						return (-99999) ;
+					}
+
+					ss = ss - 1;
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+				} while (lop == -10 && comVector.extractdelimiter == '}');
+				
+				if (ss <= 0)
+				{
+					next = 1;
+					break;
+				}
+				
+				if (lop == -10 && comVector.extractdelimiter == ',')
+				{
+					lop = SubsUnit();
+					if (lop == -99999)
+					{
+						return (-99999);
+					}
+				}
+			}
+			
+			if (next == 0)
+			{
+				continue;
+			}
+			
+			if (next == 1)
+			{
+				if (ss != 0) 
+				{
+					Msg.ErrMc(126011);
+					return (-99999) ;
+				}
+				
+				if (lop == -10)
+				{
+					rp = comVector.extractdelimiter;
+					
+					if (rp == ',')
+					{
+						lop = SubsUnit();
+						if (lop == -99999)
+						{
+							return (-99999);
+						}
+						
+						continue;
+					}
+					
+					if (rp == '{')
+					{
+						continue;
+					}
+				}
+			}
+
+			if (ss != 0) 
+			{
+				Msg.ErrMc(126011);
+				return (-99999) ;
+			}
+			
+			if (comVector.extractdelimiter != '{')
+			{
+				break;
+			}
+			
+			lop = -10;
+		}
+		
+		if (comVector.extractdelimiter != ')')
+		{
+			Msg.ErrMc(126011);
+			return (-99999) ;
+		}
+
+		if (comVector.parameter[5] == 0x7E)
+		{
+			string adt = "  ";
+			Form1.refForm.textBox1.AppendText (adt + System.Environment.NewLine);
+			
+			sp = orgev;
+			
+			if (orgev < ev)
+			{
+				do
+				{
+					j = ev;
+					if (ev > sp + 10)
+					{
+						j = sp + 10;
+					}
+					
+					rp = sp;
+					if (sp < j)
+					{
+						do
+						{
+							string bdt = string.Format("{0,5}", Root.subscriptarea[rp]);
+							Form1.refForm.textBox1.AppendText (bdt);
+							rp ++;
+						} while (rp < j);
+					}
+					
+					string cdt = "  ";
+					Form1.refForm.textBox1.AppendText (cdt + System.Environment.NewLine);
+					
+					sp = sp + 10;
+				} while (sp < ev);
+			}
+		}
+		
+		// The entries written start at orgev, so the difference is the count.
+		return (ev - orgev);
+	}
+
+	//
+	// IndexFunction:
+	//
+	public static int IndexFunction()
+	{
+		// Parses index(var, key) or index(var, strvar[i] / [i,j]). It returns the index entry
+		// number of var and leaves the key text in tempstring1. var must be a 1-dimensional string
+		// variable (type 2).
+		int checker;
+		int cix, cjx, cno, cdat, dpk, dser;
+		string work;
+		string debugtext;
+		int localcheck;
+		
+		checker = ExtractForce(0);
+		if (checker == -99999)
+		{
+			return (-99999) ;
+		}
+
+		if (checker != 2)
+		{
+			Msg.ErrMc(127001);
+			return (-99999) ;
+		}
+		
+		work = "V:" + ConvertChar(comVector.extractstring);
+
+		cix = 0;
+		if (0 < comVector.parameter[37])
+		{
+			while (Root.ndxindexname[cix] != work)
+			{
+				cix ++;
+				if (cix >= comVector.parameter[37])
+				{
+					break;
+				}
+			}
+		}
+		
+		if (cix >= comVector.parameter[37])
+		{
+			debugtext = Msg.MsgString (165001);
+			Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+			Msg.ErrComDisp(2);
+
+			debugtext = Msg.MsgString(127002);
+			Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+						
+			comVector.parameter[3] = 1;
+			return (-99999) ;
+		}
+		
+		if (Root.ndxvartype[cix] != 2)
+		{
+			debugtext = Msg.MsgString (165001);
+			Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+			Msg.ErrComDisp(2);
+
+			debugtext = Msg.MsgString(127003);
+			Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+						
+			comVector.parameter[3] = 1;
+			return (-99999) ;
+		}
+		
+		if (Root.ndxdim[cix] != 1)
+		{
+			Msg.ErrMc(127004);
+			return (-99999);
+		}
+		
+		localcheck = comVector.extractdelimiter;
+		if (localcheck == 0x20 || localcheck == 0x2c) 
+		{
+			checker = ExtractForce(0x6);
+			if (checker == -99999)
+			{
+				return (-99999) ;
+			}
+
+			if (checker != 2)
+			{
+				Msg.ErrMc(127006);
+				return (-99999) ;
+			}
+		
+			work = "V:" + ConvertChar(comVector.extractstring);
+
+			cjx = 0;
+			if (0 < comVector.parameter[37])
+			{
+				while (Root.ndxindexname[cjx] != work)
+				{
+					cjx ++;
+					if (cjx >= comVector.parameter[37])
+					{
+						break;
+					}
+				}
+			}
+		
+			// A second argument that is not a known variable is taken as a literal key, which must
+			// be followed directly by ')'.
+			if (cjx >= comVector.parameter[37])
+			{
+				if (comVector.extractdelimiter != ')')
+				{
+					Msg.ErrMc(127007);
+					return (-99999) ;
+				}
+				
+				comVector.tempstring1 = comVector.extractstring;
+				return (cix);
+			}
+			
+			dpk = Root.ndxdim[cjx];
+			dser = Root.ndxbeginpos[cjx];
+			
+			if (Root.ndxvartype[cjx] != 2)
+			{
+				Msg.ErrMc(127008);
+				return (-99999);
+			}
+			
+			if (dpk == 0)
+			{
+				comVector.tempstring1 = Root.stringdata[dser];
+				
+				return (cix) ;
+			}
+			
+			if (comVector.extractdelimiter != '[')
+			{
+				Msg.ErrMc(127009);
+				return (-99999);
+			}
+			
+			cno = SubsUnitIndex();
+			if (cno == -99999)
+			{
+				return (-99999) ;
+			}
+
+			if (cno <= 0)
+			{
+				Msg.ErrMc(127010);
+				return (-99999);
+			}
+		
+			// Subscripts are 1-based in the script. The 2-dimensional case is stored column-major:
+			// element (i, j) sits at (j-1)*size0 + (i-1).
+			cno --;
+			if (dpk == 1)
+			{
+				comVector.tempstring1 = Root.stringdata[cno + dser];
+			}
+			else if (dpk > 2)
+			{
+				Msg.ErrMc(127011);
+				return (-99999);
+			}
+			else
+			{
+				localcheck = comVector.extractdelimiter ;
+				if (localcheck != 0x20 && localcheck != 0x2c) 
+				{
+					Msg.ErrMc(127012);
+					return (-99999);
+				}
+				
+				cdat = SubsUnitIndex();
+				if (cdat == -99999)
+				{
+					return (-99999) ;
+				}
+
+				if (cdat <= 0) 
+				{
+					Msg.ErrMc(127013);
+					return (-99999);
+				}
+				
+				cdat --;
+				comVector.tempstring1 = Root.stringdata[Root.ndxarraysz[cjx, 0] * cdat + cno + dser];
+			}
+
+			if (comVector.extractdelimiter != ']')
+			{
+				Msg.ErrMc(127014);
+				return (-99999);
+			}
+			
+			checker = Extract(0);
+			if (checker == -99999)
+			{
+				return (-99999) ;
+			}
+
+			if (checker == 1 && comVector.extractdelimiter == ')')
+			{
+				return (cix);
+			}
+
+			Msg.ErrMc(127015);
+			return (-99999);
+		}
+
+		Msg.ErrMc(127005);
+		return (-99999);
+		
+	}
+
+	//
+	// IndexDollar - $index
+	//
+	public static int IndexDollar()
+	{
+		// Resolves a $label to a position in the current table's row or column label table. The
+		// prefix "_rc_" or "_cc_" is chosen from the table's type code and the dimension being
+		// parsed. For example, dimension 0 of a type-0 table looks up "V:_rc_" plus the name.
+		string setabel;
+		int rc, wiba, krg;
+		object[] localobj;
+		int pickScheme;
+		string debugtext;
+		
+		rc = Root.cttdim[Root.cttposition];
+		wiba = Root.cttmrctype[Root.cttposition];
+		setabel = Root.cttsectable[Root.cttposition];
+		// Labels are only supported for 1- or 2-dimensional tables with a section table name.
+		if (rc == 1 || rc == 2)
+		{
+			if (setabel == "")
+			{
+				debugtext = Msg.MsgString (165001);
+				Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+				Msg.ErrComDisp(1);
+						
+				debugtext = Msg.MsgString(128002);
+				Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+						
+				comVector.parameter[3] = 1;
+				return (-99999) ;
+			}
+			
+			if (wiba == 313)
+			{
+				if (Root.cttdimcount == 0)
+				{
+					setabel = "V:_rc_" + setabel;
+				}
+
+				if (Root.cttdimcount == 1)
+				{
+					setabel = "V:_cc_" + setabel;
+				}
+			}
+			else if (wiba == 303)
+			{
+				setabel = "V:_rc_" + setabel;
+			}
+			else if (wiba == 305)
+			{
+				setabel = "V:_cc_" + setabel;
+			}
+			else if (wiba == 0)
+			{
+				if (Root.cttdimcount == 0)
+				{
+					setabel = "V:_rc_" + setabel;
+				}
+
+				if (Root.cttdimcount == 1)
+				{
+					setabel = "V:_cc_" + setabel;
+				}
+
+				// For a 1-dimensional table a further "V:_cc_" is prepended after any earlier
+				// prefix. This is applied on top of the dimension-based choice above.
+				if (rc == 1)
+				{
+					setabel = "V:_cc_" + setabel;
+				}
+			}
+			else if (wiba == 211)
+			{
+				setabel = "V:_rc_" + setabel;
+			}
+			else if (wiba == 212)
+			{
+				setabel = "V:_cc_" + setabel;
+			}
+			
+			pickScheme = 0;
+			if (0 < comVector.parameter[37])
+			{
+				while (Root.ndxindexname[pickScheme] != setabel)
+				{
+					pickScheme ++;
+					if (pickScheme >= comVector.parameter[37])
+					{
+						break;
+					}
+				}
+			}
+			
+			if (pickScheme >= comVector.parameter[37])
+			{
+				debugtext = Msg.MsgString (165001);
+				Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+				Msg.ErrComDisp(1);
+						
+				debugtext = Msg.MsgString(128003);
+				Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+						
+				comVector.parameter[3] = 1;
+				return (-99999) ;
+			}
+			
+			krg = IndexSearch(pickScheme, comVector.extractstring);
+			if (krg == -99999)
+			{
+				return (-99999) ;
+			}
+
+			if (krg < 0)
+			{
+				return (-99999);
+			}
+
+			int[] copyparameter = comVector.parameter;
+			if (copyparameter[5] == 0x80)
+			{
+				localobj = new object[] {krg, rc, wiba, Root.cttdimcount};
+				debugtext = string.Format("$ rc<{0}> dim<{1}> mrc<{2}> dimcount<{3}>", localobj);
+				Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+			}
+			
+			return (krg);
+		}
+
+		Msg.ErrMb(128001);
+		return (-99999) ;
+	}
+
+	//
+	// IndexSearch - index No. を返す, 未発見は -1
+	//
+	public static int IndexSearch(int ndyup, string param2)
+	{
+		// Returns the 1-based position of param2 in the string table of index entry ndyup. On a
+		// miss it reports the key through ErrMsg1 and returns -1. Callers treat any negative value
+		// as failure.
+		int order, copyndx;
+		
+		order = Root.ndxorder[ndyup];
+		copyndx = Root.ndxbeginpos[ndyup];
+
+		int aPoint = Root.ndxarraysz[ndyup, 0];
+		int acop = Root.ndxelement[ndyup];
+		int c2;
+		int ord = 0;
+		bool found;
+		
+		// Order 0 means the table has not been classified yet. This block trims every entry, drops
+		// trailing empty entries from the element count, and stores the detected order in
+		// ndxorder, so it runs only once per table.
+		if (order == 0)
+		{
+			// trim
+			if (0 < aPoint)
+			{
+				int ssd = copyndx;
+				uint index = (uint) aPoint;
+				do
+				{
+					Root.stringdata[ssd] = Root.stringdata[ssd].Trim();
+					ssd ++;
+					index --;
+				} while (index > 0);
+			}
+			
+			int var2 = aPoint - 1;
+			if (var2 >= 0)
+			{
+				// Walks back past trailing empty strings, so the element count excludes them. If
+				// every entry is empty, var2 ends at -1 and the count becomes 0.
+				while (Root.stringdata[var2 + copyndx] == "")
+				{
+					var2 --;						
+					if (var2 < 0)
+					{
+						break;
+					}
+				}
+			}
+			
+			Root.ndxelement[ndyup] = var2 + 1;
+			acop = Root.ndxelement[ndyup];
+			// 318 is the unsorted default, which is searched linearly. It is replaced only when
+			// the first non-empty adjacent pair shows a direction and the whole run agrees.
+			order = 318;
+			
+			ord = 0;
+			if (0 < acop)
+			{
+				c2 = 1;
+				found = false;
+
+				do
+				{
+					if (Root.stringdata[c2 + copyndx - 1] != "" && c2 < acop)
+					{
+						found = true;
+						break;
+					}
+
+					ord ++;
+					c2 ++;
+				} while (ord < acop);
+				
+				if (found)
+				{
+					string str = Root.stringdata[copyndx + ord];
+					
+					if (string.Compare(str, Root.stringdata[copyndx + ord + 1]) < 0)
+					{
+						order = 0x12D;
+					}
+					
+					if (string.Compare(str, Root.stringdata[copyndx + ord + 1]) > 0)
+					{
+						order = 0x130;
+					}
+
+					if (order == 0x12D)
+					{
+						// Any descending pair in a table that looked ascending makes it unsorted,
+						// so binary search is never used on it.
+						for (int ssd = copyndx; ssd - copyndx + 1 < acop; ssd ++)
+						{
+							if (string.Compare(Root.stringdata[ssd], Root.stringdata[ssd + 1]) > 0)
+							{
+								order = 318;
+								break;
+							}
+						}
+					}
+					else if (order == 0x130)
+					{
+						for (int sss = copyndx; sss - copyndx + 1 < acop; sss ++)
+						{
+							if (string.Compare(Root.stringdata[sss], Root.stringdata[sss + 1]) < 0)
+							{
+								order = 318;
+								break;
+							}
+						}
+					}
+				}
+			}
+			
+			Root.ndxorder[ndyup] = order;
+		}
+
+
+		
+		int minPoint = 0;
+		int ss = acop - 1;
+		
+		if (order == 0x12D)
+		{
+			if (ss > 3)
+			{
+				do
+				{
+					// Binary narrowing over an ascending table: if the key sorts after the
+					// midpoint entry, the lower bound moves up, otherwise the upper bound moves
+					// down. It stops once at most four entries remain, and those are scanned
+					// linearly. For example, with 20 entries (ss = 19), t goes 9, then 4 or 14,
+					// and so on.
+					int t = (ss + minPoint) / 2;
+
+					if (string.Compare(param2, Root.stringdata[t + copyndx]) > 0)
+					{
+						minPoint = t;
+					}
+					else 
+					{
+						ss = t;
+					}
+					
+				} while (ss - minPoint > 3);
+			}
+			
+			// Final linear scan over the narrowed window. It returns a 1-based position, so a
+			// match at table offset 0 gives 1.
+			for (int t3 = minPoint; t3 <= ss; t3 ++)
+			{
+				if (param2 == Root.stringdata[t3 + copyndx])
+				{
+					return (t3 + 1);
+				}
+			}
+			
+			Msg.ErrMsg1(130001, param2);
+			return (-1);
+			
+		}
+
+		if (order == 0x130)
+		{
+			if (ss > 3)
+			{
+				do
+				{
+					// Mirror of the ascending search for a descending table. Here the lower bound
+					// moves up when the key sorts before the midpoint entry.
+					int t = (ss + minPoint) / 2;
+
+					if (string.Compare(param2, Root.stringdata[t + copyndx]) < 0)
+					{
+						minPoint = t;
+					}
+					else
+					{
+						ss = t;
+					}
+
+				} while (ss - minPoint > 3);
+			}
+			
+			for (int t2 = minPoint; t2 <= ss; t2 ++)
+			{
+				if (param2 == Root.stringdata[t2 + copyndx])
+				{
+					return (t2 + 1);
+				}
+			}
+			
+			Msg.ErrMsg1(130002, param2);
+			return (-1);
+			
+		}
+
+		if (order == 0x13E)
+		{
+			for (int k = 0; k <= ss; k ++)
+			{
+				if (param2 == Root.stringdata[k + copyndx])
+				{
+					return (k + 1);
+				}
+			}
+			
+			Msg.ErrMsg1(130003, param2);
+			return (-1);
+			
+		}
+
+		return (-1);
+	}
+
+	//
+	//  SubsUnitIndex
+	//
+	public static int SubsUnitIndex()
+	{
+		// Same evaluator as SubsUnit, used inside index(...) brackets. It has no $ or index()
+		// support, and a leading symbol other than '(' or a sign is an error rather than a return
+		// code.
+		int rp, conf, cix, refo1, refo3;
+		int ch1 = 0;
+		int priorcon;
+		bool finished = false;
+		string debugtext;
+		int ni2 = comVector.parameter[52];
+		int[] nsopstack, nsvalstack;
+		nsopstack = new int[ni2];
+		nsvalstack = new int[ni2];
+		
+		conf = 0;
+		cix = 0;
+		refo3 = 1;
+
+		while (!finished)
+		{
+			refo1 = ExtractForce(0);
+			if (refo1 == -99999)
+			{
+				return (-99999) ;
+			}
+
+			if (refo1 == 1)
+			{
+				int delim = comVector.extractdelimiter;
+
+				if (delim == '(')
+				{
+					nsopstack[conf] = 1;
+					conf ++;
+					refo3 = 1;
+					continue;
+				}
+
+				if (refo3 == 1)
+				{
+					if (delim == '-')
+					{
+						nsopstack[conf] = 18;
+						conf ++;
+					}
+					else if (delim != '+')
+					{
+						Msg.ErrMc(131001);
+						return (-99999);
+					}
+					refo3 = 0;
+					continue;
+				}
+			}
+
+			refo3 = 0;
+			
+			if (refo1 == 2)
+			{
+				string vname = "V:" + ConvertChar(comVector.extractstring);
+				rp = 0;
+
+				if (0 < comVector.parameter[37])
+				{
+					while (Root.ndxindexname[rp] != vname)
+					{
+						rp ++;
+						if (rp >= comVector.parameter[37])
+						{
+							break;
+						}
+					}
+				}
+
+				if (rp >= comVector.parameter[37])
+				{
+					if (ConvertChar(comVector.extractstring) == "index")
+					{
+						debugtext = Msg.MsgString (165001);
+						Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+						Msg.ErrComDisp(2);
+									
+						debugtext = Msg.MsgString(131002);
+						Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+									
+						comVector.parameter[3] = 1;
+						return (-99999) ;
+					}
+					
+					debugtext = Msg.MsgString (165001);
+					Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+					Msg.ErrComDisp(2);
+									
+					debugtext = Msg.MsgString(131003);
+					Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+									
+					comVector.parameter[3] = 1;
+					return (-99999) ;
+				}
+
+				if (Root.ndxvartype[rp] != 3)
+				{
+					debugtext = Msg.MsgString (165001);
+					Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+					Msg.ErrComDisp(2);
+					
+					debugtext = Msg.MsgString(131004);
+					Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+					
+					comVector.parameter[3] = 1;
+					return (-99999) ;
+				}
+				
+				nsvalstack[cix] = (int) Root.int64data[Root.ndxbeginpos[rp]];
+				cix ++;
+			}
+			else if (refo1 == 3)
+			{
+				nsvalstack[cix] = comVector.extractint32;
+				cix ++;
+			}
+			else
+			{
+				break;
+			}
+
+			int delim_2 = comVector.extractdelimiter;
+			
+			while (true)
+			{
+				if (delim_2 == '+')
+				{
+					ch1 = 11;
+					priorcon = 10;
+				}
+				else if (delim_2 == '-')
+				{
+					ch1 = 12;
+					priorcon = 10;
+				}
+				else if (delim_2 == '*')
+				{
+					ch1 = 14;
+					priorcon = 13;
+				}
+				else if (delim_2 == '/')
+				{
+					ch1 = 15;
+					priorcon = 13;
+				}
+				else if (delim_2 == ')')
+				{
+					ch1 = 1;
+					priorcon = 1;
+				}
+				else
+				{
+					priorcon = 0;
+				}
+
+				rp = 0;
+				
+				if (conf > 0)
+				{
+					int clone1 = cix - 1;
+
+					do 
+					{
+						int cloneminus = conf - 1;
+						rp = nsopstack[cloneminus];
+
+						if (rp <= priorcon)
+						{
+							break;
+						}
+
+						if (rp == 18)
+						{
+							if (cix < 1)
+							{
+								Msg.ErrMc(131005);
+								return (-99999);
+							}
+
+							int[] localparameter172 = comVector.parameter;
+							if (localparameter172[5] == 'z')
+							{
+								PutNL (string.Empty);
+								Put ("valuestack<");
+								int num172 = 0;
+								if (0 < cix)
+								{
+									do
+									{
+										debugtext = string.Format(" {0}", nsvalstack[num172]);
+										Put (debugtext);
+										num172 ++;
+									} while (num172 < cix);
+								}
+								PutNL(" >");
+
+								Put ("opstack<");
+								num172 = 0;
+								if (0 < conf)
+								{
+									do 
+									{
+										debugtext = string.Format(" {0}", nsopstack[num172]);
+										Put(debugtext);
+										num172 ++;
+									} while (num172 < conf);
+								}
+							}
+
+							nsvalstack[clone1] = -nsvalstack[clone1];
+							
+							localparameter172 = comVector.parameter;
+							if (localparameter172[5] == 'z')
+							{
+								debugtext = string.Format(" >  op<{0}> value<{1}>", 18, nsvalstack[clone1]);
+								Put (debugtext);
+							}
+
+							conf = cloneminus;
+							continue;
+						}
+		
+						if (rp == 1)
+						{
+							Msg.ErrMc(131006);
+							return (-99999);
+						}
+						
+						if (cix < 2)
+						{
+							Msg.ErrMc(131007);
+							return (-99999);
+						}
+
+						int localat1 = nsvalstack[clone1 - 1];
+						int localat2 = nsvalstack[clone1];
+						int localat3;
+				
+						if (rp == 11)
+						{
+							localat3 = localat2 + localat1;
+						}
+						else if (rp == 12)
+						{
+							// localat1 is the left operand and localat2 the right, so "9-4" gives
+							// 5 and "9/4" gives 2.
+							localat3 = localat1 - localat2;
+						}
+						else if (rp == 14)
+						{
+							localat3 = localat2 * localat1;
+						}
+						else
+						{
+							localat3 = 0;
+							if (localat2 != 0)
+							{
+								localat3 = localat1 / localat2;
+							}
+						}
+					
+						int[] localparameter243 = comVector.parameter;
+						if (localparameter243[5] == 'z')
+						{
+							PutNL (string.Empty);
+							Put ("valuestack<");
+							int num243 = 0;
+							if (0 < cix)
+							{
+								do
+								{
+									debugtext = string.Format (" {0}", nsvalstack[num243]);
+									Put (debugtext);
+									num243 ++;
+								} while (num243 < cix);
+							}
+							
+							PutNL (" >");
+							Put("opstack<");
+							num243 = 0;
+							if (0 < conf)
+							{
+								do
+								{
+									debugtext = string.Format(" {0}", nsopstack[num243]);
+									Put (debugtext);
+									num243 ++;
+								} while (num243 < conf);
+							}
+
+							debugtext = string.Format(" >  op<{0}> value<{1}>", rp, localat3);
+							Put (debugtext);
+						}
+					
+						nsvalstack[clone1 - 1] = localat3;
+						cix --;
+						
+						clone1 --;
+						conf = cloneminus;
+						
+					} while (conf > 0);
+				}
+				
+				if (priorcon == 0)
+				{
+					finished = true;
+					break;
+				}
+				
+				if (priorcon != 1)
+				{
+					nsopstack[conf] = ch1;
+					conf ++;
+					break;
+				}
+				
+				if (rp != 1)
+				{
+					if (conf != 0 || cix != 1)
+					{
+						Msg.ErrMc(131008);
+						return (-99999);
+					}
+					
+					Root.nctPos[comVector.parameter[38]] --;
+					break;
+				}
+					
+				conf --;
+				
+				delim_2 = SkipSpace();
+				if (delim_2 == -99999)
+				{
+					return (-99999) ;
+				}
+
+				if (delim_2 != ')' && delim_2 != '*' && delim_2 != '+' && delim_2 != '-' && delim_2 != '/')
+				{
+					comVector.extractdelimiter = 0x20;
+					finished = true;
+					break;
+				}
+				
+				delim_2 = TakeChar();
+				if (delim_2 == -99999)
+				{
+					return (-99999) ;
+				}
+			}
+		}
+
+		if (conf == 0 && cix == 1)
+		{
+			return (nsvalstack[0]);
+		}
+		
+		debugtext = Msg.MsgString (165001);
+		Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+		Msg.ErrComDisp(2);
+						
+		debugtext = Msg.MsgString(131009);
+		Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
+						
+		comVector.parameter[3] = 1;
+		return (-99999) ;
+	}
+	
+	public static string CurrentTime()
+	{
+		// DateTime.Now is read once, so all fields come from the same instant.
+		System.DateTime temp_DT = System.DateTime.Now;
+		
+		object[] localobj = new object[6];
+		localobj[0] = temp_DT.Year;
+		localobj[1] = temp_DT.Month;
+		localobj[2] = temp_DT.Day;
+		localobj[3] = temp_DT.Hour;
+		localobj[4] = temp_DT.Minute;
+		localobj[5] = temp_DT.Second;
+		
+		// Formats local time as year.MM.dd H:mm:ss, with the hour not zero-padded.
+		string debugtext = string.Format("{0}.{1:00}.{2:00} {3}:{4:00}:{5:00}", localobj);
+		return debugtext;
+	}
+	
+	//
+	// ; まで飛ばす
+	//
+	public static int SkipCommand()
+	{
+		// Skips the rest of the current command up to ';'. "def" and "ndef" are instead read as a
+		// symbol and an optional value on one line.
+		if (comVector.extractdelimiter == ';')
+		{
+			return (0);
+		}
+		
+		if (comVector.extractstring != "def" && comVector.extractstring != "ndef")
+		{
+			if (ExtractForce(0) != -99999)
+			{
+				while (comVector.extractdelimiter != ';')
+				{
+					if (ExtractForce(0) == -99999)
+					{
+						return (-99999) ;
+					}
+				}
+	
+				return (0);
+			}
+
+			return (-99999);
+		}
+		
+		int discon = Extract(11);
+		if (discon == -99999)
+		{
+			return (-99999) ;
+		}
+
+		// Definition ended right after the symbol (line end or ";;"), so there is no value to
+		// read.
+		if (discon == 150 || discon == 136)
+		{
+			return (0);
+		}
+
+		if (Extract(12) != -99999)
+		{
+			return (0);
+		}
+		
+		return (-99999) ;
+	}
+	
+	//
+	// On your display
+	//
+	
+	public static void Put(string line)
+	{
+		Form1.refForm.textBox1.AppendText(line);
+	}
+	
+	/// <summary>
+	/// Writes a line to the main window's text box followed by the platform newline.
+	/// </summary>
+	public static void PutNL(string line)
+	{
+		Form1.refForm.textBox1.AppendText(line + System.Environment.NewLine);
+	}
+	
+	public static void Clear()
+	{
+		Form1.refForm.textBox1.Clear();
+	}
+}
