@@ -1,7 +1,14 @@
 using System;
+using ADAM;
 
 class Root
 {
+	// Slots of Tools.comVector.parameter that the debug commands set or read
+	public enum Einindex { EinEinerror = 3, EinModule = 5, EinLevel = 6, EinNumindex = 37 }
+	public enum Csindex { CsModuleindex = 38 }
+	// Slots of the option vector that Skyline.DrawPicture hands to SkylineFrame.Draw
+	public enum CgrafCopt { SPTitleposX, SPTitleposY, SPRectleft, SPRectbottom, SPRectright, SPRectbase, SPRecttop, SPRowsecsz, SPColsecsz, SPWindowsizeX, SPWindowsizeY }
+
 	static public string namestring;		// Variable name return
 	static public int condition;			// Constants / conditions are stored
 
@@ -565,7 +572,7 @@ class Root
 			}
 			// A line whose first non-space characters are "//" is a comment and is not kept,
 			// because the next line is stored in the same slot.
-			if (str.Substring(e,2)=="//" || str.Substring(e,2)==Environment.NewLine) {
+			if (str.Substring(e,2)=="//" || str.Substring(e,2)=="\r\n") {
 				continue;
 			}
 			Tools.comVector.parameter[34]++;

@@ -1200,7 +1200,7 @@ public partial class Aggregation
 		// call read the first line.
 		if (aggrpos < 0)
 		{
-			aggrfss  = System.Environment.NewLine;
+			aggrfss  = "\r\n";
 			aggrpos  = 0;
 			aggrline = 0;
 		}
@@ -1221,7 +1221,7 @@ public partial class Aggregation
 			if (cn == Tools.comVector.CHAR_aster)
 			{ cn = Tools.comVector.char_aster; }
 			// 行末もしくは // のコメント
-			if (((c == Tools.comVector.char_slash) && (cn == Tools.comVector.char_slash)) || (aggrfss.Substring(aggrpos,2) == System.Environment.NewLine))
+			if (((c == Tools.comVector.char_slash) && (cn == Tools.comVector.char_slash)) || (aggrfss.Substring(aggrpos,2) == "\r\n"))
 			{
 				aggrfss = aggrafs.ReadLine();
 				if (aggrfss == null)
@@ -1242,7 +1242,7 @@ public partial class Aggregation
 					{ cn = Tools.comVector.char_slash; }
 					if ((c == Tools.comVector.char_aster) && (cn == Tools.comVector.char_slash))
 					{ break; }
-					if (aggrfss.Substring(aggrpos,2) == System.Environment.NewLine)
+					if (aggrfss.Substring(aggrpos,2) == "\r\n")
 					{
 						aggrfss = aggrafs.ReadLine();
 						if (aggrfss == null)
@@ -1359,7 +1359,7 @@ public partial class Aggregation
 		while (true)
 		{
 			// A quoted string may not run past the end of its line.
-			if (ch.Substring(1,2) == System.Environment.NewLine)
+			if (ch.Substring(1,2) == "\r\n")
 			{
 				AggrErrMc(307001);
 				return(-99999);
@@ -2249,5 +2249,10 @@ public partial class Aggregation
 		Tools.PutNL(Msg.MsgString(e));
 		errorcnt = errorcnt + 1;
 		Tools.comVector.parameter[3]=1;
+	}
+
+	// Not written yet: shows nothing.
+	public static void AggrErrComDisp()
+	{
 	}
 }

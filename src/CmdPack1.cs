@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using ADAM;
 
 public class CmdPack1
 {
@@ -1176,4 +1177,25 @@ L2_bof_7:
     return( 0 );
   }
 
+
+  // Not written yet: reports that the command cannot run.
+  public static int Lss()
+  {
+  	global::Msg.ErrMsg(165004);
+  	return -99999;
+  }
+
+  // Not written yet: reports that the command cannot run.
+  public static int Lsvn()
+  {
+  	global::Msg.ErrMsg(165004);
+  	return -99999;
+  }
+
+  // Not written yet: reports that the command cannot run.
+  public static int Lslabel()
+  {
+  	global::Msg.ErrMsg(165004);
+  	return -99999;
+  }
 }

@@ -10,6 +10,10 @@ using ADAM;
 /// </summary>
 public class ComVector
 {
+    // Positions pack a line and a column as line*TENTHOUSAND+column.
+    public const int TENTHOUSAND = 10000;
+    public const int ONETHOUSAND = 1000;
+
     public ComVector()
     {
         parameter[0] = 0;

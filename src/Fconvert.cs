@@ -249,4 +249,11 @@ public static int EditUnit(int e) {
 	return 0;
 }
 
+
+	// Not written yet: reports that the command cannot run.
+	public static int Fconv()
+	{
+		Msg.ErrMsg(165004);
+		return -99999;
+	}
 }

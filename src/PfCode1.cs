@@ -466,4 +466,11 @@ public class PfCode1
         g_afs.CloseWrite();
         return 0;
     }
+
+    // Not written yet: reports that the command cannot run.
+    public static int PfMarginTable()
+    {
+    	Msg.ErrMsg(165004);
+    	return -99999;
+    }
 }

@@ -364,4 +364,11 @@ public partial class PfCode2
         g_afs.WriteLine(g_subtitle);
         return 0;
     }
+
+    // Not written yet: reports that the command cannot run.
+    public static int PfCom()
+    {
+    	Msg.ErrMsg(165004);
+    	return -99999;
+    }
 }

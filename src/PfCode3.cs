@@ -132,4 +132,11 @@ public class PfCode3
         g_afs.WriteLine(g_subtitle);
         return 0;
     }
+
+    // Not written yet: reports that the command cannot run.
+    public static int Pfr()
+    {
+    	Msg.ErrMsg(165004);
+    	return -99999;
+    }
 }

@@ -454,4 +454,11 @@ public partial class PfReport
 		}
 		return 0;
 	}
+
+	// Not written yet: reports that the command cannot run.
+	public static int ReportSubmit()
+	{
+		Msg.ErrMsg(165004);
+		return -99999;
+	}
 }

@@ -1109,8 +1109,8 @@ public partial class Tools
 
 			return (124);
 		}
-		// A CR followed by the LF that makes up Environment.NewLine ends the line.
-		if (string.Concat(cch1, ch1) == System.Environment.NewLine)
+		// A CR followed by an LF ends the line.
+		if (string.Concat(cch1, ch1) == "\r\n")
 		{
 			return (150);
 		}
@@ -4915,5 +4915,19 @@ public partial class Tools
 	public static void Clear()
 	{
 		Form1.refForm.textBox1.Clear();
+	}
+
+	/// <summary>
+	/// A path no longer than limit as it is; a longer one shortened to limit characters, keeping
+	/// its start and its end with "..." between them.
+	/// </summary>
+	public static string PathCutDown(string path, int limit)
+	{
+		if (path.Length <= limit)
+		{
+			return path;
+		}
+		int head = (limit - 3) / 2;
+		return path.Substring(0, head) + "..." + path.Substring(path.Length - (limit - 3 - head));
 	}
 }

@@ -1,0 +1,19 @@
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void RunButtonRunsTheScriptAndShowsItsOutput()
+	{
+		string output = Runner.Run("int a;\na = 2 + 3;\nlsv a;\n");
+		Assert.Matches(@"------ a :\s+5\n", output);
+		Assert.Contains(Msg.MsgString(181020), output);
+	}
+
+	[Fact]
+	public void AMistakeShowsTheHeaderTheLineAndAMark()
+	{
+		string output = Runner.Run("int a;\nint 5;\n");
+		Assert.Contains(Msg.MsgString(165001) + "\n  line 2: int 5;\n              ^\n", output);
+	}
+}
