@@ -220,22 +220,6 @@ public partial class Aggregation
 			{
 				if(aggrafs.OpenRead(Tools.comVector.projfolderpath + exfilename) == -99999)
 				{ return(-99999); }
-				if (AggrSumExec(322) == -99999)
-				{
-					aggrafs.CloseRead();
-					return(-99999);
-				}
-				aggrafs.CloseRead();
-
-				exfilename   = outdatafilename;
-				if(aggrafs.OpenWrite(Tools.comVector.projfolderpath + exfilename) == -99999)
-				{ return(-99999); }
-				if (AggrFileOut(322) == -99999)
-				{
-					aggrafs.CloseWrite();
-					return(-99999);
-				}
-				aggrafs.CloseWrite();
 			}
 			else
 			{
@@ -249,12 +233,28 @@ public partial class Aggregation
 				}
 				if (i < Tools.comVector.parameter[21])
 				{ if(aggrafs.OpenRead(Tools.comVector.datafolderpath[i] + exfilename) == -99999) {return(-99999);} }
-
-				// In list mode the data file is only summed when it is in the project folder. If
-				// it is found only in a data folder, the code still reports an error.
-				AggrErrMc(303002);
+				if (i >= Tools.comVector.parameter[21])
+				{
+					AggrErrMc(303002);
+					return(-99999);
+				}
+			}
+			if (AggrSumExec(322) == -99999)
+			{
+				aggrafs.CloseRead();
 				return(-99999);
 			}
+			aggrafs.CloseRead();
+
+			exfilename   = outdatafilename;
+			if(aggrafs.OpenWrite(Tools.comVector.projfolderpath + exfilename) == -99999)
+			{ return(-99999); }
+			if (AggrFileOut(322) == -99999)
+			{
+				aggrafs.CloseWrite();
+				return(-99999);
+			}
+			aggrafs.CloseWrite();
 		}
 		Tools.PutNL(Msg.MsgString(303003));
 		return(0);
@@ -1523,7 +1523,7 @@ public partial class Aggregation
 							}
 							if (cmp2 == 0)
 							{
-								if (codelen2 < l)
+								if (codelen < l)
 								{ cmp2 = 1; }
 								if (codelen > l)
 								{ cmp2 = -1; }
@@ -2251,8 +2251,22 @@ public partial class Aggregation
 		Tools.comVector.parameter[3]=1;
 	}
 
-	// Not written yet: shows nothing.
+	/// <summary>
+	/// Shows where in the code-conversion file the error lies: the line number, the line and
+	/// under it a mark at the last character read. aggrfss is null after the end of the file and
+	/// while data are read; then the file named by the caller is all there is to show.
+	/// </summary>
 	public static void AggrErrComDisp()
 	{
+		if (aggrfss == null)
+		{ return; }
+		string text = aggrfss.TrimEnd('\r', '\n');
+		string head = string.Format(Msg.MsgString(165003), aggrline, "");
+		Tools.PutNL(head + text);
+		int pos = Math.Max(0, Math.Min(aggrpos - 1, text.Length));
+		char[] mark = new char[head.Length + pos];
+		for (int i = 0 ; i < mark.Length ; i = i + 1)
+		{ mark[i] = ((i >= head.Length) && (text[i - head.Length] == '\t')) ? '\t' : ' '; }
+		Tools.PutNL(new string(mark) + "^");
 	}
 }
