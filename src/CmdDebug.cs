@@ -55,7 +55,7 @@ class CmdDebug
 	// 文字範囲の取得
 //debug-charoder START,A,B,C,D,E,F,G,H,I,J,K,L,M,N,O,P,Q,R,S,T,U,V,W,X,Y,Z ATEXT;
 	public static int Tcharoder(){
-		// Index 0 is never filled. Strings go into slots 1 to 1999, and the count is passed as i.
+		// Strings go into slots 0 to 1998, and the count is passed as i.
 		string[] cotext = new string[2000];
 		int i, delim;
 		if (Tools.comVector.extractdelimiter!=' '){	// スペース以外
@@ -70,7 +70,7 @@ class CmdDebug
 				if (i>=2000){
 					Msg.ErrMc (272003); return (-99999);		// 二重パラメータ不正・不足
 				}
-				cotext [i] = Tools.comVector.extractstring;
+				cotext [i-1] = Tools.comVector.extractstring;
 				delim = Tools.comVector.extractdelimiter;
 
 				// Only ';' ends the list. The strings collected so far, including this one, are
@@ -82,11 +82,6 @@ class CmdDebug
 					Msg.ErrMc (272004); return (-99999);		// 文字を読めない
 				}
 				// 文脈終了等	第１変数の増加（ループ元に戻る）
-				if (delim==','){
-					// After a comma, the read position of the current module is stepped one
-					// character forward before the next string is read.
-					Root.nctPos [Tools.comVector.parameter [(int)Root.Csindex.CsModuleindex]]++;
-				}
 			} while (Tools.ExtractForce(0)==2);		// 第１変数：文字列
 		}														// 文の不正終了
 
@@ -216,6 +211,8 @@ class CmdDebug
 			} while (i < d);
 		}
 		Tools.Subscript();
+		// Subscript stops at the ']', so the ';' after it is taken here.
+		Tools.TakeChar();
 		return (0);
 	}
     public static int TViewPut(string str) {

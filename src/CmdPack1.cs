@@ -1178,24 +1178,102 @@ L2_bof_7:
   }
 
 
-  // Not written yet: reports that the command cannot run.
+  //=================================================================================
+
   public static int Lss()
   {
-  	global::Msg.ErrMsg(165004);
-  	return -99999;
+    int ret;
+    int     i;
+
+    // Nothing may stand between the command word and the ';'.
+    ret = 1;
+    if (Tools.comVector.extractdelimiter == 32)
+      ret = Tools.ExtractForce(0);
+    if (ret == -99999)
+      return( -99999 );
+    if ((ret != 1) || (Tools.comVector.extractdelimiter != 59))
+    {
+      Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(1);
+      Tools.PutNL(global::Msg.MsgString(203001));
+      Tools.comVector.parameter[3] = 1;
+      return( -99999 );
+    }
+    // Sector tables are filed as "S:" plus the name, with the creation time in ndxstring and the
+    // row and column counts in ndxarraysz. Freed entries have an empty name and match no prefix.
+    for (i = 0; i < (Tools.comVector.parameter[37]); i++)
+      if (((string)Root.ndxindexname[i]).StartsWith("S:"))
+        Tools.PutNL(String.Format("------ {0} : {1}  rows {2}  columns {3}", ((string)Root.ndxindexname[i]).Remove(0,2),
+          Root.ndxstring[i], Root.ndxarraysz[i, 0], Root.ndxarraysz[i, 1]));
+    return( 0 );
   }
 
-  // Not written yet: reports that the command cannot run.
+  //=================================================================================
+
   public static int Lsvn()
   {
-  	global::Msg.ErrMsg(165004);
-  	return -99999;
+    int ret;
+    int     i, j;
+    string sdummy;
+
+    ret = 1;
+    if (Tools.comVector.extractdelimiter == 32)
+      ret = Tools.ExtractForce(0);
+    if (ret == -99999)
+      return( -99999 );
+    if ((ret != 1) || (Tools.comVector.extractdelimiter != 59))
+    {
+      Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(1);
+      Tools.PutNL(global::Msg.MsgString(205001));
+      Tools.comVector.parameter[3] = 1;
+      return( -99999 );
+    }
+    // Each variable is shown as it is declared: type, sizes in brackets and, in parentheses, the
+    // sector table that VarDeclare keeps in ndxstring.
+    for (i = 0; i < (Tools.comVector.parameter[37]); i++)
+    {
+      if (! ((string)Root.ndxindexname[i]).StartsWith("V:"))
+        continue;
+      sdummy = (Root.ndxvartype[i] == 2) ? "string" : ((Root.ndxvartype[i] == 3) ? "int" : "double");
+      for (j = 0; j < Root.ndxdim[i]; j++)
+        sdummy = sdummy + ((j == 0) ? " [" : ",") + Root.ndxarraysz[i, j].ToString() + ((j == Root.ndxdim[i] - 1) ? "]" : "");
+      if (! String.IsNullOrEmpty(Root.ndxstring[i]))
+        sdummy = sdummy + " (" + Root.ndxstring[i] + ")";
+      Tools.PutNL(String.Format("------ {0} : {1}", ((string)Root.ndxindexname[i]).Remove(0,2), sdummy));
+    }
+    return( 0 );
   }
 
-  // Not written yet: reports that the command cannot run.
+  //=================================================================================
+
   public static int Lslabel()
   {
-  	global::Msg.ErrMsg(165004);
-  	return -99999;
+    int ret;
+    int     i, j;
+    string sdummy;
+
+    ret = 1;
+    if (Tools.comVector.extractdelimiter == 32)
+      ret = Tools.ExtractForce(0);
+    if (ret == -99999)
+      return( -99999 );
+    if ((ret != 1) || (Tools.comVector.extractdelimiter != 59))
+    {
+      Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(1);
+      Tools.PutNL(global::Msg.MsgString(206001));
+      Tools.comVector.parameter[3] = 1;
+      return( -99999 );
+    }
+    // Labels are filed as "L:label.procedure" at line*TENTHOUSAND+column, where the line counts
+    // the loaded commands and commandline turns it into the line of the script.
+    for (i = 0; i < (Tools.comVector.parameter[37]); i++)
+    {
+      sdummy = (string)Root.ndxindexname[i];
+      if (! sdummy.StartsWith("L:"))
+        continue;
+      j = sdummy.IndexOf('.');
+      Tools.PutNL(String.Format("------ {0} : {1}  line {2}", sdummy.Substring(2, j - 2), sdummy.Substring(j + 1),
+        Root.commandline[Root.ndxarraysz[i, 0] / ComVector.TENTHOUSAND]));
+    }
+    return( 0 );
   }
 }

@@ -161,8 +161,25 @@ public class Msg
 		{ 131008, "The subscript before ')' is not complete." },
 		{ 131009, "The subscript expression is not valid." },
 		// CmdPack1.cs
+		{ 203001, "lss takes no argument; a ';' is expected after it." },
+		{ 205001, "lsvn takes no argument; a ';' is expected after it." },
+		{ 206001, "lslabel takes no argument; a ';' is expected after it." },
 		// Formula.cs
 		// CmdDebug.cs
+		{ 270001, "A space is expected after tdmodule." },
+		{ 270002, "An integer is expected after tdmodule." },
+		{ 270003, "A ';' is expected after the number in tdmodule." },
+		{ 271001, "A space is expected after tdlevel." },
+		{ 271002, "An integer is expected after tdlevel." },
+		{ 271003, "A ';' is expected after the number in tdlevel." },
+		{ 272001, "A space is expected after tcharoder." },
+		{ 272002, "tcharoder needs strings separated by ',' and ending with ';'." },
+		{ 272003, "tcharoder takes at most 1999 strings." },
+		{ 272004, "The strings in tcharoder must be separated by ',' or a space." },
+		{ 273001, "A space is expected after tstreamtest." },
+		{ 274001, "A space is expected after tsubsunit." },
+		{ 276001, "A space is expected after tsubscript." },
+		{ 276002, "The variable in tsubscript is not defined." },
 		// IOstandard.cs
 		// IOsheet.cs
 		// ADAM/FctBase.cs
