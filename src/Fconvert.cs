@@ -250,10 +250,266 @@ public static int EditUnit(int e) {
 }
 
 
-	// Not written yet: reports that the command cannot run.
-	public static int Fconv()
-	{
-		Msg.ErrMsg(165004);
+/// <summary>
+/// fconvert (fconv): copies the lines of a text data file that meet the select conditions to an
+/// output file, each input unit (a delimited field or fixed positions) placed in its output unit.
+///   fconvert indatafile(in), outdatafile(out), infieldsep(c), outfieldsep(c),
+///            select(cond, ...), inunit outunit, ...;
+/// Returns 0 on success and -99999 on any failure.
+/// </summary>
+public static int Fconv() {
+	int i, k, t, x, c;
+	int maxrow, nrow, nfield, nread, nwrite;
+	int ninfile, noutfile, ninsep, noutsep;
+	double v;
+	bool hold;
+	string s, line, inpath, outfilename, insep, outsep;
+	string[] unit, infields, outfields;
+	AFS afs;
+
+	// Row 0 is EditUnit's work row; every unit read is copied to the next row (1 to maxrow). A
+	// condition row has slot 3 or 7 set; a mapping is an input row followed by its output row.
+	maxrow = 100;
+	g_sz = 9;
+	g_table = new int[maxrow + 1, g_sz];
+	g_numberdata = new double[2 * maxrow];
+	g_stringdata = new string[2 * maxrow];
+	g_countnumberdata = 0;
+	g_countstringdata = 0;
+	nrow = 0;
+	nfield = 0;
+	ninfile = 0;
+	noutfile = 0;
+	ninsep = 0;
+	noutsep = 0;
+	inpath = "";
+	outfilename = "";
+	insep = Tools.comVector.char_comma;
+	outsep = Tools.comVector.char_comma;
+
+	if (Tools.comVector.extractdelimiter != 32) {
+		Msg.ErrMc(471018);
 		return -99999;
 	}
+	t = Tools.ExtractForce(0);
+	if (t == -99999) { return -99999; }
+
+	for (;;) {
+		if (t == 1 && Tools.comVector.extractdelimiter == 59) { break; }
+		if (t != 2) {
+			Msg.ErrMc(471018);
+			return -99999;
+		}
+		s = Tools.ConvertChar(Tools.comVector.extractstring);
+		if (s == "indatafile" || s == "outdatafile") {
+			if (Tools.comVector.extractdelimiter != 40) {
+				Msg.ErrMc(471019);
+				return -99999;
+			}
+			if ((s == "indatafile" && ninfile > 0) || (s == "outdatafile" && noutfile > 0)) {
+				Msg.ErrMc(471020);
+				return -99999;
+			}
+			t = Tools.ExtractForce(5);
+			if (t == -99999) { return -99999; }
+			if (t != 2 || Tools.comVector.extractdelimiter != 41) {
+				Msg.ErrMc(471021);
+				return -99999;
+			}
+			if (s == "indatafile") {
+				// The input may be in the project folder or in a data folder.
+				ninfile = 1;
+				if (Tools.FindFileName(2, Tools.comVector.extractstring) == -99999) { return -99999; }
+				inpath = Tools.comVector.extractstring2;
+			}
+			else {
+				noutfile = 1;
+				outfilename = Tools.comVector.extractstring;
+			}
+		}
+		else if (s == "infieldsep" || s == "outfieldsep") {
+			if (Tools.comVector.extractdelimiter != 40) {
+				Msg.ErrMc(471019);
+				return -99999;
+			}
+			if ((s == "infieldsep" && ninsep > 0) || (s == "outfieldsep" && noutsep > 0)) {
+				Msg.ErrMc(471020);
+				return -99999;
+			}
+			t = Tools.ExtractForce(0);
+			if (t == -99999) { return -99999; }
+			if (t != 1) {
+				Msg.ErrMc(471022);
+				return -99999;
+			}
+			// An empty "()" is a space, as in the other commands.
+			line = Tools.comVector.extractchar;
+			if (Tools.comVector.extractdelimiter == 41) { line = Tools.comVector.char_space; }
+			else {
+				t = Tools.ExtractForce(0);
+				if (t == -99999) { return -99999; }
+				if (t != 1 || Tools.comVector.extractdelimiter != 41) {
+					Msg.ErrMc(471022);
+					return -99999;
+				}
+			}
+			if (s == "infieldsep") { insep = line; ninsep = 1; }
+			else { outsep = line; noutsep = 1; }
+		}
+		else if (s == "select") {
+			if (Tools.comVector.extractdelimiter != 40) {
+				Msg.ErrMc(471019);
+				return -99999;
+			}
+			for (;;) {
+				if (nrow >= maxrow) {
+					Msg.ErrMc(471023);
+					return -99999;
+				}
+				if (EditUnit(1) == -99999) { return -99999; }
+				if (g_table[0, 0] > 20) {
+					Msg.ErrMc(471024);
+					return -99999;
+				}
+				nrow++;
+				for (i = 0; i < g_sz; i++) { g_table[nrow, i] = g_table[0, i]; }
+				t = Tools.ExtractForce(0);
+				if (t == -99999) { return -99999; }
+				x = Tools.comVector.extractdelimiter;
+				if (t != 1 || (x != 41 && x != 44)) {
+					Msg.ErrMc(471025);
+					return -99999;
+				}
+				if (x == 41) { break; }
+			}
+		}
+		else {
+			// A mapping: EditUnit reads the word just read again, as the input unit.
+			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctBeginPos[Tools.comVector.parameter[38]];
+			if (nrow + 2 > maxrow) {
+				Msg.ErrMc(471023);
+				return -99999;
+			}
+			if (EditUnit(0) == -99999) { return -99999; }
+			if (g_table[0, 0] > 20) {
+				Msg.ErrMc(471026);
+				return -99999;
+			}
+			nrow++;
+			for (i = 0; i < g_sz; i++) { g_table[nrow, i] = g_table[0, i]; }
+			if (EditUnit(0) == -99999) { return -99999; }
+			if (g_table[0, 0] < 20) {
+				Msg.ErrMc(471027);
+				return -99999;
+			}
+			nrow++;
+			for (i = 0; i < g_sz; i++) { g_table[nrow, i] = g_table[0, i]; }
+			if (g_table[0, 0] == 21 && g_table[0, 4] > nfield) { nfield = g_table[0, 4]; }
+		}
+		t = Tools.ExtractForce(0);
+		if (t == -99999) { return -99999; }
+		if (t == 1 && Tools.comVector.extractdelimiter == 44) {
+			t = Tools.ExtractForce(0);
+			if (t == -99999) { return -99999; }
+		}
+	}
+
+	if (ninfile == 0) {
+		Msg.ErrMsg(471028);
+		return -99999;
+	}
+	if (noutfile == 0) {
+		Msg.ErrMsg(471029);
+		return -99999;
+	}
+	for (i = 1; i <= nrow; i++) {
+		if (g_table[i, 0] > 20) { break; }
+	}
+	if (i > nrow) {
+		Msg.ErrMsg(471030);
+		return -99999;
+	}
+
+	afs = new AFS();
+	if (afs.OpenRead(inpath) == -99999) { return -99999; }
+	if (afs.OpenWrite(Tools.comVector.projfolderpath + outfilename) == -99999) {
+		afs.CloseRead();
+		return -99999;
+	}
+	unit = new string[nrow + 1];
+	outfields = new string[nfield];
+	nread = 0;
+	nwrite = 0;
+	while ((line = afs.ReadLine()) != null) {
+		line = line.Substring(0, line.Length - 2);
+		nread++;
+		infields = line.Split(insep[0]);
+
+		// Cuts every input unit: slot 4 is the field (1-based) or the first position (0-based),
+		// slot 5 the last position, slot 6 the trim mode.
+		for (i = 1; i <= nrow; i++) {
+			k = g_table[i, 4];
+			if (g_table[i, 0] == 11) {
+				s = (k <= infields.Length) ? infields[k - 1] : "";
+			}
+			else if (g_table[i, 0] == 12) {
+				s = (k < line.Length) ? line.Substring(k, System.Math.Min(g_table[i, 5] + 1, line.Length) - k) : "";
+			}
+			else { continue; }
+			if (g_table[i, 6] == 31) { s = s.Trim(); }
+			else if (g_table[i, 6] == 33) { s = s.TrimStart(); }
+			else if (g_table[i, 6] == 34) { s = s.TrimEnd(); }
+			unit[i] = s;
+		}
+
+		// Every condition must hold: the leading value (slots 3 and 2) reads "value op unit", the
+		// trailing one (slots 7 and 8) "unit op value"; slot 1 tells text (2) from number (4). A
+		// unit that is not a number fails a numeric condition.
+		hold = true;
+		for (i = 1; i <= nrow && hold; i++) {
+			for (k = 3; k <= 7 && hold; k = k + 4) {
+				x = g_table[i, k];
+				if (x == 0) { continue; }
+				if (g_table[i, 1] == 2) {
+					c = string.CompareOrdinal(unit[i], g_stringdata[g_table[i, k == 3 ? 2 : 8]]);
+				}
+				else if (double.TryParse(unit[i], System.Globalization.NumberStyles.Float,
+						System.Globalization.CultureInfo.InvariantCulture, out v)) {
+					c = v.CompareTo(g_numberdata[g_table[i, k == 3 ? 2 : 8]]);
+				}
+				else {
+					hold = false;
+					break;
+				}
+				if (k == 3) { c = -c; }
+				hold = (x == 60 && c < 0) || (x == 61 && c == 0) || (x == 62 && c > 0)
+					|| (x == 144 && c != 0) || (x == 145 && c <= 0) || (x == 146 && c >= 0);
+			}
+		}
+		if (!hold) { continue; }
+
+		// Each output row takes the unit of the input row before it: outfields are joined by the
+		// output separator, then outpos units are laid over the line, justified by 41 l / 42 r.
+		for (i = 0; i < nfield; i++) { outfields[i] = ""; }
+		for (i = 2; i <= nrow; i++) {
+			if (g_table[i, 0] == 21) { outfields[g_table[i, 4] - 1] = unit[i - 1]; }
+		}
+		s = string.Join(outsep, outfields);
+		for (i = 2; i <= nrow; i++) {
+			if (g_table[i, 0] == 22) {
+				k = g_table[i, 5] - g_table[i, 4] + 1;
+				line = unit[i - 1];
+				if (line.Length > k) { line = line.Substring(0, k); }
+				line = (g_table[i, 6] == 42) ? line.PadLeft(k) : line.PadRight(k);
+				s = s.PadRight(g_table[i, 5] + 1).Remove(g_table[i, 4], k).Insert(g_table[i, 4], line);
+			}
+		}
+		afs.WriteLine(s);
+		nwrite++;
+	}
+	afs.CloseRead();
+	afs.CloseWrite();
+	Tools.PutNL(string.Format(Msg.MsgString(471031), nread, nwrite));
+	return 0;
+}
 }

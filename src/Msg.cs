@@ -173,6 +173,37 @@ public class Msg
 		// PfCode3.cs
 		// PfReport.-_.cs
 		// Fconvert.cs
+		{ 471001, "A comparison operator (<, <=, ==, !=, >=, >) is expected after the value." },
+		{ 471002, "A unit (infield, inpos, outfield or outpos) is expected." },
+		{ 471003, "The unit must be infield, inpos, outfield or outpos." },
+		{ 471004, "A '(' is expected after the unit name." },
+		{ 471005, "An integer field number or first position is expected." },
+		{ 471006, "The field number or first position must be 1 or more." },
+		{ 471007, "A ':' and the last position are expected after the first position." },
+		{ 471008, "An integer last position is expected." },
+		{ 471009, "The last position is before the first position." },
+		{ 471010, "outfield takes no mode after ':'." },
+		{ 471011, "A mode name is expected after ':'." },
+		{ 471012, "The mode is not known: t, nt, ts or te for input, l or r for outpos." },
+		{ 471013, "A ')' is expected at the end of the unit." },
+		{ 471014, "A comparison operator is expected after the unit." },
+		{ 471015, "The value after the unit must be text, like the value before it." },
+		{ 471016, "The value after the unit must be a number, like the value before it." },
+		{ 471017, "A condition needs a comparison before or after the unit." },
+		{ 471018, "A clause of fconvert is expected." },
+		{ 471019, "A '(' is expected after the clause name." },
+		{ 471020, "This clause is given twice." },
+		{ 471021, "A file name closed by ')' is expected." },
+		{ 471022, "One separator character closed by ')' is expected." },
+		{ 471023, "The statement has more than 100 units." },
+		{ 471024, "A condition takes an input unit (infield or inpos)." },
+		{ 471025, "A ',' or ')' is expected after a condition." },
+		{ 471026, "A mapping starts with an input unit (infield or inpos)." },
+		{ 471027, "An output unit (outfield or outpos) is expected after the input unit." },
+		{ 471028, "indatafile(...) is missing." },
+		{ 471029, "outdatafile(...) is missing." },
+		{ 471030, "No input unit is mapped to an output unit." },
+		{ 471031, "fconvert: {0} lines read, {1} lines written." },
 		// ADAM/CodeDraw.cs
 	};
 
