@@ -847,7 +847,7 @@ namespace ADAM
                     beginpos = Root.ndxbeginpos[ndxn];
 
                     /* data read */
-                    for (cc = 0; cc < dim; cc++)
+                    for (cc = 0; cc <= dim; cc++)
                     {
                         iidx[cc] = 0;
                     }
@@ -1054,7 +1054,7 @@ namespace ADAM
                     }
 
                     /* data write */
-                    for (nrow = 0; nrow < dim; nrow++)
+                    for (nrow = 0; nrow <= dim; nrow++)
                     {
                         iidx[nrow] = 0;
                     }
