@@ -194,6 +194,7 @@ public class FctMargin
   nofrowitem = 0;
   nofcolitem = 0;
   nofwtitem = 0;
+  fieldsep = Tools.comVector.char_comma;
 
   // The header keyword must be followed by a space. Any other delimiter is a syntax error.
   if ( Tools.comVector.extractdelimiter != (int)' ' )
