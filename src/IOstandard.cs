@@ -630,8 +630,8 @@ public class IOstandard
                     // as the position.
                     if (Root.ndxvartype[k] != 3) { Msg.ErrMc(363034); return -99999; }
                     if (Root.ndxdim[k] != 0) { Msg.ErrMc(363035); return -99999; }
-                    if (Tools.comVector.extractint32 <= 0) { Msg.ErrMc(363036); return -99999; }
                     Tools.comVector.extractint32 = (int) Root.int64data[Root.ndxbeginpos[k]];
+                    if (Tools.comVector.extractint32 <= 0) { Msg.ErrMc(363036); return -99999; }
                     i = Tools.comVector.extractint32;
                     if (i > Root.ndxarraysz[i_asnum, j]) { Msg.ErrMc(363037); return -99999; }
                     Root.cttsubsnum[Root.cttposition, j] = -i;
