@@ -217,6 +217,7 @@ public class AFS
 
 	/// <summary>
 	/// Writes one record from the data arrays, each field in its column; 0, or -1 on an error.
+	/// With a space separator an empty string is written as "", which ReadData reads back as empty.
 	/// </summary>
 	public int WriteData()
 	{
@@ -236,6 +237,9 @@ public class AFS
 				item = afsstringdata[slot] ?? "";
 				if (format > 0 && item.Length > format) {
 					item = item.Substring(0, format);
+				}
+				if (item.Length == 0 && separator == " ") {
+					item = "\"\"";			// ReadData joins runs of spaces: an empty string keeps its column this way
 				}
 			}
 			else if (fieldtype[i] == 3) {

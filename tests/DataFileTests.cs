@@ -81,6 +81,16 @@ public class DataFileTests
 	}
 
 	[Fact]
+	public void ASpaceSeparatedSheetKeepsTheBlankSideColumnOfItsHeadLine()
+	{
+		string fields = "#1(1:2) #2(1:2) (rc<#1>) (cn<#2>) (x<#1,#2>, 1);\n";
+		Runner.Run("string rc[2];\nstring cn[2];\ndouble x[2,2];\nrc[1] = \"a\";\nrc[2] = \"b\";\ncn[1] = \"u\";\ncn[2] = \"v\";\nx[1,2] = 3;\n"
+			+ "outsheet datafile(o.csv) fieldsep() " + fields + "cleardata;\nstring rc[2];\nstring cn[2];\ndouble x[2,2];\n"
+			+ "insheet datafile(o.csv) fieldsep() " + fields.Replace(", 1)", ")") + "outsheet datafile(back.csv) fieldsep() " + fields);
+		Assert.Equal("\"\" u v\na 0.0 3.0\nb 0.0 0.0\n", Runner.Read("back.csv"));
+	}
+
+	[Fact]
 	public void MistakesStopTheStatementWithTheirTexts()
 	{
 		string output = Runner.Run("double y[2];\ninput datafile(s.csv) #1(1) (1, y[#1]);\n",
