@@ -170,6 +170,28 @@ public class Msg
 		// Aggregation.cs
 		// PfCode1.cs
 		// PfCode2.cs
+		{ 443001, "A space is expected after the command name." },
+		{ 443002, "This clause is given more than once." },
+		{ 443003, "A file name is expected in file( )." },
+		{ 443004, "A ')' is expected here." },
+		{ 443005, "The lines per page in psize must be from 20 to 200." },
+		{ 443006, "The characters per line in psize must be from 30 to 300." },
+		{ 443007, "The rows between blank lines in psize must be from 1 to 100." },
+		{ 443008, "A whole number or an empty field is expected in psize( )." },
+		{ 443009, "wise( ) takes row or column." },
+		{ 443010, "consist( ) takes 1 or 2." },
+		{ 443011, "This clause is not known here." },
+		{ 443012, "A comparison (<, =, ==, >, !=, <=, >=) is expected after the value." },
+		{ 443013, "An item name is expected." },
+		{ 443014, "An item must be a numeric vector or matrix." },
+		{ 443015, "This item does not have the dimensions and sizes of the first one." },
+		{ 443016, "A number is expected after the comparison." },
+		{ 443017, "The format w.d needs a width of 4 to 30 and one decimal digit, at most the width less 3." },
+		{ 443018, "A ',' or ';' is expected after the item." },
+		{ 443019, "There are too many items." },
+		{ 443020, "The clause file( ) is missing." },
+		{ 443021, "No variable is given to print." },
+		{ 443022, "The derived items and consist( ) need two variables." },
 		// PfCode3.cs
 		// PfReport.-_.cs
 		// Fconvert.cs
