@@ -193,6 +193,13 @@ public class Msg
 		{ 443021, "No variable is given to print." },
 		{ 443022, "The derived items and consist( ) need two variables." },
 		// PfCode3.cs
+		{ 444001, "rank( ) takes a whole number from 1." },
+		{ 444002, "coverage( ) takes a percentage above 0 and at most 100." },
+		{ 444003, "The items do not have the same number of entries." },
+		{ 444020, "share%" },
+		{ 444021, "cum.%" },
+		{ 444022, "rank" },
+		{ 444023, "Total" },
 		// PfReport.-_.cs
 		// Fconvert.cs
 		// ADAM/CodeDraw.cs

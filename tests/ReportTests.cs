@@ -52,4 +52,30 @@ public class ReportTests
 		Assert.Contains(Msg.MsgString(325002), output);
 		Assert.False(File.Exists(Runner.Folder + "out.txt"));
 	}
+	[Fact]
+	public void PfrRanksByShareAndStopsAtTheCoverage()
+	{
+		Runner.Run("makesectortable S;\nbeginrowsector;\n01 Agriculture;\n02 Mining;\n03 Food;\n04 Textiles;\n05 Services;\nendrowsector;\n"
+			+ "begincolumnsector;\n01 Agriculture;\n02 Final;\nendcolumnsector;\nendsectortable;\nsectortable S;\n"
+			+ "double x(S,r), y(S,r), m(S);\nx[1:5] = {20, 5, 40, 10, 25};\ny[1:5] = {1, 4, 2, 5, 3};\nm[1:5,1] = {1, 2, 3, 4, 5};\nm[1:5,2] = {5, 1, 1, 1, 2};\n"
+			+ "pfr file(out.txt), coverage(80), sum, rank(4), x[1:5] 8.1, y[1:5] 6.0;\n"
+			+ "pfr file(out2.txt), wise(column), rank(2), m[1:5,1:2] 6.0;\n");
+		Assert.EndsWith(" 001\n\n                            x share%  cum.%     y share%  cum.%  rank\n"
+			+ "03        Food           40.0   40.0   40.0     2   13.3   13.3     4\n"
+			+ "05        Services       25.0   25.0   65.0     3   20.0   33.3     3\n"
+			+ "01        Agriculture    20.0   20.0   85.0     1    6.7   40.0     5\n"
+			+ "Total                   100.0  100.0  100.0    15  100.0  100.0\n", Runner.Read("out.txt"));
+		// Each column of the matrix is an item; the second ranks its tied entries by index.
+		Assert.EndsWith("\n                      m[,1] share%  cum.% m[,2] share%  cum.%  rank\n"
+			+ "05        Services        5   33.3   33.3     2   20.0   20.0     2\n"
+			+ "04        Textiles        4   26.7   60.0     1   10.0   30.0     5\n", Runner.Read("out2.txt"));
+	}
+
+	[Fact]
+	public void PfrStopsWhenTheItemsDifferInLength()
+	{
+		string output = Runner.Run("double v[4], w[3];\npfr file(out.txt), v[1:4], w[1:3];\n");
+		Assert.Contains(Msg.MsgString(165001) + "\n  line 2: pfr file(out.txt), v[1:4], w[1:3];\n" + Msg.MsgString(444003) + "\n", output);
+		Assert.False(File.Exists(Runner.Folder + "out.txt"));
+	}
 }
