@@ -418,9 +418,10 @@ class Root
 						Msg.ErrMc(181014);
 						return -99999;
 					}
-					// Label keys carry the current procedure name, so a goto can only reach labels
-					// in the same procedure, or in "Main" when at the top level.
-					namestring="L:"+Tools.comVector.extractstring+"."+nctName[Tools.comVector.parameter[38]];
+					// Label keys carry the label as ConvertChar gives it and the current procedure name,
+					// so a goto can only reach labels in the same procedure, or in "Main" when at the
+					// top level.
+					namestring="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+nctName[Tools.comVector.parameter[38]];
 					for (s=0; s<Tools.comVector.parameter[37];s++) {
 						if (ndxindexname[s]==namestring) {
 							break;
@@ -712,8 +713,9 @@ class Root
 		vs=namestring.Remove(0,2);
 		e=ndxarraysz[t, 1]/ComVector.TENTHOUSAND;
 		nctEndLine[Tools.comVector.parameter[38]]=e;
+		// The frame takes in the ';' after endproc, so endproc is read whole before the frame ends.
 		e=ndxarraysz[t, 1]%ComVector.TENTHOUSAND;
-		nctEndPos[Tools.comVector.parameter[38]]=e;
+		nctEndPos[Tools.comVector.parameter[38]]=e+1;
 		nctName[Tools.comVector.parameter[38]]=vs;
 		if (ve[5]==185) {
 			for (e=0; e<=Tools.comVector.parameter[38]; e++) {
@@ -822,7 +824,7 @@ class Root
 					// A label written after the condition and before '{' or the statement is
 					// indexed with the same position as the block.
 					if (r==2 && Tools.comVector.extractdelimiter==58) {		// label L: written before '{'
-						vs="L:"+Tools.comVector.extractstring+"."+pn;
+						vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+pn;
 						for (s=0; s<Tools.comVector.parameter[37];s++) {
 							if (ndxindexname[s]==vs) {
 								break;
@@ -1071,7 +1073,7 @@ class Root
 							return -99999;
 						}
 						if (r==2 && Tools.comVector.extractdelimiter==58) {		// label L: written before '{'
-							vs="L:"+Tools.comVector.extractstring+"."+pn;
+							vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+pn;
 							for (s=0; s<Tools.comVector.parameter[37];s++) {
 								if (ndxindexname[s]==vs) {
 									break;
@@ -1174,7 +1176,7 @@ class Root
 		// them are reported before failing.
 		t=0;
 		for (s=0; s<Tools.comVector.parameter[37]; s++) {
-			if (ndxindexname[s].Substring(0,2)=="B:" && ndxarraysz[s, 1]==0) {
+			if (ndxindexname[s].StartsWith("B:") && ndxarraysz[s, 1]==0) {
 				line=ndxarraysz[s, 0]/ComVector.TENTHOUSAND;
 				line=commandline[line];
 				col=ndxarraysz[s, 0]%ComVector.TENTHOUSAND-1;
@@ -1183,7 +1185,7 @@ class Root
 				t=1;
 				continue;
 			}
-			if (ndxindexname[s].Substring(0,2)=="P:" && ndxarraysz[s, 1]==0) {
+			if (ndxindexname[s].StartsWith("P:") && ndxarraysz[s, 1]==0) {
 				vs=string.Format("プロシージャ {0} が閉じていない", ndxindexname[s].Remove(0,2));
 				Msg.ErrMsg1(186031,vs);
 				t=1;
@@ -1705,7 +1707,7 @@ class Root
 			int s=0;
 			int e;
 			for (e=0; e<Tools.comVector.parameter[37];e++) {
-				string t=ndxindexname[e].Substring(0,2);
+				string t=ndxindexname[e].Length<2 ? "" : ndxindexname[e].Substring(0,2);
 				if (t!="V:" && t!="D:" && t!="S:" && t!="A:") {
 					string name=ndxindexname[e];
 					ndxindexname[s]=name;

@@ -370,8 +370,9 @@ public static int Main(int e)
 	    }
 	    
 	    // Binary operator priorities: '+'/'-' 160, '*'/'/' 170, '#' (matrix product) 180, postfix
-	    // ++/-- 190.
+	    // ++/-- 190. An operand is expected again after a binary operator.
 	    delim = Tools.comVector.extractdelimiter;
+	    expectOperand = ((delim == 43) || (delim == 45) || (delim == 42) || (delim == 47) || (delim == 35)) ? 1 : 0;
 	    if (delim == 43) {
 		if (PolStack(161, 160) == -99999) {
 		    return(-99999);
@@ -458,7 +459,7 @@ public static int Main(int e)
 			return(-99999);
 		    }
 		    
-		    if ((e != 2) && (ppstack <= 1)) {
+		    if ((e != 2) && ((ppstack == 0) || ((ppstack == 1) && (Root.polstackvector[0] != 1)))) {
 			
 			// Reduces whatever is left on the stack; the result must be exactly one truth value in
 			// slot 0.
@@ -589,6 +590,7 @@ public static int Main(int e)
 			Tools.comVector.parameter[3] = 1;
 			return(-99999);
 		    }
+		    expectOperand = 1;
 		}
 	    }
 	}
@@ -2370,7 +2372,8 @@ public static int Main(int e)
     public static int RunFunction30(int e)
 {
 	
-	if (Root.cttposition < 2) {
+	// Unary minus needs only its operand; the functions also need their marker below it.
+	if (Root.cttposition < ((e == 291) ? 1 : 2)) {
 	    Msg.ErrMsg1(336001, RunOpSymbol(e));
 	    return(-99999);
 	}
@@ -2963,6 +2966,7 @@ public static int Main(int e)
 		return(-99999);
 	    }
 	    
+	    Root.cttvartype[Root.cttposition] = 4;
 	    Root.cttbeginpos[Root.cttposition] = m;
 	    
 	    for (j = 0; j < cols; j++) {

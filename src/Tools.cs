@@ -1254,7 +1254,7 @@ public partial class Tools
 			{
 				do
 				{
-					if (Root.nctName[numb].Substring(0, 2) == "D:")
+					if (Root.nctName[numb].StartsWith("D:"))
 					{
 						string sx;
 						temppointer = Root.nctOrgPos[numb];
@@ -1379,7 +1379,7 @@ public partial class Tools
 				return (-99999);
 			}
 			
-			if (Root.nctName[bl].Substring(0, 2) == "D:")
+			if (Root.nctName[bl].StartsWith("D:"))
 			{
 				comVector.parameter[39] = Root.nctOrgPos[comVector.parameter[38]];
 				Root.commandarea[0] = Root.commandarea[0].Remove(comVector.parameter[39]);
@@ -1761,7 +1761,7 @@ public partial class Tools
 				}
 		
 				// Outside a "D:" body a string may not run to the end of a line.
-				if (Root.nctName[comVector.parameter[38]].Substring(0, 2) != "D:" &&
+				if (!Root.nctName[comVector.parameter[38]].StartsWith("D:") &&
 					ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]) == 150)
 				{
 					Msg.ErrMc(119001);
