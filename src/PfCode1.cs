@@ -307,9 +307,7 @@ public class PfCode1
                     }
                     if (result == 1)
                     {
-                        // After the last field only ',' is accepted here, and the check below then
-                        // requires ')'.
-                        if (Tools.comVector.extractdelimiter != 0x2c)
+                        if (Tools.comVector.extractdelimiter != 0x29 && Tools.comVector.extractdelimiter != 0x2c)
                         {
                             Msg.ErrMc(442020);
                             return -99999;
@@ -467,10 +465,342 @@ public class PfCode1
         return 0;
     }
 
-    // Not written yet: reports that the command cannot run.
+    /// <summary>
+    /// Parses the file(...), margintable(...) and psize(...) options, checks the margin table's
+    /// .adr file against its loaded sector table, then writes one line per record: its number, row
+    /// code, column code, producer share and the share of each margin sector. Returns 0 on success
+    /// and -99999 on any error.
+    /// </summary>
     public static int PfMarginTable()
     {
-    	Msg.ErrMsg(165004);
-    	return -99999;
+        int result;
+        int delimiter;
+        int index;
+        int count = 0;
+        int record;
+        string line;
+        string marginName = null;
+        string sectorName = null;
+        string fileName = null;
+        System.IO.BinaryReader reader = null;
+        int fileSet = 0;
+        int marginSet = 0;
+        int sizeSet = 0;
+        g_maxline = 0x55;
+        g_maxchar = 0x72;
+        g_maxsepline = 5;
+        if (Tools.comVector.extractdelimiter != 0x20)
+        {
+            Tools.PutNL(Msg.MsgString(165001));
+            Msg.ErrComDisp(2);
+            Tools.PutNL(Msg.MsgString(441001));
+            Tools.comVector.parameter[3] = 1;
+            return -99999;
+        }
+        result = Tools.ExtractForce(0);
+        if (result == -99999)
+        {
+            return -99999;
+        }
+        while (true)
+        {
+            if (result != 2)
+            {
+                Msg.ErrMc(441002);
+                return -99999;
+            }
+            Tools.comVector.extractstring = Tools.ConvertChar(Tools.comVector.extractstring);
+            if (Tools.comVector.extractstring == "file")
+            {
+                if (Tools.comVector.extractdelimiter != 40)
+                {
+                    Msg.ErrMc(441003);
+                    return -99999;
+                }
+                if (fileSet == 1)
+                {
+                    Msg.ErrMc(441004);
+                    return -99999;
+                }
+                fileSet = 1;
+                result = Tools.ExtractForce(5);
+                if (result == -99999)
+                {
+                    return -99999;
+                }
+                if (result != 2)
+                {
+                    Msg.ErrMc(441005);
+                    return -99999;
+                }
+                fileName = Tools.comVector.extractstring;
+                if (Tools.comVector.extractdelimiter != 0x29)
+                {
+                    Msg.ErrMc(441006);
+                    return -99999;
+                }
+                if (Tools.comVector.parameter[5] == 440)
+                {
+                    Tools.PutNL(string.Format("file<{0}>", fileName));
+                }
+            }
+            else if (Tools.comVector.extractstring == "margintable")
+            {
+                if (Tools.comVector.extractdelimiter != 40)
+                {
+                    Msg.ErrMc(441007);
+                    return -99999;
+                }
+                if (marginSet == 1)
+                {
+                    Msg.ErrMc(441008);
+                    return -99999;
+                }
+                marginSet = 1;
+                result = Tools.ExtractForce(0);
+                if (result == -99999)
+                {
+                    return -99999;
+                }
+                if (result != 2)
+                {
+                    Msg.ErrMc(441009);
+                    return -99999;
+                }
+                marginName = Tools.comVector.extractstring;
+                if (Tools.comVector.extractdelimiter != 0x29)
+                {
+                    Msg.ErrMc(441010);
+                    return -99999;
+                }
+                if (Tools.FindFileName(1, marginName + ".adr") == -99999)
+                {
+                    return -99999;
+                }
+                // The file is read into memory, so no handle stays open on an error return. Its
+                // header is the margin table name, the sector table name, that table's creation
+                // time and the margin sector count, as ADAM/FctBase.cs Run reads it.
+                reader = new System.IO.BinaryReader(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(Tools.comVector.extractstring2)));
+                reader.ReadString();
+                sectorName = reader.ReadString();
+                string time = reader.ReadString();
+                count = reader.ReadInt32();
+                index = 0;
+                while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != "S:" + sectorName)
+                {
+                    index++;
+                }
+                if (index >= Tools.comVector.parameter[0x25])
+                {
+                    Msg.ErrMc(441011);
+                    return -99999;
+                }
+                // The shares are keyed by sector codes, so the table must be the version they were
+                // made from.
+                if (time != Root.ndxstring[index])
+                {
+                    Msg.ErrMc(441012);
+                    return -99999;
+                }
+                if (Tools.comVector.parameter[5] == 440)
+                {
+                    Tools.PutNL(string.Format("margintable<{0}>", marginName));
+                }
+            }
+            else
+            {
+                if (Tools.comVector.extractstring != "psize")
+                {
+                    Msg.ErrMc(441025);
+                    return -99999;
+                }
+                if (Tools.comVector.extractdelimiter != 40)
+                {
+                    Msg.ErrMc(441013);
+                    return -99999;
+                }
+                if (sizeSet == 1)
+                {
+                    Msg.ErrMc(441014);
+                    return -99999;
+                }
+                sizeSet = 1;
+                result = Tools.ExtractForce(0);
+                if (result == -99999)
+                {
+                    return -99999;
+                }
+                // psize(lines, chars, seps) as in PfSectorTable: an empty field keeps its default.
+                if (result == 1)
+                {
+                    delimiter = Tools.comVector.extractdelimiter;
+                    if (delimiter != 0x29 && delimiter != 0x2c)
+                    {
+                        Msg.ErrMc(441015);
+                        return -99999;
+                    }
+                }
+                else
+                {
+                    if (result != 3)
+                    {
+                        Msg.ErrMc(441016);
+                        return -99999;
+                    }
+                    g_maxline = Tools.comVector.extractint32;
+                    if ((g_maxline < 20) || (g_maxline > 200))
+                    {
+                        Msg.ErrMc(441017);
+                        return -99999;
+                    }
+                }
+                delimiter = Tools.comVector.extractdelimiter;
+                if (delimiter == 0x20 || delimiter == 0x2c)
+                {
+                    result = Tools.ExtractForce(0);
+                    if (result == -99999)
+                    {
+                        return -99999;
+                    }
+                    if (result == 1)
+                    {
+                        delimiter = Tools.comVector.extractdelimiter;
+                        if (delimiter != 0x29 && delimiter != 0x2c)
+                        {
+                            Msg.ErrMc(441018);
+                            return -99999;
+                        }
+                    }
+                    else
+                    {
+                        if (result != 3)
+                        {
+                            Msg.ErrMc(441019);
+                            return -99999;
+                        }
+                        g_maxchar = Tools.comVector.extractint32;
+                        if ((g_maxchar < 30) || (g_maxchar > 300))
+                        {
+                            Msg.ErrMc(441020);
+                            return -99999;
+                        }
+                    }
+                }
+                delimiter = Tools.comVector.extractdelimiter;
+                if (delimiter == 0x20 || delimiter == 0x2c)
+                {
+                    result = Tools.ExtractForce(0);
+                    if (result == -99999)
+                    {
+                        return -99999;
+                    }
+                    if (result == 1)
+                    {
+                        delimiter = Tools.comVector.extractdelimiter;
+                        if (delimiter != 0x29 && delimiter != 0x2c)
+                        {
+                            Msg.ErrMc(441021);
+                            return -99999;
+                        }
+                    }
+                    else
+                    {
+                        if (result != 3)
+                        {
+                            Msg.ErrMc(441022);
+                            return -99999;
+                        }
+                        g_maxsepline = Tools.comVector.extractint32;
+                        if ((g_maxsepline < 1) || (g_maxsepline > 100))
+                        {
+                            Msg.ErrMc(441023);
+                            return -99999;
+                        }
+                    }
+                }
+                if (Tools.comVector.extractdelimiter != 0x29)
+                {
+                    Msg.ErrMc(441024);
+                    return -99999;
+                }
+                if (Tools.comVector.parameter[5] == 440)
+                {
+                    Tools.PutNL(string.Format("psize<{0},{1},{2}>", g_maxline, g_maxchar, g_maxsepline));
+                }
+            }
+            result = Tools.ExtractForce(0);
+            if (result == -99999)
+            {
+                return -99999;
+            }
+            if (result == 1)
+            {
+                delimiter = Tools.comVector.extractdelimiter;
+                if (delimiter == 0x3b)
+                {
+                    break;
+                }
+                if (delimiter == 0x2c)
+                {
+                    result = Tools.ExtractForce(0);
+                    if (result == -99999)
+                    {
+                        return -99999;
+                    }
+                }
+            }
+        }
+        // file and margintable are required; psize is optional.
+        if (fileSet == 0)
+        {
+            Tools.PutNL(Msg.MsgString(165001));
+            Msg.ErrComDisp(0);
+            Tools.PutNL(Msg.MsgString(441026));
+            Tools.comVector.parameter[3] = 1;
+            return -99999;
+        }
+        if (marginSet == 0)
+        {
+            Tools.PutNL(Msg.MsgString(165001));
+            Msg.ErrComDisp(0);
+            Tools.PutNL(Msg.MsgString(441027));
+            Tools.comVector.parameter[3] = 1;
+            return -99999;
+        }
+        g_afs = new AFS();
+        if (g_afs.OpenWrite(Tools.comVector.projfolderpath + fileName) == -99999)
+        {
+            return -99999;
+        }
+        // One subtitle line heads the columns: the record number, the row and column codes, the
+        // producer share and then each margin sector's code, in the order of its (index, code)
+        // entry in the header.
+        g_subtitle = new string[1];
+        g_subtitle[0] = string.Format("{0,6}   {1,-10}{2,-10}{3,10}", "", Msg.MsgString(441029), Msg.MsgString(441030), Msg.MsgString(441031));
+        for (index = 0; index < count; index++)
+        {
+            reader.ReadInt32();
+            g_subtitle[0] += string.Format("{0,10}", reader.ReadString());
+        }
+        g_title = string.Format("{0,-50}", marginName + " (" + sectorName + ") : " + Msg.MsgString(441028));
+        g_page = 0;
+        g_subtitleline = 1;
+        g_linecount = g_maxline;
+        g_date = Tools.CurrentTime();
+        // Records are numbered 1, 2, ... and a 0 in place of the number ends them.
+        record = reader.ReadInt32();
+        while (record != 0)
+        {
+            line = string.Format("{0,6:D}   {1,-10}{2,-10}", record, reader.ReadString(), reader.ReadString());
+            for (index = 0; index <= count; index++)
+            {
+                line += string.Format("{0,10:F6}", reader.ReadDouble());
+            }
+            LineCountUp(1);
+            g_afs.WriteLine(line);
+            record = reader.ReadInt32();
+        }
+        g_afs.CloseWrite();
+        return 0;
     }
 }
