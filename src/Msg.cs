@@ -235,6 +235,28 @@ public class Msg
 		// PfCode2.cs
 		// PfCode3.cs
 		// PfReport.-_.cs
+		{ 465001, "There are no records to sort." },
+		{ 465002, "The command name must be followed by a space." },
+		{ 465003, "file is given twice." },
+		{ 465004, "A file name is expected." },
+		{ 465005, "The file name must be followed by ')'." },
+		{ 465006, "Only one variable can be reported." },
+		{ 465007, "A comparison operator must follow the value." },
+		{ 465008, "A variable name is expected." },
+		{ 465009, "The variable is not defined." },
+		{ 465010, "The variable is not a vector or matrix on a sector table." },
+		{ 465011, "The variable must be an integer or double variable." },
+		{ 465012, "The variable must be followed by its subscripts in '[ ]'." },
+		{ 465013, "The number of subscripts does not match the variable." },
+		{ 465014, "The subscripts must end with ']'." },
+		{ 465015, "The codes or names of the variable's sector table are not loaded." },
+		{ 465016, "A number must follow the comparison operator." },
+		{ 465017, "The format must be a number such as 12.3." },
+		{ 465018, "The format width must be 4 to 30, with at most width-3 decimals." },
+		{ 465019, "A ',' or ';' is expected here." },
+		{ 465020, "The file clause is missing." },
+		{ 465021, "The variable to report is missing." },
+		{ 465022, "No value passes the condition." },
 		// Fconvert.cs
 		// ADAM/CodeDraw.cs
 	};

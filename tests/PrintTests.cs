@@ -50,4 +50,34 @@ public class PrintTests
 		Assert.Contains(Msg.MsgString(441011) + "\n--- Run stopped ---", Runner.RunAgain("p.adm"));
 		Assert.False(File.Exists(Runner.Folder + "x.txt"));
 	}
+
+	const string Matrix = "double x(T);\nx[1,1:3] = {5, 0, 12};\nx[2,1:3] = {7, 3, 0};\nx[4,1:3] = {1, 20, 9};\n";
+
+	[Fact]
+	public void PfreportWritesThePassingCellsInCodeOrder()
+	{
+		string output = Runner.Run(Sectors + Matrix + "pfreport file(all.txt), x[1:4,1:3];\npfreport 3 < x[1:4,1:3] <= 12 8.1, file(some.txt);\n");
+		Assert.EndsWith("--- End of run ---\n", output);
+		// Without a condition every non-zero cell is listed; the cells are read column by column
+		// and come out row by row.
+		Assert.Equal("01        Agriculture         01        Agriculture                 5.00\n"
+			+ "01        Agriculture         03        Final                      12.00\n"
+			+ "02        Mining              01        Agriculture                 7.00\n"
+			+ "02        Mining              02        Mining                      3.00\n"
+			+ "04        Transport           01        Agriculture                 1.00\n"
+			+ "04        Transport           02        Mining                     20.00\n"
+			+ "04        Transport           03        Final                       9.00\n", Runner.Read("all.txt"));
+		Assert.Equal("01        Agriculture         01        Agriculture              5.0\n"
+			+ "01        Agriculture         03        Final                   12.0\n"
+			+ "02        Mining              01        Agriculture              7.0\n"
+			+ "04        Transport           03        Final                    9.0\n", Runner.Read("some.txt"));
+	}
+
+	[Fact]
+	public void PfreportStopsWhenNoValuePasses()
+	{
+		string output = Runner.Run(Sectors + Matrix + "pfreport file(none.txt), x[1:4,1:3] == 100;\n");
+		Assert.Contains(Msg.MsgString(465022) + "\n--- Run stopped ---", output);
+		Assert.False(File.Exists(Runner.Folder + "none.txt"));
+	}
 }
