@@ -1180,12 +1180,11 @@ L2_bof_7:
 
   //=================================================================================
 
-  public static int Lss()
+  // Nothing may stand between the command word and the ';': else message n.
+  static int NoArgument(int n)
   {
     int ret;
-    int     i;
 
-    // Nothing may stand between the command word and the ';'.
     ret = 1;
     if (Tools.comVector.extractdelimiter == 32)
       ret = Tools.ExtractForce(0);
@@ -1194,10 +1193,21 @@ L2_bof_7:
     if ((ret != 1) || (Tools.comVector.extractdelimiter != 59))
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(1);
-      Tools.PutNL(global::Msg.MsgString(203001));
+      Tools.PutNL(global::Msg.MsgString(n));
       Tools.comVector.parameter[3] = 1;
       return( -99999 );
     }
+    return( 0 );
+  }
+
+  //=================================================================================
+
+  public static int Lss()
+  {
+    int     i;
+
+    if (NoArgument(203001) == -99999)
+      return( -99999 );
     // Sector tables are filed as "S:" plus the name, with the creation time in ndxstring and the
     // row and column counts in ndxarraysz. Freed entries have an empty name and match no prefix.
     for (i = 0; i < (Tools.comVector.parameter[37]); i++)
@@ -1211,22 +1221,11 @@ L2_bof_7:
 
   public static int Lsvn()
   {
-    int ret;
     int     i, j;
     string sdummy;
 
-    ret = 1;
-    if (Tools.comVector.extractdelimiter == 32)
-      ret = Tools.ExtractForce(0);
-    if (ret == -99999)
+    if (NoArgument(205001) == -99999)
       return( -99999 );
-    if ((ret != 1) || (Tools.comVector.extractdelimiter != 59))
-    {
-      Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(1);
-      Tools.PutNL(global::Msg.MsgString(205001));
-      Tools.comVector.parameter[3] = 1;
-      return( -99999 );
-    }
     // Each variable is shown as it is declared: type, sizes in brackets and, in parentheses, the
     // sector table that VarDeclare keeps in ndxstring.
     for (i = 0; i < (Tools.comVector.parameter[37]); i++)
@@ -1247,22 +1246,11 @@ L2_bof_7:
 
   public static int Lslabel()
   {
-    int ret;
     int     i, j;
     string sdummy;
 
-    ret = 1;
-    if (Tools.comVector.extractdelimiter == 32)
-      ret = Tools.ExtractForce(0);
-    if (ret == -99999)
+    if (NoArgument(206001) == -99999)
       return( -99999 );
-    if ((ret != 1) || (Tools.comVector.extractdelimiter != 59))
-    {
-      Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(1);
-      Tools.PutNL(global::Msg.MsgString(206001));
-      Tools.comVector.parameter[3] = 1;
-      return( -99999 );
-    }
     // Labels are filed as "L:label.procedure" at line*TENTHOUSAND+column, where the line counts
     // the loaded commands and commandline turns it into the line of the script.
     for (i = 0; i < (Tools.comVector.parameter[37]); i++)
