@@ -14,7 +14,6 @@ public class Msg
 		{ 165001, "*** Error ***" },
 		{ 165002, "*** Warning ***" },
 		{ 165003, "  line {0}: {1}" },
-		{ 165004, "This command cannot run yet." },
 		// AFS.cs
 		{ 191001, "Cannot open the file: {0}" },
 		{ 191002, "Cannot read the file: {0}" },
