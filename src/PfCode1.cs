@@ -234,108 +234,9 @@ public class PfCode1
                     return -99999;
                 }
                 sizeSet = 1;
-                result = Tools.ExtractForce(0);
-                if (result == -99999)
+                if (PSize(442014) == -99999)
                 {
                     return -99999;
-                }
-                // psize(lines, chars, seps) lets any field be empty: an empty field leaves its
-                // default, and a trailing ')' ends the list early. Allowed ranges are 20-200
-                // lines, 30-300 characters and 1-100 rows between blank lines.
-                if (result == 1)
-                {
-                    delimiter = Tools.comVector.extractdelimiter;
-                    if (delimiter != 0x29 && delimiter != 0x2c)
-                    {
-                        Msg.ErrMc(442014);
-                        return -99999;
-                    }
-                }
-                else
-                {
-                    if (result != 3)
-                    {
-                        Msg.ErrMc(442015);
-                        return -99999;
-                    }
-                    g_maxline = Tools.comVector.extractint32;
-                    if ((g_maxline < 20) || (g_maxline > 200))
-                    {
-                        Msg.ErrMc(442016);
-                        return -99999;
-                    }
-                }
-                delimiter = Tools.comVector.extractdelimiter;
-                if (delimiter == 0x20 || delimiter == 0x2c)
-                {
-                    result = Tools.ExtractForce(0);
-                    if (result == -99999)
-                    {
-                        return -99999;
-                    }
-                    if (result == 1)
-                    {
-                        delimiter = Tools.comVector.extractdelimiter;
-                        if (delimiter != 0x29 && delimiter != 0x2c)
-                        {
-                            Msg.ErrMc(442017);
-                            return -99999;
-                        }
-                    }
-                    else
-                    {
-                        if (result != 3)
-                        {
-                            Msg.ErrMc(442018);
-                            return -99999;
-                        }
-                        g_maxchar = Tools.comVector.extractint32;
-                        if ((g_maxchar < 30) || (g_maxchar > 300))
-                        {
-                            Msg.ErrMc(442019);
-                            return -99999;
-                        }
-                    }
-                }
-                delimiter = Tools.comVector.extractdelimiter;
-                if (delimiter == 0x20 || delimiter == 0x2c)
-                {
-                    result = Tools.ExtractForce(0);
-                    if (result == -99999)
-                    {
-                        return -99999;
-                    }
-                    if (result == 1)
-                    {
-                        if (Tools.comVector.extractdelimiter != 0x29 && Tools.comVector.extractdelimiter != 0x2c)
-                        {
-                            Msg.ErrMc(442020);
-                            return -99999;
-                        }
-                    }
-                    else
-                    {
-                        if (result != 3)
-                        {
-                            Msg.ErrMc(442021);
-                            return -99999;
-                        }
-                        g_maxsepline = Tools.comVector.extractint32;
-                        if ((g_maxsepline < 1) || (g_maxsepline > 100))
-                        {
-                            Msg.ErrMc(442022);
-                            return -99999;
-                        }
-                    }
-                }
-                if (Tools.comVector.extractdelimiter != 0x29)
-                {
-                    Msg.ErrMc(442023);
-                    return -99999;
-                }
-                if (Tools.comVector.parameter[5] == 440)
-                {
-                    Tools.PutNL(string.Format("psize<{0},{1},{2}>", g_maxline, g_maxchar, g_maxsepline));
                 }
             }
             result = Tools.ExtractForce(0);
@@ -462,6 +363,121 @@ public class PfCode1
             g_afs.WriteLine(columnLine);
         }
         g_afs.CloseWrite();
+        return 0;
+    }
+
+    /// <summary>
+    /// Reads the fields of a psize(...) option whose '(' was just read, up to its ')', into
+    /// g_maxline, g_maxchar and g_maxsepline. msg to msg + 9 are the messages of its errors, in the
+    /// order they are checked here. Returns 0, or -99999 on an error.
+    /// </summary>
+    public static int PSize(int msg)
+    {
+        int result;
+        int delimiter;
+        result = Tools.ExtractForce(0);
+        if (result == -99999)
+        {
+            return -99999;
+        }
+        // psize(lines, chars, seps) lets any field be empty: an empty field leaves its
+        // default, and a trailing ')' ends the list early. Allowed ranges are 20-200
+        // lines, 30-300 characters and 1-100 rows between blank lines.
+        if (result == 1)
+        {
+            delimiter = Tools.comVector.extractdelimiter;
+            if (delimiter != 0x29 && delimiter != 0x2c)
+            {
+                Msg.ErrMc(msg);
+                return -99999;
+            }
+        }
+        else
+        {
+            if (result != 3)
+            {
+                Msg.ErrMc(msg + 1);
+                return -99999;
+            }
+            g_maxline = Tools.comVector.extractint32;
+            if ((g_maxline < 20) || (g_maxline > 200))
+            {
+                Msg.ErrMc(msg + 2);
+                return -99999;
+            }
+        }
+        delimiter = Tools.comVector.extractdelimiter;
+        if (delimiter == 0x20 || delimiter == 0x2c)
+        {
+            result = Tools.ExtractForce(0);
+            if (result == -99999)
+            {
+                return -99999;
+            }
+            if (result == 1)
+            {
+                delimiter = Tools.comVector.extractdelimiter;
+                if (delimiter != 0x29 && delimiter != 0x2c)
+                {
+                    Msg.ErrMc(msg + 3);
+                    return -99999;
+                }
+            }
+            else
+            {
+                if (result != 3)
+                {
+                    Msg.ErrMc(msg + 4);
+                    return -99999;
+                }
+                g_maxchar = Tools.comVector.extractint32;
+                if ((g_maxchar < 30) || (g_maxchar > 300))
+                {
+                    Msg.ErrMc(msg + 5);
+                    return -99999;
+                }
+            }
+        }
+        delimiter = Tools.comVector.extractdelimiter;
+        if (delimiter == 0x20 || delimiter == 0x2c)
+        {
+            result = Tools.ExtractForce(0);
+            if (result == -99999)
+            {
+                return -99999;
+            }
+            if (result == 1)
+            {
+                if (Tools.comVector.extractdelimiter != 0x29 && Tools.comVector.extractdelimiter != 0x2c)
+                {
+                    Msg.ErrMc(msg + 6);
+                    return -99999;
+                }
+            }
+            else
+            {
+                if (result != 3)
+                {
+                    Msg.ErrMc(msg + 7);
+                    return -99999;
+                }
+                g_maxsepline = Tools.comVector.extractint32;
+                if ((g_maxsepline < 1) || (g_maxsepline > 100))
+                {
+                    Msg.ErrMc(msg + 8);
+                    return -99999;
+                }
+            }
+        }
+        if (Tools.comVector.extractdelimiter != 0x29)
+        {
+            Msg.ErrMc(msg + 9);
+            return -99999;
+        }
+        if (Tools.comVector.parameter[5] == 440)
+        {
+            Tools.PutNL(string.Format("psize<{0},{1},{2}>", g_maxline, g_maxchar, g_maxsepline));
+        }
         return 0;
     }
 
@@ -625,107 +641,9 @@ public class PfCode1
                     return -99999;
                 }
                 sizeSet = 1;
-                result = Tools.ExtractForce(0);
-                if (result == -99999)
+                if (PSize(441015) == -99999)
                 {
                     return -99999;
-                }
-                // psize(lines, chars, seps) as in PfSectorTable: an empty field keeps its default.
-                if (result == 1)
-                {
-                    delimiter = Tools.comVector.extractdelimiter;
-                    if (delimiter != 0x29 && delimiter != 0x2c)
-                    {
-                        Msg.ErrMc(441015);
-                        return -99999;
-                    }
-                }
-                else
-                {
-                    if (result != 3)
-                    {
-                        Msg.ErrMc(441016);
-                        return -99999;
-                    }
-                    g_maxline = Tools.comVector.extractint32;
-                    if ((g_maxline < 20) || (g_maxline > 200))
-                    {
-                        Msg.ErrMc(441017);
-                        return -99999;
-                    }
-                }
-                delimiter = Tools.comVector.extractdelimiter;
-                if (delimiter == 0x20 || delimiter == 0x2c)
-                {
-                    result = Tools.ExtractForce(0);
-                    if (result == -99999)
-                    {
-                        return -99999;
-                    }
-                    if (result == 1)
-                    {
-                        delimiter = Tools.comVector.extractdelimiter;
-                        if (delimiter != 0x29 && delimiter != 0x2c)
-                        {
-                            Msg.ErrMc(441018);
-                            return -99999;
-                        }
-                    }
-                    else
-                    {
-                        if (result != 3)
-                        {
-                            Msg.ErrMc(441019);
-                            return -99999;
-                        }
-                        g_maxchar = Tools.comVector.extractint32;
-                        if ((g_maxchar < 30) || (g_maxchar > 300))
-                        {
-                            Msg.ErrMc(441020);
-                            return -99999;
-                        }
-                    }
-                }
-                delimiter = Tools.comVector.extractdelimiter;
-                if (delimiter == 0x20 || delimiter == 0x2c)
-                {
-                    result = Tools.ExtractForce(0);
-                    if (result == -99999)
-                    {
-                        return -99999;
-                    }
-                    if (result == 1)
-                    {
-                        delimiter = Tools.comVector.extractdelimiter;
-                        if (delimiter != 0x29 && delimiter != 0x2c)
-                        {
-                            Msg.ErrMc(441021);
-                            return -99999;
-                        }
-                    }
-                    else
-                    {
-                        if (result != 3)
-                        {
-                            Msg.ErrMc(441022);
-                            return -99999;
-                        }
-                        g_maxsepline = Tools.comVector.extractint32;
-                        if ((g_maxsepline < 1) || (g_maxsepline > 100))
-                        {
-                            Msg.ErrMc(441023);
-                            return -99999;
-                        }
-                    }
-                }
-                if (Tools.comVector.extractdelimiter != 0x29)
-                {
-                    Msg.ErrMc(441024);
-                    return -99999;
-                }
-                if (Tools.comVector.parameter[5] == 440)
-                {
-                    Tools.PutNL(string.Format("psize<{0},{1},{2}>", g_maxline, g_maxchar, g_maxsepline));
                 }
             }
             result = Tools.ExtractForce(0);
