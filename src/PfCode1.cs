@@ -145,20 +145,8 @@ public class PfCode1
                     return -99999;
                 }
                 fileSet = 1;
-                result = Tools.ExtractForce(5);
-                if (result == -99999)
+                if (FileOption(ref fileName, 442005, 442006) == -99999)
                 {
-                    return -99999;
-                }
-                if (result != 2)
-                {
-                    Msg.ErrMc(442005);
-                    return -99999;
-                }
-                fileName = Tools.comVector.extractstring;
-                if (Tools.comVector.extractdelimiter != 0x29)
-                {
-                    Msg.ErrMc(442006);
                     return -99999;
                 }
                 // Option 5 set to 440 echoes every parsed option.
@@ -367,6 +355,33 @@ public class PfCode1
     }
 
     /// <summary>
+    /// Reads the name of a file(...) option whose '(' was just read into fileName and checks the
+    /// ')' after it; msgName and msgClose are the messages of a missing name and a missing ')'.
+    /// Returns 0, or -99999 on an error.
+    /// </summary>
+    public static int FileOption(ref string fileName, int msgName, int msgClose)
+    {
+        int result;
+        result = Tools.ExtractForce(5);
+        if (result == -99999)
+        {
+            return -99999;
+        }
+        if (result != 2)
+        {
+            Msg.ErrMc(msgName);
+            return -99999;
+        }
+        fileName = Tools.comVector.extractstring;
+        if (Tools.comVector.extractdelimiter != 0x29)
+        {
+            Msg.ErrMc(msgClose);
+            return -99999;
+        }
+        return 0;
+    }
+
+    /// <summary>
     /// Reads the fields of a psize(...) option whose '(' was just read, up to its ')', into
     /// g_maxline, g_maxchar and g_maxsepline. msg to msg + 9 are the messages of its errors, in the
     /// order they are checked here. Returns 0, or -99999 on an error.
@@ -539,20 +554,8 @@ public class PfCode1
                     return -99999;
                 }
                 fileSet = 1;
-                result = Tools.ExtractForce(5);
-                if (result == -99999)
+                if (FileOption(ref fileName, 441005, 441006) == -99999)
                 {
-                    return -99999;
-                }
-                if (result != 2)
-                {
-                    Msg.ErrMc(441005);
-                    return -99999;
-                }
-                fileName = Tools.comVector.extractstring;
-                if (Tools.comVector.extractdelimiter != 0x29)
-                {
-                    Msg.ErrMc(441006);
                     return -99999;
                 }
                 if (Tools.comVector.parameter[5] == 440)

@@ -509,20 +509,8 @@ public partial class PfReport
 					return -99999;
 				}
 				fileSet = 1;
-				result = Tools.ExtractForce(5);
-				if (result == -99999)
+				if (PfCode1.FileOption(ref fileName, 465004, 465005) == -99999)
 				{
-					return -99999;
-				}
-				if (result != 2)
-				{
-					Msg.ErrMc(465004);
-					return -99999;
-				}
-				fileName = Tools.comVector.extractstring;
-				if (Tools.comVector.extractdelimiter != 0x29)
-				{
-					Msg.ErrMc(465005);
 					return -99999;
 				}
 				result = Tools.ExtractForce(0);
