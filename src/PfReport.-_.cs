@@ -523,24 +523,15 @@ public partial class PfReport
 					return -99999;
 				}
 				varSet = 1;
-				// "value op" before the variable. The two-character operators 143 to 146 leave their
-				// second character unread, and "==" (143) is stored as 61, the code Condition tests.
+				// "value op" before the variable; PfCode2.Operator reads op as Condition tests it.
 				if (result == 3 || result == 4)
 				{
 					Root.cttleftvalue[0] = Tools.comVector.extractdouble;
-					operation = Tools.comVector.extractdelimiter;
-					if (operation != 60 && operation != 61 && operation != 62 && (operation < 143 || operation > 146))
+					operation = PfCode2.Operator();
+					if (operation == 0)
 					{
 						Msg.ErrMc(465007);
 						return -99999;
-					}
-					if (operation >= 143)
-					{
-						Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-					}
-					if (operation == 143)
-					{
-						operation = 61;
 					}
 					Root.cttleftcond[0] = operation;
 					PfReport.g_restrict = 1;
@@ -629,17 +620,8 @@ public partial class PfReport
 					return -99999;
 				}
 				// "op value" after the variable; a format may follow it after a space.
-				operation = Tools.comVector.extractdelimiter;
-				if (result == 1 && (operation == 60 || operation == 61 || operation == 62 || (operation >= 143 && operation <= 146)))
+				if (result == 1 && (operation = PfCode2.Operator()) > 0)
 				{
-					if (operation >= 143)
-					{
-						Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-					}
-					if (operation == 143)
-					{
-						operation = 61;
-					}
 					Root.cttrightcond[0] = operation;
 					PfReport.g_restrict = 1;
 					result = Tools.ExtractForce(0);
