@@ -522,10 +522,7 @@ public class PfCode1
         g_maxsepline = 5;
         if (Tools.comVector.extractdelimiter != 0x20)
         {
-            Tools.PutNL(Msg.MsgString(165001));
-            Msg.ErrComDisp(2);
-            Tools.PutNL(Msg.MsgString(441001));
-            Tools.comVector.parameter[3] = 1;
+            Msg.ErrMc(441001);
             return -99999;
         }
         result = Tools.ExtractForce(0);
@@ -674,18 +671,12 @@ public class PfCode1
         // file and margintable are required; psize is optional.
         if (fileSet == 0)
         {
-            Tools.PutNL(Msg.MsgString(165001));
-            Msg.ErrComDisp(0);
-            Tools.PutNL(Msg.MsgString(441026));
-            Tools.comVector.parameter[3] = 1;
+            Msg.ErrMsg(441026);
             return -99999;
         }
         if (marginSet == 0)
         {
-            Tools.PutNL(Msg.MsgString(165001));
-            Msg.ErrComDisp(0);
-            Tools.PutNL(Msg.MsgString(441027));
-            Tools.comVector.parameter[3] = 1;
+            Msg.ErrMsg(441027);
             return -99999;
         }
         g_afs = new AFS();
