@@ -389,21 +389,7 @@ public partial class PfCode2
         g_restrict = 0;
         g_var1pos = -1;
         g_var2pos = -1;
-        Tools.comVector.parameter[67] = Tools.comVector.parameter[66];
-        Root.cttposition = 0;
-        // The title is the command text less its last three characters, as pfst makes it.
-        key = Root.commandarea[Root.nctLine[Tools.comVector.parameter[0x26]]];
-        key = key.Remove(key.Length - 3, 3);
-        g_title = key.Substring(0, Math.Min(key.Length, size[1] - 0x24));
-        if (Tools.comVector.extractdelimiter != 0x20)
-        {
-            Tools.PutNL(Msg.MsgString(165001));
-            Msg.ErrComDisp(2);
-            Tools.PutNL(Msg.MsgString(443001));
-            Tools.comVector.parameter[3] = 1;
-            return -99999;
-        }
-        result = Tools.ExtractForce(0);
+        result = Open(size[1], out g_title);
         while (true)
         {
             if (result == -99999)
@@ -559,23 +545,9 @@ public partial class PfCode2
                     result = Next();
                 }
             }
-            if (result == -99999)
+            if (StatementEnd(ref result))
             {
-                return -99999;
-            }
-            // Items and clauses are separated by ',' or a space; ';' ends the statement.
-            if (result == 1)
-            {
-                if (Tools.comVector.extractdelimiter == 0x3b)
-                {
-                    break;
-                }
-                if (Tools.comVector.extractdelimiter != 0x2c)
-                {
-                    Msg.ErrMc(443018);
-                    return -99999;
-                }
-                result = Tools.ExtractForce(0);
+                break;
             }
         }
         if (set[0] == 0)
@@ -694,6 +666,26 @@ public partial class PfCode2
     }
 
     /// <summary>
+    /// The opening pf, pfa and pfr share: empties the item table, makes the title from the command
+    /// text less its last three characters, as pfst makes it, and checks the space after the
+    /// command name. Returns the first token after it, or -99999.
+    /// </summary>
+    public static int Open(int maxchar, out string title)
+    {
+        Tools.comVector.parameter[67] = Tools.comVector.parameter[66];
+        Root.cttposition = 0;
+        string key = Root.commandarea[Root.nctLine[Tools.comVector.parameter[0x26]]];
+        key = key.Remove(key.Length - 3, 3);
+        title = key.Substring(0, Math.Min(key.Length, maxchar - 0x24));
+        if (Tools.comVector.extractdelimiter != 0x20)
+        {
+            Msg.ErrMc(443001);
+            return -99999;
+        }
+        return Tools.ExtractForce(0);
+    }
+
+    /// <summary>
     /// Reads the clause file(f), psize(lines, chars, rows) or wise(row|column) whose name and '('
     /// were just read; each once (set counts them). size gets the lines, characters and rows
     /// between blank lines (pfst's limits, an empty field keeps its value) and the order (1 row,
@@ -777,6 +769,34 @@ public partial class PfCode2
             return -99999;
         }
         return 1;
+    }
+
+    /// <summary>
+    /// After a clause or an item of pf, pfa or pfr: items and clauses are separated by ',' or a
+    /// space, and ';' ends the statement. True at ';'; else result becomes the next token after a
+    /// ',', or -99999 on an error, which the caller's loop returns.
+    /// </summary>
+    public static bool StatementEnd(ref int result)
+    {
+        if (result == -99999)
+        {
+            return false;
+        }
+        if (result == 1)
+        {
+            if (Tools.comVector.extractdelimiter == 0x3b)
+            {
+                return true;
+            }
+            if (Tools.comVector.extractdelimiter != 0x2c)
+            {
+                Msg.ErrMc(443018);
+                result = -99999;
+                return false;
+            }
+            result = Tools.ExtractForce(0);
+        }
+        return false;
     }
 
     /// <summary>

@@ -155,21 +155,7 @@ public class PfCode3
         g_rank = 0;
         g_coverage = 0.0;
         g_sum = 0;
-        Tools.comVector.parameter[67] = Tools.comVector.parameter[66];
-        Root.cttposition = 0;
-        // The title is the command text less its last three characters, as pfst makes it.
-        key = Root.commandarea[Root.nctLine[Tools.comVector.parameter[0x26]]];
-        key = key.Remove(key.Length - 3, 3);
-        g_title = key.Substring(0, Math.Min(key.Length, size[1] - 0x24));
-        if (Tools.comVector.extractdelimiter != 0x20)
-        {
-            Tools.PutNL(Msg.MsgString(165001));
-            Msg.ErrComDisp(2);
-            Tools.PutNL(Msg.MsgString(443001));
-            Tools.comVector.parameter[3] = 1;
-            return -99999;
-        }
-        result = Tools.ExtractForce(0);
+        result = PfCode2.Open(size[1], out g_title);
         while (true)
         {
             if (result == -99999)
@@ -272,23 +258,9 @@ public class PfCode3
                     }
                 }
             }
-            if (result == -99999)
+            if (PfCode2.StatementEnd(ref result))
             {
-                return -99999;
-            }
-            // Items and clauses are separated by ',' or a space; ';' ends the statement.
-            if (result == 1)
-            {
-                if (Tools.comVector.extractdelimiter == 0x3b)
-                {
-                    break;
-                }
-                if (Tools.comVector.extractdelimiter != 0x2c)
-                {
-                    Msg.ErrMc(443018);
-                    return -99999;
-                }
-                result = Tools.ExtractForce(0);
+                break;
             }
         }
         if (set[0] == 0)
