@@ -11,9 +11,9 @@ public class StartTests
 	}
 
 	[Fact]
-	public void AMistakeShowsTheHeaderTheLineAndAMark()
+	public void AMistakeShowsTheHeaderTheLineAMarkAndTheText()
 	{
 		string output = Runner.Run("int a;\nint 5;\n");
-		Assert.Contains(Msg.MsgString(165001) + "\n  line 2: int 5;\n              ^\n", output);
+		Assert.Contains(Msg.MsgString(165001) + "\n  line 2: int 5;\n              ^\n" + Msg.MsgString(213002) + "\n", output);
 	}
 }
