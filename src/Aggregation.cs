@@ -2260,13 +2260,6 @@ public partial class Aggregation
 	{
 		if (aggrfss == null)
 		{ return; }
-		string text = aggrfss.TrimEnd('\r', '\n');
-		string head = string.Format(Msg.MsgString(165003), aggrline, "");
-		Tools.PutNL(head + text);
-		int pos = Math.Max(0, Math.Min(aggrpos - 1, text.Length));
-		char[] mark = new char[head.Length + pos];
-		for (int i = 0 ; i < mark.Length ; i = i + 1)
-		{ mark[i] = ((i >= head.Length) && (text[i - head.Length] == '\t')) ? '\t' : ' '; }
-		Tools.PutNL(new string(mark) + "^");
+		Msg.ShowLine(aggrline, aggrfss, Math.Max(0, aggrpos - 1));
 	}
 }

@@ -1139,14 +1139,29 @@ public class Msg
 		if (text == null) {
 			return;
 		}
+		int pos = -1;
+		if (mode == 1) {
+			pos = Math.Max(0, Root.nctBeginPos[depth]);
+		}
+		else if (mode == 2) {
+			pos = Math.Max(0, Root.nctPos[depth] - 1);
+		}
+		ShowLine(Root.commandline[line], text, pos);
+	}
+
+	/// <summary>
+	/// Shows a line of a file with its line number and, for pos 0 or more, a mark under it at
+	/// pos (kept within the line). Aggregation shows its code file's lines through it too.
+	/// </summary>
+	public static void ShowLine(int number, string text, int pos)
+	{
 		text = text.TrimEnd('\r', '\n');
-		string head = string.Format(MsgString(165003), Root.commandline[line], "");
+		string head = string.Format(MsgString(165003), number, "");
 		Tools.PutNL(head + text);
-		if (mode != 1 && mode != 2) {
+		if (pos < 0) {
 			return;
 		}
-		int pos = (mode == 1) ? Root.nctBeginPos[depth] : Root.nctPos[depth] - 1;
-		pos = Math.Max(0, Math.Min(pos, text.Length));
+		pos = Math.Min(pos, text.Length);
 		char[] mark = new char[head.Length + pos];
 		for (int i = 0; i < mark.Length; i++) {
 			mark[i] = (i >= head.Length && text[i - head.Length] == '\t') ? '\t' : ' ';
