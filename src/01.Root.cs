@@ -1116,10 +1116,8 @@ class Root
 							}
 						}
 						Tools.SkipCommand();							// a single statement without braces
-						// A for loop with a single statement stores its end one later than
-						// if/while does.
-						ndxelement[e]=nctLine[0]*ComVector.TENTHOUSAND+nctPos[0]+1;
-						ndxarraysz[e, 1]=ndxelement[e]-1;
+						ndxelement[e]=nctLine[0]*ComVector.TENTHOUSAND+nctPos[0];
+						ndxarraysz[e, 1]=ndxelement[e];
 						continue;
 					}
 					else {

@@ -1309,20 +1309,20 @@ public partial class Aggregation
 
 		if ((c != Tools.comVector.char_dquotation) && (c != Tools.comVector.char_squotation))
 		{
-			while ((c != Tools.comVector.char_comma) && (c != Tools.comVector.char_colon) && (c != Tools.comVector.char_equal) && (c != Tools.comVector.char_semicolon))
+			while ((c != Tools.comVector.char_comma) && (c != Tools.comVector.char_colon) && (c != Tools.comVector.char_equal) && (c != Tools.comVector.char_semicolon) && (c != ""))
 			{
 				aggrstring = aggrstring + ch.Substring(0,1);
 				ch = AggrGetChar();
-				c  = ch.Substring(1,1);
+				c  = (ch == "") ? "" : ch.Substring(1,1);
 				if (c == Tools.comVector.char_space)
 				{ break; }
 			}
 			while (c == Tools.comVector.char_space)
 			{
 				ch = AggrGetChar();
-				c  = ch.Substring(1,1);
+				c  = (ch == "") ? "" : ch.Substring(1,1);
 			}
-			if ((c != Tools.comVector.char_comma) && (c != Tools.comVector.char_colon) && (c != Tools.comVector.char_equal) && (c != Tools.comVector.char_semicolon))
+			if ((c != Tools.comVector.char_comma) && (c != Tools.comVector.char_colon) && (c != Tools.comVector.char_equal) && (c != Tools.comVector.char_semicolon) && (c != ""))
 			{
 				// Steps back one character so the token that ended the string is read again. The
 				// string's delimiter is then recorded as a space.
@@ -1383,9 +1383,9 @@ public partial class Aggregation
 		do
 		{
 			ch = AggrGetChar();
-			c  = ch.Substring(1,1);
+			c  = (ch == "") ? "" : ch.Substring(1,1);
 		} while (c == Tools.comVector.char_space);
-		if ((c != Tools.comVector.char_comma) && (c != Tools.comVector.char_colon) && (c != Tools.comVector.char_equal) && (c != Tools.comVector.char_semicolon))
+		if ((c != Tools.comVector.char_comma) && (c != Tools.comVector.char_colon) && (c != Tools.comVector.char_equal) && (c != Tools.comVector.char_semicolon) && (c != ""))
 		{
 			aggrpos = aggrpos - 1;
 			aggrdlm = Tools.comVector.char_space;

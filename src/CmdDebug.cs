@@ -134,12 +134,10 @@ class CmdDebug
 		}
 
 		subsun = Tools.SubsUnit();
-		// Not finding a subunit is treated as normal completion, and nothing is printed.
 		if (subsun == -99999) {
-			return (0);		// 正常終了
+			return (-99999);
 		}
 		Tools.PutNL ("  subsunit<"+subsun+">");
-		Tools.TakeChar();
 		return (0);		// 正常終了
 	}
 	//====================

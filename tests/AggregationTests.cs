@@ -56,6 +56,8 @@ public class AggregationTests
 			+ Msg.MsgString(308008) + "\n", output);
 		output = Runner.Run(script, "r.txt", "X = 1200:\n", "v.csv", "1234,1\n");
 		Assert.Contains("<file : r.txt>\n" + Msg.MsgString(308005) + "\n", output);
+		output = Runner.Run(script, "r.txt", "A = 1; B = 2", "v.csv", "1234,1\n");
+		Assert.Contains("<file : r.txt>\n" + Msg.MsgString(308009) + "\n", output);
 		Assert.False(File.Exists(Runner.Folder + "v2.csv"));
 	}
 }

@@ -66,8 +66,9 @@ public class LanguageTests
 	{
 		string output = Runner.Run(
 			"int i, s;\ns = 0;\nfor(i = 1; i <= 10; i++) { s += i; }\nlsv s;\n" +
-			"s = 0;\nfor(i = 1; i <= 10; i++) {\n(i == 3) continue;\n(i > 5) break;\ns = s + i;\n}\nlsv s;\n");
-		Assert.Matches(@"------ s :\s+55\n------ s :\s+12\n", output);
+			"s = 0;\nfor(i = 1; i <= 10; i++) {\n(i == 3) continue;\n(i > 5) break;\ns = s + i;\n}\nlsv s;\n" +
+			"s = 0;\nfor(i = 1; i < 4; i++) s += i;\nlsv s;\nfor(i = 1; i < 3; i++) s += i;msg \"after\";\n");
+		Assert.Matches(@"------ s :\s+55\n------ s :\s+12\n------ s :\s+6\nafter\n", output);
 	}
 
 	[Fact]

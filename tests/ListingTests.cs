@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class ListingTests
@@ -28,12 +29,15 @@ public class DebugTests
 	public void DebugCommandsRunFromAScript()
 	{
 		string output = Runner.Run("tstreamtest a, 12;\ntdlevel 0;\ntcharoder b,a,c;\nint v[3];\n"
-			+ "tdmodule 124;\ntsubscript v[1:2];\ntconvertchar;\ntsubsunit 2*3;\n");
+			+ "tdmodule 124;\ntsubscript v[1:2];\ntconvertchar;\ntsubsunit 2*3;\nmsg \"after\";\n");
 		Assert.Contains("type<2> string<a> dlm<44>\n", output);
 		Assert.Contains("debug-level<0>\n", output);
 		Assert.Contains("a  b  c  ", output);
 		Assert.Contains("    0    1", output);
 		Assert.Contains("abcdefghijklmnopqrstuvwxyz\nabcdefghijklmnopqrstuvwxyz\n", output);
-		Assert.Contains("subsunit<6>\n" + Msg.MsgString(181020), output);
+		Assert.Contains("subsunit<6>\nafter\n" + Msg.MsgString(181020), output);
+		output = Runner.Run("tsubsunit zz+1;\n");
+		Assert.Equal(1, output.Split('\n').Count(l => l == Msg.MsgString(165001)));
+		Assert.EndsWith(Msg.MsgString(181021) + "\n", output);
 	}
 }

@@ -46,5 +46,8 @@ public class SkylineTests
 		Assert.Equal(0, Tools.comVector.parameter[73]);
 		output = Runner.Run(Data + "skyline(color(red, blue), m[1:3,1:4];\n");
 		Assert.Contains(Msg.MsgString(476064), output);
+		output = Runner.Run("double z[2,4];\nz[1,1:4] = {10, 0, 10, 0};\nz[2,1:4] = {20, 0, 25, 5};\nskyline(model(t2), z[1:2,1:4];\n");
+		Assert.Contains(Msg.MsgString(476068), output);
+		Assert.Equal(0, Tools.comVector.parameter[73]);
 	}
 }

@@ -694,12 +694,6 @@ public class Skyline
 					   return Define.FAIL;
 				   }
 			   }
-			   // If the shares add up to zero, the widths cannot be scaled, so the command stops
-			   // here.
-			   if (sum == 0)  {
-				   Msg.ErrMsg(476068);
-				   return Define.FAIL;
-			   }
 			   // The t2 and m2 models use column 1 as the share instead of column 0.
 			   if (drawmodel == "t2" || drawmodel == "m2")  {
 				   for (k = 0; k < a0; k++)  {
@@ -710,6 +704,12 @@ public class Skyline
 			   sum = 0;
 			   for (k = 0; k < a0; k++)  {
 				   sum = grid[k, 0] + sum;
+			   }
+			   // If the shares add up to zero, the widths cannot be scaled, so the command stops
+			   // here.
+			   if (sum == 0)  {
+				   Msg.ErrMsg(476068);
+				   return Define.FAIL;
 			   }
 			   // ybase - baseline
 			   float ybase = ybox;
