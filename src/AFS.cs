@@ -177,9 +177,7 @@ public class AFS
 			}
 		} while (line.Trim().Length == 0);
 
-		string[] items = (separator == " ")
-			? line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)
-			: line.Split(new string[] { separator }, StringSplitOptions.None);
+		string[] items = SplitFields(line, separator);
 		string where = string.Format("{0} ({1})", readpath, afsline);
 		for (int i = 0; i < fieldcolumn.Length; i++) {
 			if (fieldcolumn[i] > items.Length) {
@@ -213,6 +211,16 @@ public class AFS
 			}
 		}
 		return 0;
+	}
+
+	/// <summary>
+	/// Splits a line at the separator; a space separator splits at each run of blanks and tabs.
+	/// </summary>
+	public static string[] SplitFields(string line, string separator)
+	{
+		return (separator == " ")
+			? line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)
+			: line.Split(new string[] { separator }, StringSplitOptions.None);
 	}
 
 	/// <summary>

@@ -443,7 +443,7 @@ public static int Fconv() {
 	while ((line = afs.ReadLine()) != null) {
 		line = line.Substring(0, line.Length - 2);
 		nread++;
-		infields = line.Split(insep[0]);
+		infields = AFS.SplitFields(line, insep);
 
 		// Cuts every input unit: slot 4 is the field (1-based) or the first position (0-based),
 		// slot 5 the last position, slot 6 the trim mode.

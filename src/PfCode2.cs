@@ -598,14 +598,15 @@ public partial class PfCode2
         g_page = 0;
         PrintHeadLine();
         // Row order runs the columns of each row; column order the rows of each column.
-        int outer = (g_fieldstyle == 2 && g_wise == 2) ? columnCount : rowCount;
-        int inner = (outer == rowCount) ? columnCount : rowCount;
+        bool columnWise = (g_fieldstyle == 2 && g_wise == 2);
+        int outer = columnWise ? columnCount : rowCount;
+        int inner = columnWise ? rowCount : columnCount;
         for (int i = 0; i < outer; i++)
         {
             for (int j = 0; j < inner; j++)
             {
-                int row = (outer == rowCount) ? i : j;
-                int column = (outer == rowCount) ? j : i;
+                int row = columnWise ? j : i;
+                int column = columnWise ? i : j;
                 g_printline = rowLabels[row];
                 if (g_fieldstyle == 2)
                 {

@@ -73,6 +73,12 @@ public partial class PfReport
 				}
 				varSet = 1;
 				// "value op" before the variable; PfCode2.Operator reads op as Condition tests it.
+				// A leading '-' is read as a symbol, so a negative value is read after it.
+				if (result == 1 && Tools.comVector.extractdelimiter == 0x2d)
+				{
+					result = Tools.ExtractForce(3);
+					Tools.comVector.extractdouble = -Tools.comVector.extractdouble;
+				}
 				if (result == 3 || result == 4)
 				{
 					Root.cttleftvalue[0] = Tools.comVector.extractdouble;
@@ -173,7 +179,7 @@ public partial class PfReport
 				{
 					Root.cttrightcond[0] = operation;
 					PfReport.g_restrict = 1;
-					result = Tools.ExtractForce(0);
+					result = Tools.ExtractForce(3);
 					if (result == -99999)
 					{
 						return -99999;

@@ -22,6 +22,22 @@ public class ConvertTests
 	}
 
 	[Fact]
+	public void ASpaceSeparatorSplitsAtRunsOfBlanks()
+	{
+		Runner.Run("fconvert indatafile(sp.txt), outdatafile(o.txt), infieldsep(), infield(2) outfield(1), infield(3) outfield(2);\n",
+			"sp.txt", "10  west 9\n20 east  7\n");
+		Assert.Equal("west,9\neast,7\n", Runner.Read("o.txt"));
+	}
+
+	[Fact]
+	public void AValueAfterTheUnitMustBeOfTheKindBeforeIt()
+	{
+		string script = "fconvert indatafile(in.csv), outdatafile(o.csv), select({0}), infield(1) outfield(1);\n";
+		Assert.Contains("must be a number", Runner.Run(script.Replace("{0}", "0 < inf(2) < \"x\""), "in.csv", "a\n"));
+		Assert.Contains("must be text", Runner.Run(script.Replace("{0}", "\"a\" < inf(1) < 5"), "in.csv", "a\n"));
+	}
+
+	[Fact]
 	public void OutfieldWithAModeIsRefused()
 	{
 		string output = Runner.Run("fconvert indatafile(in.csv), outdatafile(o.csv), infield(1) outfield(2:t);\n", "in.csv", "a\n");

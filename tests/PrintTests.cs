@@ -74,6 +74,15 @@ public class PrintTests
 	}
 
 	[Fact]
+	public void PfreportTakesNegativeBounds()
+	{
+		Runner.Run(Sectors + Matrix + "x[2,2] = -3;\nx[4,2] = -20;\npfreport file(n.txt), -5 < x[1:2,1:2] < 2;\npfreport file(n2.txt), x[1:4,1:3] <= -5;\n");
+		Assert.Equal("01        Agriculture         02        Mining                      0.00\n"
+			+ "02        Mining              02        Mining                     -3.00\n", Runner.Read("n.txt"));
+		Assert.Equal("04        Transport           02        Mining                    -20.00\n", Runner.Read("n2.txt"));
+	}
+
+	[Fact]
 	public void PfreportStopsWhenNoValuePasses()
 	{
 		string output = Runner.Run(Sectors + Matrix + "pfreport file(none.txt), x[1:4,1:3] == 100;\n");

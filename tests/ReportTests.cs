@@ -29,6 +29,9 @@ public class ReportTests
 			+ "02        Mining        01        Agriculture       2.000     0\n"
 			+ "01        Agriculture   02        Mining            2.000     0\n"
 			+ "03        Manufacturing 02        Mining            1.000     0\n", Runner.Read("out.txt"));
+		// A square selection too runs down each column.
+		Runner.Run("double m[2,2];\nm[1,1:2] = {1, 2};\nm[2,1:2] = {3, 4};\npf file(o.txt), wise(column), m[1:2,1:2] 4.0;\n");
+		Assert.EndsWith("\n     1      1   1\n     2      1   3\n     1      2   2\n     2      2   4\n", Runner.Read("o.txt"));
 	}
 
 	[Fact]
