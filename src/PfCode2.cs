@@ -439,12 +439,7 @@ public partial class PfCode2
             {
                 int leftCond = 0;
                 double leftValue = 0.0;
-                // A leading '-' is read as a symbol, so a negative value is read after it.
-                if (result == 1 && Tools.comVector.extractdelimiter == 0x2d)
-                {
-                    result = Tools.ExtractForce(3);
-                    Tools.comVector.extractdouble = -Tools.comVector.extractdouble;
-                }
+                result = SignedValue(result);
                 if (result == 3 || result == 4)
                 {
                     leftValue = Tools.comVector.extractdouble;
@@ -798,6 +793,20 @@ public partial class PfCode2
             result = Tools.ExtractForce(0);
         }
         return false;
+    }
+
+    /// <summary>
+    /// A leading '-' is read as a symbol, so a negative value is read after it; returns the kind
+    /// of what was read, as ExtractForce does.
+    /// </summary>
+    public static int SignedValue(int result)
+    {
+        if (result == 1 && Tools.comVector.extractdelimiter == 0x2d)
+        {
+            result = Tools.ExtractForce(3);
+            Tools.comVector.extractdouble = -Tools.comVector.extractdouble;
+        }
+        return result;
     }
 
     /// <summary>

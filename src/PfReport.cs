@@ -73,12 +73,7 @@ public partial class PfReport
 				}
 				varSet = 1;
 				// "value op" before the variable; PfCode2.Operator reads op as Condition tests it.
-				// A leading '-' is read as a symbol, so a negative value is read after it.
-				if (result == 1 && Tools.comVector.extractdelimiter == 0x2d)
-				{
-					result = Tools.ExtractForce(3);
-					Tools.comVector.extractdouble = -Tools.comVector.extractdouble;
-				}
+				result = PfCode2.SignedValue(result);
 				if (result == 3 || result == 4)
 				{
 					Root.cttleftvalue[0] = Tools.comVector.extractdouble;
