@@ -1355,15 +1355,15 @@ public partial class Aggregation
 
 		// 引用符で囲まれた文字列
 		quote = c;
-		ch = AggrGetChar();
 		while (true)
 		{
 			// A quoted string may not run past the end of its line.
-			if (ch.Substring(1,2) == "\r\n")
+			if (aggrfss.Substring(aggrpos,2) == "\r\n")
 			{
 				AggrErrMc(307001);
 				return(-99999);
 			}
+			ch = AggrGetChar();
 			c  = ch.Substring(1,1);
 			cn = ch.Substring(2,1);
 			if (((quote == Tools.comVector.char_dquotation) && (c == Tools.comVector.char_dquotation) && (cn == Tools.comVector.char_dquotation)) ||
@@ -1378,7 +1378,6 @@ public partial class Aggregation
 			{ break; }
 			else
 			{ aggrstring = aggrstring + ch.Substring(0,1); }
-			ch = AggrGetChar();
 		}
 		do
 		{

@@ -56,6 +56,8 @@ public class AggregationTests
 			+ Msg.MsgString(308008) + "\n", output);
 		output = Runner.Run(script, "r.txt", "X = 1200:\n", "v.csv", "1234,1\n");
 		Assert.Contains("<file : r.txt>\n" + Msg.MsgString(308005) + "\n", output);
+		output = Runner.Run(script, "r.txt", "A = 1;\n\"Open B = 2;\nC = 3;\n", "v.csv", "1234,1\n");
+		Assert.Contains("  line 2: \"Open B = 2;\n                     ^\n" + Msg.MsgString(307001) + "\n", output);
 		output = Runner.Run(script, "r.txt", "A = 1; B = 2", "v.csv", "1234,1\n");
 		Assert.Contains("<file : r.txt>\n" + Msg.MsgString(308009) + "\n", output);
 		Assert.False(File.Exists(Runner.Folder + "v2.csv"));
