@@ -243,14 +243,15 @@ class Root
 		}
 
 		// The control scope must be built before execution, because jumps, procedure calls and
-		// block skips look their targets up in the index it fills.
-		if (MakeControlScope()==-99999) {
+		// block skips look their targets up in the index it fills. An error that the scan reports
+		// and reads on past (as in a statement it skips) stops the run as well.
+		if (MakeControlScope()==-99999 || Tools.comVector.parameter[3]!=0) {
 			Tools.PutNL (Msg.MsgString(181004));
 			Tools.PutNL (Msg.MsgString(181021));
 			return (-99999);
 		}
 
-		// parameter[3] is the result of the last routed command (0 normal, 1 error, 2 end), and
+		// parameter[3] is the result of the last routed command (0 normal, 1 quit or end, -99999 failed), and
 		// parameter[4] is set when input runs out or the run is aborted.
 		while (Tools.comVector.parameter[3]==0 && !quit) {								// exit if / 0:normal / 1:error, 2:end
 			if (Tools.comVector.parameter[4]!=0) {
@@ -444,22 +445,24 @@ class Root
 					}
 				}
 				else {
-					// Router returns 1 for quit or end, which puts 1 into parameter[3] and stops
-					// the loop; that same value is also tested as the error code below.
+					// Router returns 1 for quit or end and -99999 when the command failed; either
+					// stops the loop.
 					Tools.comVector.parameter[3]=Router();														// In the parenthesis,(without any command)
 				}
 				continue;
 			}
 			else {
 				Msg.ErrMb(181010);
-				break;
+				quit=true;
 			}
 		}
-		if (Tools.comVector.parameter[3]==1 || Tools.comVector.parameter[4]==1) {				// If there is an error or abort, end with abort
+		// quit is set only where a statement cannot start; a failure stops the files queued after this one too.
+		if ((Tools.comVector.parameter[3]==1 && !quit) || Tools.comVector.parameter[4]==1) {	// End of the file, or quit
 			Tools.PutNL (Msg.MsgString((181020)));
 		}
 		else {
 			Tools.PutNL (Msg.MsgString((181021)));
+			return -99999;
 		}
 		return 0;
 	}
@@ -487,6 +490,7 @@ class Root
 		Tools.comVector.parameter[34]=1;										// Number of instructions read
 		Tools.comVector.parameter[37]=0;										// Index count
 		Tools.comVector.parameter[38]=0;										// Number of hierarchies in Procedure Stack
+		ftposition=0;															// No for loop is open
 		// Command line 0 holds a built-in entry, so script lines are stored from 1 and execution
 		// starts there.
 		nctLine[0]=1;
@@ -564,8 +568,8 @@ class Root
 			s++;
 			commandline[Tools.comVector.parameter[34]]=s;
 			e=0;
-			// An empty line or a line of only spaces makes Substring throw, because the text is
-			// read past its end; the input must not contain such lines.
+			// ReadLine ends every line with "\r\n", so an empty line or a line of only spaces
+			// still has the two characters compared below.
 			if (str.Substring(0,1)==Tools.comVector.char_space) {
 				while (str.Substring(e,1)==Tools.comVector.char_space) {
 					e=e+1;
@@ -580,6 +584,7 @@ class Root
 		}
 		if (Tools.comVector.parameter[34]>=Tools.comVector.parameter[33]*ComVector.ONETHOUSAND) {
 			Msg.ErrMsg(184001);
+			afs.CloseRead();
 			return -99999;
 		}
 		// The top frame ends at the last stored line; column 9999 means the end of that line.

@@ -1976,7 +1976,8 @@ public static int Main(int e)
 		return(0);
 	    }
 	    
-	    return(0);
+	    Msg.ErrMsg1(3310007, RunOpSymbol(e));
+	    return(-99999);
 	}
 	
 	Msg.ErrMsg(3310010);

@@ -298,7 +298,7 @@ public partial class Tools
 
 								case 49:
 									CGNumber(sequence, i);
-									comVector.parameter[63] = comVector.extractint32;
+									comVector.parameter[64 + 1] = comVector.extractint32;
 									break;
 
 								case 50:
@@ -1419,7 +1419,8 @@ public partial class Tools
 			
 			if (rechar == 131) 
 			{
-				Root.nctPos[comVector.parameter[38]] += 2;
+				// The loop steps once before it looks, so an empty "/**/" is found too.
+				Root.nctPos[comVector.parameter[38]] += 1;
 
 				do 
 				{
@@ -1554,7 +1555,7 @@ public partial class Tools
 
 				// The guard keeps llnumb * 10 + digit within long range. The bound is slightly
 				// below long.MaxValue / 10.
-				if (llnumb > 922337293685477500L)
+				if (llnumb > 922337203685477500L)
 				{
 					Msg.ErrMc(118001);
 					return (-99999);

@@ -69,6 +69,8 @@ public class LanguageTests
 			"s = 0;\nfor(i = 1; i <= 10; i++) {\n(i == 3) continue;\n(i > 5) break;\ns = s + i;\n}\nlsv s;\n" +
 			"s = 0;\nfor(i = 1; i < 4; i++) s += i;\nlsv s;\nfor(i = 1; i < 3; i++) s += i;msg \"after\";\n");
 		Assert.Matches(@"------ s :\s+55\n------ s :\s+12\n------ s :\s+6\nafter\n", output);
+		Assert.Contains(Msg.MsgString(187007), Runner.Run("submit b.adm c.adm;\n",
+			"b.adm", "int i;\nfor(i = 1; i < 3; i++) { quit; }\n", "c.adm", "break;\n"));
 	}
 
 	[Fact]
@@ -107,6 +109,16 @@ public class LanguageTests
 		Assert.Matches(@"------ a :\s+0\nmain ends\n \n--- Run b.adm ---\nin b\n", output);
 		Assert.DoesNotContain("not here", output);
 		Assert.DoesNotContain("after quit", output);
+	}
+
+	[Fact]
+	public void AFailureStopsTheRunAndTheFilesQueuedAfterIt()
+	{
+		string output = Runner.Run("submit b.adm c.adm;\n", "b.adm", "int a;\nzz = 3;\n", "c.adm", "msg \"in c\";\n");
+		Assert.EndsWith(Msg.MsgString(181021) + "\n", output);
+		Assert.DoesNotContain("in c", output);
+		Assert.EndsWith(Msg.MsgString(181021) + "\n", Runner.Run("msg \"a\";\n5;\n"));
+		Assert.EndsWith(Msg.MsgString(181021) + "\n", Runner.Run("int a;\na = 9300000000000000000;\n"));
 	}
 
 	[Fact]
