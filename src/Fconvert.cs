@@ -228,6 +228,10 @@ public static int EditUnit(int e) {
 						return -99999;
 					}
 				}
+				else {
+					Msg.ErrMc(471032);
+					return -99999;
+				}
 				Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] - 1;
 			}
 			else {

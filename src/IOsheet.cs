@@ -33,9 +33,8 @@ int ok;
 
     // The file is opened before the body runs and closed after it whether SubmitInsheet fails or
     // not, so the failure code is only returned after CloseRead.
-    ok   = SubmitInsheet();
-
-    afs.CloseRead() ;
+    try{ ok   = SubmitInsheet(); }
+    finally{ afs.CloseRead() ; }
 
     if( ok == -99999 ){ return -99999; }
 
@@ -637,14 +636,10 @@ ComVector   cvc = Tools.comVector;
             if( afs.SetForm( strcount , intcount , dblcount , fieldsep , arrays ) < 0 ){
                 return -99999;
             }
-            // A positive return from ReadData is treated as end of input. That is acceptable only
-            // when every head variable has been read and there are no side or matrix variables to
-            // follow.
+            // A positive return from ReadData is end of input: the head line for this variable is
+            // missing.
             if( (dimcount = afs.ReadData()) < 0 ){ return -99999; }
             if( dimcount > 0 ){
-                if( headcount >= headvarcount && mtxvarcount + sidevarcount <= 0 ){
-                    return 0;
-                }
                 Tools.PutNL( Msg.MsgString(165001)                          );
                 Msg.ErrComDisp(0);
                 Tools.PutNL( Msg.MsgString(384001) );
@@ -698,9 +693,9 @@ ComVector   cvc = Tools.comVector;
     for(i=0; i<Root.cttposition; i++){
         mode = Root.cttmode[ i ];
         vp = Root.cttvarndxpos[i];
-        // Every #1 subscript value is checked against each side variable's size before any data
-        // line is read, so a bad range stores nothing.
-        if( mode == Tools.MD_SIDEVAR ){
+        // Every #1 subscript value is checked against each side variable's size and each matrix's
+        // first dimension before any data line is read, so a bad range stores nothing.
+        if( mode == Tools.MD_SIDEVAR || mode == Tools.MD_MTXVAR ){
             for(j = headfrom; j < headto; j ++){
                 vp2 = Root.subscriptarea[j];
                 if( vp2 >= Root.ndxarraysz[vp,0] ){
@@ -714,7 +709,7 @@ ComVector   cvc = Tools.comVector;
                 }
             }
         }
-        else if( mode == Tools.MD_MTXVAR ){
+        if( mode == Tools.MD_MTXVAR ){
             // Column subscripts are checked against the matrix's second dimension.
             for(j = rowcount; j < colcount; j++){
                 vp2 = Root.subscriptarea[j];

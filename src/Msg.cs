@@ -1043,6 +1043,7 @@ public class Msg
 		{ 471029, "outdatafile(...) is missing." },
 		{ 471030, "No input unit is mapped to an output unit." },
 		{ 471031, "fconvert: {0} lines read, {1} lines written." },
+		{ 471032, "A text or number is expected after the comparison operator." },
 		// ADAM/CodeDraw.cs
 		{ 476001, "No more skyline charts can be opened." },
 		{ 476002, "A '(' is expected after skyline." },

@@ -26,7 +26,7 @@ public class PfCode1
     {
         // Callers set g_linecount to g_maxline before the first row, so the first call always
         // opens page 1.
-        if (lines + g_linecount > g_maxline)
+        if (lines + g_linecount + (g_seplinecount >= g_maxsepline ? 1 : 0) > g_maxline)
         {
             g_page = g_page + 1;
             // Counts the title line and the blank line written below.
@@ -286,6 +286,7 @@ public class PfCode1
         if (index >= Tools.comVector.parameter[0x25])
         {
             Msg.ErrMsg(442027);
+            g_afs.CloseWrite();
             return -99999;
         }
         beginPos = Root.ndxbeginpos[index];
@@ -298,6 +299,7 @@ public class PfCode1
         if (index >= Tools.comVector.parameter[0x25])
         {
             Msg.ErrMsg(442028);
+            g_afs.CloseWrite();
             return -99999;
         }
         namePos = Root.ndxbeginpos[index];
@@ -325,6 +327,7 @@ public class PfCode1
         if (index >= Tools.comVector.parameter[0x25])
         {
             Msg.ErrMsg(442030);
+            g_afs.CloseWrite();
             return -99999;
         }
         beginPos = Root.ndxbeginpos[index];
@@ -337,6 +340,7 @@ public class PfCode1
         if (index >= Tools.comVector.parameter[0x25])
         {
             Msg.ErrMsg(442031);
+            g_afs.CloseWrite();
             return -99999;
         }
         namePos = Root.ndxbeginpos[index];

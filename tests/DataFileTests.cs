@@ -63,8 +63,10 @@ public class DataFileTests
 		Runner.Run("string rcode[3];\nstring ccode[3];\ndouble x[3,3];\n"
 			+ "insheet datafile(t.csv) #1(1:3) #2(1:3) (rcode<#1>) (ccode<#2>) (x<#1,#2>);\n"
 			+ "outsheet datafile(back.csv) #1(1:3) #2(1:3) (rcode<#1>) (ccode<#2>) (x<#1,#2>, 0);\n",
-			"t.csv", sheet);
+			"t.csv", sheet,
+			"rows.adm", "string rcode[3];\nstring ccode[3];\ndouble x[2,3];\ninsheet datafile(t.csv) #1(1:3) #2(1:3) (rcode<#1>) (ccode<#2>) (x<#1,#2>);\n");
 		Assert.Equal(sheet, Runner.Read("back.csv"));
+		Assert.Contains(string.Format(Msg.MsgString(384003), ""), Runner.RunAgain("rows.adm"));	// #1 beyond the matrix's rows
 	}
 
 	[Fact]
