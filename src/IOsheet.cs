@@ -636,10 +636,14 @@ ComVector   cvc = Tools.comVector;
             if( afs.SetForm( strcount , intcount , dblcount , fieldsep , arrays ) < 0 ){
                 return -99999;
             }
-            // A positive return from ReadData is end of input: the head line for this variable is
-            // missing.
+            // A positive return from ReadData is end of input. headcount already counts this
+            // variable, so that is acceptable only when every head variable was read before it and
+            // there are no side or matrix variables to follow.
             if( (dimcount = afs.ReadData()) < 0 ){ return -99999; }
             if( dimcount > 0 ){
+                if( headcount > headvarcount && mtxvarcount + sidevarcount <= 0 ){
+                    return 0;
+                }
                 Tools.PutNL( Msg.MsgString(165001)                          );
                 Msg.ErrComDisp(0);
                 Tools.PutNL( Msg.MsgString(384001) );
