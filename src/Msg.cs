@@ -648,6 +648,7 @@ public class Msg
 		{ 410008, "The margin table was made with another version of its sector table." },
 		{ 410009, "The row codes of the sector table are not loaded." },
 		{ 410010, "The column codes of the sector table are not loaded." },
+		{ 410011, "The variable is given more than once." },
 		{ 410012, "The variable is not defined." },
 		{ 410013, "The variable must be declared on a sector table." },
 		{ 410014, "The variable must be an integer or double variable." },
@@ -661,7 +662,6 @@ public class Msg
 		{ 410022, "A margin sector of the margin table is not a row of the sector table." },
 		{ 410023, "The ratio records in the margin table file are out of order." },
 		{ 410024, "No margin ratio is found for row {0}, column {1}." },
-		{ 411011, "The variable is given more than once." },
 		// FctMargin.cs
 		{ 421001, "A space is expected after makemargintable." },
 		{ 421002, "A statement such as sectortable(...) is expected." },

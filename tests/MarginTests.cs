@@ -11,10 +11,19 @@ public class MarginTests
 	[Fact]
 	public void DropMovesTheMarginsToTheirRowAndBackRestoresTheCells()
 	{
-		string output = Runner.Run(Table + Margin + "double io(T);\nio[1,1] = 100; io[1,2] = 50; io[2,1] = 30; io[2,2] = 75;\n"
-			+ "margindrop margintable(M), io[1:2,1:2];\nlsv io;\nmarginback margintable(M), io[1:2,1:2];\nlsv io;\n", "m.csv", Data);
+		string script = Table + Margin + "double io(T);\nio[1,1] = 100; io[1,2] = 50; io[2,1] = 30; io[2,2] = 75;\n"
+			+ "margindrop margintable(M), io[1:2,1:2];\nlsv io;\nmarginback margintable(M), io[1:2,1:2];\nlsv io;\n";
+		string output = Runner.Run(script, "m.csv", Data);
 		Assert.Contains("   [1]          80          45\n   [2]          30          60\n   [3]          20          20\n", output);
 		Assert.Contains("   [1]         100          50\n   [2]          30          75\n   [3]           0           0\n", output);
+		// Below the error limit a cell without a ratio record stays, and the other cells still drop.
+		Tools.comVector.parameter[83] = 1;
+		try {
+			output = Runner.Run(script, "m.csv", Data.Replace("a1,b1,80,20\n", ""));
+		} finally {
+			Tools.comVector.parameter[83] = 0;
+		}
+		Assert.Contains("   [1]         100          45\n   [2]          30          60\n   [3]           0          20\n", output);
 	}
 
 	[Fact]

@@ -794,12 +794,12 @@ namespace ADAM
                     ndxn = FindNdx("");
                     if (ndxn >= Tools.comVector.parameter[37])
                     {
-                        Tools.comVector.parameter[37]++;
                         if (Tools.comVector.parameter[37] >= Tools.comVector.parameter[46])
                         {
                             Msg.ErrMsg(405010);
                             return (-99999);
                         }
+                        Tools.comVector.parameter[37]++;
                     }
                     Root.ndxindexname[ndxn] = "V:" + outfield;
                     Root.ndxvartype[ndxn] = vartype;
@@ -1497,6 +1497,7 @@ namespace ADAM
             int recno;
             int readcount;
             int errcount;
+            long recpos;
             int rowcmp;
             int colcmp;
             int[] marginarr;
@@ -1619,7 +1620,7 @@ namespace ADAM
                     /* target variable */
                     if (varfound == 1)
                     {
-                        Msg.ErrMc(411011);
+                        Msg.ErrMc(410011);
                         return (-99999);
                     }
                     varfound = 1;
@@ -1771,6 +1772,7 @@ namespace ADAM
                     found = recno <= 0;
                     while (!found)
                     {
+                        recpos = bR1.BaseStream.Position;
                         recno = bR1.ReadInt32();
                         if (recno == 0)
                         {
@@ -1792,8 +1794,8 @@ namespace ADAM
                             ratio[s] = bR1.ReadDouble();
                         }
                         // The records must be in the same column-then-row order as the traversal.
-                        // The search moves forward only, and a record whose column code sorts past
-                        // the current column ends the search. That record is not revisited.
+                        // The search moves forward only, and a record that sorts past the current
+                        // cell ends the search. That record is read again by the next search.
                         rowcmp = String.Compare(rowname, rowcode);
                         colcmp = String.Compare(colname, colcode);
                         if (rowcmp == 0 && colcmp == 0)
@@ -1801,8 +1803,12 @@ namespace ADAM
                             found = true;
                             break;
                         }
-                        if (colcmp > 0)
+                        if (colcmp > 0 || colcmp == 0 && rowcmp > 0)
+                        {
+                            bR1.BaseStream.Position = recpos;
+                            readcount--;
                             break;
+                        }
                     }
                     if (!found)
                     {
@@ -1812,11 +1818,12 @@ namespace ADAM
                         // Below that limit they are reported and counted.
                         if (errcount > Tools.comVector.parameter[83])
                             return (-99999);
+                        // An unmatched cell is left as it is.
+                        continue;
                     }
-                    // After the terminator, or after any unmatched cell, the remaining rows of the
-                    // current column are skipped. The margin store below still runs for that
-                    // column.
-                    if (recno == 0 || errcount > 0)
+                    // After the terminator, the remaining rows of the current column are skipped.
+                    // The margin store below still runs for that column.
+                    if (recno == 0)
                         break;
 
                     // A zero base ratio leaves the cell untouched. In mode 2 this also avoids
