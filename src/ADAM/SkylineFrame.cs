@@ -225,13 +225,12 @@ namespace ADAM
 		}
 
 		/// <summary>
-		/// Ctrl+C is recognised as two KeyDown events: ControlKey arms the flag, and a later C
-		/// fires the copy. Any other key in between leaves the flag armed.
+		/// Ctrl+C fires the copy: a C whose KeyDown comes while Ctrl is held.
 		/// </summary>
 		private void menuStrip1_KeyDown(object sender, KeyEventArgs e){
 			if (e.KeyCode == Keys.ControlKey){
 				controlkey = 1;
-			} else if (controlkey == 1 && e.KeyCode == Keys.C){
+			} else if (e.Control && e.KeyCode == Keys.C){
 				docopy = 1;
 				controlkey = 0;
 				pictureBox1.Refresh();
@@ -344,8 +343,8 @@ namespace ADAM
 		    gfx.ReleaseHdc(dummyhndl);			        // ハンドルの解放
 		    skdc = Graphics.FromImage(skimf);			// Metafileインスタンスにする
 
-		    skdc.FillRectangle( new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(255,255,255)), r); // 画面クリア
-			e.Graphics.FillRectangle( new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(255,255,255)), r); // 画面クリア
+		    skdc.FillRectangle( System.Drawing.Brushes.White, r); // 画面クリア
+			e.Graphics.FillRectangle( System.Drawing.Brushes.White, r); // 画面クリア
 
 			i4 = 0;
 			if (0 < rowsecsz) {
@@ -423,15 +422,16 @@ namespace ADAM
 			if (docopy == 1) {
 				// ここからMetafileインスタンスのハンドルを戻す
 		        hemf = skimf.GetHenhmetafile();                 // Metafileインスタンスのハンドルを戻す
-		        // The clipboard receives a copy of the metafile, and the copy is deleted again
-		        // after SetClipboardData.
+		        // The clipboard receives a copy of the metafile and owns it once SetClipboardData
+		        // has taken it; only a copy it refused is deleted here.
 		        IntPtr dummyhndl2 = CopyEnhMetaFile(hemf, IntPtr.Zero);	// ハンドルをもとにイメージのコピーを作る
 				OpenClipboard(this.Handle);
 				EmptyClipboard();
-				SetClipboardData(14, dummyhndl2);	// [14 : 拡張メタファイル形式を使用します].
+				dummyhndl = SetClipboardData(14, dummyhndl2);	// [14 : 拡張メタファイル形式を使用します].
 				CloseClipboard();
 				DeleteEnhMetaFile(hemf);	// ハンドルの解放
-				DeleteEnhMetaFile(dummyhndl2);	// ハンドルの解放
+				if (dummyhndl == IntPtr.Zero)
+					DeleteEnhMetaFile(dummyhndl2);	// ハンドルの解放
 				// After copying, a translucent gray overlay marks the on-screen view. The next
 				// resize or click repaints without it.
 				docopy = 0;
@@ -440,8 +440,12 @@ namespace ADAM
 				System.Drawing.Color dummy4;
 				dummy4 = System.Drawing.Color.Gray;
 				dummy3 = System.Drawing.Color.FromArgb(100, dummy4);
-				e.Graphics.FillRectangle(new System.Drawing.SolidBrush(dummy3), r2);
+				System.Drawing.Brush dummy5 = new System.Drawing.SolidBrush(dummy3);
+				e.Graphics.FillRectangle(dummy5, r2);
+				dummy5.Dispose();
 			}
+			skimf.Dispose();
+			gfx.Dispose();
 		}
 	}
 }
