@@ -20,7 +20,7 @@ public class Msg
 		{ 191003, "Cannot write the file: {0}" },
 		{ 191004, "Field {1} is missing in a data line: {0}" },
 		{ 191005, "Field {1} is not a number in a data line: {0}" },
-		// 01.Root.cs
+		// Root.cs
 		{ 181001, "--- Run " },
 		{ 181002, " ---" },
 		{ 181003, "The script file was not found." },
@@ -988,7 +988,7 @@ public class Msg
 		{ 444021, "cum.%" },
 		{ 444022, "rank" },
 		{ 444023, "Total" },
-		// PfReport.-_.cs
+		// PfReport.cs, PfReport.Submit.cs
 		{ 465001, "There are no records to sort." },
 		{ 465002, "The command name must be followed by a space." },
 		{ 465003, "file is given twice." },
