@@ -38,7 +38,7 @@ public partial class Tools
 			comVector.tempstring2 = string.Copy(path.Substring(sepid2, pend - sepid - 1));
 		}
 
-		if (comVector.parameter[5] == 0x65)
+		if (comVector.parameter[5] == 101)
 		{
 			string debugtext = string.Format("path<{0}>", path);
 			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -64,7 +64,7 @@ public partial class Tools
 		AFS afs;
 		int param;
 
-		int maxitem = comVector.parameter[0x28];
+		int maxitem = comVector.parameter[40];
 
 		// 設定ディレクトリがなければ作る
 		//
@@ -751,7 +751,7 @@ public partial class Tools
 			}
 		}
 		
-		if (comVector.parameter[5] == 0x70)
+		if (comVector.parameter[5] == 112)
 		{
 			string debugtext = string.Format("Line<{0}> bcol<{1}> param[38]<{2}> EndLine<{3}> EndPos<{4}> Len<{5}>", 
 											  Root.commandline[line], bpos, comVector.parameter[38], 
@@ -762,7 +762,7 @@ public partial class Tools
 		comVector.extractchar = Root.commandarea[line].Substring(bpos, 1);
 		string cch1 = comVector.extractchar;
 		
-		if (comVector.parameter[5] == 0x70)
+		if (comVector.parameter[5] == 112)
 		{
 			string debugtext = string.Format("ch1<{0}>", cch1);
 			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -935,15 +935,15 @@ public partial class Tools
 		}
 		if (cch1 == comVector.char_space || cch1 == comVector.CHAR_space)
 		{
-			return (32);
+			return (SPACE);
 		}
 		if (cch1 == comVector.char_lparen || cch1 == comVector.CHAR_lparen)
 		{
-			return (40);
+			return (OP_PAREN);
 		}
 		if (cch1 == comVector.char_rparen || cch1 == comVector.CHAR_rparen)
 		{
-			return (41);
+			return (CL_PAREN);
 		}
 		if (cch1 == comVector.char_plus || cch1 == comVector.CHAR_plus)
 		{
@@ -990,7 +990,7 @@ public partial class Tools
 		}
 		if (cch1 == comVector.char_sharp || cch1 == comVector.CHAR_sharp)
 		{
-			return (35);
+			return (SHARP);
 		}
 		if (cch1 == comVector.char_period || cch1 == comVector.CHAR_period)
 		{
@@ -998,7 +998,7 @@ public partial class Tools
 		}
 		if (cch1 == comVector.char_comma || cch1 == comVector.CHAR_comma)
 		{
-			return (44);
+			return (COMMA);
 		}
 		if (cch1 == comVector.char_dollar || cch1 == comVector.CHAR_dollar)
 		{
@@ -1036,7 +1036,7 @@ public partial class Tools
 				return (136);
 			}
 
-			return (59);
+			return (SEMI_COLON);
 		}
 		if (cch1 == comVector.char_dquotation || cch1 == comVector.CHAR_dquotation)
 		{
@@ -1063,7 +1063,7 @@ public partial class Tools
 				return (145);
 			}
 
-			return (60);
+			return (LT_BRACKET);
 		}
 		if (cch1 == comVector.char_greater || cch1 == comVector.CHAR_greater)
 		{
@@ -1072,7 +1072,7 @@ public partial class Tools
 				return (146);
 			}
 
-			return (62);
+			return (GT_BRACKET);
 		}
 		if (cch1 == comVector.char_ampersand || cch1 == comVector.CHAR_ampersand)
 		{
@@ -1117,27 +1117,27 @@ public partial class Tools
 		
 		if (cch1 == comVector.char_esc_b)
 		{
-			return (32);
+			return (SPACE);
 		}
 		if (cch1 == comVector.char_esc_t)
 		{
-			return (32);
+			return (SPACE);
 		}
 		if (cch1 == comVector.char_esc_n)
 		{
-			return (32);
+			return (SPACE);
 		}
 		if (cch1 == comVector.char_esc_v)
 		{
-			return (32);
+			return (SPACE);
 		}
 		if (cch1 == comVector.char_esc_f)
 		{
-			return (32);
+			return (SPACE);
 		}
 		if (cch1 == comVector.char_esc_r)
 		{
-			return (32);
+			return (SPACE);
 		}
 		if (cch1 == comVector.char_control)
 		{
@@ -1168,7 +1168,7 @@ public partial class Tools
 		rval = ConfirmChar(line, bpoint);
 
 		// Digits or identifier characters make up the name. Any other character ends it.
-		while (rval >= 0 && rval <= 0x9 || rval >= 0x12C)
+		while (rval >= 0 && rval <= 9 || rval >= 300)
 		{
 			sname = sname + comVector.extractchar;
 			bpoint ++;
@@ -1178,7 +1178,7 @@ public partial class Tools
 		Root.nctPos[bl] = bpoint;
 		
 		// A '.' right after the name is a terminator and is skipped.
-		if (rval == 0x2E)
+		if (rval == '.')
 		{
 			Root.nctPos[bl] ++;
 		}
@@ -1247,7 +1247,7 @@ public partial class Tools
 		Root.nctEndPos[bl] = copyparameter3[39];
 
 		int[] acopyparameter = comVector.parameter;
-		if (acopyparameter[5] == 0x71)//q
+		if (acopyparameter[5] == 113)//q
 		{
 			numb = 0;
 			if (numb <= acopyparameter[38])
@@ -1466,7 +1466,7 @@ public partial class Tools
 		Root.nctPos[copyparameter[38]] = dpoint;
 		
 		
-		if (copyparameter[6] > 0x10)
+		if (copyparameter[6] > 16)
 		{
 			string debugtext = string.Format("ch<{0}><{1}>", comVector.extractchar, rechar);
 			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -1487,9 +1487,9 @@ public partial class Tools
 		
 		rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
 
-		if (rechar == 32 || rechar == 130 || rechar == 131 || rechar == 150)
+		if (rechar == SPACE || rechar == 130 || rechar == 131 || rechar == 150)
 		{
-			while (rechar == 32 || rechar == 130 || rechar == 131 || rechar == 150)
+			while (rechar == SPACE || rechar == 130 || rechar == 131 || rechar == 150)
 			{
 				rechar = TakeChar();
 			}
@@ -1548,7 +1548,7 @@ public partial class Tools
 		{
 			do
 			{
-				if (rechar > 0x9)
+				if (rechar > 9)
 				{
 					break;
 				}
@@ -1589,7 +1589,7 @@ public partial class Tools
 			{
 				do 
 				{
-					if (rechar > 0x9)
+					if (rechar > 9)
 					{
 						break;
 					}
@@ -1647,7 +1647,7 @@ public partial class Tools
 			{
 				do
 				{
-					if (rechar > 0x9)
+					if (rechar > 9)
 					{
 						break;
 					}
@@ -1681,7 +1681,7 @@ public partial class Tools
 		comVector.extractdelimiter = rechar;
 		
 		int[] copyparameter = comVector.parameter;
-		if (copyparameter[5] == 0x76)
+		if (copyparameter[5] == 118)
 		{
 			object[] ox = new object[4] {copyparameter[1], comVector.extractint64, comVector.extractdouble, comVector.extractdelimiter};
 			PutNL(string.Format("ExtractNumber type<{0}> int64<{1}> double<{2}> dlm<{3}>", ox));
@@ -1780,7 +1780,7 @@ public partial class Tools
 			if (rechar != '+')
 			{
 				int[] copyparameter = comVector.parameter;
-				if (copyparameter[5] == 0x77)
+				if (copyparameter[5] == 119)
 				{
 					PutNL(string.Format("ExtractString type<{0}> string<{1}> dlm<{2}>", copyparameter[1], comVector.extractstring, comVector.extractdelimiter));
 				}
@@ -1807,7 +1807,7 @@ public partial class Tools
 		
 		if (param1 == 200)
 		{
-			while ((rechar >= 0 && rechar <= 0x9) || rechar >= 0x12C)
+			while ((rechar >= 0 && rechar <= 9) || rechar >= 300)
 			{
 				comVector.extractstring = comVector.extractstring + comVector.extractchar;
 				rechar = TakeChar();
@@ -1819,7 +1819,7 @@ public partial class Tools
 		}
 		else if (param1 == 201)
 		{
-			while ((rechar >= 0 && rechar <= 0x9) || rechar >= 0x12C || rechar == '.' || rechar == '\\')
+			while ((rechar >= 0 && rechar <= 9) || rechar >= 300 || rechar == '.' || rechar == '\\')
 			{
 				comVector.extractstring = comVector.extractstring + comVector.extractchar;
 				rechar = TakeChar();
@@ -1833,7 +1833,7 @@ public partial class Tools
 		comVector.extractdelimiter = rechar;
 		
 		int[] copyparameter2 = comVector.parameter;
-		if (copyparameter2[5] == 0x77)
+		if (copyparameter2[5] == 119)
 		{
 			PutNL(string.Format("ExtractString type<{0}> string<{1}> dlm<{2}>", copyparameter2[1], comVector.extractstring, comVector.extractdelimiter));
 		}
@@ -1846,7 +1846,7 @@ public partial class Tools
 	//
 	public static int Extract(int param1)
 	{
-		// 0xb reads a definition symbol and 0xc reads a definition value, both without skipping
+		// 11 reads a definition symbol and 12 reads a definition value, both without skipping
 		// comments through TakeChar. 5 and 6 read path-like or plain strings, 3 reads a number and
 		// 0 reads any token. Returns the token kind: 1 symbol, 2 string, 3 or 4 number.
 		int checker, rp2, rp3, endmax;
@@ -1854,7 +1854,7 @@ public partial class Tools
 		//
 		// def symbol
 		//
-		if (param1 == 0xb) 
+		if (param1 == 11) 
 		{
 			comVector.extractstring = "";
 			int sy = comVector.parameter[38];
@@ -1862,36 +1862,36 @@ public partial class Tools
 			int bpos = Root.nctPos[sy];
 			
 			checker = ConfirmChar(line, bpos);
-			if (checker == 0x20)
+			if (checker == SPACE)
 			{
 				do
 				{
 					bpos ++;
 					checker = ConfirmChar(line, bpos);
-				} while (checker == 0x20);
+				} while (checker == SPACE);
 			}
 			
 			// A symbol must start with a digit or identifier character.
-			if ((checker < 0 || checker > 0x9) && checker < 0x12C)
+			if ((checker < 0 || checker > 9) && checker < 300)
 			{
 				Msg.ErrMb(120001);
 				return (-99999);
 			}
 			
-			while (checker != 0x20 && checker != 150 && checker != 136)
+			while (checker != SPACE && checker != 150 && checker != 136)
 			{
 				comVector.extractstring = comVector.extractstring + comVector.extractchar;
 				bpos ++;
 				checker = ConfirmChar(line, bpos);
 			}
 			
-			if (checker == 0x20)
+			if (checker == SPACE)
 			{
 				do
 				{
 					bpos ++;
 					checker = ConfirmChar(line, bpos);
-				} while (checker == 0x20);
+				} while (checker == SPACE);
 			}
 			
 			Root.nctPos[sy] = bpos;
@@ -1903,11 +1903,11 @@ public partial class Tools
 			}
 			else if (checker != 150)
 			{
-				checker = 0x20;
+				checker = SPACE;
 			}
 
 			int[] copyparameter = comVector.parameter;
-			if (copyparameter[5] == 0x78)
+			if (copyparameter[5] == 120)
 			{
 				string debugtext = string.Format("def-symbol<{0}>", comVector.extractstring);
 				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -1920,7 +1920,7 @@ public partial class Tools
 		// param1 == defvalue
 		//
 		
-		if (param1 == 0xc) 
+		if (param1 == 12) 
 		{
 			comVector.extractstring = "";
 			int ve = comVector.parameter[38];
@@ -1928,13 +1928,13 @@ public partial class Tools
 			int bpos = Root.nctPos[ve];
 			
 			checker = ConfirmChar(line, bpos);
-			if (checker == 0x20)
+			if (checker == SPACE)
 			{
 				do
 				{
 					bpos ++;
 					checker = ConfirmChar(line, bpos);
-				} while (checker == 0x20);
+				} while (checker == SPACE);
 			}
 			
 			while (checker != 130 && checker != 136 && checker != 150)
@@ -1984,7 +1984,7 @@ public partial class Tools
 			}
 
 			int[] copyparameter2 = comVector.parameter;
-			if (copyparameter2[5] == 0x78)
+			if (copyparameter2[5] == 120)
 			{
 				string debugtext = string.Format("def-value<{0}>", comVector.extractstring);
 				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -2035,11 +2035,11 @@ public partial class Tools
 		int[] copyparameter4 = comVector.parameter;
 		if (param1 == 0)
 		{
-			if (checker < 0x12C && checker != '"' && checker != '\'' && checker != 133 && checker != 134)
+			if (checker < 300 && checker != '"' && checker != '\'' && checker != 133 && checker != 134)
 			{
 				// Any symbol other than '.' is returned as a type-1 token, with the symbol itself
 				// in extractdelimiter. A '.' or a digit starts a number.
-				if (checker > 0x9 && checker != '.')
+				if (checker > 9 && checker != '.')
 				{
 					comVector.extractdelimiter = TakeChar();
 					if (comVector.extractdelimiter == -99999)
@@ -2048,7 +2048,7 @@ public partial class Tools
 					}
 					comVector.parameter[1] = 1;
 
-					if (copyparameter4[5] == 0x78)
+					if (copyparameter4[5] == 120)
 					{
 						PutNL(string.Format("Extract type<{0}> dlm<{1}>", copyparameter4[1], comVector.extractdelimiter));
 					}
@@ -2094,14 +2094,14 @@ public partial class Tools
 	{
 		// As Extract, but when the delimiter is blank it looks past spaces. A following
 		// operator-like symbol becomes the delimiter. Quotes, '$', '@' or an identifier leave
-		// 0x20, so the next token is not consumed.
+		// SPACE, so the next token is not consumed.
 		int dlcond;
 		string rpcon;
 		
 		int cch = Extract(param1);
 		dlcond = comVector.extractdelimiter;
 
-		if (dlcond == 0x20)
+		if (dlcond == SPACE)
 		{
 			dlcond = SkipSpace();
 			if (dlcond == -99999)
@@ -2121,14 +2121,14 @@ public partial class Tools
 			}
 			else
 			{
-				dlcond = 0x20;
+				dlcond = SPACE;
 			}
 		}
 		
 		comVector.extractdelimiter = dlcond;
 			
 		int[] copyparameter = comVector.parameter;
-		if (copyparameter[5] == 0x78)
+		if (copyparameter[5] == 120)
 		{
 			rpcon = string.Format("ExtractForce dlm2<{0}>", comVector.extractdelimiter);
 			Form1.refForm.textBox1.AppendText(rpcon + System.Environment.NewLine);
@@ -2188,7 +2188,7 @@ public partial class Tools
 				first = 0;
 				if (rechar == 2)
 				{
-					if (comVector.extractdelimiter == 0x20)
+					if (comVector.extractdelimiter == SPACE)
 					{
 						Subject = ConvertChar(comVector.extractstring);
 						if (Subject == "exc" || Subject == "exclude")
@@ -2302,7 +2302,7 @@ public partial class Tools
 					}
 					else
 					{
-						comVector.extractdelimiter = 0x20;
+						comVector.extractdelimiter = SPACE;
 					}
 
 					nsvalstack[cix] = comVector.extractint32;
@@ -2602,7 +2602,7 @@ public partial class Tools
 		
 				if (temp_dlm2 != ')' && temp_dlm2 != '*' && temp_dlm2 != '+' && temp_dlm2 != '-' && temp_dlm2 != '/')
 				{
-					comVector.extractdelimiter = 0x20;
+					comVector.extractdelimiter = SPACE;
 					finished = true;
 					break;
 				}
@@ -3268,7 +3268,7 @@ public partial class Tools
 				}
 
 				int extDelim = comVector.extractdelimiter;
-				if (extDelim == 0x20 || extDelim == 0x2c) 
+				if (extDelim == SPACE || extDelim == COMMA) 
 				{
 					if (s3 == 0)
 					{
@@ -3430,7 +3430,7 @@ public partial class Tools
 			Root.cttsubsto[Root.cttposition, Root.cttdimcount] = comVector.parameter[67];
 			
 			int[] copyparameter4 = comVector.parameter;
-			if (copyparameter4[5] == 0x7C)
+			if (copyparameter4[5] == 124)
 			{
 				string uu = "  ";
 				Form1.refForm.textBox1.AppendText(uu + System.Environment.NewLine);
@@ -3472,7 +3472,7 @@ public partial class Tools
 			Root.cttdimcount ++;
 			
 			int extDelimiterCopy = comVector.extractdelimiter;
-			if (extDelimiterCopy == 0x20 || extDelimiterCopy == 0x2c)
+			if (extDelimiterCopy == SPACE || extDelimiterCopy == COMMA)
 			{
 				lop = SubsUnit();
 				if (lop == -99999)
@@ -3680,7 +3680,7 @@ public partial class Tools
 				}
 
 				rp = comVector.extractdelimiter;
-				if (rp == 0x20 || rp == 0x2c) 
+				if (rp == SPACE || rp == COMMA) 
 				{
 					lop = SubsUnit();
 					if (lop == -99999)
@@ -3846,7 +3846,7 @@ public partial class Tools
 			return (-99999) ;
 		}
 
-		if (comVector.parameter[5] == 0x7E)
+		if (comVector.parameter[5] == 126)
 		{
 			string adt = "  ";
 			Form1.refForm.textBox1.AppendText (adt + System.Environment.NewLine);
@@ -3960,9 +3960,9 @@ public partial class Tools
 		}
 		
 		localcheck = comVector.extractdelimiter;
-		if (localcheck == 0x20 || localcheck == 0x2c) 
+		if (localcheck == SPACE || localcheck == COMMA) 
 		{
-			checker = ExtractForce(0x6);
+			checker = ExtractForce(6);
 			if (checker == -99999)
 			{
 				return (-99999) ;
@@ -4052,7 +4052,7 @@ public partial class Tools
 			else
 			{
 				localcheck = comVector.extractdelimiter ;
-				if (localcheck != 0x20 && localcheck != 0x2c) 
+				if (localcheck != SPACE && localcheck != COMMA) 
 				{
 					Msg.ErrMc(127012);
 					return (-99999);
@@ -4219,7 +4219,7 @@ public partial class Tools
 			}
 
 			int[] copyparameter = comVector.parameter;
-			if (copyparameter[5] == 0x80)
+			if (copyparameter[5] == 128)
 			{
 				localobj = new object[] {krg, rc, wiba, Root.cttdimcount};
 				debugtext = string.Format("$ rc<{0}> dim<{1}> mrc<{2}> dimcount<{3}>", localobj);
@@ -4315,15 +4315,15 @@ public partial class Tools
 					
 					if (string.Compare(str, Root.stringdata[copyndx + ord + 1]) < 0)
 					{
-						order = 0x12D;
+						order = 301;
 					}
 					
 					if (string.Compare(str, Root.stringdata[copyndx + ord + 1]) > 0)
 					{
-						order = 0x130;
+						order = 304;
 					}
 
-					if (order == 0x12D)
+					if (order == 301)
 					{
 						// Any descending pair in a table that looked ascending makes it unsorted,
 						// so binary search is never used on it.
@@ -4336,7 +4336,7 @@ public partial class Tools
 							}
 						}
 					}
-					else if (order == 0x130)
+					else if (order == 304)
 					{
 						for (int sss = copyndx; sss - copyndx + 1 < acop; sss ++)
 						{
@@ -4358,7 +4358,7 @@ public partial class Tools
 		int minPoint = 0;
 		int ss = acop - 1;
 		
-		if (order == 0x12D)
+		if (order == 301)
 		{
 			if (ss > 3)
 			{
@@ -4398,7 +4398,7 @@ public partial class Tools
 			
 		}
 
-		if (order == 0x130)
+		if (order == 304)
 		{
 			if (ss > 3)
 			{
@@ -4433,7 +4433,7 @@ public partial class Tools
 			
 		}
 
-		if (order == 0x13E)
+		if (order == 318)
 		{
 			for (int k = 0; k <= ss; k ++)
 			{
@@ -4798,7 +4798,7 @@ public partial class Tools
 
 				if (delim_2 != ')' && delim_2 != '*' && delim_2 != '+' && delim_2 != '-' && delim_2 != '/')
 				{
-					comVector.extractdelimiter = 0x20;
+					comVector.extractdelimiter = SPACE;
 					finished = true;
 					break;
 				}
