@@ -376,121 +376,121 @@ public partial class Tools
 	/// extractstring. It returns the index after it, past the closing quote for quoted text. The
 	/// line must contain a terminating space or quote, or Substring throws.
 	/// </summary>
-	public static int CGString(string position, int startpoint)
+	public static int CGString(string line, int startpoint)
 	{
 		int rp = startpoint;
-		if (position.Substring(startpoint, 1) == comVector.char_space)
+		if (line.Substring(startpoint, 1) == comVector.char_space)
 		{
 			do
 			{
 				rp ++;
-			} while (position.Substring(rp, 1) == comVector.char_space);
+			} while (line.Substring(rp, 1) == comVector.char_space);
 		}
-		int or;
+		int end;
 		
-		if (position.Substring(rp, 1) == comVector.char_dquotation)
+		if (line.Substring(rp, 1) == comVector.char_dquotation)
 		{
 			rp += 1;
-			or = rp;
-			string nchar = position.Substring(rp, 1);
+			end = rp;
+			string nchar = line.Substring(rp, 1);
 			if (nchar != comVector.char_dquotation)
 			{
 				do
 				{
-					or += 1;
-					nchar = position.Substring(or, 1);
+					end += 1;
+					nchar = line.Substring(end, 1);
 				} while (nchar != comVector.char_dquotation);
 			}
-			comVector.extractstring = position.Substring(rp, or - rp);
-			or += 1;
+			comVector.extractstring = line.Substring(rp, end - rp);
+			end += 1;
 		}
 		else
 		{
-			or = rp;
-			string nchar = position.Substring(rp, 1);
+			end = rp;
+			string nchar = line.Substring(rp, 1);
 			if (nchar != comVector.char_space)
 			{
 				do
 				{
-					or += 1;
-					nchar = position.Substring(or, 1);
+					end += 1;
+					nchar = line.Substring(end, 1);
 				} while (nchar != comVector.char_space);
 			}
-			comVector.extractstring = position.Substring(rp, or - rp);
+			comVector.extractstring = line.Substring(rp, end - rp);
 		}
-		return (or);
+		return (end);
 	}
 
 	//--------------------------
 	// 数列 [digit]の整数抜き取り
 	//
-	public static int CGNumber(string position, int startpoint)
+	public static int CGNumber(string line, int startpoint)
 	{
 		string wchar;
-		int dig;
+		int digit;
 		int rp;
-		int Family = 0;
+		int value = 0;
 		
 		rp = startpoint;
-		if (position.Substring(startpoint, 1) == comVector.char_space)
+		if (line.Substring(startpoint, 1) == comVector.char_space)
 		{
 			do 
 			{
 				rp ++;
-			} while (position.Substring(rp, 1) == comVector.char_space);
+			} while (line.Substring(rp, 1) == comVector.char_space);
 		}
 		do 
 		{
-			wchar = position.Substring(rp, 1);
+			wchar = line.Substring(rp, 1);
 			if (wchar == comVector.char_0)
 			{
-				dig = 0;
+				digit = 0;
 			}
 			else if (wchar == comVector.char_1)
 			{
-				dig = 1;
+				digit = 1;
 			}
 			else if (wchar == comVector.char_2)
 			{
-				dig = 2;
+				digit = 2;
 			}
 			else if (wchar == comVector.char_3)
 			{
-				dig = 3;
+				digit = 3;
 			}
 			else if (wchar == comVector.char_4)
 			{
-				dig = 4;
+				digit = 4;
 			}
 			else if (wchar == comVector.char_5)
 			{
-				dig = 5;
+				digit = 5;
 			}
 			else if (wchar == comVector.char_6)
 			{
-				dig = 6;
+				digit = 6;
 			}
 			else if (wchar == comVector.char_7)
 			{
-				dig = 7;
+				digit = 7;
 			}
 			else if (wchar == comVector.char_8)
 			{
-				dig = 8;
+				digit = 8;
 			}
 			else if (wchar == comVector.char_9)
 			{
-				dig = 9;
+				digit = 9;
 			}
 			else
 			{
 				break;
 			}
-			Family = Family * 10 + dig;
+			value = value * 10 + digit;
 			rp ++;
 		} while (true);
 		
-		comVector.extractint32 = Family;
+		comVector.extractint32 = value;
 		return (rp);
 	}
 	
@@ -682,30 +682,30 @@ public partial class Tools
 	// ------------------------------
 	// string data の並べ変えは　小 → 大
 	//
-	public static void StringCharOrder(string[] hoge, int tlength)
+	public static void StringCharOrder(string[] strings, int tlength)
 	{
 		int i;
-		uint u;
-		int sx, sx1;
-		int meet;
+		uint pass;
+		int last, k;
+		int column;
 		
-		sx = tlength - 1;
-		if (0 < sx)
+		last = tlength - 1;
+		if (0 < last)
 		{
-			u = (uint) sx;
+			pass = (uint) last;
 			do
 			{
-				for (sx1 = 0; sx1 < sx; sx1++)
+				for (k = 0; k < last; k++)
 				{
-					if (string.Compare(hoge[sx1], hoge[sx1 + 1]) > 0)
+					if (string.Compare(strings[k], strings[k + 1]) > 0)
 					{
-						string temp = hoge[sx1];
-						hoge[sx1] = hoge[sx1 + 1];
-						hoge[sx1 + 1] = temp;
+						string temp = strings[k];
+						strings[k] = strings[k + 1];
+						strings[k + 1] = temp;
 					}
 				}
-				u--;
-			} while (u > 0);
+				pass--;
+			} while (pass > 0);
 		}
 		
 		Form1.refForm.textBox1.AppendText("--- Order of String Character ---");
@@ -715,21 +715,21 @@ public partial class Tools
 		{
 			do
 			{
-				meet = i % 16;
-				if (meet == 0)
+				column = i % 16;
+				if (column == 0)
 				{
 					string spacestring = " ";
 					Form1.refForm.textBox1.AppendText(spacestring + System.Environment.NewLine);
 				}
-				if (meet == 0)
+				if (column == 0)
 				{
 					string spacestring = " ";
 					Form1.refForm.textBox1.AppendText(spacestring + System.Environment.NewLine);
 				}
 				
 				
-				string sioara = string.Format("{0}  ", hoge[i]);
-				Form1.refForm.textBox1.AppendText(sioara);
+				string entry = string.Format("{0}  ", strings[i]);
+				Form1.refForm.textBox1.AppendText(entry);
 				
 				i ++;
 			} while (i < tlength);
@@ -760,34 +760,34 @@ public partial class Tools
 		}
 		
 		comVector.extractchar = Root.commandarea[line].Substring(bpos, 1);
-		string cch1 = comVector.extractchar;
+		string ch = comVector.extractchar;
 		
 		if (comVector.parameter[5] == 112)
 		{
-			string debugtext = string.Format("ch1<{0}>", cch1);
+			string debugtext = string.Format("ch1<{0}>", ch);
 			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
 		}
 
-		string ch1 = " ";
-		int i_comchar = bpos + 1;
+		string nextch = " ";
+		int nextpos = bpos + 1;
 		// At the last character of a line, the peek defaults to a space, so no two-character token
 		// is matched.
-		if (i_comchar < Root.commandarea[line].Length)
+		if (nextpos < Root.commandarea[line].Length)
 		{
-			ch1 = Root.commandarea[line].Substring(i_comchar, 1);
+			nextch = Root.commandarea[line].Substring(nextpos, 1);
 		}
 
 		// This relies on ordinal-like ordering of the comparison under the current culture.
 		// Letters at or after char_a become identifier characters (300), except d/e (304/305),
 		// which ExtractNumber uses as exponent markers.
-		if (string.Compare(cch1, comVector.char_a) >= 0)
+		if (string.Compare(ch, comVector.char_a) >= 0)
 		{
-			if (cch1 == comVector.char_d || cch1 == comVector.char_D || cch1 == comVector.CHAR_d || cch1 == comVector.CHAR_D)
+			if (ch == comVector.char_d || ch == comVector.char_D || ch == comVector.CHAR_d || ch == comVector.CHAR_D)
 			{
 				return (304);
 			}
 
-			if (cch1 == comVector.char_e || cch1 == comVector.char_E || cch1 == comVector.CHAR_e || cch1 == comVector.CHAR_E)
+			if (ch == comVector.char_e || ch == comVector.char_E || ch == comVector.CHAR_e || ch == comVector.CHAR_E)
 			{
 				return (305);
 			}
@@ -795,314 +795,314 @@ public partial class Tools
 			return (300);
 		}
 		
-		if (cch1 == comVector.char_underscore || cch1 == comVector.CHAR_underscore)
+		if (ch == comVector.char_underscore || ch == comVector.CHAR_underscore)
 		{
 			return (300);
 		}
 		
-		if (string.Compare(cch1, comVector.char_0) >= 0 && string.Compare(cch1, comVector.CHAR_9) <= 0)
+		if (string.Compare(ch, comVector.char_0) >= 0 && string.Compare(ch, comVector.CHAR_9) <= 0)
 		{
-			if (string.Compare(cch1, comVector.CHAR_4) <= 0)
+			if (string.Compare(ch, comVector.CHAR_4) <= 0)
 			{
-				if (string.Compare(cch1, comVector.CHAR_2) <= 0)
+				if (string.Compare(ch, comVector.CHAR_2) <= 0)
 				{
-					if (cch1 == comVector.char_0)
+					if (ch == comVector.char_0)
 					{
 						return (0);
 					}
-					if (cch1 == comVector.char_1) 
+					if (ch == comVector.char_1) 
 					{
 						return (1);
 					}    
-					if (cch1 == comVector.char_2) 
+					if (ch == comVector.char_2) 
 					{
 						return (2);
 					}
 					
 					
-					if (cch1 == comVector.CHAR_0) 
+					if (ch == comVector.CHAR_0) 
 					{
 						return (0);
 					}
-					if (cch1 == comVector.CHAR_1) 
+					if (ch == comVector.CHAR_1) 
 					{
 						return (1);
 					}
-					if (cch1 == comVector.CHAR_2)
+					if (ch == comVector.CHAR_2)
 					{
 						return (2);
 					}
 					
 					return (-1);
 				}
-				if (cch1 == comVector.char_3) 
+				if (ch == comVector.char_3) 
 				{
 					return (3);
 				}
-				if (cch1 == comVector.char_4) 
+				if (ch == comVector.char_4) 
 				{
 					return (4);
 				}
 				
-				if (cch1 == comVector.CHAR_3)
+				if (ch == comVector.CHAR_3)
 				{
 					return (3);
 				}
-				if (cch1 == comVector.CHAR_4)
+				if (ch == comVector.CHAR_4)
 				{
 					return (4);
 				}
 				return (-1);
 			}
-			if (string.Compare(cch1, comVector.CHAR_7) <= 0)
+			if (string.Compare(ch, comVector.CHAR_7) <= 0)
 			{
-				if (cch1 == comVector.char_5) 
+				if (ch == comVector.char_5) 
 				{
 					return (5);
 				}
-				if (cch1 == comVector.char_6) 
+				if (ch == comVector.char_6) 
 				{
 					return (6);
 				}   
-				if (cch1 == comVector.char_7) 
+				if (ch == comVector.char_7) 
 				{
 					return (7);
 				}   
 				
-				if (cch1 == comVector.CHAR_5) 
+				if (ch == comVector.CHAR_5) 
 				{
 					return (5);
 				}
-				if (cch1 == comVector.CHAR_6)
+				if (ch == comVector.CHAR_6)
 				{
 					return (6);
 				}
-				if (cch1 == comVector.CHAR_7)
+				if (ch == comVector.CHAR_7)
 				{
 					return (7);
 				}
 				return (-1);
 			}
-			if (cch1 == comVector.char_8)
+			if (ch == comVector.char_8)
 			{
 				return (8);
 			}
-			if (cch1 == comVector.char_9) 
+			if (ch == comVector.char_9) 
 			{
 				return (9);
 			}   
 			
-			if (cch1 == comVector.CHAR_8)
+			if (ch == comVector.CHAR_8)
 			{
 				return (8);
 			}
-			if (cch1 == comVector.CHAR_9)
+			if (ch == comVector.CHAR_9)
 			{
 				return (9);
 			}
 			return (-1);
 		}
 		
-		if (cch1 == comVector.char_slash || cch1 == comVector.CHAR_slash)
+		if (ch == comVector.char_slash || ch == comVector.CHAR_slash)
 		{
-			if (ch1 == comVector.char_slash || ch1 == comVector.CHAR_slash)
+			if (nextch == comVector.char_slash || nextch == comVector.CHAR_slash)
 			{
 				return (130);
 			}
-			if (ch1 == comVector.char_aster || ch1 == comVector.CHAR_aster)
+			if (nextch == comVector.char_aster || nextch == comVector.CHAR_aster)
 			{
 				return (131);
 			}
-			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			if (nextch == comVector.char_equal || nextch == comVector.CHAR_equal)
 			{
 				return (140);
 			}
 
 			return (47);
 		}
-		if (cch1 == comVector.char_aster || cch1 == comVector.CHAR_aster)
+		if (ch == comVector.char_aster || ch == comVector.CHAR_aster)
 		{
-			if (ch1 == comVector.char_slash || ch1 == comVector.CHAR_slash)
+			if (nextch == comVector.char_slash || nextch == comVector.CHAR_slash)
 			{
 				return (132);
 			}
-			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			if (nextch == comVector.char_equal || nextch == comVector.CHAR_equal)
 			{
 				return (139);
 			}
 
 			return (42);
 		}
-		if (cch1 == comVector.char_space || cch1 == comVector.CHAR_space)
+		if (ch == comVector.char_space || ch == comVector.CHAR_space)
 		{
 			return (SPACE);
 		}
-		if (cch1 == comVector.char_lparen || cch1 == comVector.CHAR_lparen)
+		if (ch == comVector.char_lparen || ch == comVector.CHAR_lparen)
 		{
 			return (OP_PAREN);
 		}
-		if (cch1 == comVector.char_rparen || cch1 == comVector.CHAR_rparen)
+		if (ch == comVector.char_rparen || ch == comVector.CHAR_rparen)
 		{
 			return (CL_PAREN);
 		}
-		if (cch1 == comVector.char_plus || cch1 == comVector.CHAR_plus)
+		if (ch == comVector.char_plus || ch == comVector.CHAR_plus)
 		{
-			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			if (nextch == comVector.char_equal || nextch == comVector.CHAR_equal)
 			{
 				return (137);
 			}
-			if (ch1 == comVector.char_plus || ch1 == comVector.CHAR_plus)
+			if (nextch == comVector.char_plus || nextch == comVector.CHAR_plus)
 			{
 				return (148);
 			}
 
 			return (43);
 		}
-		if (cch1 == comVector.char_minus || cch1 == comVector.CHAR_minus)
+		if (ch == comVector.char_minus || ch == comVector.CHAR_minus)
 		{
-			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			if (nextch == comVector.char_equal || nextch == comVector.CHAR_equal)
 			{
 				return (138);
 			}
-			if (ch1 == comVector.char_minus || ch1 == comVector.CHAR_minus)
+			if (nextch == comVector.char_minus || nextch == comVector.CHAR_minus)
 			{
 				return (149);
 			}
 
 			return (45);
 		}
-		if (cch1 == comVector.char_equal || cch1 == comVector.CHAR_equal)
+		if (ch == comVector.char_equal || ch == comVector.CHAR_equal)
 		{
-			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			if (nextch == comVector.char_equal || nextch == comVector.CHAR_equal)
 			{
 				return (143);
 			}
 
 			return (61);
 		}
-		if (cch1 == comVector.char_lbracket || cch1 == comVector.CHAR_lbracket)
+		if (ch == comVector.char_lbracket || ch == comVector.CHAR_lbracket)
 		{
 			return (91);
 		}
-		if (cch1 == comVector.char_rbracket || cch1 == comVector.CHAR_rbracket)
+		if (ch == comVector.char_rbracket || ch == comVector.CHAR_rbracket)
 		{
 			return (93);
 		}
-		if (cch1 == comVector.char_sharp || cch1 == comVector.CHAR_sharp)
+		if (ch == comVector.char_sharp || ch == comVector.CHAR_sharp)
 		{
 			return (SHARP);
 		}
-		if (cch1 == comVector.char_period || cch1 == comVector.CHAR_period)
+		if (ch == comVector.char_period || ch == comVector.CHAR_period)
 		{
 			return (46);
 		}
-		if (cch1 == comVector.char_comma || cch1 == comVector.CHAR_comma)
+		if (ch == comVector.char_comma || ch == comVector.CHAR_comma)
 		{
 			return (COMMA);
 		}
-		if (cch1 == comVector.char_dollar || cch1 == comVector.CHAR_dollar)
+		if (ch == comVector.char_dollar || ch == comVector.CHAR_dollar)
 		{
 			return (36);
 		}
-		if (cch1 == comVector.char_lbrace || cch1 == comVector.CHAR_lbrace)
+		if (ch == comVector.char_lbrace || ch == comVector.CHAR_lbrace)
 		{
 			return (123);
 		}
-		if (cch1 == comVector.char_rbrace || cch1 == comVector.CHAR_rbrace)    
+		if (ch == comVector.char_rbrace || ch == comVector.CHAR_rbrace)    
 		{
 			return (125);
 		}
-		if (cch1 == comVector.char_parcent || cch1 == comVector.CHAR_parcent)
+		if (ch == comVector.char_parcent || ch == comVector.CHAR_parcent)
 		{
 			return (37);
 		}
-		if (cch1 == comVector.char_colon || cch1 == comVector.CHAR_colon)
+		if (ch == comVector.char_colon || ch == comVector.CHAR_colon)
 		{
 			return (58);
 		}
-		if (cch1 == comVector.char_at || cch1 == comVector.CHAR_at)
+		if (ch == comVector.char_at || ch == comVector.CHAR_at)
 		{
-			if (ch1 == comVector.char_at || ch1 == comVector.CHAR_at)
+			if (nextch == comVector.char_at || nextch == comVector.CHAR_at)
 			{
 				return (135);
 			}
 
 			return (64);
 		}
-		if (cch1 == comVector.char_semicolon || cch1 == comVector.CHAR_semicolon)
+		if (ch == comVector.char_semicolon || ch == comVector.CHAR_semicolon)
 		{
-			if (ch1 == comVector.char_semicolon || ch1 == comVector.CHAR_semicolon)
+			if (nextch == comVector.char_semicolon || nextch == comVector.CHAR_semicolon)
 			{
 				return (136);
 			}
 
 			return (SEMI_COLON);
 		}
-		if (cch1 == comVector.char_dquotation || cch1 == comVector.CHAR_dquotation)
+		if (ch == comVector.char_dquotation || ch == comVector.CHAR_dquotation)
 		{
-			if (ch1 == comVector.char_dquotation || ch1 == comVector.CHAR_dquotation)
+			if (nextch == comVector.char_dquotation || nextch == comVector.CHAR_dquotation)
 			{
 				return (133);
 			}
 
 			return (34);
 		}
-		if (cch1 == comVector.char_squotation || cch1 == comVector.CHAR_squotation)
+		if (ch == comVector.char_squotation || ch == comVector.CHAR_squotation)
 		{
-			if (ch1 == comVector.char_squotation || ch1 == comVector.CHAR_squotation)
+			if (nextch == comVector.char_squotation || nextch == comVector.CHAR_squotation)
 			{
 				return (134);
 			}
 
 			return (39);
 		}
-		if (cch1 == comVector.char_less || cch1 == comVector.CHAR_less)
+		if (ch == comVector.char_less || ch == comVector.CHAR_less)
 		{
-			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			if (nextch == comVector.char_equal || nextch == comVector.CHAR_equal)
 			{
 				return (145);
 			}
 
 			return (LT_BRACKET);
 		}
-		if (cch1 == comVector.char_greater || cch1 == comVector.CHAR_greater)
+		if (ch == comVector.char_greater || ch == comVector.CHAR_greater)
 		{
-			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			if (nextch == comVector.char_equal || nextch == comVector.CHAR_equal)
 			{
 				return (146);
 			}
 
 			return (GT_BRACKET);
 		}
-		if (cch1 == comVector.char_ampersand || cch1 == comVector.CHAR_ampersand)
+		if (ch == comVector.char_ampersand || ch == comVector.CHAR_ampersand)
 		{
-			if (ch1 == comVector.char_ampersand || ch1 == comVector.CHAR_ampersand)
+			if (nextch == comVector.char_ampersand || nextch == comVector.CHAR_ampersand)
 			{
 				return (142);
 			}
 
 			return (38);
 		}
-		if (cch1 == comVector.char_yen || cch1 == comVector.CHAR_yen)
+		if (ch == comVector.char_yen || ch == comVector.CHAR_yen)
 		{
 			return (92);
 		}
-		if (cch1 == comVector.char_exclamation || cch1 == comVector.CHAR_exclamation)
+		if (ch == comVector.char_exclamation || ch == comVector.CHAR_exclamation)
 		{
-			if (ch1 == comVector.char_equal || ch1 == comVector.CHAR_equal)
+			if (nextch == comVector.char_equal || nextch == comVector.CHAR_equal)
 			{
 				return (144);
 			}
-			if (ch1 == comVector.char_lparen || ch1 == comVector.CHAR_lparen)
+			if (nextch == comVector.char_lparen || nextch == comVector.CHAR_lparen)
 			{
 				return (147);
 			}
 
 			return (33);
 		}
-		if (cch1 == comVector.char_vline || cch1 == comVector.CHAR_vline)
+		if (ch == comVector.char_vline || ch == comVector.CHAR_vline)
 		{
-			if (ch1 == comVector.char_vline || ch1 == comVector.CHAR_vline)
+			if (nextch == comVector.char_vline || nextch == comVector.CHAR_vline)
 			{
 				return (141);
 			}
@@ -1110,36 +1110,36 @@ public partial class Tools
 			return (124);
 		}
 		// A CR followed by an LF ends the line.
-		if (string.Concat(cch1, ch1) == "\r\n")
+		if (string.Concat(ch, nextch) == "\r\n")
 		{
 			return (150);
 		}
 		
-		if (cch1 == comVector.char_esc_b)
+		if (ch == comVector.char_esc_b)
 		{
 			return (SPACE);
 		}
-		if (cch1 == comVector.char_esc_t)
+		if (ch == comVector.char_esc_t)
 		{
 			return (SPACE);
 		}
-		if (cch1 == comVector.char_esc_n)
+		if (ch == comVector.char_esc_n)
 		{
 			return (SPACE);
 		}
-		if (cch1 == comVector.char_esc_v)
+		if (ch == comVector.char_esc_v)
 		{
 			return (SPACE);
 		}
-		if (cch1 == comVector.char_esc_f)
+		if (ch == comVector.char_esc_f)
 		{
 			return (SPACE);
 		}
-		if (cch1 == comVector.char_esc_r)
+		if (ch == comVector.char_esc_r)
 		{
 			return (SPACE);
 		}
-		if (cch1 == comVector.char_control)
+		if (ch == comVector.char_control)
 		{
 			return (30);
 		}
@@ -1158,27 +1158,27 @@ public partial class Tools
 		// That level's start and end positions cover just that appended span. On failure it sets
 		// parameter[3] and returns -99999.
 		int bl;
-		int numb, temppointer, rval;
-		string sname;
-		sname = "D:";
+		int level, temppointer, code;
+		string name;
+		name = "D:";
 
 		bl = comVector.parameter[38];
 		int line = Root.nctLine[bl];
 		int bpoint = Root.nctPos[bl] + 1;
-		rval = ConfirmChar(line, bpoint);
+		code = ConfirmChar(line, bpoint);
 
 		// Digits or identifier characters make up the name. Any other character ends it.
-		while (rval >= 0 && rval <= 9 || rval >= 300)
+		while (code >= 0 && code <= 9 || code >= 300)
 		{
-			sname = sname + comVector.extractchar;
+			name = name + comVector.extractchar;
 			bpoint ++;
-			rval = ConfirmChar(line, bpoint);
+			code = ConfirmChar(line, bpoint);
 		}
 		
 		Root.nctPos[bl] = bpoint;
 		
 		// A '.' right after the name is a terminator and is skipped.
-		if (rval == '.')
+		if (code == '.')
 		{
 			Root.nctPos[bl] ++;
 		}
@@ -1186,7 +1186,7 @@ public partial class Tools
 		temppointer = 0;
 		if (0 < comVector.parameter[37])
 		{
-			while (Root.ndxindexname[temppointer] != sname)
+			while (Root.ndxindexname[temppointer] != name)
 			{
 				temppointer ++;
 				if (temppointer >= comVector.parameter[37])
@@ -1196,8 +1196,8 @@ public partial class Tools
 			}
 		}
 		
-		int[] copyparameter = comVector.parameter;
-		if (temppointer == copyparameter[37])
+		int[] localparameter = comVector.parameter;
+		if (temppointer == localparameter[37])
 		{
 			string debugtext = Msg.MsgString(165001);
 			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -1212,7 +1212,7 @@ public partial class Tools
 		
 		bl ++;
 		// The nesting depth is limited to parameter[36] levels.
-		if (bl >= copyparameter[36])
+		if (bl >= localparameter[36])
 		{
 			string debugtext = Msg.MsgString(165001);
 			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -1225,17 +1225,16 @@ public partial class Tools
 			return (-99999) ;
 		}
 		
-		copyparameter[38] = bl;
+		localparameter[38] = bl;
 		Root.nctEndLine[bl] = 0;
 		Root.nctLine[bl] = 0;
 		
-		int[] copyparameter2 = comVector.parameter;
-		Root.nctPos[bl] = copyparameter2[39];
+		Root.nctPos[bl] = comVector.parameter[39];
 		
 		Root.nctBeginPos[bl] = Root.nctPos[bl];
 		Root.nctOrgPos[bl] = Root.nctBeginPos[bl];
 		
-		Root.nctName[bl] = sname;
+		Root.nctName[bl] = name;
 		
 		// The body is appended after existing text, and parameter[39] tracks the end of
 		// commandarea[0]. CommandLineFeed cuts the text back to nctOrgPos when the level ends.
@@ -1243,21 +1242,20 @@ public partial class Tools
 		
 		comVector.parameter[39] = Root.commandarea[0].Length;
 		
-		int[] copyparameter3 = comVector.parameter;
-		Root.nctEndPos[bl] = copyparameter3[39];
+		Root.nctEndPos[bl] = comVector.parameter[39];
 
-		int[] acopyparameter = comVector.parameter;
-		if (acopyparameter[5] == 113)//q
+		int[] localparameter2 = comVector.parameter;
+		if (localparameter2[5] == 113)//q
 		{
-			numb = 0;
-			if (numb <= acopyparameter[38])
+			level = 0;
+			if (level <= localparameter2[38])
 			{
 				do
 				{
-					if (Root.nctName[numb].StartsWith("D:"))
+					if (Root.nctName[level].StartsWith("D:"))
 					{
-						string sx;
-						temppointer = Root.nctOrgPos[numb];
+						string text;
+						temppointer = Root.nctOrgPos[level];
 						if (ConfirmChar(0, temppointer) != 150)
 						{
 							do
@@ -1266,12 +1264,12 @@ public partial class Tools
 							} while (ConfirmChar(0, temppointer) != 150);
 						}
 						
-						object[] ox = new object[4] {numb, Root.commandarea[0].Substring(Root.nctOrgPos[numb], temppointer - Root.nctOrgPos[numb]), Root.nctOrgPos[numb], Root.nctPos[numb]};
-						sx = string.Format("SubProc lv<{0}> command<{1}> OrgPos<{2}> Pos<{3}>", ox);
-						Form1.refForm.textBox1.AppendText(sx + System.Environment.NewLine);
+						object[] args = new object[4] {level, Root.commandarea[0].Substring(Root.nctOrgPos[level], temppointer - Root.nctOrgPos[level]), Root.nctOrgPos[level], Root.nctPos[level]};
+						text = string.Format("SubProc lv<{0}> command<{1}> OrgPos<{2}> Pos<{3}>", args);
+						Form1.refForm.textBox1.AppendText(text + System.Environment.NewLine);
 					}
-					numb ++;
-				} while (numb <= comVector.parameter[38]);
+					level ++;
+				} while (level <= comVector.parameter[38]);
 			}
 		}
 		
@@ -1511,7 +1509,7 @@ public partial class Tools
 		// that ended the number.
 		int rechar;
 		long llnumb;
-		int exponentPN;
+		int fractiondigits;
 		double doublenumb;
 		int signoffloat;
 		
@@ -1573,7 +1571,7 @@ public partial class Tools
 		
 		comVector.parameter[1] = 3;
 		doublenumb = llnumb;
-		exponentPN = 0;
+		fractiondigits = 0;
 
 		if (rechar == '.')
 		{
@@ -1594,10 +1592,10 @@ public partial class Tools
 						break;
 					}
 					
-					// Fraction digits are folded into the mantissa and counted in exponentPN. For
-					// "12.34", this gives 1234 with exponentPN 2.
+					// Fraction digits are folded into the mantissa and counted in fractiondigits. For
+					// "12.34", this gives 1234 with fractiondigits 2.
 					doublenumb = doublenumb * 10.000000 + rechar;
-					exponentPN ++;
+					fractiondigits ++;
 
 					rechar = TakeChar() ;
 					if (rechar == -99999)
@@ -1608,8 +1606,8 @@ public partial class Tools
 			}
 		}
 
-		int numb = 0;
-		int mlength = 1;
+		int exponent = 0;
+		int expsign = 1;
 		if (rechar == 304 || rechar == 305)
 		{
 			comVector.parameter[1] = 4;
@@ -1628,7 +1626,7 @@ public partial class Tools
 			{
 				if (rechar == '-')
 				{
-					mlength = -1;
+					expsign = -1;
 				}
 
 				if (SkipSpace() == -99999) 
@@ -1652,10 +1650,10 @@ public partial class Tools
 						break;
 					}
 
-					numb = numb * 10 + rechar;
+					exponent = exponent * 10 + rechar;
 					// Exponent magnitudes above 300 are rejected, which keeps Math.Pow within
 					// double range.
-					if (numb > 300) 
+					if (exponent > 300) 
 					{
 						Msg.ErrMb(118002);
 						return (-99999);
@@ -1677,14 +1675,14 @@ public partial class Tools
 
 		// The value is mantissa × 10^(exp − fraction digits). For "12.34e1", this gives 10^(1−2) ×
 		// 1234 = 123.4.
-		comVector.extractdouble = Math.Pow(10, mlength * numb - exponentPN) * doublenumb * signoffloat;
+		comVector.extractdouble = Math.Pow(10, expsign * exponent - fractiondigits) * doublenumb * signoffloat;
 		comVector.extractdelimiter = rechar;
 		
 		int[] copyparameter = comVector.parameter;
 		if (copyparameter[5] == 118)
 		{
-			object[] ox = new object[4] {copyparameter[1], comVector.extractint64, comVector.extractdouble, comVector.extractdelimiter};
-			PutNL(string.Format("ExtractNumber type<{0}> int64<{1}> double<{2}> dlm<{3}>", ox));
+			object[] args = new object[4] {copyparameter[1], comVector.extractint64, comVector.extractdouble, comVector.extractdelimiter};
+			PutNL(string.Format("ExtractNumber type<{0}> int64<{1}> double<{2}> dlm<{3}>", args));
 		}
 		
 		return (rechar);
@@ -1694,12 +1692,12 @@ public partial class Tools
 	//
 	// [?] 抜き取り - extract character
 	//
-	public static int ExtractString(int param1)
+	public static int ExtractString(int mode)
 	{
 		// Reads one or more quoted strings joined by '+', or an unquoted word. With 200 the word
 		// is made of letters and digits. With 201 '.' and '\\' are also allowed, for file paths.
 		// Sets parameter[1] = 2.
-		int rechar, cv;
+		int rechar, quote;
 		
 		comVector.parameter[1] = 2;
 		comVector.extractstring = "";
@@ -1721,7 +1719,7 @@ public partial class Tools
 
 		while (rechar == '"' || rechar == '\'')
 		{
-			cv = rechar;
+			quote = rechar;
 			while (true)
 			{
 
@@ -1730,7 +1728,7 @@ public partial class Tools
 				{
 					return (-99999);
 				}
-				if (rechar == cv)
+				if (rechar == quote)
 				{
 					break;
 				}
@@ -1739,7 +1737,7 @@ public partial class Tools
 
 				// A doubled quote (code 133 or 134) inside a string stands for one quote
 				// character. The extra one is skipped.
-				if (cv == '"')
+				if (quote == '"')
 				{
 					if (rechar == 133)
 					{
@@ -1752,7 +1750,7 @@ public partial class Tools
 				}
 				else
 				{
-					if (cv == '\'' && rechar == 134)
+					if (quote == '\'' && rechar == 134)
 					{
 						if (TakeChar() == -99999) 
 						{
@@ -1805,7 +1803,7 @@ public partial class Tools
 			}
 		}
 		
-		if (param1 == 200)
+		if (mode == 200)
 		{
 			while ((rechar >= 0 && rechar <= 9) || rechar >= 300)
 			{
@@ -1817,7 +1815,7 @@ public partial class Tools
 				}
 			}
 		}
-		else if (param1 == 201)
+		else if (mode == 201)
 		{
 			while ((rechar >= 0 && rechar <= 9) || rechar >= 300 || rechar == '.' || rechar == '\\')
 			{
@@ -1844,22 +1842,22 @@ public partial class Tools
 	//---------------------------------------------------------
 	// def symbol, def value, token の抜き取り
 	//
-	public static int Extract(int param1)
+	public static int Extract(int mode)
 	{
 		// 11 reads a definition symbol and 12 reads a definition value, both without skipping
 		// comments through TakeChar. 5 and 6 read path-like or plain strings, 3 reads a number and
 		// 0 reads any token. Returns the token kind: 1 symbol, 2 string, 3 or 4 number.
-		int checker, rp2, rp3, endmax;
+		int checker, last;
 		
 		//
 		// def symbol
 		//
-		if (param1 == 11) 
+		if (mode == 11) 
 		{
 			comVector.extractstring = "";
-			int sy = comVector.parameter[38];
-			int line = Root.nctLine[sy];
-			int bpos = Root.nctPos[sy];
+			int level = comVector.parameter[38];
+			int line = Root.nctLine[level];
+			int bpos = Root.nctPos[level];
 			
 			checker = ConfirmChar(line, bpos);
 			if (checker == SPACE)
@@ -1894,7 +1892,7 @@ public partial class Tools
 				} while (checker == SPACE);
 			}
 			
-			Root.nctPos[sy] = bpos;
+			Root.nctPos[level] = bpos;
 			
 			// ";;" (136) ends the definition on the same line, so both characters are skipped.
 			if (checker == 136)
@@ -1917,15 +1915,15 @@ public partial class Tools
 		}
 
 		//
-		// param1 == defvalue
+		// mode == defvalue
 		//
 		
-		if (param1 == 12) 
+		if (mode == 12) 
 		{
 			comVector.extractstring = "";
-			int ve = comVector.parameter[38];
-			int line = Root.nctLine[ve];
-			int bpos = Root.nctPos[ve];
+			int level = comVector.parameter[38];
+			int line = Root.nctLine[level];
+			int bpos = Root.nctPos[level];
 			
 			checker = ConfirmChar(line, bpos);
 			if (checker == SPACE)
@@ -1960,27 +1958,26 @@ public partial class Tools
 			}
 			
 			// Trailing blanks, including full-width ones, are removed from the value.
-			endmax = comVector.extractstring.Length - 1;
-			if (endmax >= 0)
+			last = comVector.extractstring.Length - 1;
+			if (last >= 0)
 			{
 				do
 				{
-					string ch = comVector.extractstring.Substring(endmax, 1);
+					string ch = comVector.extractstring.Substring(last, 1);
 					if (ch != comVector.char_space && ch != comVector.CHAR_space)
 					{
 						break;
 					}
 
-					comVector.extractstring = comVector.extractstring.Remove(endmax, 1);
-					endmax --;
-				} while (endmax >= 0);
+					comVector.extractstring = comVector.extractstring.Remove(last, 1);
+					last --;
+				} while (last >= 0);
 			}
 			
-			Root.nctPos[ve] = bpos;
+			Root.nctPos[level] = bpos;
 			if (checker == 136)
 			{
-				rp2 = Root.nctPos[ve] + 2;
-				Root.nctPos[ve] = rp2;
+				Root.nctPos[level] = Root.nctPos[level] + 2;
 			}
 
 			int[] copyparameter2 = comVector.parameter;
@@ -1999,10 +1996,9 @@ public partial class Tools
 			return (-99999);
 		}
 		
-		int[] copyparameter3 = comVector.parameter;
-		Root.nctBeginPos[copyparameter3[38]] = Root.nctPos[comVector.parameter[38]];
+		Root.nctBeginPos[comVector.parameter[38]] = Root.nctPos[comVector.parameter[38]];
 		
-		if (param1 == 5)
+		if (mode == 5)
 		{
 			if (ExtractString(201) == -99999)
 			{
@@ -2012,7 +2008,7 @@ public partial class Tools
 			return (comVector.parameter[1]);
 		}
 		
-		if (param1 == 6)
+		if (mode == 6)
 		{
 			if (ExtractString(200) == -99999)
 			{
@@ -2029,11 +2025,10 @@ public partial class Tools
 		}
 		
 		// The character is only peeked: TakeChar advanced, and this steps back.
-		rp3 = Root.nctPos[comVector.parameter[38]] - 1;
-		Root.nctPos[comVector.parameter[38]] = rp3;
+		Root.nctPos[comVector.parameter[38]] = Root.nctPos[comVector.parameter[38]] - 1;
 		
 		int[] copyparameter4 = comVector.parameter;
-		if (param1 == 0)
+		if (mode == 0)
 		{
 			if (checker < 300 && checker != '"' && checker != '\'' && checker != 133 && checker != 134)
 			{
@@ -2072,7 +2067,7 @@ public partial class Tools
 			return (comVector.parameter[1]);
 		}
 		
-		if (param1 == 3)
+		if (mode == 3)
 		{
 			if (ExtractNumber() == -99999)
 			{
@@ -2090,51 +2085,51 @@ public partial class Tools
 	//
 	// extract and checker
 	//
-	public static int ExtractForce(int param1)
+	public static int ExtractForce(int mode)
 	{
 		// As Extract, but when the delimiter is blank it looks past spaces. A following
 		// operator-like symbol becomes the delimiter. Quotes, '$', '@' or an identifier leave
 		// SPACE, so the next token is not consumed.
-		int dlcond;
-		string rpcon;
+		int delim;
+		string debugtext;
 		
-		int cch = Extract(param1);
-		dlcond = comVector.extractdelimiter;
+		int kind = Extract(mode);
+		delim = comVector.extractdelimiter;
 
-		if (dlcond == SPACE)
+		if (delim == SPACE)
 		{
-			dlcond = SkipSpace();
-			if (dlcond == -99999)
+			delim = SkipSpace();
+			if (delim == -99999)
 			{
 				return (-99999);
 			}
 
-			if ((dlcond >= 10 && dlcond <= 299) && 
-				dlcond != '"' && dlcond != '$' && dlcond != '\'' && dlcond != '@' && 
-				dlcond != 133 && dlcond != 134)
+			if ((delim >= 10 && delim <= 299) && 
+				delim != '"' && delim != '$' && delim != '\'' && delim != '@' && 
+				delim != 133 && delim != 134)
 			{
-				dlcond = TakeChar();
-				if (dlcond == -99999)
+				delim = TakeChar();
+				if (delim == -99999)
 				{
 					return (-99999);
 				}
 			}
 			else
 			{
-				dlcond = SPACE;
+				delim = SPACE;
 			}
 		}
 		
-		comVector.extractdelimiter = dlcond;
+		comVector.extractdelimiter = delim;
 			
 		int[] copyparameter = comVector.parameter;
 		if (copyparameter[5] == 120)
 		{
-			rpcon = string.Format("ExtractForce dlm2<{0}>", comVector.extractdelimiter);
-			Form1.refForm.textBox1.AppendText(rpcon + System.Environment.NewLine);
+			debugtext = string.Format("ExtractForce dlm2<{0}>", comVector.extractdelimiter);
+			Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
 		}
 
-		return (cch);
+		return (kind);
 		
 	}
 
