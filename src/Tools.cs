@@ -2144,9 +2144,9 @@ public partial class Tools
 		// returns the value, -10 or -20 as start markers, or -99999 on error. The stacks are sized
 		// by parameter[52], which bounds nesting depth and operand count.
 		int recon, rechar, cix;
-		string Subject;
+		string name;
 		string debugtext;
-		int dind;
+		int entry;
 		int i;
 		int opstp;
 		int first;
@@ -2185,8 +2185,8 @@ public partial class Tools
 				{
 					if (comVector.extractdelimiter == SPACE)
 					{
-						Subject = ConvertChar(comVector.extractstring);
-						if (Subject == "exc" || Subject == "exclude")
+						name = ConvertChar(comVector.extractstring);
+						if (name == "exc" || name == "exclude")
 						{
 							return (-20);
 						}
@@ -2308,22 +2308,22 @@ public partial class Tools
 					// Names are looked up with the "V:" prefix and in lower case, which is how
 					// variables are keyed in ndxindexname. Only type 3 entries are accepted, and
 					// their first int64 cell is read as the value.
-					Subject = "V:" + ConvertChar(comVector.extractstring);
-					dind = 0;
+					name = "V:" + ConvertChar(comVector.extractstring);
+					entry = 0;
 					
 					if (0 < comVector.parameter[37])
 					{
-						while (Root.ndxindexname[dind] != Subject)
+						while (Root.ndxindexname[entry] != name)
 						{
-							dind ++;
-							if (dind >= comVector.parameter[37]) 
+							entry ++;
+							if (entry >= comVector.parameter[37]) 
 							{
 								break;
 							}
 						}
 					}
 					
-					if (dind >= comVector.parameter[37]) 
+					if (entry >= comVector.parameter[37]) 
 					{
 						debugtext = Msg.MsgString(165001);
 						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -2336,7 +2336,7 @@ public partial class Tools
 						return (-99999);
 					}
 					
-					if (Root.ndxvartype[dind] != 3)
+					if (Root.ndxvartype[entry] != 3)
 					{
 						debugtext = Msg.MsgString(165001);
 						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -2351,7 +2351,7 @@ public partial class Tools
 					
 					// The int64 value is narrowed to int. Values outside the int range wrap
 					// silently.
-					nsvalstack[cix] = (int) Root.int64data[Root.ndxbeginpos[dind]];
+					nsvalstack[cix] = (int) Root.int64data[Root.ndxbeginpos[entry]];
 					cix ++;
 				}
 			}
@@ -2411,8 +2411,8 @@ public partial class Tools
 					
 					do
 					{
-						int chy = opstp - 1;
-						i = nsopstack[chy];
+						int top = opstp - 1;
+						i = nsopstack[top];
 						// Stops reducing once the stacked operator binds no tighter than the
 						// incoming one. Equal priority also stops, so a later operator of the same
 						// level waits on the stack.
@@ -2431,43 +2431,43 @@ public partial class Tools
 								return (-99999);
 							}
 
-							int[] localparameter172 = comVector.parameter;
-							if (localparameter172[5] == 'z')
+							int[] localparameter = comVector.parameter;
+							if (localparameter[5] == 'z')
 							{
 								PutNL(string.Empty);
 								Put("valuestack<");
-								int num172 = 0;
+								int k = 0;
 								if (0 < cix)
 								{
 									do
 									{
-										Put(string.Format(" {0}", nsvalstack[num172]));
-										num172 ++;
-									} while (num172 < cix);
+										Put(string.Format(" {0}", nsvalstack[k]));
+										k ++;
+									} while (k < cix);
 								}
 								PutNL(" >");
 								
 								Put("opstack<");
-								num172 = 0;
+								k = 0;
 								if (0 < opstp)
 								{
 									do
 									{
-										Put(string.Format(" {0}", nsopstack[num172]));
-										num172 ++;
-									} while (num172 < opstp);
+										Put(string.Format(" {0}", nsopstack[k]));
+										k ++;
+									} while (k < opstp);
 								}
 							}
 
 							nsvalstack[cixPreviously] = -nsvalstack[cixPreviously];
 							
-							localparameter172 = comVector.parameter;
-							if (localparameter172[5] == 'z')
+							localparameter = comVector.parameter;
+							if (localparameter[5] == 'z')
 							{
 								Put(string.Format(" >  op<{0}> value<{1}>", 18, nsvalstack[cixPreviously]));
 							}
 							
-							opstp = chy;
+							opstp = top;
 							continue;
 						}
 	
@@ -2485,71 +2485,70 @@ public partial class Tools
 							return (-99999);
 						}
 						
-						// numb is the left operand and numb1 the right, so subtraction and
-						// division keep source order. For "7-2", numb is 7 and numb1 is 2, giving
-						// 5.
-						int numb = nsvalstack[cixPreviously - 1];
-						int numb1 = nsvalstack[cixPreviously];
-						int numb3;
+						// left and right keep source order, so subtraction and division work as
+						// written. For "7-2", left is 7 and right is 2, giving 5.
+						int left = nsvalstack[cixPreviously - 1];
+						int right = nsvalstack[cixPreviously];
+						int result;
 				
 						if (i == 11)
 						{
-							numb3 = numb1 + numb;
+							result = right + left;
 						}
 						else if (i == 12)
 						{
-							numb3 = numb - numb1;
+							result = left - right;
 						}
 						else if (i == 14)
 						{
-							numb3 = numb1 * numb;
+							result = right * left;
 						}
 						else
 						{
 							// Division by zero yields 0 instead of throwing. Integer division
 							// truncates toward zero, so -7/2 gives -3.
-							numb3 = 0;
-							if (numb1 != 0)
+							result = 0;
+							if (right != 0)
 							{
-								numb3 = numb / numb1;
+								result = left / right;
 							}
 						}
 
-						int[] localparameter243 = comVector.parameter;
-						if (localparameter243[5] == 'z')
+						int[] localparameter2 = comVector.parameter;
+						if (localparameter2[5] == 'z')
 						{
 							PutNL(string.Empty);
 							Put("valuestack<");
-							int num243 = 0;
+							int k = 0;
 							if (0 < cix)
 							{
 								do
 								{
-									Put(string.Format(" {0}", nsvalstack[num243]));
-									num243 ++;
-								} while (num243 < cix);
+									Put(string.Format(" {0}", nsvalstack[k]));
+									k ++;
+								} while (k < cix);
 							}
 							
 							PutNL(" >");
 							Put("opstack<");
-							num243 = 0;
+							k = 0;
 							if (0 < opstp)
 							{
 								do
 								{
-									Put(string.Format(" {0}", nsopstack[num243]));
-									num243 ++;
-								} while (num243 < opstp);
+									Put(string.Format(" {0}", nsopstack[k]));
+									k ++;
+								} while (k < opstp);
 							}
 
-							Put(string.Format(" >  op<{0}> value<{1}>", i, numb3));
+							Put(string.Format(" >  op<{0}> value<{1}>", i, result));
 						}
 
-						nsvalstack[cixPreviously - 1] = numb3;
+						nsvalstack[cixPreviously - 1] = result;
 						cix --;
 
 						cixPreviously --;
-						opstp = chy;
+						opstp = top;
 						
 					} while (opstp > 0);
 				}
@@ -2637,405 +2636,405 @@ public partial class Tools
 	public static string ConvertChar(string sequence)
 	{
 		
-		string resample;
+		string ch;
 		int i;
-		int lsensep;
+		int length;
 		string targetText;
 
 		targetText = "";
-		lsensep = sequence.Length;
+		length = sequence.Length;
 		i = 0;
-		if (0 < lsensep)
+		if (0 < length)
 		{
 			do
 			{
-				resample = sequence.Substring(i, 1);
+				ch = sequence.Substring(i, 1);
 				
-				if (string.Compare(resample, comVector.char_a) < 0)
+				if (string.Compare(ch, comVector.char_a) < 0)
 				{
 
-					if (string.Compare(resample, comVector.CHAR_5) < 0)
+					if (string.Compare(ch, comVector.CHAR_5) < 0)
 					{
-						if (resample == comVector.CHAR_0)
+						if (ch == comVector.CHAR_0)
 						{
-							resample = comVector.char_0;
+							ch = comVector.char_0;
 						}
-						else if (resample == comVector.CHAR_1)
+						else if (ch == comVector.CHAR_1)
 						{
-							resample = comVector.char_1;
+							ch = comVector.char_1;
 						}
-						else if (resample == comVector.CHAR_2)
+						else if (ch == comVector.CHAR_2)
 						{
-							resample = comVector.char_2;
+							ch = comVector.char_2;
 						}
-						else if (resample == comVector.CHAR_3)
+						else if (ch == comVector.CHAR_3)
 						{
-							resample = comVector.char_3;
+							ch = comVector.char_3;
 						}
-						else if (resample == comVector.CHAR_4)
+						else if (ch == comVector.CHAR_4)
 						{
-							resample = comVector.char_4;
+							ch = comVector.char_4;
 						}
 					}
-					else if (resample == comVector.CHAR_5)
+					else if (ch == comVector.CHAR_5)
 					{
-						resample = comVector.char_5;
+						ch = comVector.char_5;
 					}
-					else if (resample == comVector.CHAR_6)
+					else if (ch == comVector.CHAR_6)
 					{
-						resample = comVector.char_6;
+						ch = comVector.char_6;
 					}
-					else if (resample == comVector.CHAR_7)
+					else if (ch == comVector.CHAR_7)
 					{
-						resample = comVector.char_7;
+						ch = comVector.char_7;
 					}
-					else if (resample == comVector.CHAR_8)
+					else if (ch == comVector.CHAR_8)
 					{
-						resample = comVector.char_8;
+						ch = comVector.char_8;
 					}
-					else if (resample == comVector.CHAR_9)
+					else if (ch == comVector.CHAR_9)
 					{
-						resample = comVector.char_9;
+						ch = comVector.char_9;
 					}
 				}
-				else if (string.Compare(resample, comVector.char_n) < 0)
+				else if (string.Compare(ch, comVector.char_n) < 0)
 				{
-					if (string.Compare(resample, comVector.char_g) < 0)
+					if (string.Compare(ch, comVector.char_g) < 0)
 					{
-						if (string.Compare(resample, comVector.char_d) < 0)
+						if (string.Compare(ch, comVector.char_d) < 0)
 						{
-							if (resample == comVector.char_A)
+							if (ch == comVector.char_A)
 							{
-								resample = comVector.char_a;
+								ch = comVector.char_a;
 							}
-							else if (resample == comVector.char_B)
+							else if (ch == comVector.char_B)
 							{
-								resample = comVector.char_b;
+								ch = comVector.char_b;
 							}
-							else if (resample == comVector.char_C)
+							else if (ch == comVector.char_C)
 							{
-								resample = comVector.char_c;
+								ch = comVector.char_c;
 							}
-							else if (resample == comVector.CHAR_a)
+							else if (ch == comVector.CHAR_a)
 							{
-								resample = comVector.char_a;
+								ch = comVector.char_a;
 							}
-							else if (resample == comVector.CHAR_b)
+							else if (ch == comVector.CHAR_b)
 							{
-								resample = comVector.char_b;
+								ch = comVector.char_b;
 							}
-							else if (resample == comVector.CHAR_c)
+							else if (ch == comVector.CHAR_c)
 							{
-								resample = comVector.char_c;
+								ch = comVector.char_c;
 							}
-							else if (resample == comVector.CHAR_A)
+							else if (ch == comVector.CHAR_A)
 							{
-								resample = comVector.char_a;
+								ch = comVector.char_a;
 							}
-							else if (resample == comVector.CHAR_B)
+							else if (ch == comVector.CHAR_B)
 							{
-								resample = comVector.char_b;
+								ch = comVector.char_b;
 							}
-							else if (resample == comVector.CHAR_C)
+							else if (ch == comVector.CHAR_C)
 							{
-								resample = comVector.char_c;
+								ch = comVector.char_c;
 							}
 						}
-						else if (resample == comVector.char_D)
+						else if (ch == comVector.char_D)
 						{
-							resample = comVector.char_d;
+							ch = comVector.char_d;
 						}
-						else if (resample == comVector.char_E)
+						else if (ch == comVector.char_E)
 						{
-							resample = comVector.char_e;
+							ch = comVector.char_e;
 						}
-						else if (resample == comVector.char_F)
+						else if (ch == comVector.char_F)
 						{
-							resample = comVector.char_f;
+							ch = comVector.char_f;
 						}
-						else if (resample == comVector.CHAR_d)
+						else if (ch == comVector.CHAR_d)
 						{
-							resample = comVector.char_d;
+							ch = comVector.char_d;
 						}
-						else if (resample == comVector.CHAR_e)
+						else if (ch == comVector.CHAR_e)
 						{
-							resample = comVector.char_e;
+							ch = comVector.char_e;
 						}
-						else if (resample == comVector.CHAR_f)
+						else if (ch == comVector.CHAR_f)
 						{
-							resample = comVector.char_f;
+							ch = comVector.char_f;
 						}
-						else if (resample == comVector.CHAR_D)
+						else if (ch == comVector.CHAR_D)
 						{
-							resample = comVector.char_d;
+							ch = comVector.char_d;
 						}
-						else if (resample == comVector.CHAR_E)
+						else if (ch == comVector.CHAR_E)
 						{
-							resample = comVector.char_e;
+							ch = comVector.char_e;
 						}
-						else if (resample == comVector.CHAR_F)
+						else if (ch == comVector.CHAR_F)
 						{
-							resample = comVector.char_f;
-						}
-					}
-					else if (string.Compare(resample, comVector.char_j) < 0)
-					{
-						if (resample == comVector.char_G)
-						{
-							resample = comVector.char_g;
-						}
-						else if (resample == comVector.char_H)
-						{
-							resample = comVector.char_h;
-						}
-						else if (resample == comVector.char_I)
-						{
-							resample = comVector.char_i;
-						}
-						else if (resample == comVector.CHAR_g)
-						{
-							resample = comVector.char_g;
-						}
-						else if (resample == comVector.CHAR_h)
-						{
-							resample = comVector.char_h;
-						}
-						else if (resample == comVector.CHAR_i)
-						{
-							resample = comVector.char_i;
-						}
-						else if (resample == comVector.CHAR_G)
-						{
-							resample = comVector.char_g;
-						}
-						else if (resample == comVector.CHAR_H)
-						{
-							resample = comVector.char_h;
-						}
-						else if (resample == comVector.CHAR_I)
-						{
-							resample = comVector.char_i;
+							ch = comVector.char_f;
 						}
 					}
-					else if (resample == comVector.char_J)
+					else if (string.Compare(ch, comVector.char_j) < 0)
 					{
-						resample = comVector.char_j;
+						if (ch == comVector.char_G)
+						{
+							ch = comVector.char_g;
+						}
+						else if (ch == comVector.char_H)
+						{
+							ch = comVector.char_h;
+						}
+						else if (ch == comVector.char_I)
+						{
+							ch = comVector.char_i;
+						}
+						else if (ch == comVector.CHAR_g)
+						{
+							ch = comVector.char_g;
+						}
+						else if (ch == comVector.CHAR_h)
+						{
+							ch = comVector.char_h;
+						}
+						else if (ch == comVector.CHAR_i)
+						{
+							ch = comVector.char_i;
+						}
+						else if (ch == comVector.CHAR_G)
+						{
+							ch = comVector.char_g;
+						}
+						else if (ch == comVector.CHAR_H)
+						{
+							ch = comVector.char_h;
+						}
+						else if (ch == comVector.CHAR_I)
+						{
+							ch = comVector.char_i;
+						}
 					}
-					else if (resample == comVector.char_K)
+					else if (ch == comVector.char_J)
 					{
-						resample = comVector.char_k;
+						ch = comVector.char_j;
 					}
-					else if (resample == comVector.char_L)
+					else if (ch == comVector.char_K)
 					{
-						resample = comVector.char_l;
+						ch = comVector.char_k;
 					}
-					else if (resample == comVector.char_M)
+					else if (ch == comVector.char_L)
 					{
-						resample = comVector.char_m;
+						ch = comVector.char_l;
 					}
-					else if (resample == comVector.CHAR_j)
+					else if (ch == comVector.char_M)
 					{
-						resample = comVector.char_j;
+						ch = comVector.char_m;
 					}
-					else if (resample == comVector.CHAR_k)
+					else if (ch == comVector.CHAR_j)
 					{
-						resample = comVector.char_k;
+						ch = comVector.char_j;
 					}
-					else if (resample == comVector.CHAR_l)
+					else if (ch == comVector.CHAR_k)
 					{
-						resample = comVector.char_l;
+						ch = comVector.char_k;
 					}
-					else if (resample == comVector.CHAR_m)
+					else if (ch == comVector.CHAR_l)
 					{
-						resample = comVector.char_m;
+						ch = comVector.char_l;
 					}
-					else if (resample == comVector.CHAR_J)
+					else if (ch == comVector.CHAR_m)
 					{
-						resample = comVector.char_j;
+						ch = comVector.char_m;
 					}
-					else if (resample == comVector.CHAR_K)
+					else if (ch == comVector.CHAR_J)
 					{
-						resample = comVector.char_k;
+						ch = comVector.char_j;
 					}
-					else if (resample == comVector.CHAR_L)
+					else if (ch == comVector.CHAR_K)
 					{
-						resample = comVector.char_l;
+						ch = comVector.char_k;
 					}
-					else if (resample == comVector.CHAR_M)
+					else if (ch == comVector.CHAR_L)
 					{
-						resample = comVector.char_m;
+						ch = comVector.char_l;
+					}
+					else if (ch == comVector.CHAR_M)
+					{
+						ch = comVector.char_m;
 					}
 				}
-				else if (string.Compare(resample, comVector.char_t) < 0)
+				else if (string.Compare(ch, comVector.char_t) < 0)
 				{
-					if (string.Compare(resample, comVector.char_q) < 0)
+					if (string.Compare(ch, comVector.char_q) < 0)
 					{
-						if (resample == comVector.char_N)
+						if (ch == comVector.char_N)
 						{
-							resample = comVector.char_n;
+							ch = comVector.char_n;
 						}
-						else if (resample == comVector.char_O) 
+						else if (ch == comVector.char_O) 
 						{
-							resample = comVector.char_o;
+							ch = comVector.char_o;
 						}
-						else if (resample == comVector.char_P) 
+						else if (ch == comVector.char_P) 
 						{
-							resample = comVector.char_p;
+							ch = comVector.char_p;
 						}
-						else if (resample == comVector.CHAR_n) 
+						else if (ch == comVector.CHAR_n) 
 						{
-							resample = comVector.char_n;
+							ch = comVector.char_n;
 						}
-						else if (resample == comVector.CHAR_o)
+						else if (ch == comVector.CHAR_o)
 						{
-							resample = comVector.char_o;
+							ch = comVector.char_o;
 						}
-						else if (resample == comVector.CHAR_p)
+						else if (ch == comVector.CHAR_p)
 						{
-							resample = comVector.char_p;
+							ch = comVector.char_p;
 						}
-						else if (resample == comVector.CHAR_N)
+						else if (ch == comVector.CHAR_N)
 						{
-							resample = comVector.char_n;
+							ch = comVector.char_n;
 						}
-						else if (resample == comVector.CHAR_O)
+						else if (ch == comVector.CHAR_O)
 						{
-							resample = comVector.char_o;
+							ch = comVector.char_o;
 						}
-						else if (resample == comVector.CHAR_P)
+						else if (ch == comVector.CHAR_P)
 						{
-							resample = comVector.char_p;
+							ch = comVector.char_p;
 						}
 					}
-					else if (resample == comVector.char_Q)
+					else if (ch == comVector.char_Q)
 					{
-						resample = comVector.char_q;
+						ch = comVector.char_q;
 					}
-					else if (resample == comVector.char_R)
+					else if (ch == comVector.char_R)
 					{
-						resample = comVector.char_r;
+						ch = comVector.char_r;
 					}
-					else if (resample == comVector.char_S)
+					else if (ch == comVector.char_S)
 					{
-						resample = comVector.char_s;
+						ch = comVector.char_s;
 					}
-					else if (resample == comVector.CHAR_q)
+					else if (ch == comVector.CHAR_q)
 					{
-						resample = comVector.char_q;
+						ch = comVector.char_q;
 					}
-					else if (resample == comVector.CHAR_r)
+					else if (ch == comVector.CHAR_r)
 					{
-						resample = comVector.char_r;
+						ch = comVector.char_r;
 					}
-					else if (resample == comVector.CHAR_s)
+					else if (ch == comVector.CHAR_s)
 					{
-						resample = comVector.char_s;
+						ch = comVector.char_s;
 					}
-					else if (resample == comVector.CHAR_Q)
+					else if (ch == comVector.CHAR_Q)
 					{
-						resample = comVector.char_q;
+						ch = comVector.char_q;
 					}
-					else if (resample == comVector.CHAR_R)
+					else if (ch == comVector.CHAR_R)
 					{
-						resample = comVector.char_r;
+						ch = comVector.char_r;
 					}
-					else if (resample == comVector.CHAR_S)
+					else if (ch == comVector.CHAR_S)
 					{
-						resample = comVector.char_s;
-					}
-				}
-				else if (string.Compare(resample, comVector.char_w) < 0)
-				{
-					if (resample == comVector.char_T)
-					{
-						resample = comVector.char_t;
-					}
-					else if (resample == comVector.char_U)
-					{
-						resample = comVector.char_u;
-					}
-					else if (resample == comVector.char_V)
-					{
-						resample = comVector.char_v;
-					}
-					else if (resample == comVector.CHAR_t)
-					{
-						resample = comVector.char_t;
-					}
-					else if (resample == comVector.CHAR_u)
-					{
-						resample = comVector.char_u;
-					}
-					else if (resample == comVector.CHAR_v)
-					{
-						resample = comVector.char_v;
-					}
-					else if (resample == comVector.CHAR_T)
-					{
-						resample = comVector.char_t;
-					}
-					else if (resample == comVector.CHAR_U)
-					{
-						resample = comVector.char_u;
-					}
-					else if (resample == comVector.CHAR_V)
-					{
-						resample = comVector.char_v;
+						ch = comVector.char_s;
 					}
 				}
-				else if (resample == comVector.char_W)
+				else if (string.Compare(ch, comVector.char_w) < 0)
 				{
-					resample = comVector.char_w;
+					if (ch == comVector.char_T)
+					{
+						ch = comVector.char_t;
+					}
+					else if (ch == comVector.char_U)
+					{
+						ch = comVector.char_u;
+					}
+					else if (ch == comVector.char_V)
+					{
+						ch = comVector.char_v;
+					}
+					else if (ch == comVector.CHAR_t)
+					{
+						ch = comVector.char_t;
+					}
+					else if (ch == comVector.CHAR_u)
+					{
+						ch = comVector.char_u;
+					}
+					else if (ch == comVector.CHAR_v)
+					{
+						ch = comVector.char_v;
+					}
+					else if (ch == comVector.CHAR_T)
+					{
+						ch = comVector.char_t;
+					}
+					else if (ch == comVector.CHAR_U)
+					{
+						ch = comVector.char_u;
+					}
+					else if (ch == comVector.CHAR_V)
+					{
+						ch = comVector.char_v;
+					}
 				}
-				else if (resample == comVector.char_X)
+				else if (ch == comVector.char_W)
 				{
-					resample = comVector.char_x;
+					ch = comVector.char_w;
 				}
-				else if (resample == comVector.char_Y)
+				else if (ch == comVector.char_X)
 				{
-					resample = comVector.char_y;
+					ch = comVector.char_x;
 				}
-				else if (resample == comVector.char_Z)
+				else if (ch == comVector.char_Y)
 				{
-					resample = comVector.char_z;
+					ch = comVector.char_y;
 				}
-				else if (resample == comVector.CHAR_w)
+				else if (ch == comVector.char_Z)
 				{
-					resample = comVector.char_w;
+					ch = comVector.char_z;
 				}
-				else if (resample == comVector.CHAR_x)
+				else if (ch == comVector.CHAR_w)
 				{
-					resample = comVector.char_x;
+					ch = comVector.char_w;
 				}
-				else if (resample == comVector.CHAR_y)
+				else if (ch == comVector.CHAR_x)
 				{
-					resample = comVector.char_y;
+					ch = comVector.char_x;
 				}
-				else if (resample == comVector.CHAR_z)
+				else if (ch == comVector.CHAR_y)
 				{
-					resample = comVector.char_z;
+					ch = comVector.char_y;
 				}
-				else if (resample == comVector.CHAR_W)
+				else if (ch == comVector.CHAR_z)
 				{
-					resample = comVector.char_w;
+					ch = comVector.char_z;
 				}
-				else if (resample == comVector.CHAR_X)
+				else if (ch == comVector.CHAR_W)
 				{
-					resample = comVector.char_x;
+					ch = comVector.char_w;
 				}
-				else if (resample == comVector.CHAR_Y)
+				else if (ch == comVector.CHAR_X)
 				{
-					resample = comVector.char_y;
+					ch = comVector.char_x;
 				}
-				else if (resample == comVector.CHAR_Z)
+				else if (ch == comVector.CHAR_Y)
 				{
-					resample = comVector.char_z;
+					ch = comVector.char_y;
+				}
+				else if (ch == comVector.CHAR_Z)
+				{
+					ch = comVector.char_z;
 				}
 				
-				targetText = targetText + resample;
+				targetText = targetText + ch;
 			
 				i ++;
-			} while (i < lsensep);
+			} while (i < length);
 		}
 		
 		return (targetText);
@@ -3049,14 +3048,14 @@ public partial class Tools
 		// Parses the subscript list for the current table dimension by dimension. The selected
 		// 0-based positions are appended to subscriptarea from parameter[67] onward, and each
 		// dimension's slice is recorded in cttsubsfrom/cttsubsto. Returns 0 or -99999.
-		int sp4, sp2, cse, j, tpos;
-		int[] nnp2 = new int[3];
+		int sp4, sp2, step, j, tpos;
+		int[] range = new int[3];
 		Root.cttdimcount = 0;
-		int up, s3, sp3, ms, ss;
+		int groupstart, depth, excstart, ms, part;
 		int maxlen;
 		int lop;
 		int more, next;
-		int alienint;
+		int value;
 		string debugtext;
 		int[] localparameter;
 		int[] localparameter2;
@@ -3074,7 +3073,7 @@ public partial class Tools
 		more = 1;
 		do 
 		{
-			up = 0; s3 = 0; sp3 = 0;
+			groupstart = 0; depth = 0; excstart = 0;
 			next = 0;
 			
 			tpos = Root.cttarraysz[Root.cttposition, Root.cttdimcount];
@@ -3083,12 +3082,12 @@ public partial class Tools
 			
 			while (true) 
 			{
-				// '{' opens a group. up records where the group's entries start, so a later
-				// exclusion can filter them.
+				// '{' opens a group. groupstart records where the group's entries start, so a
+				// later exclusion can filter them.
 				if (lop == -10 && comVector.extractdelimiter == '{')
 				{
-					s3 ++;
-					up = comVector.parameter[67];
+					depth ++;
+					groupstart = comVector.parameter[67];
 					lop = SubsUnit() ;
 					if (lop == -99999)
 					{
@@ -3099,10 +3098,11 @@ public partial class Tools
 				}
 				
 				// "exc" inside a group marks the point where excluded values begin. It needs an
-				// open group (up != 0) and may appear only once per group (sp3 == 0).
+				// open group (groupstart != 0) and may appear only once per group
+				// (excstart == 0).
 				if (lop == -20)
 				{
-					if (up == 0)
+					if (groupstart == 0)
 					{
 						debugtext = Msg.MsgString(165001);
 						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -3115,7 +3115,7 @@ public partial class Tools
 						return (-99999);
 					}
 
-					if (sp3 != 0) 
+					if (excstart != 0) 
 					{
 						debugtext = Msg.MsgString(165001);
 						Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -3128,7 +3128,7 @@ public partial class Tools
 						return (-99999);
 					}
 					
-					sp3 = comVector.parameter[67];
+					excstart = comVector.parameter[67];
 					lop = SubsUnit();
 					if (lop == -99999)
 					{
@@ -3138,10 +3138,10 @@ public partial class Tools
 					continue;
 				}
 				
-				ss = 0;
+				part = 0;
 				while (true) 
 				{
-					if (ss < 2 && lop < 0)
+					if (part < 2 && lop < 0)
 					{
 						Msg.ErrMc(124003);
 						return (-99999);
@@ -3153,7 +3153,7 @@ public partial class Tools
 						return (-99999);
 					}
 
-					if (ss >= 3) 
+					if (part >= 3) 
 					{
 						Msg.ErrMc(124005);
 						return (-99999);
@@ -3162,11 +3162,11 @@ public partial class Tools
 					// A range is first:last[:step]. A single value becomes first:first, and a step
 					// of 0 means it will be inferred from direction. So "3" gives 3:3:1, and "5:2"
 					// gives step -1.
-					nnp2[ss] = lop;
-					if (ss == 0)
+					range[part] = lop;
+					if (part == 0)
 					{
-						nnp2[1] = nnp2[0];
-						nnp2[2] = 0;
+						range[1] = range[0];
+						range[2] = 0;
 					}
 
 					if (comVector.extractdelimiter != ':') 
@@ -3180,39 +3180,39 @@ public partial class Tools
 						return (-99999);
 					}
 		
-					ss ++;
+					part ++;
 				}
 
-				cse = nnp2[2];
+				step = range[2];
 				
 				// An explicit step that points away from the end is rejected. For example,
 				// "1:5:-1" would never reach 5.
-				if (cse > 0 && nnp2[0] > nnp2[1] || cse < 0 && nnp2[0] < nnp2[1])
+				if (step > 0 && range[0] > range[1] || step < 0 && range[0] < range[1])
 				{
 					Msg.ErrMc(124006);
 					return (-99999);
 				}
 
-				if (cse == 0)
+				if (step == 0)
 				{
-					nnp2[2] = 1;
-					if (nnp2[0] > nnp2[1])
+					range[2] = 1;
+					if (range[0] > range[1])
 					{
-						nnp2[2] = -1;
+						range[2] = -1;
 					}
 				}
 
-				if (nnp2[2] > 0)
+				if (range[2] > 0)
 				{
-					alienint = nnp2[0];
-					if (alienint <= nnp2[1])
+					value = range[0];
+					if (value <= range[1])
 					{
 						do
 						{
-							int copyParameterCopy = comVector.parameter[67];
+							int slot = comVector.parameter[67];
 							// Total stored subscripts are capped at parameter[65] * 1000 entries
 							// of subscriptarea.
-							if (copyParameterCopy >= maxlen)
+							if (slot >= maxlen)
 							{
 								Msg.ErrMc(124007);
 								return (-99999);
@@ -3221,51 +3221,51 @@ public partial class Tools
 							// must not exceed the dimension size tpos, and 0 is rejected earlier
 							// as lop == 0. Negative values other than the codes are also rejected
 							// there.
-							if (alienint > tpos)
+							if (value > tpos)
 							{
 								Msg.ErrMc(124008);
 								return (-99999);
 							}
 
-							Root.subscriptarea[copyParameterCopy] = alienint - 1;
+							Root.subscriptarea[slot] = value - 1;
 							localparameter = comVector.parameter;
 							localparameter[67] = localparameter[67] + 1;
-							alienint = nnp2[2] + alienint;
-						} while (alienint <= nnp2[1]);
+							value = range[2] + value;
+						} while (value <= range[1]);
 					}
 				}
 				else
 				{
-					alienint = nnp2[0];
-					if (alienint >= nnp2[1])
+					value = range[0];
+					if (value >= range[1])
 					{
 						do
 						{
-							int copyParameterCopy2 = comVector.parameter[67];
-							if (copyParameterCopy2 >= maxlen)
+							int slot = comVector.parameter[67];
+							if (slot >= maxlen)
 							{
 								Msg.ErrMc(124009);
 								return (-99999);
 							}
-							if (alienint > tpos)
+							if (value > tpos)
 							{
 								Msg.ErrMc(124010);
 								return (-99999);
 							}
-							Root.subscriptarea[copyParameterCopy2] = alienint - 1;
+							Root.subscriptarea[slot] = value - 1;
 							
 							localparameter2 = comVector.parameter;
 							localparameter2[67] = localparameter2[67] + 1;
 							
-							alienint = nnp2[2] + alienint;
-						} while (alienint >= nnp2[1]);
+							value = range[2] + value;
+						} while (value >= range[1]);
 					}
 				}
 
 				int extDelim = comVector.extractdelimiter;
 				if (extDelim == SPACE || extDelim == COMMA) 
 				{
-					if (s3 == 0)
+					if (depth == 0)
 					{
 						next = 2;
 						break;
@@ -3286,47 +3286,48 @@ public partial class Tools
 					break;
 				}
 
-				// Closing a group that had an exclusion. Every included entry in [up, sp3) that
-				// matches any excluded entry in [sp3, end) is marked -1. The survivors are then
-				// compacted back starting at up, which drops the excluded block. For example, {1:5
-				// exc 2,4} keeps the positions for 1, 3 and 5.
-				if (sp3 != 0)
+				// Closing a group that had an exclusion. Every included entry in
+				// [groupstart, excstart) that matches any excluded entry in [excstart, end) is
+				// marked -1. The survivors are then compacted back starting at groupstart, which
+				// drops the excluded block. For example, {1:5 exc 2,4} keeps the positions for 1, 3
+				// and 5.
+				if (excstart != 0)
 				{
 					int tempPoint = comVector.parameter[67];
 					// An "exc" with nothing after it is an error.
-					if (sp3 == tempPoint)
+					if (excstart == tempPoint)
 					{
 						Msg.ErrMc(124011);
 						return (-99999);
 					}
 
-					sp4 = sp3;
-					if (sp3 < tempPoint)
+					sp4 = excstart;
+					if (excstart < tempPoint)
 					{
 						do 
 						{
-							int localsubsidiary = Root.subscriptarea[sp4];
-							sp2 = up;
-							if (up < sp3)
+							int excluded = Root.subscriptarea[sp4];
+							sp2 = groupstart;
+							if (groupstart < excstart)
 							{
 								do
 								{
-									if (localsubsidiary == Root.subscriptarea[sp2])
+									if (excluded == Root.subscriptarea[sp2])
 									{
 										Root.subscriptarea[sp2] = -1;
 									}
 									sp2 ++;
-								} while (sp2 < sp3);
+								} while (sp2 < excstart);
 							}
 							sp4 ++;
 						} while (sp4 < comVector.parameter[67]);
 					}
 
 					localparameter3 = comVector.parameter;
-					localparameter3[67] = up;
+					localparameter3[67] = groupstart;
 					
-					int temppositionB = up;
-					if (up < sp3)
+					int temppositionB = groupstart;
+					if (groupstart < excstart)
 					{
 						do
 						{
@@ -3338,23 +3339,23 @@ public partial class Tools
 								localparameter4[67] = localparameter4[67] + 1;
 							}
 							temppositionB ++;
-						} while (temppositionB < sp3);
+						} while (temppositionB < excstart);
 					}
 
-					up = 0;
-					sp3 = 0;
+					groupstart = 0;
+					excstart = 0;
 				}
 				
 				// Consumes consecutive '}' closers, decrementing the nesting depth once for each.
 				do 
 				{
-					if (s3 < 0)
+					if (depth < 0)
 					{
 						Msg.ErrMc(124012);
 						return (-99999);
 					}
 
-					s3 --;
+					depth --;
 
 					lop = SubsUnit();
 					if (lop == -99999)
@@ -3363,10 +3364,10 @@ public partial class Tools
 					}
 				} while (lop == -10 && comVector.extractdelimiter == '}');
 				
-				if (s3 <= 0)
+				if (depth <= 0)
 				{
 					next = 0;
-					if (s3 == 0 && lop == -10 && (comVector.extractdelimiter == ',' || comVector.extractdelimiter == '{'))
+					if (depth == 0 && lop == -10 && (comVector.extractdelimiter == ',' || comVector.extractdelimiter == '{'))
 					{
 						next = 1;
 					}
@@ -3394,7 +3395,7 @@ public partial class Tools
 				}
 				else
 				{
-					if (s3 != 0 || comVector.extractdelimiter != '{')
+					if (depth != 0 || comVector.extractdelimiter != '{')
 					{
 						Msg.ErrMc(124013);
 						return (-99999);
@@ -3407,7 +3408,7 @@ public partial class Tools
 				}
 			}
 			
-			if (next == 1 && s3 != 0)
+			if (next == 1 && depth != 0)
 			{
 				debugtext = Msg.MsgString(165001);
 				Form1.refForm.textBox1.AppendText(debugtext + System.Environment.NewLine);
@@ -3451,8 +3452,8 @@ public partial class Tools
 						{
 							do
 							{
-								string u1 = string.Format("{0,5}", Root.subscriptarea[sp4]);
-								Form1.refForm.textBox1.AppendText(u1);
+								string entry = string.Format("{0,5}", Root.subscriptarea[sp4]);
+								Form1.refForm.textBox1.AppendText(entry);
 								sp4 ++;
 							} while (sp4 < ms);
 						}
@@ -3490,10 +3491,10 @@ public partial class Tools
 		// parameter[67]. It does not advance parameter[67] and checks no dimension sizes. It
 		// requires a closing ')' and returns the number of entries produced.
 		int emp, sp, ev, orgev;
-		int[] nnp2 = new int[3];
+		int[] range = new int[3];
 		Root.cttdimcount = 0;
-		int up, ss, ms;
-		int lop, rp, cse, j, ds;
+		int excstart, depth, groupstart;
+		int lop, rp, step, j, ds;
 		int mlen;
 		int next;
 		
@@ -3512,17 +3513,17 @@ public partial class Tools
 
 		while (true)
 		{
-			ms = 0;
-			up = 0;
-			ss = 0;
+			groupstart = 0;
+			excstart = 0;
+			depth = 0;
 			next = 0;
 
 			while (true) 
 			{
 				if (lop == -10 && comVector.extractdelimiter == '{')
 				{
-					ss ++;
-					ms = ev;
+					depth ++;
+					groupstart = ev;
 					
 					lop = SubsUnit();
 					if (lop == -99999)
@@ -3535,7 +3536,7 @@ public partial class Tools
 				
 				if (lop == -20)
 				{
-					if (ms == 0)
+					if (groupstart == 0)
 					{
 						msn3 = Msg.MsgString (165001);
 						Form1.refForm.textBox1.AppendText (msn3 + System.Environment.NewLine) ;
@@ -3548,7 +3549,7 @@ public partial class Tools
 						return (-99999) ;
 					}
 
-					if (up != 0) 
+					if (excstart != 0) 
 					{
 						msn3 = Msg.MsgString (165001);
 						Form1.refForm.textBox1.AppendText (msn3 + System.Environment.NewLine) ;
@@ -3561,7 +3562,7 @@ public partial class Tools
 						return (-99999) ;
 					}
 
-					up = ev;
+					excstart = ev;
 					lop = SubsUnit();
 					if (lop == -99999)
 					{
@@ -3594,11 +3595,11 @@ public partial class Tools
 						return (-99999) ;
 					}
 
-					nnp2[rp] = lop;
+					range[rp] = lop;
 					if (rp == 0) 
 					{
-						nnp2[1] = nnp2[0] ;
-						nnp2[2] = 0 ;
+						range[1] = range[0] ;
+						range[2] = 0 ;
 					}
 
 					if (comVector.extractdelimiter != ':')
@@ -3615,29 +3616,29 @@ public partial class Tools
 					rp = rp + 1;
 				}
 
-				cse = nnp2[2];
+				step = range[2];
 				
-				if (cse > 0 && nnp2[0] > nnp2[1] || cse < 0 && nnp2[0] < nnp2[1])
+				if (step > 0 && range[0] > range[1] || step < 0 && range[0] < range[1])
 				{
 					Msg.ErrMc(126006);
 					return (-99999) ;
 				}
 
-				if (cse == 0) 
+				if (step == 0) 
 				{
-					nnp2[2] = 1;
-					if (nnp2[0] > nnp2[1])
+					range[2] = 1;
+					if (range[0] > range[1])
 					{
-						nnp2[2] = -1;
+						range[2] = -1;
 					}
 				}
 
-				int ab;
+				int value;
 
-				if (nnp2[2] > 0)
+				if (range[2] > 0)
 				{
-					ab = nnp2[0];
-					if (ab <= nnp2[1])
+					value = range[0];
+					if (value <= range[1])
 					{
 						do
 						{
@@ -3647,17 +3648,17 @@ public partial class Tools
 								return (-99999) ;
 							}
 							
-							Root.subscriptarea[ev] = ab - 1;
+							Root.subscriptarea[ev] = value - 1;
 							ev = ev + 1;
-							ab = nnp2[2] + ab;
+							value = range[2] + value;
 							
-						} while (ab <= nnp2[1]);
+						} while (value <= range[1]);
 					}
 				}
 				else
 				{
-					ab = nnp2[0];
-					if (ab >= nnp2[1])
+					value = range[0];
+					if (value >= range[1])
 					{
 						do
 						{
@@ -3667,10 +3668,10 @@ public partial class Tools
 								return (-99999) ;
 							}
 							
-							Root.subscriptarea[ev] = ab - 1;
+							Root.subscriptarea[ev] = value - 1;
 							ev = ev + 1;
-							ab = nnp2[2] + ab;
-						} while (ab >= nnp2[1]);
+							value = range[2] + value;
+						} while (value >= range[1]);
 					}
 				}
 
@@ -3683,12 +3684,12 @@ public partial class Tools
 						return (-99999);
 					}
 					
-					if (ss > 0) 
+					if (depth > 0) 
 					{
 						continue;
 					}
 					
-					if (ss == 0) 
+					if (depth == 0) 
 					{
 						next = 0;
 						break;
@@ -3701,24 +3702,24 @@ public partial class Tools
 					break;
 				}
 
-				// Same exclusion filtering as in Subscript. Here ms marks the group start and up
-				// marks where excluded values begin.
-				if (up != 0) 
+				// Same exclusion filtering as in Subscript. Here too groupstart marks the group
+				// start and excstart marks where excluded values begin.
+				if (excstart != 0) 
 				{
-					if (up == ev) 
+					if (excstart == ev) 
 					{
 						Msg.ErrMc(126009);
 						return (-99999) ;
 					}
 
-					sp = up;
-					if (up < ev)
+					sp = excstart;
+					if (excstart < ev)
 					{
 						do
 						{
 							ds = Root.subscriptarea[sp];
-							emp = ms;
-							if (ms < up)
+							emp = groupstart;
+							if (groupstart < excstart)
 							{
 								do
 								{
@@ -3727,17 +3728,17 @@ public partial class Tools
 										Root.subscriptarea[emp] = -1;
 									}
 									emp ++;
-								} while (emp < up);
+								} while (emp < excstart);
 							}
 							sp ++;
 						} while (sp < ev);
 					}
 					
 					
-					ev = ms;
-					emp = ms;
+					ev = groupstart;
+					emp = groupstart;
 					
-					if (ms < up) 
+					if (groupstart < excstart) 
 					{
 						do
 						{
@@ -3747,22 +3748,22 @@ public partial class Tools
 								ev ++;
 							}
 							emp ++;
-						} while (emp < up);
+						} while (emp < excstart);
 					}
 
-					ms = 0;
-					up = 0;
+					groupstart = 0;
+					excstart = 0;
 				}
 
 				do
 				{
-					if (ss < 0)
+					if (depth < 0)
 					{
 						Msg.ErrMc(126010);
 						return (-99999) ;
 					}
 
-					ss = ss - 1;
+					depth = depth - 1;
 					lop = SubsUnit();
 					if (lop == -99999)
 					{
@@ -3770,7 +3771,7 @@ public partial class Tools
 					}
 				} while (lop == -10 && comVector.extractdelimiter == '}');
 				
-				if (ss <= 0)
+				if (depth <= 0)
 				{
 					next = 1;
 					break;
@@ -3793,7 +3794,7 @@ public partial class Tools
 			
 			if (next == 1)
 			{
-				if (ss != 0) 
+				if (depth != 0) 
 				{
 					Msg.ErrMc(126011);
 					return (-99999) ;
@@ -3821,7 +3822,7 @@ public partial class Tools
 				}
 			}
 
-			if (ss != 0) 
+			if (depth != 0) 
 			{
 				Msg.ErrMc(126011);
 				return (-99999) ;
@@ -3863,8 +3864,8 @@ public partial class Tools
 					{
 						do
 						{
-							string bdt = string.Format("{0,5}", Root.subscriptarea[rp]);
-							Form1.refForm.textBox1.AppendText (bdt);
+							string entry = string.Format("{0,5}", Root.subscriptarea[rp]);
+							Form1.refForm.textBox1.AppendText (entry);
 							rp ++;
 						} while (rp < j);
 					}
@@ -3890,10 +3891,10 @@ public partial class Tools
 		// number of var and leaves the key text in tempstring1. var must be a 1-dimensional string
 		// variable (type 2).
 		int checker;
-		int cix, cjx, cno, cdat, dpk, dser;
-		string work;
+		int cix, cjx, row, col, dims, begin;
+		string name;
 		string debugtext;
-		int localcheck;
+		int delim;
 		
 		checker = ExtractForce(0);
 		if (checker == -99999)
@@ -3907,12 +3908,12 @@ public partial class Tools
 			return (-99999) ;
 		}
 		
-		work = "V:" + ConvertChar(comVector.extractstring);
+		name = "V:" + ConvertChar(comVector.extractstring);
 
 		cix = 0;
 		if (0 < comVector.parameter[37])
 		{
-			while (Root.ndxindexname[cix] != work)
+			while (Root.ndxindexname[cix] != name)
 			{
 				cix ++;
 				if (cix >= comVector.parameter[37])
@@ -3954,8 +3955,8 @@ public partial class Tools
 			return (-99999);
 		}
 		
-		localcheck = comVector.extractdelimiter;
-		if (localcheck == SPACE || localcheck == COMMA) 
+		delim = comVector.extractdelimiter;
+		if (delim == SPACE || delim == COMMA) 
 		{
 			checker = ExtractForce(6);
 			if (checker == -99999)
@@ -3969,12 +3970,12 @@ public partial class Tools
 				return (-99999) ;
 			}
 		
-			work = "V:" + ConvertChar(comVector.extractstring);
+			name = "V:" + ConvertChar(comVector.extractstring);
 
 			cjx = 0;
 			if (0 < comVector.parameter[37])
 			{
-				while (Root.ndxindexname[cjx] != work)
+				while (Root.ndxindexname[cjx] != name)
 				{
 					cjx ++;
 					if (cjx >= comVector.parameter[37])
@@ -3998,8 +3999,8 @@ public partial class Tools
 				return (cix);
 			}
 			
-			dpk = Root.ndxdim[cjx];
-			dser = Root.ndxbeginpos[cjx];
+			dims = Root.ndxdim[cjx];
+			begin = Root.ndxbeginpos[cjx];
 			
 			if (Root.ndxvartype[cjx] != 2)
 			{
@@ -4007,9 +4008,9 @@ public partial class Tools
 				return (-99999);
 			}
 			
-			if (dpk == 0)
+			if (dims == 0)
 			{
-				comVector.tempstring1 = Root.stringdata[dser];
+				comVector.tempstring1 = Root.stringdata[begin];
 				
 				return (cix) ;
 			}
@@ -4020,13 +4021,13 @@ public partial class Tools
 				return (-99999);
 			}
 			
-			cno = SubsUnitIndex();
-			if (cno == -99999)
+			row = SubsUnitIndex();
+			if (row == -99999)
 			{
 				return (-99999) ;
 			}
 
-			if (cno <= 0)
+			if (row <= 0)
 			{
 				Msg.ErrMc(127010);
 				return (-99999);
@@ -4034,39 +4035,39 @@ public partial class Tools
 		
 			// Subscripts are 1-based in the script. The 2-dimensional case is stored column-major:
 			// element (i, j) sits at (j-1)*size0 + (i-1).
-			cno --;
-			if (dpk == 1)
+			row --;
+			if (dims == 1)
 			{
-				comVector.tempstring1 = Root.stringdata[cno + dser];
+				comVector.tempstring1 = Root.stringdata[row + begin];
 			}
-			else if (dpk > 2)
+			else if (dims > 2)
 			{
 				Msg.ErrMc(127011);
 				return (-99999);
 			}
 			else
 			{
-				localcheck = comVector.extractdelimiter ;
-				if (localcheck != SPACE && localcheck != COMMA) 
+				delim = comVector.extractdelimiter ;
+				if (delim != SPACE && delim != COMMA) 
 				{
 					Msg.ErrMc(127012);
 					return (-99999);
 				}
 				
-				cdat = SubsUnitIndex();
-				if (cdat == -99999)
+				col = SubsUnitIndex();
+				if (col == -99999)
 				{
 					return (-99999) ;
 				}
 
-				if (cdat <= 0) 
+				if (col <= 0) 
 				{
 					Msg.ErrMc(127013);
 					return (-99999);
 				}
 				
-				cdat --;
-				comVector.tempstring1 = Root.stringdata[Root.ndxarraysz[cjx, 0] * cdat + cno + dser];
+				col --;
+				comVector.tempstring1 = Root.stringdata[Root.ndxarraysz[cjx, 0] * col + row + begin];
 			}
 
 			if (comVector.extractdelimiter != ']')
@@ -4103,19 +4104,19 @@ public partial class Tools
 		// Resolves a $label to a position in the current table's row or column label table. The
 		// prefix "_rc_" or "_cc_" is chosen from the table's type code and the dimension being
 		// parsed. For example, dimension 0 of a type-0 table looks up "V:_rc_" plus the name.
-		string setabel;
-		int rc, wiba, krg;
+		string tablename;
+		int dims, mrctype, pos;
 		object[] localobj;
-		int pickScheme;
+		int entry;
 		string debugtext;
 		
-		rc = Root.cttdim[Root.cttposition];
-		wiba = Root.cttmrctype[Root.cttposition];
-		setabel = Root.cttsectable[Root.cttposition];
+		dims = Root.cttdim[Root.cttposition];
+		mrctype = Root.cttmrctype[Root.cttposition];
+		tablename = Root.cttsectable[Root.cttposition];
 		// Labels are only supported for 1- or 2-dimensional tables with a section table name.
-		if (rc == 1 || rc == 2)
+		if (dims == 1 || dims == 2)
 		{
-			if (setabel == "")
+			if (tablename == "")
 			{
 				debugtext = Msg.MsgString (165001);
 				Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
@@ -4128,68 +4129,68 @@ public partial class Tools
 				return (-99999) ;
 			}
 			
-			if (wiba == 313)
+			if (mrctype == 313)
 			{
 				if (Root.cttdimcount == 0)
 				{
-					setabel = "V:_rc_" + setabel;
+					tablename = "V:_rc_" + tablename;
 				}
 
 				if (Root.cttdimcount == 1)
 				{
-					setabel = "V:_cc_" + setabel;
+					tablename = "V:_cc_" + tablename;
 				}
 			}
-			else if (wiba == 303)
+			else if (mrctype == 303)
 			{
-				setabel = "V:_rc_" + setabel;
+				tablename = "V:_rc_" + tablename;
 			}
-			else if (wiba == 305)
+			else if (mrctype == 305)
 			{
-				setabel = "V:_cc_" + setabel;
+				tablename = "V:_cc_" + tablename;
 			}
-			else if (wiba == 0)
+			else if (mrctype == 0)
 			{
 				if (Root.cttdimcount == 0)
 				{
-					setabel = "V:_rc_" + setabel;
+					tablename = "V:_rc_" + tablename;
 				}
 
 				if (Root.cttdimcount == 1)
 				{
-					setabel = "V:_cc_" + setabel;
+					tablename = "V:_cc_" + tablename;
 				}
 
 				// For a 1-dimensional table a further "V:_cc_" is prepended after any earlier
 				// prefix. This is applied on top of the dimension-based choice above.
-				if (rc == 1)
+				if (dims == 1)
 				{
-					setabel = "V:_cc_" + setabel;
+					tablename = "V:_cc_" + tablename;
 				}
 			}
-			else if (wiba == 211)
+			else if (mrctype == 211)
 			{
-				setabel = "V:_rc_" + setabel;
+				tablename = "V:_rc_" + tablename;
 			}
-			else if (wiba == 212)
+			else if (mrctype == 212)
 			{
-				setabel = "V:_cc_" + setabel;
+				tablename = "V:_cc_" + tablename;
 			}
 			
-			pickScheme = 0;
+			entry = 0;
 			if (0 < comVector.parameter[37])
 			{
-				while (Root.ndxindexname[pickScheme] != setabel)
+				while (Root.ndxindexname[entry] != tablename)
 				{
-					pickScheme ++;
-					if (pickScheme >= comVector.parameter[37])
+					entry ++;
+					if (entry >= comVector.parameter[37])
 					{
 						break;
 					}
 				}
 			}
 			
-			if (pickScheme >= comVector.parameter[37])
+			if (entry >= comVector.parameter[37])
 			{
 				debugtext = Msg.MsgString (165001);
 				Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
@@ -4202,13 +4203,13 @@ public partial class Tools
 				return (-99999) ;
 			}
 			
-			krg = IndexSearch(pickScheme, comVector.extractstring);
-			if (krg == -99999)
+			pos = IndexSearch(entry, comVector.extractstring);
+			if (pos == -99999)
 			{
 				return (-99999) ;
 			}
 
-			if (krg < 0)
+			if (pos < 0)
 			{
 				return (-99999);
 			}
@@ -4216,12 +4217,12 @@ public partial class Tools
 			int[] copyparameter = comVector.parameter;
 			if (copyparameter[5] == 128)
 			{
-				localobj = new object[] {krg, rc, wiba, Root.cttdimcount};
+				localobj = new object[] {pos, dims, mrctype, Root.cttdimcount};
 				debugtext = string.Format("$ rc<{0}> dim<{1}> mrc<{2}> dimcount<{3}>", localobj);
 				Form1.refForm.textBox1.AppendText (debugtext + System.Environment.NewLine) ;
 			}
 			
-			return (krg);
+			return (pos);
 		}
 
 		Msg.ErrMb(128001);
@@ -4231,18 +4232,18 @@ public partial class Tools
 	//
 	// IndexSearch - index No. を返す, 未発見は -1
 	//
-	public static int IndexSearch(int ndyup, string param2)
+	public static int IndexSearch(int ndx, string key)
 	{
-		// Returns the 1-based position of param2 in the string table of index entry ndyup. On a
+		// Returns the 1-based position of key in the string table of index entry ndx. On a
 		// miss it reports the key through ErrMsg1 and returns -1. Callers treat any negative value
 		// as failure.
-		int order, copyndx;
+		int order, begin;
 		
-		order = Root.ndxorder[ndyup];
-		copyndx = Root.ndxbeginpos[ndyup];
+		order = Root.ndxorder[ndx];
+		begin = Root.ndxbeginpos[ndx];
 
-		int aPoint = Root.ndxarraysz[ndyup, 0];
-		int acop = Root.ndxelement[ndyup];
+		int size = Root.ndxarraysz[ndx, 0];
+		int count = Root.ndxelement[ndx];
 		int c2;
 		int ord = 0;
 		bool found;
@@ -4253,10 +4254,10 @@ public partial class Tools
 		if (order == 0)
 		{
 			// trim
-			if (0 < aPoint)
+			if (0 < size)
 			{
-				int ssd = copyndx;
-				uint index = (uint) aPoint;
+				int ssd = begin;
+				uint index = (uint) size;
 				do
 				{
 					Root.stringdata[ssd] = Root.stringdata[ssd].Trim();
@@ -4265,36 +4266,36 @@ public partial class Tools
 				} while (index > 0);
 			}
 			
-			int var2 = aPoint - 1;
-			if (var2 >= 0)
+			int last = size - 1;
+			if (last >= 0)
 			{
 				// Walks back past trailing empty strings, so the element count excludes them. If
-				// every entry is empty, var2 ends at -1 and the count becomes 0.
-				while (Root.stringdata[var2 + copyndx] == "")
+				// every entry is empty, last ends at -1 and the count becomes 0.
+				while (Root.stringdata[last + begin] == "")
 				{
-					var2 --;						
-					if (var2 < 0)
+					last --;						
+					if (last < 0)
 					{
 						break;
 					}
 				}
 			}
 			
-			Root.ndxelement[ndyup] = var2 + 1;
-			acop = Root.ndxelement[ndyup];
+			Root.ndxelement[ndx] = last + 1;
+			count = Root.ndxelement[ndx];
 			// 318 is the unsorted default, which is searched linearly. It is replaced only when
 			// the first non-empty adjacent pair shows a direction and the whole run agrees.
 			order = 318;
 			
 			ord = 0;
-			if (0 < acop)
+			if (0 < count)
 			{
 				c2 = 1;
 				found = false;
 
 				do
 				{
-					if (Root.stringdata[c2 + copyndx - 1] != "" && c2 < acop)
+					if (Root.stringdata[c2 + begin - 1] != "" && c2 < count)
 					{
 						found = true;
 						break;
@@ -4302,18 +4303,18 @@ public partial class Tools
 
 					ord ++;
 					c2 ++;
-				} while (ord < acop);
+				} while (ord < count);
 				
 				if (found)
 				{
-					string str = Root.stringdata[copyndx + ord];
+					string str = Root.stringdata[begin + ord];
 					
-					if (string.Compare(str, Root.stringdata[copyndx + ord + 1]) < 0)
+					if (string.Compare(str, Root.stringdata[begin + ord + 1]) < 0)
 					{
 						order = 301;
 					}
 					
-					if (string.Compare(str, Root.stringdata[copyndx + ord + 1]) > 0)
+					if (string.Compare(str, Root.stringdata[begin + ord + 1]) > 0)
 					{
 						order = 304;
 					}
@@ -4322,7 +4323,7 @@ public partial class Tools
 					{
 						// Any descending pair in a table that looked ascending makes it unsorted,
 						// so binary search is never used on it.
-						for (int ssd = copyndx; ssd - copyndx + 1 < acop; ssd ++)
+						for (int ssd = begin; ssd - begin + 1 < count; ssd ++)
 						{
 							if (string.Compare(Root.stringdata[ssd], Root.stringdata[ssd + 1]) > 0)
 							{
@@ -4333,7 +4334,7 @@ public partial class Tools
 					}
 					else if (order == 304)
 					{
-						for (int sss = copyndx; sss - copyndx + 1 < acop; sss ++)
+						for (int sss = begin; sss - begin + 1 < count; sss ++)
 						{
 							if (string.Compare(Root.stringdata[sss], Root.stringdata[sss + 1]) < 0)
 							{
@@ -4345,100 +4346,100 @@ public partial class Tools
 				}
 			}
 			
-			Root.ndxorder[ndyup] = order;
+			Root.ndxorder[ndx] = order;
 		}
 
 
 		
-		int minPoint = 0;
-		int ss = acop - 1;
+		int low = 0;
+		int high = count - 1;
 		
 		if (order == 301)
 		{
-			if (ss > 3)
+			if (high > 3)
 			{
 				do
 				{
 					// Binary narrowing over an ascending table: if the key sorts after the
 					// midpoint entry, the lower bound moves up, otherwise the upper bound moves
 					// down. It stops once at most four entries remain, and those are scanned
-					// linearly. For example, with 20 entries (ss = 19), t goes 9, then 4 or 14,
+					// linearly. For example, with 20 entries (high = 19), t goes 9, then 4 or 14,
 					// and so on.
-					int t = (ss + minPoint) / 2;
+					int t = (high + low) / 2;
 
-					if (string.Compare(param2, Root.stringdata[t + copyndx]) > 0)
+					if (string.Compare(key, Root.stringdata[t + begin]) > 0)
 					{
-						minPoint = t;
+						low = t;
 					}
 					else 
 					{
-						ss = t;
+						high = t;
 					}
 					
-				} while (ss - minPoint > 3);
+				} while (high - low > 3);
 			}
 			
 			// Final linear scan over the narrowed window. It returns a 1-based position, so a
 			// match at table offset 0 gives 1.
-			for (int t3 = minPoint; t3 <= ss; t3 ++)
+			for (int t3 = low; t3 <= high; t3 ++)
 			{
-				if (param2 == Root.stringdata[t3 + copyndx])
+				if (key == Root.stringdata[t3 + begin])
 				{
 					return (t3 + 1);
 				}
 			}
 			
-			Msg.ErrMsg1(130001, param2);
+			Msg.ErrMsg1(130001, key);
 			return (-1);
 			
 		}
 
 		if (order == 304)
 		{
-			if (ss > 3)
+			if (high > 3)
 			{
 				do
 				{
 					// Mirror of the ascending search for a descending table. Here the lower bound
 					// moves up when the key sorts before the midpoint entry.
-					int t = (ss + minPoint) / 2;
+					int t = (high + low) / 2;
 
-					if (string.Compare(param2, Root.stringdata[t + copyndx]) < 0)
+					if (string.Compare(key, Root.stringdata[t + begin]) < 0)
 					{
-						minPoint = t;
+						low = t;
 					}
 					else
 					{
-						ss = t;
+						high = t;
 					}
 
-				} while (ss - minPoint > 3);
+				} while (high - low > 3);
 			}
 			
-			for (int t2 = minPoint; t2 <= ss; t2 ++)
+			for (int t2 = low; t2 <= high; t2 ++)
 			{
-				if (param2 == Root.stringdata[t2 + copyndx])
+				if (key == Root.stringdata[t2 + begin])
 				{
 					return (t2 + 1);
 				}
 			}
 			
-			Msg.ErrMsg1(130002, param2);
+			Msg.ErrMsg1(130002, key);
 			return (-1);
 			
 		}
 
 		if (order == 318)
 		{
-			for (int k = 0; k <= ss; k ++)
+			for (int k = 0; k <= high; k ++)
 			{
-				if (param2 == Root.stringdata[k + copyndx])
+				if (key == Root.stringdata[k + begin])
 				{
 					return (k + 1);
 				}
 			}
 			
-			Msg.ErrMsg1(130003, param2);
+			Msg.ErrMsg1(130003, key);
 			return (-1);
 			
 		}
@@ -4454,60 +4455,60 @@ public partial class Tools
 		// Same evaluator as SubsUnit, used inside index(...) brackets. It has no $ or index()
 		// support, and a leading symbol other than '(' or a sign is an error rather than a return
 		// code.
-		int rp, conf, cix, refo1, refo3;
+		int rp, opstp, cix, rechar, recon;
 		int ch1 = 0;
 		int priorcon;
 		bool finished = false;
 		string debugtext;
-		int ni2 = comVector.parameter[52];
+		int nsvarsz = comVector.parameter[52];
 		int[] nsopstack, nsvalstack;
-		nsopstack = new int[ni2];
-		nsvalstack = new int[ni2];
+		nsopstack = new int[nsvarsz];
+		nsvalstack = new int[nsvarsz];
 		
-		conf = 0;
+		opstp = 0;
 		cix = 0;
-		refo3 = 1;
+		recon = 1;
 
 		while (!finished)
 		{
-			refo1 = ExtractForce(0);
-			if (refo1 == -99999)
+			rechar = ExtractForce(0);
+			if (rechar == -99999)
 			{
 				return (-99999) ;
 			}
 
-			if (refo1 == 1)
+			if (rechar == 1)
 			{
 				int delim = comVector.extractdelimiter;
 
 				if (delim == '(')
 				{
-					nsopstack[conf] = 1;
-					conf ++;
-					refo3 = 1;
+					nsopstack[opstp] = 1;
+					opstp ++;
+					recon = 1;
 					continue;
 				}
 
-				if (refo3 == 1)
+				if (recon == 1)
 				{
 					if (delim == '-')
 					{
-						nsopstack[conf] = 18;
-						conf ++;
+						nsopstack[opstp] = 18;
+						opstp ++;
 					}
 					else if (delim != '+')
 					{
 						Msg.ErrMc(131001);
 						return (-99999);
 					}
-					refo3 = 0;
+					recon = 0;
 					continue;
 				}
 			}
 
-			refo3 = 0;
+			recon = 0;
 			
-			if (refo1 == 2)
+			if (rechar == 2)
 			{
 				string vname = "V:" + ConvertChar(comVector.extractstring);
 				rp = 0;
@@ -4566,7 +4567,7 @@ public partial class Tools
 				nsvalstack[cix] = (int) Root.int64data[Root.ndxbeginpos[rp]];
 				cix ++;
 			}
-			else if (refo1 == 3)
+			else if (rechar == 3)
 			{
 				nsvalstack[cix] = comVector.extractint32;
 				cix ++;
@@ -4612,14 +4613,14 @@ public partial class Tools
 
 				rp = 0;
 				
-				if (conf > 0)
+				if (opstp > 0)
 				{
-					int clone1 = cix - 1;
+					int cixPreviously = cix - 1;
 
 					do 
 					{
-						int cloneminus = conf - 1;
-						rp = nsopstack[cloneminus];
+						int top = opstp - 1;
+						rp = nsopstack[top];
 
 						if (rp <= priorcon)
 						{
@@ -4634,46 +4635,46 @@ public partial class Tools
 								return (-99999);
 							}
 
-							int[] localparameter172 = comVector.parameter;
-							if (localparameter172[5] == 'z')
+							int[] localparameter = comVector.parameter;
+							if (localparameter[5] == 'z')
 							{
 								PutNL (string.Empty);
 								Put ("valuestack<");
-								int num172 = 0;
+								int k = 0;
 								if (0 < cix)
 								{
 									do
 									{
-										debugtext = string.Format(" {0}", nsvalstack[num172]);
+										debugtext = string.Format(" {0}", nsvalstack[k]);
 										Put (debugtext);
-										num172 ++;
-									} while (num172 < cix);
+										k ++;
+									} while (k < cix);
 								}
 								PutNL(" >");
 
 								Put ("opstack<");
-								num172 = 0;
-								if (0 < conf)
+								k = 0;
+								if (0 < opstp)
 								{
 									do 
 									{
-										debugtext = string.Format(" {0}", nsopstack[num172]);
+										debugtext = string.Format(" {0}", nsopstack[k]);
 										Put(debugtext);
-										num172 ++;
-									} while (num172 < conf);
+										k ++;
+									} while (k < opstp);
 								}
 							}
 
-							nsvalstack[clone1] = -nsvalstack[clone1];
+							nsvalstack[cixPreviously] = -nsvalstack[cixPreviously];
 							
-							localparameter172 = comVector.parameter;
-							if (localparameter172[5] == 'z')
+							localparameter = comVector.parameter;
+							if (localparameter[5] == 'z')
 							{
-								debugtext = string.Format(" >  op<{0}> value<{1}>", 18, nsvalstack[clone1]);
+								debugtext = string.Format(" >  op<{0}> value<{1}>", 18, nsvalstack[cixPreviously]);
 								Put (debugtext);
 							}
 
-							conf = cloneminus;
+							opstp = top;
 							continue;
 						}
 		
@@ -4689,73 +4690,73 @@ public partial class Tools
 							return (-99999);
 						}
 
-						int localat1 = nsvalstack[clone1 - 1];
-						int localat2 = nsvalstack[clone1];
-						int localat3;
+						int left = nsvalstack[cixPreviously - 1];
+						int right = nsvalstack[cixPreviously];
+						int result;
 				
 						if (rp == 11)
 						{
-							localat3 = localat2 + localat1;
+							result = right + left;
 						}
 						else if (rp == 12)
 						{
-							// localat1 is the left operand and localat2 the right, so "9-4" gives
-							// 5 and "9/4" gives 2.
-							localat3 = localat1 - localat2;
+							// left and right keep source order, so "9-4" gives 5 and "9/4" gives
+							// 2.
+							result = left - right;
 						}
 						else if (rp == 14)
 						{
-							localat3 = localat2 * localat1;
+							result = right * left;
 						}
 						else
 						{
-							localat3 = 0;
-							if (localat2 != 0)
+							result = 0;
+							if (right != 0)
 							{
-								localat3 = localat1 / localat2;
+								result = left / right;
 							}
 						}
 					
-						int[] localparameter243 = comVector.parameter;
-						if (localparameter243[5] == 'z')
+						int[] localparameter2 = comVector.parameter;
+						if (localparameter2[5] == 'z')
 						{
 							PutNL (string.Empty);
 							Put ("valuestack<");
-							int num243 = 0;
+							int k = 0;
 							if (0 < cix)
 							{
 								do
 								{
-									debugtext = string.Format (" {0}", nsvalstack[num243]);
+									debugtext = string.Format (" {0}", nsvalstack[k]);
 									Put (debugtext);
-									num243 ++;
-								} while (num243 < cix);
+									k ++;
+								} while (k < cix);
 							}
 							
 							PutNL (" >");
 							Put("opstack<");
-							num243 = 0;
-							if (0 < conf)
+							k = 0;
+							if (0 < opstp)
 							{
 								do
 								{
-									debugtext = string.Format(" {0}", nsopstack[num243]);
+									debugtext = string.Format(" {0}", nsopstack[k]);
 									Put (debugtext);
-									num243 ++;
-								} while (num243 < conf);
+									k ++;
+								} while (k < opstp);
 							}
 
-							debugtext = string.Format(" >  op<{0}> value<{1}>", rp, localat3);
+							debugtext = string.Format(" >  op<{0}> value<{1}>", rp, result);
 							Put (debugtext);
 						}
 					
-						nsvalstack[clone1 - 1] = localat3;
+						nsvalstack[cixPreviously - 1] = result;
 						cix --;
 						
-						clone1 --;
-						conf = cloneminus;
+						cixPreviously --;
+						opstp = top;
 						
-					} while (conf > 0);
+					} while (opstp > 0);
 				}
 				
 				if (priorcon == 0)
@@ -4766,14 +4767,14 @@ public partial class Tools
 				
 				if (priorcon != 1)
 				{
-					nsopstack[conf] = ch1;
-					conf ++;
+					nsopstack[opstp] = ch1;
+					opstp ++;
 					break;
 				}
 				
 				if (rp != 1)
 				{
-					if (conf != 0 || cix != 1)
+					if (opstp != 0 || cix != 1)
 					{
 						Msg.ErrMc(131008);
 						return (-99999);
@@ -4783,7 +4784,7 @@ public partial class Tools
 					break;
 				}
 					
-				conf --;
+				opstp --;
 				
 				delim_2 = SkipSpace();
 				if (delim_2 == -99999)
@@ -4806,7 +4807,7 @@ public partial class Tools
 			}
 		}
 
-		if (conf == 0 && cix == 1)
+		if (opstp == 0 && cix == 1)
 		{
 			return (nsvalstack[0]);
 		}
@@ -4825,19 +4826,18 @@ public partial class Tools
 	public static string CurrentTime()
 	{
 		// DateTime.Now is read once, so all fields come from the same instant.
-		System.DateTime temp_DT = System.DateTime.Now;
+		System.DateTime now = System.DateTime.Now;
 		
 		object[] localobj = new object[6];
-		localobj[0] = temp_DT.Year;
-		localobj[1] = temp_DT.Month;
-		localobj[2] = temp_DT.Day;
-		localobj[3] = temp_DT.Hour;
-		localobj[4] = temp_DT.Minute;
-		localobj[5] = temp_DT.Second;
+		localobj[0] = now.Year;
+		localobj[1] = now.Month;
+		localobj[2] = now.Day;
+		localobj[3] = now.Hour;
+		localobj[4] = now.Minute;
+		localobj[5] = now.Second;
 		
 		// Formats local time as year.MM.dd H:mm:ss, with the hour not zero-padded.
-		string debugtext = string.Format("{0}.{1:00}.{2:00} {3}:{4:00}:{5:00}", localobj);
-		return debugtext;
+		return string.Format("{0}.{1:00}.{2:00} {3}:{4:00}:{5:00}", localobj);
 	}
 	
 	//
@@ -4870,15 +4870,15 @@ public partial class Tools
 			return (-99999);
 		}
 		
-		int discon = Extract(11);
-		if (discon == -99999)
+		int endcode = Extract(11);
+		if (endcode == -99999)
 		{
 			return (-99999) ;
 		}
 
 		// Definition ended right after the symbol (line end or ";;"), so there is no value to
 		// read.
-		if (discon == 150 || discon == 136)
+		if (endcode == 150 || endcode == 136)
 		{
 			return (0);
 		}
