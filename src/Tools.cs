@@ -1398,7 +1398,7 @@ public partial class Tools
 		// Returns the next significant character and advances past it. Line comments (130), line
 		// ends (150) and block comments (131 to 132) are skipped, and '@' (64) triggers SubProc
 		// unless parameter[7] or parameter[47] is 1.
-		int rechar, dpoint;
+		int rechar;
 		int[] localparameter; 
 		
 		rechar = ConfirmChar(Root.nctLine[comVector.parameter[38]], Root.nctPos[comVector.parameter[38]]);
@@ -1460,8 +1460,7 @@ public partial class Tools
 		}
 
 		int[] copyparameter = comVector.parameter;
-		dpoint = Root.nctPos[copyparameter[38]] + 1;
-		Root.nctPos[copyparameter[38]] = dpoint;
+		Root.nctPos[copyparameter[38]] = Root.nctPos[copyparameter[38]] + 1;
 		
 		
 		if (copyparameter[6] > 16)
@@ -3293,16 +3292,16 @@ public partial class Tools
 				// and 5.
 				if (excstart != 0)
 				{
-					int tempPoint = comVector.parameter[67];
+					int end = comVector.parameter[67];
 					// An "exc" with nothing after it is an error.
-					if (excstart == tempPoint)
+					if (excstart == end)
 					{
 						Msg.ErrMc(124011);
 						return (-99999);
 					}
 
 					sp4 = excstart;
-					if (excstart < tempPoint)
+					if (excstart < end)
 					{
 						do 
 						{
@@ -3326,20 +3325,20 @@ public partial class Tools
 					localparameter3 = comVector.parameter;
 					localparameter3[67] = groupstart;
 					
-					int temppositionB = groupstart;
+					int source = groupstart;
 					if (groupstart < excstart)
 					{
 						do
 						{
-							if (Root.subscriptarea[temppositionB] >= 0)
+							if (Root.subscriptarea[source] >= 0)
 							{
 								int[] copyparameter3 = comVector.parameter;
-								Root.subscriptarea[copyparameter3[67]] = Root.subscriptarea[temppositionB];
+								Root.subscriptarea[copyparameter3[67]] = Root.subscriptarea[source];
 								localparameter4 = comVector.parameter;
 								localparameter4[67] = localparameter4[67] + 1;
 							}
-							temppositionB ++;
-						} while (temppositionB < excstart);
+							source ++;
+						} while (source < excstart);
 					}
 
 					groupstart = 0;
