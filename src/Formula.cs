@@ -902,8 +902,8 @@ public static int Main(int e)
     /// </summary>
     public static int Variable()
 {
-	int n, p;
-	String tempstring1 = null;
+	int n, dim;
+	String name = null;
 	
 	if (Root.cttposition >= Tools.comVector.parameter[63]) {
 	    Tools.PutNL(Msg.MsgString(165001));
@@ -913,12 +913,12 @@ public static int Main(int e)
 	    return(-99999);
 	}
 	
-	tempstring1 = "V:" + Tools.ConvertChar(Tools.comVector.extractstring);
+	name = "V:" + Tools.ConvertChar(Tools.comVector.extractstring);
 	
 	n = 0;
 	if (0 < Tools.comVector.parameter[37]) {
 	    do {
-		if (Root.ndxindexname[n] == tempstring1) {
+		if (Root.ndxindexname[n] == name) {
 		    break;
 		}
 		
@@ -940,18 +940,18 @@ public static int Main(int e)
 	
 	Root.cttbeginpos[Root.cttposition] = Root.ndxbeginpos[n];
 	
-	p = Root.ndxdim[n];
+	dim = Root.ndxdim[n];
 	
-	Root.cttdim[Root.cttposition] = p;
+	Root.cttdim[Root.cttposition] = dim;
 	
 	int i;
 	
 	i = 0;
-	if (0 < p) {
+	if (0 < dim) {
 	    do {
 		Root.cttarraysz[Root.cttposition, i] = Root.ndxarraysz[n, i];
 		i++;
-	    } while (i < p);
+	    } while (i < dim);
 	}
 	
 	Root.cttsubsfrom[Root.cttposition, 0] = 0;
@@ -984,16 +984,16 @@ public static int Main(int e)
 	    
 	    Root.cttmrctype[Root.cttposition] = 0;
 	    
-	    if (p == 1) {
+	    if (dim == 1) {
 		Root.cttmrctype[Root.cttposition] = 303;
 	    }
 	    
-	    if (p == 2) {
+	    if (dim == 2) {
 		Root.cttmrctype[Root.cttposition] = 313;
 	    }
 	}
 	
-	if (p == 0) {
+	if (dim == 0) {
 	    if (Tools.comVector.extractdelimiter == 91) {
 		Tools.PutNL(Msg.MsgString(165001));
 		Msg.ErrComDisp(2);
@@ -1015,7 +1015,7 @@ public static int Main(int e)
 		return(-99999);
 	    }
 	    
-	    if (Root.cttdimcount != p) {
+	    if (Root.cttdimcount != dim) {
 		Tools.PutNL(Msg.MsgString(165001));
 		Msg.ErrComDisp(2);
 		Tools.PutNL(Msg.MsgString(325005));
@@ -1057,9 +1057,9 @@ public static int Main(int e)
 	}
 	
 	if (Tools.comVector.parameter[5] == 324) {
-	    tempstring1 = tempstring1.Remove(0, 2);
+	    name = name.Remove(0, 2);
 	    
-	    Tools.PutNL("cttpos<" + Root.cttposition + "> name<" + tempstring1 + "> dim<" + p
+	    Tools.PutNL("cttpos<" + Root.cttposition + "> name<" + name + "> dim<" + dim
 		+ "> subs-i<" + Root.cttsubsfrom[Root.cttposition, 0] + "," + Root.cttsubsto[Root.cttposition, 0] 
 		+ "> subs-j<" + Root.cttsubsfrom[Root.cttposition, 1] + "," + Root.cttsubsto[Root.cttposition, 1] + ">");
 	}
@@ -1140,7 +1140,7 @@ public static int Main(int e)
 	int lp_position = Root.cttbeginpos[Root.cttposition - 2];
 	
 	int rp_type = Root.cttvartype[Root.cttposition - 1];
-	int k = Root.cttdim[Root.cttposition - 1];
+	int rd = Root.cttdim[Root.cttposition - 1];
 	int rsubsfrom0 = Root.cttsubsfrom[Root.cttposition - 1, 0];
 	int rsubsfrom1 = Root.cttsubsfrom[Root.cttposition - 1, 1];
 	int rsubsep0 = Root.cttsubsto[Root.cttposition - 1, 0] - rsubsfrom0;
@@ -1160,7 +1160,7 @@ public static int Main(int e)
 	
 	// Fast path for rank 2 or less. A storage offset is row index + column index * row size; for
 	// example, row 2, column 1 with row size 5 gives offset 7 past the start.
-	if (((lsubsep0 == rsubsep0) || (rsubsep0 == 1)) && ((lsubsep1 == rsubsep1) || (rsubsep1 == 1)) && (ld <= 2) && (k <= 2)) {
+	if (((lsubsep0 == rsubsep0) || (rsubsep0 == 1)) && ((lsubsep1 == rsubsep1) || (rsubsep1 == 1)) && (ld <= 2) && (rd <= 2)) {
 	    zeros = 0;
 	    
 	    if ((lp_type == 4) && ((rp_type == 4) || (rp_type == 3))) {
@@ -1280,12 +1280,12 @@ public static int Main(int e)
 	int[] lsizes = new int[ld];
 	int[] lfrom = new int[ld];
 	int[] lcount = new int[ld];
-	int[] rcounter = new int[k];
-	int[] rsizes = new int[k];
-	int[] rfrom = new int[k];
-	int[] rcount = new int[k];
+	int[] rcounter = new int[rd];
+	int[] rsizes = new int[rd];
+	int[] rfrom = new int[rd];
+	int[] rcount = new int[rd];
 	
-	for (t = 0; t < k; t++) {
+	for (t = 0; t < rd; t++) {
 	    rfrom[t] = Root.cttsubsfrom[Root.cttposition - 1, t];
 	    rcount[t] = Root.cttsubsto[Root.cttposition - 1, t] - rfrom[t];
 	    rsizes[t] = Root.cttarraysz[Root.cttposition - 1, t];
@@ -1299,7 +1299,7 @@ public static int Main(int e)
 	}
 	
 	bool spread = false;
-	for (t = 0; t < k; t++) {
+	for (t = 0; t < rd; t++) {
 	    if (rcount[t] > 1) {
 		spread = true;
 	    }
@@ -1310,10 +1310,10 @@ public static int Main(int e)
 		n = lcount[i];
 		if (n != 1) {
 		    t = 0;
-		    while ((t < k) && (n != rcount[t])) {
+		    while ((t < rd) && (n != rcount[t])) {
 			t = t + 1;
 		    }
-		    if (t >= k) {
+		    if (t >= rd) {
 			Tools.PutNL(Msg.MsgString(165001));
 			Msg.ErrComDisp(0);
 			Tools.PutNL(Msg.MsgString(327004));
@@ -1326,7 +1326,7 @@ public static int Main(int e)
 	    }
 	}
 	
-	for (t = 0; t < k; t++) {
+	for (t = 0; t < rd; t++) {
 	    if (rcount[t] > 1) {
 		Tools.PutNL(Msg.MsgString(165001));
 		Msg.ErrComDisp(0);
@@ -1344,7 +1344,7 @@ public static int Main(int e)
 	for (i = 0; i < ld + 1; i++) {
 	    lcounter[i] = 0;
 	}
-	for (t = 0; t < k; t++) {
+	for (t = 0; t < rd; t++) {
 	    rcounter[t] = 0;
 	}
 	
@@ -1398,7 +1398,7 @@ public static int Main(int e)
 	    }
 	    n = 1;
 	    rp = rp_position;
-	    for (t = 0; t < k; t++) {
+	    for (t = 0; t < rd; t++) {
 		rp = (Root.subscriptarea[rfrom[t] + rcounter[t]] * n) + rp;
 		n = rsizes[t] * n;
 	    }
@@ -1603,30 +1603,30 @@ public static int Main(int e)
 			ok = (c >= 0);
 		    }
 		} else {
-		    double _a, _b;
+		    double a, b;
 		    if (i == 3) {
-			_a = (double) Root.int64data[Root.subscriptarea[li + lsubsfrom0] + lp];
+			a = (double) Root.int64data[Root.subscriptarea[li + lsubsfrom0] + lp];
 		    } else {
-			_a = Root.doubledata[Root.subscriptarea[li + lsubsfrom0] + lp];
+			a = Root.doubledata[Root.subscriptarea[li + lsubsfrom0] + lp];
 		    }
 		    if (j == 3) {
-			_b = (double) Root.int64data[Root.subscriptarea[ri + rsubsfrom0] + rp];
+			b = (double) Root.int64data[Root.subscriptarea[ri + rsubsfrom0] + rp];
 		    } else {
-			_b = Root.doubledata[Root.subscriptarea[ri + rsubsfrom0] + rp];
+			b = Root.doubledata[Root.subscriptarea[ri + rsubsfrom0] + rp];
 		    }
 		    
 		    if (e == 141) {
-			ok = (_a == _b);
+			ok = (a == b);
 		    } else if (e == 142) {
-			ok = (_a != _b);
+			ok = (a != b);
 		    } else if (e == 151) {
-			ok = (_a < _b);
+			ok = (a < b);
 		    } else if (e == 152) {
-			ok = (_a <= _b);
+			ok = (a <= b);
 		    } else if (e == 153) {
-			ok = (_a > _b);
+			ok = (a > b);
 		    } else {
-			ok = (_a >= _b);
+			ok = (a >= b);
 		    }
 		}
 		
@@ -2013,9 +2013,9 @@ public static int Main(int e)
     /// </summary>
     public static int RunFunction20(int e)
 {
-	int t = (int) Root.cttvartype[Root.cttposition - 1];
+	int vartype = (int) Root.cttvartype[Root.cttposition - 1];
 	
-	switch (t) {
+	switch (vartype) {
 		case 3:
 		case 4: 
 		    
@@ -2030,7 +2030,7 @@ public static int Main(int e)
 		    subsep[0] = Root.cttsubsto[Root.cttposition - 1, 0] - subsfrom[0];
 		    subsep[1] = Root.cttsubsto[Root.cttposition - 1, 1] - subsfrom[1];
 		    
-		    int d = Root.cttarraysz[Root.cttposition - 1, 0];
+		    int size0 = Root.cttarraysz[Root.cttposition - 1, 0];
 		    int p = Root.cttbeginpos[Root.cttposition - 1];
 		    
 		    if (md > 2) {
@@ -2049,12 +2049,12 @@ public static int Main(int e)
 		    }
 		    
 		    ppactvarop[Tools.comVector.parameter[51]] = e;
-		    int k = Root.subscriptarea[subsfrom[1]] * d;
+		    int k = Root.subscriptarea[subsfrom[1]] * size0;
 		    
 		    int pos = p + (Root.subscriptarea[subsfrom[0]] + k);
 			
 		    ppactvarpos[Tools.comVector.parameter[51]] = (int) pos;
-		    ppactvartype[Tools.comVector.parameter[51]] = t;
+		    ppactvartype[Tools.comVector.parameter[51]] = vartype;
 		    
 		    Tools.comVector.parameter[51] = Tools.comVector.parameter[51] + 1;
 		    if (Tools.comVector.parameter[51] >= Tools.comVector.parameter[50]) {
@@ -2080,25 +2080,25 @@ public static int Main(int e)
     public static int RunConstantAssignment()
 {
 	
-	int j;
+	int delim;
 	int d = 0;
 	int i = 0;
 	int p;
-	int w, cds, csp, k, dp;
-	int c, s;
+	int rows, begin, from0, dim, cols;
+	int size0, from1;
 	
 	Root.cttposition = 1;
-	k = Root.cttdim[Root.cttposition - 1];
-	int n = Root.cttvartype[Root.cttposition - 1];
-	csp = Root.cttsubsfrom[Root.cttposition - 1, 0];
-	s = Root.cttsubsfrom[Root.cttposition - 1, 1];
+	dim = Root.cttdim[Root.cttposition - 1];
+	int vartype = Root.cttvartype[Root.cttposition - 1];
+	from0 = Root.cttsubsfrom[Root.cttposition - 1, 0];
+	from1 = Root.cttsubsfrom[Root.cttposition - 1, 1];
 	
-	w = Root.cttsubsto[Root.cttposition - 1, 0] - csp;
-	dp = Root.cttsubsto[Root.cttposition - 1, 1] - s;
+	rows = Root.cttsubsto[Root.cttposition - 1, 0] - from0;
+	cols = Root.cttsubsto[Root.cttposition - 1, 1] - from1;
 	
-	c = Root.cttarraysz[Root.cttposition - 1, 0];
-	cds = Root.cttbeginpos[Root.cttposition - 1];
-	if (k > 2) {
+	size0 = Root.cttarraysz[Root.cttposition - 1, 0];
+	begin = Root.cttbeginpos[Root.cttposition - 1];
+	if (dim > 2) {
 	    Tools.PutNL(Msg.MsgString(165001));
 	    Msg.ErrComDisp(0);
 	    Tools.PutNL(Msg.MsgString(334001));
@@ -2106,14 +2106,14 @@ public static int Main(int e)
 	    return(-99999);
 	}
 	
-	if (n == 3) {
+	if (vartype == 3) {
 	    
 	    d = 0;
-	    while (d < dp) {
+	    while (d < cols) {
 		
-		p = Root.subscriptarea[d + s] * c + cds;
+		p = Root.subscriptarea[d + from1] * size0 + begin;
 		i = 0;
-		while (i < w) {
+		while (i < rows) {
 		    type = Tools.ExtractForce(0);
 		    if (type == -99999) {
 			return(-99999);
@@ -2123,23 +2123,23 @@ public static int Main(int e)
 			return(-99999);
 		    }
 		    
-		    Root.int64data[Root.subscriptarea[i + csp] + p] = Tools.comVector.extractint64;
-		    j = Tools.comVector.extractdelimiter;
-		    if ((j == 59) || (j == 125)) {
+		    Root.int64data[Root.subscriptarea[i + from0] + p] = Tools.comVector.extractint64;
+		    delim = Tools.comVector.extractdelimiter;
+		    if ((delim == 59) || (delim == 125)) {
 			break;
 		    }
-		    if ((j != 44) && (j != 32)) {
+		    if ((delim != 44) && (delim != 32)) {
 			Msg.ErrMc(334003);
 			return(-99999);
 		    }
 		    i = i + 1;
 		}
 		
-		j = Tools.comVector.extractdelimiter;
-		if (j == 125) {
+		delim = Tools.comVector.extractdelimiter;
+		if (delim == 125) {
 		    break;
 		}
-		if (j == 59) {
+		if (delim == 59) {
 		    Msg.ErrMc(334004);
 		    return(-99999);
 		}
@@ -2147,14 +2147,14 @@ public static int Main(int e)
 		d = d + 1;
 	    }
 	    
-	} else if (n == 4) {
+	} else if (vartype == 4) {
 	    
 	    d = 0;
-	    while (d < dp) {
+	    while (d < cols) {
 		
-		p = Root.subscriptarea[d + s] * c + cds;
+		p = Root.subscriptarea[d + from1] * size0 + begin;
 		i = 0;
-		while (i < w) {
+		while (i < rows) {
 		    type = Tools.ExtractForce(3);
 		    if (type == -99999) {
 			return(-99999);
@@ -2164,27 +2164,27 @@ public static int Main(int e)
 			return(-99999);
 		    }
 		    if (type == 3) {
-			Root.doubledata[Root.subscriptarea[csp + i] + p] = (double) Tools.comVector.extractint64;
+			Root.doubledata[Root.subscriptarea[from0 + i] + p] = (double) Tools.comVector.extractint64;
 		    } else {
-			Root.doubledata[Root.subscriptarea[csp + i] + p] = Tools.comVector.extractdouble;
+			Root.doubledata[Root.subscriptarea[from0 + i] + p] = Tools.comVector.extractdouble;
 		    }
 		    
-		    j = Tools.comVector.extractdelimiter;
-		    if ((j == 59) || (j == 125)) {
+		    delim = Tools.comVector.extractdelimiter;
+		    if ((delim == 59) || (delim == 125)) {
 			break;
 		    }
-		    if ((j != 44) && (j != 32)) {
+		    if ((delim != 44) && (delim != 32)) {
 			Msg.ErrMc(334006);
 			return(-99999);
 		    }
 		    i = i + 1;
 		}
 		
-		j = Tools.comVector.extractdelimiter;
-		if (j == 125) {
+		delim = Tools.comVector.extractdelimiter;
+		if (delim == 125) {
 		    break;
 		}
-		if (j == 59) {
+		if (delim == 59) {
 		    Msg.ErrMc(334007);
 		    return(-99999);
 		}
@@ -2192,14 +2192,14 @@ public static int Main(int e)
 		d = d + 1;
 	    }
 	    
-	} else if (n == 2) {
+	} else if (vartype == 2) {
 	    
 	    d = 0;
-	    while (d < dp) {
+	    while (d < cols) {
 		
-		p = Root.subscriptarea[d + s] * c + cds;
+		p = Root.subscriptarea[d + from1] * size0 + begin;
 		i = 0;
-		while (i < w) {
+		while (i < rows) {
 		    type = Tools.ExtractForce(6);
 		    if (type == -99999) {
 			return(-99999);
@@ -2209,24 +2209,24 @@ public static int Main(int e)
 			return(-99999);
 		    }
 		    
-		    Root.stringdata[Root.subscriptarea[i + csp] + p] = Tools.comVector.extractstring;
+		    Root.stringdata[Root.subscriptarea[i + from0] + p] = Tools.comVector.extractstring;
 		    
-		    j = Tools.comVector.extractdelimiter;
-		    if ((j == 59) || (j == 125)) {
+		    delim = Tools.comVector.extractdelimiter;
+		    if ((delim == 59) || (delim == 125)) {
 			break;
 		    }
-		    if ((j != 44) && (j != 32)) {
+		    if ((delim != 44) && (delim != 32)) {
 			Msg.ErrMc(334009);
 			return(-99999);
 		    }
 		    i = i + 1;
 		}
 		
-		j = Tools.comVector.extractdelimiter;
-		if (j == 125) {
+		delim = Tools.comVector.extractdelimiter;
+		if (delim == 125) {
 		    break;
 		}
-		if (j == 59) {
+		if (delim == 59) {
 		    Msg.ErrMc(334010);
 		    return(-99999);
 		}
@@ -2247,11 +2247,11 @@ public static int Main(int e)
 	}
 	
 	if (type == 1) {
-	    j = Tools.comVector.extractdelimiter;
-	    if ((j == 59) || (j == 44)) {
+	    delim = Tools.comVector.extractdelimiter;
+	    if ((delim == 59) || (delim == 44)) {
 		// Accepted only when the statement ends right after '}', and only if '}' came on the last
 		// value of the last column. A shorter list is rejected.
-		if ((i == w - 1) && (d == dp - 1)) {
+		if ((i == rows - 1) && (d == cols - 1)) {
 		    return(0);
 		} else {
 		    Msg.ErrMc(334013);
@@ -2389,9 +2389,9 @@ public static int Main(int e)
 	int orows = 0;
 	int ocols = 0;
 
-	int n = Root.cttvartype[Root.cttposition - 1];
+	int vartype = Root.cttvartype[Root.cttposition - 1];
 	
-	if ((n != 3) && (n != 4)) {
+	if ((vartype != 3) && (vartype != 4)) {
 	    Msg.ErrMsg1(336003, RunOpSymbol(e));
 	    return(-99999);
 	}
@@ -2425,7 +2425,7 @@ public static int Main(int e)
 		ocols = 1;
 	    }
 	    
-	    Root.cttvartype[Root.cttposition] = n;
+	    Root.cttvartype[Root.cttposition] = vartype;
 	    
 	    Root.cttdim[Root.cttposition] = 2;
 	    Root.cttvarndxpos[Root.cttposition] = 0;
@@ -2447,7 +2447,7 @@ public static int Main(int e)
 	    Tools.comVector.parameter[67] = Tools.comVector.parameter[67] + ocols;
 	    Root.cttsubsto[Root.cttposition, 1] = Tools.comVector.parameter[67];
 	    
-	    d = GetWorkArea(n, orows, ocols);
+	    d = GetWorkArea(vartype, orows, ocols);
 	    if (d == -99999) {
 		return(-99999);
 	    }
@@ -2459,7 +2459,7 @@ public static int Main(int e)
 		    c = Root.subscriptarea[j + from1] * size0 + p;
 		    for (i = 0; i < orows; i++) {
 			src = Root.subscriptarea[from0 + i] + c;
-			if (n == 3) {
+			if (vartype == 3) {
 			    Root.int64data[d + j * orows + i] = -Root.int64data[src];
 			} else {
 			    Root.doubledata[d + j * orows + i] = -Root.doubledata[src];
@@ -2474,7 +2474,7 @@ public static int Main(int e)
 	    }
 	    
 	    if (e == 301) {
-		if (n == 3) {
+		if (vartype == 3) {
 		    long lsum = 0;
 		    for (j = 0; j < cols; j++) {
 			c = Root.subscriptarea[j + from1] * size0 + p;
@@ -2502,7 +2502,7 @@ public static int Main(int e)
 	    if (e == 302) {
 		for (j = 0; j < cols; j++) {
 		    c = Root.subscriptarea[j + from1] * size0 + p;
-		    if (n == 3) {
+		    if (vartype == 3) {
 			long lsum = 0;
 			for (i = 0; i < rows; i++) {
 			    lsum = lsum + Root.int64data[Root.subscriptarea[i + from0] + c];
@@ -2525,7 +2525,7 @@ public static int Main(int e)
 	    if (e == 303) {
 		for (i = 0; i < rows; i++) {
 		    int r = Root.subscriptarea[from0 + i];
-		    if (n == 3) {
+		    if (vartype == 3) {
 			long lsum = 0;
 			for (j = 0; j < cols; j++) {
 			    c = Root.subscriptarea[j + from1] * size0 + p;
@@ -2553,7 +2553,7 @@ public static int Main(int e)
 	    if (e == 305) {
 		// unit(n) needs a 1x1 integer and builds an n x n identity; unit(3) gives a 3x3 real
 		// matrix with ones on the diagonal.
-		if ((n == 3) && (rows == 1) && (cols == 1)) {
+		if ((vartype == 3) && (rows == 1) && (cols == 1)) {
 		    d = Root.subscriptarea[from1] * size0;
 		    cols = (int) Root.int64data[Root.subscriptarea[from0] + d + p];
 		    rows = cols;
@@ -2604,7 +2604,7 @@ public static int Main(int e)
 		    c = Root.subscriptarea[j + from1] * size0 + p;
 		    for (i = 0; i < rows; i++) {
 			src = Root.subscriptarea[from0 + i] + c;
-			if (n == 3) {
+			if (vartype == 3) {
 			    Root.doubledata[d + j * rows + i] = Root.int64data[src];
 			} else {
 			    Root.doubledata[d + j * rows + i] = Root.doubledata[src];
@@ -2731,7 +2731,7 @@ public static int Main(int e)
 		orows = ocols;
 	    }
 	    
-	    Root.cttvartype[Root.cttposition] = n;
+	    Root.cttvartype[Root.cttposition] = vartype;
 	    
 	    Root.cttdim[Root.cttposition] = 2;
 	    Root.cttvarndxpos[Root.cttposition] = 0;
@@ -2753,7 +2753,7 @@ public static int Main(int e)
 	    Tools.comVector.parameter[67] = Tools.comVector.parameter[67] + ocols;
 	    Root.cttsubsto[Root.cttposition, 1] = Tools.comVector.parameter[67];
 	    
-	    d = GetWorkArea(n, orows, ocols);
+	    d = GetWorkArea(vartype, orows, ocols);
 	    if (d == -99999) {
 		return(-99999);
 	    }
@@ -2768,7 +2768,7 @@ public static int Main(int e)
 		
 		for (i = 0; i < cols; i++) {
 		    src = Root.subscriptarea[from0 + i] + Root.subscriptarea[from1 + i] * size0 + p;
-		    if (n == 3) {
+		    if (vartype == 3) {
 			Root.int64data[d + i] = Root.int64data[src];
 		    } else {
 			Root.doubledata[d + i] = Root.doubledata[src];
@@ -2783,7 +2783,7 @@ public static int Main(int e)
 	    if (e == 307) {
 		for (j = 0; j < ocols; j++) {
 		    for (i = 0; i < orows; i++) {
-			if (n == 3) {
+			if (vartype == 3) {
 			    Root.int64data[d + j * orows + i] = 0;
 			} else {
 			    Root.doubledata[d + j * orows + i] = 0;
@@ -2796,7 +2796,7 @@ public static int Main(int e)
 			src = Root.subscriptarea[from0] + Root.subscriptarea[j + from1] * size0 + p;
 		    }
 		    
-		    if (n == 3) {
+		    if (vartype == 3) {
 			Root.int64data[d + j * orows + j] = Root.int64data[src];
 		    } else {
 			Root.doubledata[d + j * orows + j] = Root.doubledata[src];
@@ -2812,7 +2812,7 @@ public static int Main(int e)
 		for (j = 0; j < ocols; j++) {
 		    for (i = 0; i < orows; i++) {
 			src = Root.subscriptarea[from0 + j] + Root.subscriptarea[from1 + i] * size0 + p;
-			if (n == 3) {
+			if (vartype == 3) {
 			    Root.int64data[d + j * orows + i] = Root.int64data[src];
 			} else {
 			    Root.doubledata[d + j * orows + i] = Root.doubledata[src];
@@ -2847,7 +2847,7 @@ public static int Main(int e)
 	    return(-99999);
 	}
 	
-	double _a;
+	double a;
 	long al;
 	
 	int i, j, m, c, src, dst;
@@ -2859,15 +2859,15 @@ public static int Main(int e)
 	    return(-99999);
 	}
 	
-	int k = Root.cttdim[Root.cttposition - 1];
+	int bd = Root.cttdim[Root.cttposition - 1];
 	int from0 = Root.cttsubsfrom[Root.cttposition - 1, 0];
 	int from1 = Root.cttsubsfrom[Root.cttposition - 1, 1];
 	int rows = Root.cttsubsto[Root.cttposition - 1, 0] - from0;
 	int cols = Root.cttsubsto[Root.cttposition - 1, 1] - from1;
-	int ld = Root.cttarraysz[Root.cttposition - 1, 0];
-	int lp_position = Root.cttbeginpos[Root.cttposition - 1];
+	int size0 = Root.cttarraysz[Root.cttposition - 1, 0];
+	int p = Root.cttbeginpos[Root.cttposition - 1];
 	
-	if (k > 2) {
+	if (bd > 2) {
 	    Msg.ErrMsg1(337004, RunOpSymbol(e));
 	    return(-99999);
 	}
@@ -2904,7 +2904,7 @@ public static int Main(int e)
 	    Root.cttbeginpos[Root.cttposition] = m;
 	    
 	    for (j = 0; j < cols; j++) {
-		c = Root.subscriptarea[j + from1] * ld + lp_position;
+		c = Root.subscriptarea[j + from1] * size0 + p;
 		for (i = 0; i < rows; i++) {
 		    src = Root.subscriptarea[from0 + i] + c;
 		    dst = m + j * rows + i;
@@ -2921,33 +2921,33 @@ public static int Main(int e)
 			}
 			Root.int64data[dst] = al;
 		    } else {
-			_a = Root.doubledata[src];
+			a = Root.doubledata[src];
 			if (e == 321) {
-			    _a = Math.Abs(_a);
+			    a = Math.Abs(a);
 			} else if (e == 323) {
-			    if (_a > 0) {
-				_a = _a + 0.5;
+			    if (a > 0) {
+				a = a + 0.5;
 			    } else {
-				_a = _a - 0.5;
+				a = a - 0.5;
 			    }
 			    // int5 rounds half away from zero: 2.5 becomes 3 and -2.5 becomes -3. int9 rounds
 			    // away from zero, so 2.1 becomes 3.
-			    _a = (long) _a;
+			    a = (long) a;
 			} else if (e == 324) {
-			    if (_a > 0) {
-				_a = _a + 0.999999999;
+			    if (a > 0) {
+				a = a + 0.999999999;
 			    } else {
-				_a = _a - 0.999999999;
+				a = a - 0.999999999;
 			    }
-			    _a = (long) _a;
+			    a = (long) a;
 			} else if (e == 325) {
-			    if (_a < 0) {
-				_a = 0;
+			    if (a < 0) {
+				a = 0;
 			    }
-			} else if ((e == 326) && (_a > 0)) {
-			    _a = 0;
+			} else if ((e == 326) && (a > 0)) {
+			    a = 0;
 			}
-			Root.doubledata[dst] = _a;
+			Root.doubledata[dst] = a;
 		    }
 		}
 	    }
@@ -2971,36 +2971,36 @@ public static int Main(int e)
 	    Root.cttbeginpos[Root.cttposition] = m;
 	    
 	    for (j = 0; j < cols; j++) {
-		c = Root.subscriptarea[j + from1] * ld + lp_position;
+		c = Root.subscriptarea[j + from1] * size0 + p;
 		for (i = 0; i < rows; i++) {
 		    src = Root.subscriptarea[from0 + i] + c;
 		    dst = m + j * rows + i;
 		    if (rp_type == 3) {
-			_a = (double) Root.int64data[src];
+			a = (double) Root.int64data[src];
 		    } else {
-			_a = Root.doubledata[src];
+			a = Root.doubledata[src];
 		    }
 		    
 		    if (e == 322) {
-			Root.doubledata[dst] = Math.Exp(_a);
+			Root.doubledata[dst] = Math.Exp(a);
 		    } else if (e == 327) {
-			if (_a <= 0) {
+			if (a <= 0) {
 			    Msg.ErrMsg(337005);
 			    return(-99999);
 			}
-			Root.doubledata[dst] = Math.Log(_a);
+			Root.doubledata[dst] = Math.Log(a);
 		    } else if (e == 328) {
-			if (_a <= 0) {
+			if (a <= 0) {
 			    Msg.ErrMsg(337006);
 			    return(-99999);
 			}
-			Root.doubledata[dst] = Math.Log10(_a);
+			Root.doubledata[dst] = Math.Log10(a);
 		    } else if (e == 329) {
-			if (_a < 0) {
+			if (a < 0) {
 			    Msg.ErrMsg(337007);
 			    return(-99999);
 			}
-			Root.doubledata[dst] = Math.Sqrt(_a);
+			Root.doubledata[dst] = Math.Sqrt(a);
 		    }
 		}
 	    }
