@@ -52,7 +52,7 @@ public class Formula
 /// </summary>
 public static int Main(int e)
 {
-	int delim, t, j, p, dx, func, expectOperand;
+	int delim, t, j, dx, func, expectOperand;
 	String name;
 	
 	// Sized from parameter 50; RunFunction20 reports an error when parameter 51 reaches it.
@@ -120,38 +120,32 @@ public static int Main(int e)
 		if (PolStack(102, 100) == -99999) {
 		    return(-99999);
 		}
-		j = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		Root.nctPos[Tools.comVector.parameter[38]] = j;
+		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 	    } else if (delim == 138) {
 		if (PolStack(103, 100) == -99999) {
 		    return(-99999);
 		}
-		p = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		Root.nctPos[Tools.comVector.parameter[38]] = p;
+		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 	    } else if (delim == 139) {
 		if (PolStack(104, 100) == -99999) {
 		    return(-99999);
 		}
-		dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		Root.nctPos[Tools.comVector.parameter[38]] = dx;
+		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 	    } else if (delim == 140) {
 		if (PolStack(105, 100) == -99999) {
 		    return(-99999);
 		}
-		dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		Root.nctPos[Tools.comVector.parameter[38]] = dx;
+		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 	    } else if (delim == 148) {
 		if (PolStack(191, 190) == -99999) {
 		    return(-99999);
 		}
-		dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		Root.nctPos[Tools.comVector.parameter[38]] = dx;
+		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 	    } else if (delim == 149) {
 		if (PolStack(192, 190) == -99999) {
 		    return(-99999);
 		}
-		dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		Root.nctPos[Tools.comVector.parameter[38]] = dx;
+		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 	    } else {
 		Msg.ErrMc(320002);
 		return(-99999);
@@ -397,14 +391,12 @@ public static int Main(int e)
 		if (PolStack(191, 190) == -99999) {
 		    return(-99999);
 		}
-		dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		Root.nctPos[Tools.comVector.parameter[38]] = dx;
+		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 	    } else if (delim == 149) {
 		if (PolStack(192, 190) == -99999) {
 		    return(-99999);
 		}
-		dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		Root.nctPos[Tools.comVector.parameter[38]] = dx;
+		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 	    } else {
 		if (infunction > 0) {
 		    delim = Tools.comVector.extractdelimiter;
@@ -422,8 +414,7 @@ public static int Main(int e)
 		// This delimiter is a membership test against the "D:" names. It pushes a truth value: 11
 		// when the name exists, 10 when it does not.
 		if (Tools.comVector.extractdelimiter == 135) {
-		    dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		    Root.nctPos[Tools.comVector.parameter[38]] = dx;
+		    Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 		    
 		    type = Tools.ExtractForce(0);
 		    if (type == -99999) {
@@ -539,20 +530,17 @@ public static int Main(int e)
 			if (PolStack(111, 110) == -99999) {
 			    return(-99999);
 			}
-			dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-			Root.nctPos[Tools.comVector.parameter[38]] = dx;
+			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 		    } else if (delim == 142) {
 			if (PolStack(121, 120) == -99999) {
 			    return(-99999);
 			}
-			dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-			Root.nctPos[Tools.comVector.parameter[38]] = dx;
+			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 		    } else if (delim == 143) {
 			if (PolStack(141, 140) == -99999) {
 			    return(-99999);
 			}
-			dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-			Root.nctPos[Tools.comVector.parameter[38]] = dx;
+			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 		    } else if (delim == 61) {
 			if (PolStack(141, 140) == -99999) {
 			    return(-99999);
@@ -561,8 +549,7 @@ public static int Main(int e)
 			if (PolStack(142, 140) == -99999) {
 			    return(-99999);
 			}
-			dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-			Root.nctPos[Tools.comVector.parameter[38]] = dx;
+			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 		    } else if (delim == 60) {
 			if (PolStack(151, 150) == -99999) {
 			    return(-99999);
@@ -571,8 +558,7 @@ public static int Main(int e)
 			if (PolStack(152, 150) == -99999) {
 			    return(-99999);
 			}
-			dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-			Root.nctPos[Tools.comVector.parameter[38]] = dx;
+			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 		    } else if (delim == 62) {
 			if (PolStack(153, 150) == -99999) {
 			    return(-99999);
@@ -581,8 +567,7 @@ public static int Main(int e)
 			if (PolStack(154, 150) == -99999) {
 			    return(-99999);
 			}
-			dx = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-			Root.nctPos[Tools.comVector.parameter[38]] = dx;
+			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
 		    } else {
 			Tools.PutNL(Msg.MsgString(165001));
 			Msg.ErrComDisp(2);
@@ -969,8 +954,7 @@ public static int Main(int e)
 	    
 	} else {
 	    
-	    String setempstring1 = String .Empty;
-	    Root.cttsectable[Root.cttposition] = setempstring1;
+	    Root.cttsectable[Root.cttposition] = String.Empty;
 	    
 	    i = 0;
 	    if (0 < Tools.comVector.parameter[37]) {
