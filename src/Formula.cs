@@ -52,7 +52,7 @@ public class Formula
 /// </summary>
 public static int Main(int e)
 {
-	int delim, t, j, dx, func, expectOperand;
+	int delim, t, j, indexEntry, func, expectOperand;
 	String name;
 	
 	// Sized from parameter 50; RunFunction20 reports an error when parameter 51 reaches it.
@@ -227,12 +227,12 @@ public static int Main(int e)
 		// index(), count() and string() are folded to constants right away, so they never reach
 		// the operator stack.
 		if (func == 351) {
-		    dx = Tools.IndexFunction();
-		    if (dx == -99999) {
+		    indexEntry = Tools.IndexFunction();
+		    if (indexEntry == -99999) {
 			return(-99999);
 		    }
 		    
-		    Tools.comVector.extractint64 = Tools.IndexSearch(dx, Tools.comVector.tempstring1);
+		    Tools.comVector.extractint64 = Tools.IndexSearch(indexEntry, Tools.comVector.tempstring1);
 		    if (Tools.comVector.extractint64 == -99999) {
 			return(-99999);
 		    }
