@@ -79,7 +79,7 @@ public static int Main(int e)
 	
 	if (e == 1) {
 	    delim = Tools.comVector.extractdelimiter;
-	    if (delim == 40) {
+	    if (delim == Tools.OP_PAREN) {
 		// Priority 2000 sits above every operator code, so pushing '(' never reduces anything and
 		// '(' acts as a barrier.
 		if (PolStack(1, 2000) == -99999) {
@@ -174,7 +174,7 @@ public static int Main(int e)
 	    
 	    if (type == 1) {
 		delim = Tools.comVector.extractdelimiter;
-		if (delim == 40) {
+		if (delim == Tools.OP_PAREN) {
 		    if (PolStack(1, 2000) == -99999) {
 			return(-99999);
 		    }
@@ -219,7 +219,7 @@ public static int Main(int e)
 	    }
 	    
 	    expectOperand = 0;
-	    if ((type == 2) && (Tools.comVector.extractdelimiter == 40)) {
+	    if ((type == 2) && (Tools.comVector.extractdelimiter == Tools.OP_PAREN)) {
 		func = Function();
 		if (func == -99999) {
 		    return(-99999);
@@ -271,7 +271,7 @@ public static int Main(int e)
 		    
 		    delim = Tools.comVector.extractdelimiter;
 		    
-		    if (delim == 32) {
+		    if (delim == Tools.SPACE) {
 			type = Tools.ExtractForce(0);
 			if (type == -99999) {
 			    return(-99999);
@@ -286,7 +286,7 @@ public static int Main(int e)
 			}
 			
 			delim = Tools.comVector.extractdelimiter;
-			if (delim != 41) {
+			if (delim != Tools.CL_PAREN) {
 			    Tools.PutNL(Msg.MsgString(165001)); 
 			    Msg.ErrComDisp(2);
 			    Tools.PutNL(Msg.MsgString(320005));
@@ -295,7 +295,7 @@ public static int Main(int e)
 			}
 		    }
 		    
-		    if (delim != 41) {
+		    if (delim != Tools.CL_PAREN) {
 			Tools.PutNL(Msg.MsgString(165001));
 			Msg.ErrComDisp(2);
 			Tools.PutNL(Msg.MsgString(320006));
@@ -366,7 +366,7 @@ public static int Main(int e)
 	    // Binary operator priorities: '+'/'-' 160, '*'/'/' 170, '#' (matrix product) 180, postfix
 	    // ++/-- 190. An operand is expected again after a binary operator.
 	    delim = Tools.comVector.extractdelimiter;
-	    expectOperand = ((delim == 43) || (delim == 45) || (delim == 42) || (delim == 47) || (delim == 35)) ? 1 : 0;
+	    expectOperand = ((delim == 43) || (delim == 45) || (delim == 42) || (delim == 47) || (delim == Tools.SHARP)) ? 1 : 0;
 	    if (delim == 43) {
 		if (PolStack(161, 160) == -99999) {
 		    return(-99999);
@@ -383,7 +383,7 @@ public static int Main(int e)
 		if (PolStack(172, 170) == -99999) {
 		    return(-99999);
 		}
-	    } else if (delim == 35) {
+	    } else if (delim == Tools.SHARP) {
 		if (PolStack(181, 180) == -99999) {
 		    return(-99999);
 		}
@@ -402,7 +402,7 @@ public static int Main(int e)
 		    delim = Tools.comVector.extractdelimiter;
 		    // Inside a function call, ',' or ' ' reduces back to the open '(' without popping it
 		    // (PolStack(0,2)).
-		    if ((delim == 44) || (delim == 32)) {
+		    if ((delim == Tools.COMMA) || (delim == Tools.SPACE)) {
 			if (PolStack(0, 2) == -99999) {
 			    return(-99999);
 			}
@@ -443,7 +443,7 @@ public static int Main(int e)
 		}
 		
 		delim = Tools.comVector.extractdelimiter;
-		if (delim == 41) {
+		if (delim == Tools.CL_PAREN) {
 		    // ')' reduces down to the matching '(' and pops it. When a condition has closed its
 		    // outermost parenthesis, the statement is complete.
 		    if (PolStack(0, 1) == -99999) {
@@ -477,7 +477,7 @@ public static int Main(int e)
 			Tools.comVector.parameter[3] = 1;
 			return(-99999);
 		    }
-		} else if ((delim == 44) || (delim == 59)) {
+		} else if ((delim == Tools.COMMA) || (delim == Tools.SEMI_COLON)) {
 		    // The end of the statement flushes the whole stack (priority -10 is below everything).
 		    if (PolStack(0, -10) == -99999) {
 			return(-99999);
@@ -550,7 +550,7 @@ public static int Main(int e)
 			    return(-99999);
 			}
 			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		    } else if (delim == 60) {
+		    } else if (delim == Tools.LT_BRACKET) {
 			if (PolStack(151, 150) == -99999) {
 			    return(-99999);
 			}
@@ -559,7 +559,7 @@ public static int Main(int e)
 			    return(-99999);
 			}
 			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
-		    } else if (delim == 62) {
+		    } else if (delim == Tools.GT_BRACKET) {
 			if (PolStack(153, 150) == -99999) {
 			    return(-99999);
 			}
@@ -1029,13 +1029,13 @@ public static int Main(int e)
 		    return(-99999);
 		}
 		
-		if ((i < 300) && (i != 40) && (i > 9) && (i != 46)) {
+		if ((i < 300) && (i != Tools.OP_PAREN) && (i > 9) && (i != 46)) {
 		    type = Tools.ExtractForce(0);
 		    if (type == -99999) {
 			return(-99999);
 		    }
 		} else {
-		    Tools.comVector.extractdelimiter = 32;
+		    Tools.comVector.extractdelimiter = Tools.SPACE;
 		}
 	    }
 	}
@@ -2109,10 +2109,10 @@ public static int Main(int e)
 		    
 		    Root.int64data[Root.subscriptarea[i + from0] + p] = Tools.comVector.extractint64;
 		    delim = Tools.comVector.extractdelimiter;
-		    if ((delim == 59) || (delim == 125)) {
+		    if ((delim == Tools.SEMI_COLON) || (delim == 125)) {
 			break;
 		    }
-		    if ((delim != 44) && (delim != 32)) {
+		    if ((delim != Tools.COMMA) && (delim != Tools.SPACE)) {
 			Msg.ErrMc(334003);
 			return(-99999);
 		    }
@@ -2123,7 +2123,7 @@ public static int Main(int e)
 		if (delim == 125) {
 		    break;
 		}
-		if (delim == 59) {
+		if (delim == Tools.SEMI_COLON) {
 		    Msg.ErrMc(334004);
 		    return(-99999);
 		}
@@ -2154,10 +2154,10 @@ public static int Main(int e)
 		    }
 		    
 		    delim = Tools.comVector.extractdelimiter;
-		    if ((delim == 59) || (delim == 125)) {
+		    if ((delim == Tools.SEMI_COLON) || (delim == 125)) {
 			break;
 		    }
-		    if ((delim != 44) && (delim != 32)) {
+		    if ((delim != Tools.COMMA) && (delim != Tools.SPACE)) {
 			Msg.ErrMc(334006);
 			return(-99999);
 		    }
@@ -2168,7 +2168,7 @@ public static int Main(int e)
 		if (delim == 125) {
 		    break;
 		}
-		if (delim == 59) {
+		if (delim == Tools.SEMI_COLON) {
 		    Msg.ErrMc(334007);
 		    return(-99999);
 		}
@@ -2196,10 +2196,10 @@ public static int Main(int e)
 		    Root.stringdata[Root.subscriptarea[i + from0] + p] = Tools.comVector.extractstring;
 		    
 		    delim = Tools.comVector.extractdelimiter;
-		    if ((delim == 59) || (delim == 125)) {
+		    if ((delim == Tools.SEMI_COLON) || (delim == 125)) {
 			break;
 		    }
-		    if ((delim != 44) && (delim != 32)) {
+		    if ((delim != Tools.COMMA) && (delim != Tools.SPACE)) {
 			Msg.ErrMc(334009);
 			return(-99999);
 		    }
@@ -2210,7 +2210,7 @@ public static int Main(int e)
 		if (delim == 125) {
 		    break;
 		}
-		if (delim == 59) {
+		if (delim == Tools.SEMI_COLON) {
 		    Msg.ErrMc(334010);
 		    return(-99999);
 		}
@@ -2232,7 +2232,7 @@ public static int Main(int e)
 	
 	if (type == 1) {
 	    delim = Tools.comVector.extractdelimiter;
-	    if ((delim == 59) || (delim == 44)) {
+	    if ((delim == Tools.SEMI_COLON) || (delim == Tools.COMMA)) {
 		// Accepted only when the statement ends right after '}', and only if '}' came on the last
 		// value of the last column. A shorter list is rejected.
 		if ((i == rows - 1) && (d == cols - 1)) {
