@@ -1997,7 +1997,7 @@ public static int Main(int e)
     /// </summary>
     public static int RunFunction20(int e)
 {
-	int vartype = (int) Root.cttvartype[Root.cttposition - 1];
+	int vartype = Root.cttvartype[Root.cttposition - 1];
 	
 	switch (vartype) {
 		case 3:
@@ -2037,7 +2037,7 @@ public static int Main(int e)
 		    
 		    int pos = p + (Root.subscriptarea[subsfrom[0]] + k);
 			
-		    ppactvarpos[Tools.comVector.parameter[51]] = (int) pos;
+		    ppactvarpos[Tools.comVector.parameter[51]] = pos;
 		    ppactvartype[Tools.comVector.parameter[51]] = vartype;
 		    
 		    Tools.comVector.parameter[51] = Tools.comVector.parameter[51] + 1;
