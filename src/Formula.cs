@@ -689,7 +689,7 @@ public static int Main(int e)
     /// </summary>
     public static int Constant()
 {
-	int tt, p, ps;
+	int slot, p, limit;
 	
 	p = 0;
 	if (Root.cttposition >= Tools.comVector.parameter[63]) {
@@ -702,19 +702,19 @@ public static int Main(int e)
 	
 	if (type == 2) {
 	    Root.cttvartype[Root.cttposition] = 2;
-	    tt = npostringdata;
+	    slot = npostringdata;
 	    npostringdata = npostringdata + 1;
 	    // Store capacities are given in thousands of slots: parameter 29 = 5 allows 4999 text
 	    // slots, because the check uses >=.
-	    ps = Tools.comVector.parameter[29] * 1000;
-	    if (npostringdata >= ps) {
+	    limit = Tools.comVector.parameter[29] * 1000;
+	    if (npostringdata >= limit) {
 		Msg.ErrMc(326003);
 		return(-99999);
 	    }
-	    p = tt;
+	    p = slot;
 	    
-	    Root.stringdata[tt] = Tools.comVector.extractstring;
-	    Root.cttbeginpos[Root.cttposition] = tt;
+	    Root.stringdata[slot] = Tools.comVector.extractstring;
+	    Root.cttbeginpos[Root.cttposition] = slot;
 	} else if (type == 3) {
 	    Root.cttvartype[Root.cttposition] = 3;
 	    p = GetWorkArea(3, 1, 1);
@@ -726,17 +726,17 @@ public static int Main(int e)
 	    Root.cttbeginpos[Root.cttposition] = p;
 	} else {
 	    Root.cttvartype[Root.cttposition] = 4;
-	    tt = npodoubledata;
+	    slot = npodoubledata;
 	    npodoubledata = npodoubledata + 1;
-	    ps = Tools.comVector.parameter[27] * 1000;
-	    if (npodoubledata >= ps) {
+	    limit = Tools.comVector.parameter[27] * 1000;
+	    if (npodoubledata >= limit) {
 		Msg.ErrMc(326002);
 		return(-99999);
 	    }
-	    p = tt;
+	    p = slot;
 	    
-	    Root.doubledata[tt] = Tools.comVector.extractdouble;
-	    Root.cttbeginpos[Root.cttposition] = tt;
+	    Root.doubledata[slot] = Tools.comVector.extractdouble;
+	    Root.cttbeginpos[Root.cttposition] = slot;
 	}
 	
 	Root.cttvarndxpos[Root.cttposition] = 0;
