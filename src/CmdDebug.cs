@@ -24,8 +24,8 @@ class CmdDebug
 		if (Tools.comVector.extractdelimiter!=';'){	// 「;」以外
 			Msg.ErrMc (270003); return (-99999);
 		}
-		// The int64 extracted value is narrowed to int here, so values outside the int range wrap.
-		Tools.comVector.parameter [(int)Root.Einindex.EinModule] = (int)Tools.comVector.extractint32;
+		// The extractor has narrowed the int64 value to extractint32, so values outside the int range wrap.
+		Tools.comVector.parameter [(int)Root.Einindex.EinModule] = Tools.comVector.extractint32;
 		Tools.PutNL ("debug-module<"+Tools.comVector.parameter [(int)Root.Einindex.EinModule]+">");
 		return (0);												// 正常
 
@@ -45,7 +45,7 @@ class CmdDebug
 		if (Tools.comVector.extractdelimiter!=';'){	// 「;」以外
 			Msg.ErrMc (271003); return (-99999);
 		}
-		Tools.comVector.parameter [(int)Root.Einindex.EinLevel] = (int)Tools.comVector.extractint32;
+		Tools.comVector.parameter [(int)Root.Einindex.EinLevel] = Tools.comVector.extractint32;
 		Tools.PutNL ("debug-level<"+Tools.comVector.parameter [(int)Root.Einindex.EinLevel]+">");
 		return (0);												// 正常
 
@@ -190,12 +190,9 @@ class CmdDebug
 		}
 		// The variable's type, start position and dimension count are copied into the current ctt
 		// slot, so Subscript works from that slot.
-		ref int varvartype = ref Root.ndxvartype[ivar];
-		Root.cttvartype[Root.cttposition] = varvartype;
-		ref int varbeginpos = ref Root.ndxbeginpos[ivar];
-		Root.cttbeginpos[Root.cttposition] = varbeginpos;
-		ref int vardim = ref Root.ndxdim[ivar];
-		Root.cttdim[Root.cttposition] = vardim;
+		Root.cttvartype[Root.cttposition] = Root.ndxvartype[ivar];
+		Root.cttbeginpos[Root.cttposition] = Root.ndxbeginpos[ivar];
+		Root.cttdim[Root.cttposition] = Root.ndxdim[ivar];
 
 		d = Root.cttdim[Root.cttposition];
 		Root.cttvarndxpos[Root.cttposition] = ivar;
