@@ -60,9 +60,9 @@ public class FctMargin
 
   // field holds the 3 core fields plus the margin fields. countvec and mgsectorcode hold one slot
   // per margin type, so parameter[81] caps the number of margin statements.
-  field = new int[(int)Tools.comVector.parameter[81]+3];
-  countvec = new int[(int)Tools.comVector.parameter[81]];
-  mgsectorcode = new string[(int)Tools.comVector.parameter[81]];
+  field = new int[Tools.comVector.parameter[81]+3];
+  countvec = new int[Tools.comVector.parameter[81]];
+  mgsectorcode = new string[Tools.comVector.parameter[81]];
   binfilename = new string[6];
 
   // The header must be parsed first. nofmgtype, field and the sector indexes it sets are needed by
@@ -197,7 +197,7 @@ public class FctMargin
   fieldsep = Tools.comVector.char_comma;
 
   // The header keyword must be followed by a space. Any other delimiter is a syntax error.
-  if ( Tools.comVector.extractdelimiter != (int)' ' )
+  if ( Tools.comVector.extractdelimiter != ' ' )
   {
    Tools.PutNL(Msg.MsgString(165001));
    Msg.ErrComDisp(2);
@@ -215,9 +215,9 @@ public class FctMargin
   {
    Tools.comVector.extractstring = Tools.ConvertChar(Tools.comVector.extractstring);
 
-   if ( (string)Tools.comVector.extractstring == "sectortable" )
+   if ( Tools.comVector.extractstring == "sectortable" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -252,12 +252,12 @@ public class FctMargin
     tempi = 0;
     while (true)
     {
-     if ( tempi >= (int)Tools.comVector.parameter[37] ) goto e800;
-     if ( (string)Root.ndxindexname[tempi] == "S:"+sectortablename ) break;
+     if ( tempi >= Tools.comVector.parameter[37] ) goto e800;
+     if ( Root.ndxindexname[tempi] == "S:"+sectortablename ) break;
      tempi = tempi + 1;
     }
 
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Msg.ErrMb(421007);
      return (-99999);
@@ -271,16 +271,16 @@ public class FctMargin
     ndxnorc = 0;
     while (true)
     {
-     if ( ndxnorc >= (int)Tools.comVector.parameter[37] ) goto e801;
-     if ( (string)Root.ndxindexname[ndxnorc] == "V:_rc_"+sectortablename ) break;
+     if ( ndxnorc >= Tools.comVector.parameter[37] ) goto e801;
+     if ( Root.ndxindexname[ndxnorc] == "V:_rc_"+sectortablename ) break;
      ndxnorc = ndxnorc + 1;
     }
 
     ndxnocc = 0;
     while (true)
     {
-     if ( ndxnocc >= (int)Tools.comVector.parameter[37] ) goto e802;
-     if ( (string)Root.ndxindexname[ndxnocc] == "V:_cc_"+sectortablename ) break;
+     if ( ndxnocc >= Tools.comVector.parameter[37] ) goto e802;
+     if ( Root.ndxindexname[ndxnocc] == "V:_cc_"+sectortablename ) break;
      ndxnocc = ndxnocc + 1;
     }
 
@@ -289,9 +289,9 @@ public class FctMargin
      Tools.PutNL(String.Format("sectortable<{0}> current-time<{1}>",sectortablename,sectortablecurrenttime));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "margintable" )
+   else if ( Tools.comVector.extractstring == "margintable" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -320,7 +320,7 @@ public class FctMargin
      return (-99999);
     }
     margintablename = Tools.comVector.extractstring;
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(1);
@@ -333,9 +333,9 @@ public class FctMargin
      Tools.PutNL(String.Format("margintable<{0}>",margintablename));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "datafile" )
+   else if ( Tools.comVector.extractstring == "datafile" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -357,7 +357,7 @@ public class FctMargin
     // must be followed directly by ')'.
     N_return_code = Tools.ExtractForce(5);
     if ( N_return_code == -99999 ) return (-99999);
-    if ( N_return_code != 2 || Tools.comVector.extractdelimiter != (int)')' )
+    if ( N_return_code != 2 || Tools.comVector.extractdelimiter != ')' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -374,9 +374,9 @@ public class FctMargin
      Tools.PutNL(String.Format("datafile<{0}>",datafilename));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "fieldsep" )
+   else if ( Tools.comVector.extractstring == "fieldsep" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -408,7 +408,7 @@ public class FctMargin
      return (-99999);
     }
     fieldsep = Tools.comVector.extractchar;
-    if ( Tools.comVector.extractdelimiter == (int)')' )
+    if ( Tools.comVector.extractdelimiter == ')' )
     {
      fieldsep = Tools.comVector.char_space;
     }
@@ -416,7 +416,7 @@ public class FctMargin
     {
      N_return_code = Tools.ExtractForce(0);
      if ( N_return_code == -99999 ) return (-99999);
-     if ( N_return_code != 1 || Tools.comVector.extractdelimiter != (int)')' )
+     if ( N_return_code != 1 || Tools.comVector.extractdelimiter != ')' )
      {
       Tools.PutNL(Msg.MsgString(165001));
       Msg.ErrComDisp(2);
@@ -430,9 +430,9 @@ public class FctMargin
      Tools.PutNL(String.Format("fieldsep<{0}>",fieldsep));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "corefield" )
+   else if ( Tools.comVector.extractstring == "corefield" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -485,8 +485,8 @@ public class FctMargin
 
      // Leaving the loop after the third number without ')' is not caught here. The parse then
      // continues from whatever delimiter came last.
-     if ( Tools.comVector.extractdelimiter == (int)')' ) break;
-     if ( Tools.comVector.extractdelimiter != (int)' ' && Tools.comVector.extractdelimiter != (int)',' ) goto e804;
+     if ( Tools.comVector.extractdelimiter == ')' ) break;
+     if ( Tools.comVector.extractdelimiter != ' ' && Tools.comVector.extractdelimiter != ',' ) goto e804;
 
      tempi = tempi + 1;
     }
@@ -503,7 +503,7 @@ public class FctMargin
      Tools.PutNL(String.Format("corefield<{0},{1},{2}>",field[0],field[1],field[2]));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "margin" )
+   else if ( Tools.comVector.extractstring == "margin" )
    {
     // A margin statement needs ndxnorc from sectortable and the three core fields from corefield.
     // That is why both must appear earlier.
@@ -523,7 +523,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -544,7 +544,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( nofmgtype >= (int)Tools.comVector.parameter[81] )
+    if ( nofmgtype >= Tools.comVector.parameter[81] )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -553,9 +553,9 @@ public class FctMargin
      return (-99999);
     }
     mgsectorcode[nofmgtype] = Tools.comVector.extractstring;
-    if ( Tools.comVector.extractdelimiter != (int)' ' )
+    if ( Tools.comVector.extractdelimiter != ' ' )
     {
-     if ( Tools.comVector.extractdelimiter != (int)',' )
+     if ( Tools.comVector.extractdelimiter != ',' )
      {
       Tools.PutNL(Msg.MsgString(165001));
       Msg.ErrComDisp(2);
@@ -604,11 +604,11 @@ public class FctMargin
      field[noffield] = tempj;
      noffield = noffield + 1;
      tempi = tempi + 1;
-     if ( Tools.comVector.extractdelimiter == (int)')' )
+     if ( Tools.comVector.extractdelimiter == ')' )
      {
       break;
      }
-     if ( Tools.comVector.extractdelimiter != (int)' ' && Tools.comVector.extractdelimiter != (int)',' ) goto e806;
+     if ( Tools.comVector.extractdelimiter != ' ' && Tools.comVector.extractdelimiter != ',' ) goto e806;
     }
     while (true);
 
@@ -643,8 +643,8 @@ public class FctMargin
    if ( N_return_code != 2 )
    {
     if ( N_return_code != 1 ) goto e807;
-    if ( Tools.comVector.extractdelimiter == (int)';' ) goto e0;
-    if ( Tools.comVector.extractdelimiter != (int)',' ) goto e807;
+    if ( Tools.comVector.extractdelimiter == ';' ) goto e0;
+    if ( Tools.comVector.extractdelimiter != ',' ) goto e807;
     N_return_code = Tools.ExtractForce(0);
     if ( N_return_code == -99999 ) return (-99999);
    }
@@ -803,9 +803,9 @@ e807:
 
    Tools.comVector.extractstring = Tools.ConvertChar(Tools.comVector.extractstring);
 
-   if ( (string)Tools.comVector.extractstring == "endmargintable" )
+   if ( Tools.comVector.extractstring == "endmargintable" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)';' )
+    if ( Tools.comVector.extractdelimiter != ';' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -832,7 +832,7 @@ e807:
     return (0);
    }
 
-   if ( (string)Tools.comVector.extractstring == "beginrowsector" )
+   if ( Tools.comVector.extractstring == "beginrowsector" )
    {
     if ( Tag_beginrowsector > 0 )
     {
@@ -845,7 +845,7 @@ e807:
     Tag_beginrowsector = 1;
     if ( RowSector() == -99999 ) return (-99999);
    }
-   else if ( (string)Tools.comVector.extractstring == "begincolumnsector" )
+   else if ( Tools.comVector.extractstring == "begincolumnsector" )
    {
     if ( Tag_begincolumnsector > 0 )
     {
@@ -858,7 +858,7 @@ e807:
     Tag_begincolumnsector = 1;
     if ( ColumnSector() == -99999 ) return (-99999);
    }
-   else if ( (string)Tools.comVector.extractstring == "beginweight" )
+   else if ( Tools.comVector.extractstring == "beginweight" )
    {
     if ( Tag_beginweight > 0 )
     {
@@ -871,7 +871,7 @@ e807:
     Tag_beginweight = 1;
     if ( WeightSector() == -99999 ) return (-99999);
    }
-   else if ( (string)Tools.comVector.extractstring == "beginextra" )
+   else if ( Tools.comVector.extractstring == "beginextra" )
    {
     if ( Tag_beginextra > 0 )
     {
@@ -1285,9 +1285,9 @@ e802:
 
   // parameter[82] is the number of records sorted in memory at once. It also sets the size of each
   // initial run.
-  inkeyrow = new string[(int)Tools.comVector.parameter[82]];
-  inkeycolumn = new string[(int)Tools.comVector.parameter[82]];
-  indata = new double[(int)Tools.comVector.parameter[82],temp];
+  inkeyrow = new string[Tools.comVector.parameter[82]];
+  inkeycolumn = new string[Tools.comVector.parameter[82]];
+  indata = new double[Tools.comVector.parameter[82],temp];
   temp3v = new double[temp];
   temp2v = new double[temp];
 
@@ -1960,7 +1960,7 @@ e93100:
    }
    else
    {
-    m = (int)temp;
+    m = temp;
     if ( 0 < temp )
     do
     {
@@ -2010,7 +2010,7 @@ e93100:
   int temparaitemnosoft = Tools.comVector.parameter[78];
 
   factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == (int)'(' )
+  if ( factorb == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
@@ -2022,13 +2022,13 @@ e93100:
      Msg.ErrMc(425001);
      return (-99999);
     }
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Msg.ErrMc(425002);
      return (-99999);
     }
    }
-   else if ( param != 1 || Tools.comVector.extractdelimiter != (int)')' )
+   else if ( param != 1 || Tools.comVector.extractdelimiter != ')' )
    {
     Msg.ErrMc(425003);
     return (-99999);
@@ -2036,14 +2036,14 @@ e93100:
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
    // The assignment inside the test keeps factorb holding ';' so that the check below passes.
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != (int)';' )
+   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(425004);
     return (-99999);
    }
   }
 
-  if ( factorb != (int)';' )
+  if ( factorb != ';' )
   {
    Msg.ErrMc(425005);
    return (-99999);
@@ -2080,7 +2080,7 @@ e93100:
     factorstring = Tools.comVector.extractstring;
 
     factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != (int)' ' && factorb != (int)',' ) goto e811;
+    if ( factorb != ' ' && factorb != ',' ) goto e811;
     while (true)
     {
      if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
@@ -2090,7 +2090,7 @@ e93100:
      // A missing weight defaults to 1. An explicit weight may be 0, which removes the row's
      // contribution while still marking the entry as matched.
      rowtablewt[nofrowitem] = one;
-     if ( Tools.comVector.extractdelimiter == (int)'*' )
+     if ( Tools.comVector.extractdelimiter == '*' )
      {
       param = Tools.ExtractForce(0);
       if ( param == -99999 ) return (-99999);
@@ -2100,8 +2100,8 @@ e93100:
      }
      nofrowitem = nofrowitem + 1;
      factorb = Tools.comVector.extractdelimiter;
-     if ( factorb == (int)';' ) break;
-     if ( factorb != (int)' ' && factorb != (int)',' ) goto e810;
+     if ( factorb == ';' ) break;
+     if ( factorb != ' ' && factorb != ',' ) goto e810;
     }
    }
    while ( Tools.ExtractForce(6) != -99999 );
@@ -2109,7 +2109,7 @@ e93100:
   return (-99999);
 
 e0:
-  if ( Tools.comVector.extractdelimiter != (int)';' )
+  if ( Tools.comVector.extractdelimiter != ';' )
   {
    Msg.ErrMc(425006);
    return (-99999);
@@ -2274,7 +2274,7 @@ e810:
   int tempaicolumnnosoft = Tools.comVector.parameter[79];
 
   factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == (int)'(' )
+  if ( factorb == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
@@ -2286,27 +2286,27 @@ e810:
      Msg.ErrMc(426001);
      return (-99999);
     }
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Msg.ErrMc(426002);
      return (-99999);
     }
    }
-   else if ( param != 1 || Tools.comVector.extractdelimiter != (int)')' )
+   else if ( param != 1 || Tools.comVector.extractdelimiter != ')' )
    {
     Msg.ErrMc(426003);
     return (-99999);
    }
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != (int)';' )
+   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(426004);
     return (-99999);
    }
   }
 
-  if ( factorb != (int)';' )
+  if ( factorb != ';' )
   {
    Msg.ErrMc(426005);
    return (-99999);
@@ -2342,7 +2342,7 @@ e810:
    factorstring = Tools.comVector.extractstring;
 
    factorb = Tools.comVector.extractdelimiter;
-   if ( factorb != (int)' ' && factorb != (int)',' ) goto e813;
+   if ( factorb != ' ' && factorb != ',' ) goto e813;
    while (true)
    {
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
@@ -2350,7 +2350,7 @@ e810:
     coltablenew[nofcolitem] = factorstring;
     coltablebase[nofcolitem] = Tools.comVector.extractstring;
     coltablewt[nofcolitem] = one;
-    if ( Tools.comVector.extractdelimiter == (int)'*' )
+    if ( Tools.comVector.extractdelimiter == '*' )
     {
      param = Tools.ExtractForce(0);
      if ( param == -99999 ) return (-99999);
@@ -2360,15 +2360,15 @@ e810:
     }
     nofcolitem = nofcolitem + 1;
     factorb = Tools.comVector.extractdelimiter;
-    if ( factorb == (int)';' ) break;
-    if ( factorb != (int)' ' && factorb != (int)',' ) goto e812;
+    if ( factorb == ';' ) break;
+    if ( factorb != ' ' && factorb != ',' ) goto e812;
    }
   }
   while ( Tools.ExtractForce(6) != -99999 );
   return (-99999);
 
 e0:
-  if ( Tools.comVector.extractdelimiter != (int)';' )
+  if ( Tools.comVector.extractdelimiter != ';' )
   {
    Msg.ErrMc(426006);
    return (-99999);
@@ -2533,7 +2533,7 @@ e812:
   int temparaitemnosoft = Tools.comVector.parameter[80];
 
   factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == (int)'(' )
+  if ( factorb == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
@@ -2545,27 +2545,27 @@ e812:
      Msg.ErrMc(427001);
      return (-99999);
     }
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Msg.ErrMc(427002);
      return (-99999);
     }
    }
-   else if ( param != 1 || Tools.comVector.extractdelimiter != (int)')' )
+   else if ( param != 1 || Tools.comVector.extractdelimiter != ')' )
    {
     Msg.ErrMc(427003);
     return (-99999);
    }
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != (int)';' )
+   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(427004);
     return (-99999);
    }
   }
 
-  if ( factorb != (int)';' )
+  if ( factorb != ';' )
   {
    Msg.ErrMc(427005);
    return (-99999);
@@ -2593,7 +2593,7 @@ e812:
 
    if ( Tools.IndexSearch(ndxnorc,Tools.comVector.extractstring) < 0 ) goto e810;
 
-   if ( Tools.comVector.extractdelimiter == (int)':' )
+   if ( Tools.comVector.extractdelimiter == ':' )
    {
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2606,7 +2606,7 @@ e812:
    }
  
    factorb = Tools.comVector.extractdelimiter;
-   if ( factorb != (int)' ' && factorb !=  (int)',' ) goto e814;
+   if ( factorb != ' ' && factorb !=  ',' ) goto e814;
 
    if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2615,7 +2615,7 @@ e812:
 
    if ( Tools.IndexSearch(ndxnocc,Tools.comVector.extractstring) < 0 ) goto e815;
 
-   if ( Tools.comVector.extractdelimiter == (int)':' )
+   if ( Tools.comVector.extractdelimiter == ':' )
    {
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2646,14 +2646,14 @@ e812:
 
     factorb = Tools.comVector.extractdelimiter;
    }
-   while ( factorb == (int)' ' || factorb ==  (int)',' );
+   while ( factorb == ' ' || factorb ==  ',' );
 
    if ( factorb != ')' ) goto e825;
    if ( m != nofmgtype ) goto e826;
 
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   if ( param != 1 || Tools.comVector.extractdelimiter != (int)';' ) goto e827;
+   if ( param != 1 || Tools.comVector.extractdelimiter != ';' ) goto e827;
 
    nofwtitem = nofwtitem + 1;
 
@@ -2661,7 +2661,7 @@ e812:
   return (-99999);
 
 e0:
-  if ( Tools.comVector.extractdelimiter != (int)';' )
+  if ( Tools.comVector.extractdelimiter != ';' )
   {
    Msg.ErrMc(427006);
    return (-99999);
@@ -2898,7 +2898,7 @@ e827:
 
   temp3v = new double[n];
 
-  if ( Tools.comVector.extractdelimiter != (int)';' )
+  if ( Tools.comVector.extractdelimiter != ';' )
   {
    Tools.PutNL(Msg.MsgString(165001));
    Msg.ErrComDisp(2);
@@ -2918,14 +2918,14 @@ e827:
     if ( Tools.IndexSearch(ndxnorc,workstringrow) < 0 ) goto e2;
 
     factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != (int)' ' && factorb !=  (int)',' ) goto e3;
+    if ( factorb != ' ' && factorb !=  ',' ) goto e3;
 
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
     workstring = Tools.comVector.extractstring;
     if ( Tools.IndexSearch(ndxnocc,workstring) < 0 ) goto e5;
     factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != (int)' ' && factorb !=  (int)',' ) goto e6;
+    if ( factorb != ' ' && factorb !=  ',' ) goto e6;
 
     param = Tools.ExtractForce(0);
     if ( param == -99999 ) return (-99999);
@@ -2949,9 +2949,9 @@ e827:
 
      factorb = Tools.comVector.extractdelimiter;
     }
-    while ( factorb == (int)' ' || factorb ==  (int)',' );
+    while ( factorb == ' ' || factorb ==  ',' );
 
-    if ( Tools.comVector.extractdelimiter != (int)';' ) goto e15;
+    if ( Tools.comVector.extractdelimiter != ';' ) goto e15;
     if ( m != n ) goto e14;
 
     // This must match MarginConvert's record layout. bW1 is the file-0 writer that MakeMarginTable
@@ -2990,7 +2990,7 @@ e827:
   return (-99999);
 
 e0:
- if ( Tools.comVector.extractdelimiter != (int)';' )
+ if ( Tools.comVector.extractdelimiter != ';' )
  {
   Msg.ErrMc(428002);
   return (-99999);
