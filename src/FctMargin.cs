@@ -51,12 +51,6 @@ public class FctMargin
  public static int MakeMarginTable()
  {
   int    factorbc, N_return_code, i;
-  string workfileextent0;
-  string workfileextent1;
-  string workfileextent2;
-  string workfileextent3;
-  string workfileextent4;
-  string workfileextent5;
 
   // field holds the 3 core fields plus the margin fields. countvec and mgsectorcode hold one slot
   // per margin type, so parameter[81] caps the number of margin statements.
@@ -76,18 +70,12 @@ public class FctMargin
 
   // Files 0-2 and 3-5 form two sets of three. The merge passes alternate between the sets, one set
   // read and the other written.
-  workfileextent0 = "_temp__0.tmp";
-  binfilename[0] = workfileextent0;
-  workfileextent1 = "_temp__1.tmp";
-  binfilename[1] = workfileextent1;
-  workfileextent2 = "_temp__2.tmp";
-  binfilename[2] = workfileextent2;
-  workfileextent3 = "_temp__3.tmp";
-  binfilename[3] = workfileextent3;
-  workfileextent4 = "_temp__4.tmp";
-  binfilename[4] = workfileextent4;
-  workfileextent5 = "_temp__5.tmp";
-  binfilename[5] = workfileextent5;
+  binfilename[0] = "_temp__0.tmp";
+  binfilename[1] = "_temp__1.tmp";
+  binfilename[2] = "_temp__2.tmp";
+  binfilename[3] = "_temp__3.tmp";
+  binfilename[4] = "_temp__4.tmp";
+  binfilename[5] = "_temp__5.tmp";
 
   // FileMode.Create truncates each file, so leftovers from an earlier run cannot be read as
   // records.
@@ -952,10 +940,8 @@ e807:
     ndxcount = fieldkey[i+1];
     if ( indexcurrentkey > ndxcount )
     {
-     long tempfieldkey;
-     tempfieldkey = indexcurrentkey;
      fieldkey[i] = ndxcount;
-     fieldkey[i+1] = tempfieldkey;
+     fieldkey[i+1] = indexcurrentkey;
      outfactor = 1;
     }
     i = i + 1;
