@@ -46,11 +46,11 @@ public class FctMargin
 
  /// <summary>
  /// Runs the full build. Returns 0 on success and -99999 on any failure. The six temp files in the
- /// project folder are deleted on both paths. factorbc stays 1 unless every stage succeeds.
+ /// project folder are deleted on both paths. factorfailed stays 1 unless every stage succeeds.
  /// </summary>
  public static int MakeMarginTable()
  {
-  int    factorbc, N_return_code, i;
+  int    factorfailed, N_return_code, i;
 
   // field holds the 3 core fields plus the margin fields. countvec and mgsectorcode hold one slot
   // per margin type, so parameter[81] caps the number of margin statements.
@@ -103,7 +103,7 @@ public class FctMargin
   bW2.Close();
   bW3.Close();
 
-  factorbc = 1;
+  factorfailed = 1;
 
   // File 0 stays open across MarginPart and MarginConvert. ExtraSector and MarginConvert both
   // append records to it through bW1.
@@ -129,7 +129,7 @@ public class FctMargin
      }
      // dataoutcount now counts both extra entries and converted data lines. MarginSortMerge reads
      // exactly that many records.
-     if ( MarginSortMerge() != -99999 ) factorbc = 0;
+     if ( MarginSortMerge() != -99999 ) factorfailed = 0;
     }
    }
   }
@@ -149,7 +149,7 @@ public class FctMargin
   }
   while ( i < 6 );
 
-  if ( factorbc == 1 ) return (-99999);
+  if ( factorfailed == 1 ) return (-99999);
 
   return (0);
  }
@@ -163,19 +163,19 @@ public class FctMargin
  public static int MarginFace()
  {
   int i;
-  int factorb;
-  int factorc;
-  int factore;
-  int factorf;
+  int factorsectortable;
+  int factormargintable;
+  int factordatafile;
+  int factorfieldsep;
   int factorfield;
   int N_return_code;
   int tempi;
   int tempj;
 
-  factorb = 0;
-  factorc = 0;
-  factore = 0;
-  factorf = 0;
+  factorsectortable = 0;
+  factormargintable = 0;
+  factordatafile = 0;
+  factorfieldsep = 0;
   factorfield = 0;
   noffield = 0;
   nofmgtype = 0;
@@ -213,7 +213,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( factorb > 0 )
+    if ( factorsectortable > 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -221,7 +221,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    factorb = 1;
+    factorsectortable = 1;
 
     N_return_code = Tools.ExtractForce(0);
     if ( N_return_code == -99999 ) return (-99999);
@@ -287,7 +287,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( factorc > 0 )
+    if ( factormargintable > 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -295,7 +295,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    factorc = 1;
+    factormargintable = 1;
 
     N_return_code = Tools.ExtractForce(0);
     if ( N_return_code == -99999 ) return (-99999);
@@ -331,7 +331,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( factore > 0 )
+    if ( factordatafile > 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -339,7 +339,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    factore = 1;
+    factordatafile = 1;
 
     // Mode 5 is used for the file name, unlike the plain mode 0 used for the other names. The name
     // must be followed directly by ')'.
@@ -372,7 +372,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( factorf > 0 )
+    if ( factorfieldsep > 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -380,7 +380,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    factorf = 1;
+    factorfieldsep = 1;
 
     // Return code 1 means the next item is a single delimiter character. When that character is
     // ')', the separator written was a space, so char_space is used. Otherwise one more ')' must
@@ -495,7 +495,7 @@ public class FctMargin
    {
     // A margin statement needs ndxnorc from sectortable and the three core fields from corefield.
     // That is why both must appear earlier.
-    if ( factorb == 0 )
+    if ( factorsectortable == 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(1);
@@ -683,7 +683,7 @@ e0:
   while ( i < nofmgtype );
  }
 
- if ( factorb == 0 )
+ if ( factorsectortable == 0 )
  {
   Tools.PutNL(Msg.MsgString(165001));
   Msg.ErrComDisp(0);
@@ -691,7 +691,7 @@ e0:
   Tools.comVector.parameter[3] = 1;
   return (-99999);
  }
- if ( factorc == 0 )
+ if ( factormargintable == 0 )
  {
   Tools.PutNL(Msg.MsgString(165001));
   Msg.ErrComDisp(0);
@@ -699,7 +699,7 @@ e0:
   Tools.comVector.parameter[3] = 1;
   return (-99999);
  }
- if ( factore == 0 )
+ if ( factordatafile == 0 )
  {
   Tools.PutNL(Msg.MsgString(165001));
   Msg.ErrComDisp(0);
@@ -900,7 +900,7 @@ e807:
   int    iicommon, bpositionrowsearch, epositionrowsearch, mpositionrowsearch;
   int    bpositioncolumnsearch, epositioncolumnsearch, mpositioncolumnsearch, tempi, tempj;
   int    bpositionwtsearch, epositionwtsearch, mpositionwtsearch;
-  long   indexcurrentkey, ndxcount;
+  long   currentkey, nextkey;
   long[] fieldkey = new long[noffield];
   object[] objdebug;
   string workstringrow, workstringcolumn, newstringrow, newstringcolumn;
@@ -936,12 +936,12 @@ e807:
    if ( 0 >= noffield-1 ) break;
    do
    {
-    indexcurrentkey = fieldkey[i];
-    ndxcount = fieldkey[i+1];
-    if ( indexcurrentkey > ndxcount )
+    currentkey = fieldkey[i];
+    nextkey = fieldkey[i+1];
+    if ( currentkey > nextkey )
     {
-     fieldkey[i] = ndxcount;
-     fieldkey[i+1] = indexcurrentkey;
+     fieldkey[i] = nextkey;
+     fieldkey[i+1] = currentkey;
      outfactor = 1;
     }
     i = i + 1;
@@ -1245,7 +1245,7 @@ e802:
 
  /// <summary>
  /// External sort by (column, row) ascending with three-way merging. It then combines records with
- /// equal keys and writes the ".adr" file. temp is the number of doubles per record, nofmgtype+1.
+ /// equal keys and writes the ".adr" file. nofvalue is the number of doubles per record, nofmgtype+1.
  /// </summary>
  public static int MarginSortMerge()
  {
@@ -1253,7 +1253,7 @@ e802:
   string[] inkeyrow, inkeycolumn;
   double[,] indata;
   string tempkeyrow, tempkeycolumn;
-  int temp, tempcomp, tempmax, tempi, tempj;
+  int nofvalue, tempcomp, tempmax, tempi, tempj;
   double tempdb;
   double[] temp2v, temp3v;
   int bR1count, bR2count, bR3count, bW1count, bW2count, bW3count, segcount;
@@ -1265,17 +1265,17 @@ e802:
   int factorfound;
   string keyrow1 = null, keyrow2 = null, keyrow3 = null;
   string keycolumn1 = null, keycolumn2 = null, keycolumn3 = null;
-  string tempkey1 = null, tempkey2 = null;
+  string nextkeyrow = null, nextkeycolumn = null;
 
-  temp = nofmgtype+1;
+  nofvalue = nofmgtype+1;
 
   // parameter[82] is the number of records sorted in memory at once. It also sets the size of each
   // initial run.
   inkeyrow = new string[Tools.comVector.parameter[82]];
   inkeycolumn = new string[Tools.comVector.parameter[82]];
-  indata = new double[Tools.comVector.parameter[82],temp];
-  temp3v = new double[temp];
-  temp2v = new double[temp];
+  indata = new double[Tools.comVector.parameter[82],nofvalue];
+  temp3v = new double[nofvalue];
+  temp2v = new double[nofvalue];
 
   bR1 = new System.IO.BinaryReader(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[0],System.IO.FileMode.Open));
   bW1 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[3],System.IO.FileMode.Create));
@@ -1302,13 +1302,13 @@ e802:
      inkeycolumn[j] = bR1.ReadString();
 
      p = 0;
-     if ( 0 < temp )
+     if ( 0 < nofvalue )
      do
      {
       indata[j,p] = bR1.ReadDouble();
       p = p + 1;
      }
-     while ( p < temp );
+     while ( p < nofvalue );
 
      bR1count = bR1count + 1;
      j = j + 1;
@@ -1341,7 +1341,7 @@ e802:
        inkeycolumn[k] = tempkeycolumn;
 
        i = 0;
-       if ( 0 < temp )
+       if ( 0 < nofvalue )
        do
        {
         tempdb = indata[m,i];
@@ -1349,7 +1349,7 @@ e802:
         indata[k,i] = tempdb;
         i = i + 1;
        }
-       while ( i < temp );
+       while ( i < nofvalue );
 
        k = m;
       }
@@ -1375,7 +1375,7 @@ e802:
      inkeycolumn[0] = tempkeycolumn;
 
      i = 0;
-     if ( 0 < temp )
+     if ( 0 < nofvalue )
      do
      {
       tempdb = indata[tempmax,i];
@@ -1383,7 +1383,7 @@ e802:
       indata[0,i] = tempdb;
       i = i + 1;
      }
-     while ( i < temp );
+     while ( i < nofvalue );
 
      tempj = 0;
      tempi = 1;
@@ -1409,7 +1409,7 @@ e802:
        inkeycolumn[tempi] = tempkeycolumn;
 
        i = 0;
-       if ( 0 < temp )
+       if ( 0 < nofvalue )
        do
        {
         tempdb = indata[tempj,i];
@@ -1417,7 +1417,7 @@ e802:
         indata[tempi,i] = tempdb;
         i = i + 1;
        }
-       while ( i < temp );
+       while ( i < nofvalue );
 
        tempj = tempi;
        tempi = (tempi*2)+1;
@@ -1442,13 +1442,13 @@ e802:
       bW1.Write(inkeyrow[i]);
       bW1.Write(inkeycolumn[i]);
       k = 0;
-      if ( 0 < temp )
+      if ( 0 < nofvalue )
       do
       {
        bW1.Write(indata[i,k]);
        k = k + 1;
       }
-      while ( k < temp );
+      while ( k < nofvalue );
       i = i + 1;
      }
      while ( i < j );
@@ -1465,13 +1465,13 @@ e802:
       bW2.Write(inkeyrow[i]);
       bW2.Write(inkeycolumn[i]);
       k = 0;
-      if ( 0 < temp )
+      if ( 0 < nofvalue )
       do
       {
        bW2.Write(indata[i,k]);
        k = k + 1;
       }
-      while ( k < temp );
+      while ( k < nofvalue );
       i = i + 1;
      }
      while ( i < j );
@@ -1488,13 +1488,13 @@ e802:
       bW3.Write(inkeyrow[i]);
       bW3.Write(inkeycolumn[i]);
       k = 0;
-      if ( 0 < temp )
+      if ( 0 < nofvalue )
       do
       {
        bW3.Write(indata[i,k]);
        k = k + 1;
       }
-      while ( k < temp );
+      while ( k < nofvalue );
       i = i + 1;
      }
      while ( i < j );
@@ -1657,13 +1657,13 @@ e93000:
    tempkeyrow = keyrow1;
    tempkeycolumn = keycolumn1;
    k = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
     temp3v[k] = bR1.ReadDouble();
     k = k + 1;
    }
-   while ( k < temp );
+   while ( k < nofvalue );
 
    if ( bR1count < tempj )
    {
@@ -1682,13 +1682,13 @@ e93020:
    tempkeyrow = keyrow2;
    tempkeycolumn = keycolumn2;
    k = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
     temp3v[k] = bR2.ReadDouble();
     k = k + 1;
    }
-   while ( k < temp );
+   while ( k < nofvalue );
 
    if ( bR2count < tempmax )
    {
@@ -1707,13 +1707,13 @@ e93040:
    tempkeyrow = keyrow3;
    tempkeycolumn = keycolumn3;
    k = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
     temp3v[k] = bR3.ReadDouble();
     k = k + 1;
    }
-   while ( k < temp );
+   while ( k < nofvalue );
 
    if ( bR3count < tempi )
    {
@@ -1736,13 +1736,13 @@ e93080:
     bW1.Write(tempkeycolumn);
 
     k = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
      bW1.Write(temp3v[k]);
      k = k + 1;
     }
-    while ( k < temp );
+    while ( k < nofvalue );
    }
    else if ( factorx == 2 )
    {
@@ -1751,13 +1751,13 @@ e93080:
     bW2.Write(tempkeycolumn);
 
     k = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
      bW2.Write(temp3v[k]);
      k = k + 1;
     }
-    while ( k < temp );
+    while ( k < nofvalue );
    }
    else if ( factorx == 3 )
    {
@@ -1766,13 +1766,13 @@ e93080:
     bW3.Write(tempkeycolumn);
 
     k = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
      bW3.Write(temp3v[k]);
      k = k + 1;
     }
-    while ( k < temp );
+    while ( k < nofvalue );
    }
 
    // When every reader is at a run end or exhausted, one merged output run is complete. Readers at
@@ -1854,100 +1854,100 @@ e93100:
   tempkeyrow = bR1.ReadString();
   tempkeycolumn = bR1.ReadString();
   j = 0;
-  if ( 0 < temp )
+  if ( 0 < nofvalue )
   do
   {
    temp3v[j] = bR1.ReadDouble();
    j = j + 1;
   }
-  while ( j < temp );
+  while ( j < nofvalue );
 
   while (true)
   {
    // "_" marks that no further record was read. The check assumes no real row code is "_".
-   tempkey1 = "_";
+   nextkeyrow = "_";
    if ( bR1count < tempj )
    {
-    tempkey1 = bR1.ReadString();
-    tempkey2 = bR1.ReadString();
+    nextkeyrow = bR1.ReadString();
+    nextkeycolumn = bR1.ReadString();
     j = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
      temp2v[j] = bR1.ReadDouble();
      j = j + 1;
     }
-    while ( j < temp );
+    while ( j < nofvalue );
     bR1count = bR1count + 1;
    }
-   // Merges consecutive records with equal row and column keys by adding all temp doubles. Sorting
+   // Merges consecutive records with equal row and column keys by adding all nofvalue doubles. Sorting
    // by (column, row) puts equal pairs next to each other.
-   if ( tempkeyrow == tempkey1 )
+   if ( tempkeyrow == nextkeyrow )
    {
-    while ( tempkeycolumn == tempkey2 )
+    while ( tempkeycolumn == nextkeycolumn )
     {
      j = 0;
-     if ( 0 < temp )
+     if ( 0 < nofvalue )
      do
      {
       temp3v[j] = temp3v[j] + temp2v[j];
       j = j + 1;
      }
-     while ( j < temp );
-     tempkey1 = "_";
+     while ( j < nofvalue );
+     nextkeyrow = "_";
      if ( bR1count < tempj )
      {
-      tempkey1 = bR1.ReadString();
-      tempkey2 = bR1.ReadString();
+      nextkeyrow = bR1.ReadString();
+      nextkeycolumn = bR1.ReadString();
       j = 0;
-      if ( 0 < temp )
+      if ( 0 < nofvalue )
       do
       {
        temp2v[j] = bR1.ReadDouble();
        j = j + 1;
       }
-      while ( j < temp );
+      while ( j < nofvalue );
       bR1count = bR1count + 1;
      }
-     if ( tempkeyrow != tempkey1 ) break;
+     if ( tempkeyrow != nextkeyrow ) break;
     }
    }
 
-   // Each output row has a 1-based sequence number, the row and column codes, and temp shares.
+   // Each output row has a 1-based sequence number, the row and column codes, and nofvalue shares.
    bW1count = bW1count + 1;
    bW1.Write(bW1count);
    bW1.Write(tempkeyrow);
    bW1.Write(tempkeycolumn);
 
-   // Each share is its value divided by the sum of all temp values, including value 0. For
+   // Each share is its value divided by the sum of all nofvalue values, including value 0. For
    // example, 2, 3 and 5 give 0.2, 0.3 and 0.5. A sum of zero or less writes zeros instead of
    // dividing.
    tempdb = zero;
    j = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
     tempdb = temp3v[j] + tempdb;
     j = j + 1;
    }
-   while ( j < temp );
+   while ( j < nofvalue );
 
    if ( tempdb > zero )
    {
     j = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
      temp3v[j] = temp3v[j]/tempdb;
      bW1.Write(temp3v[j]);
      j = j + 1;
     }
-    while ( j < temp );
+    while ( j < nofvalue );
    }
    else
    {
-    m = temp;
-    if ( 0 < temp )
+    m = nofvalue;
+    if ( 0 < nofvalue )
     do
     {
      bW1.Write(zero);
@@ -1956,17 +1956,17 @@ e93100:
     while ( m > 0 );
    }
 
-   if ( tempkey1 == "_" ) break;
-   tempkeyrow = tempkey1;
-   tempkeycolumn = tempkey2;
+   if ( nextkeyrow == "_" ) break;
+   tempkeyrow = nextkeyrow;
+   tempkeycolumn = nextkeycolumn;
    j = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
     temp3v[j] = temp2v[j];
     j = j + 1;
    }
-   while ( j < temp );
+   while ( j < nofvalue );
   }
 
   // A trailing 0 in place of a sequence number marks the end of the rows.
@@ -1989,21 +1989,21 @@ e93100:
  /// </summary>
  public static int RowSector()
  {
-  int i, j, param, m, factorb, temp, n;
+  int i, j, param, m, delim, temp, n;
   double temp2;
   string factorstring;
   object[] objdebug;
-  int temparaitemnosoft = Tools.comVector.parameter[78];
+  int maxrowitem = Tools.comVector.parameter[78];
 
-  factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == '(' )
+  delim = Tools.comVector.extractdelimiter;
+  if ( delim == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
    if ( param == 3 )
    {
-    temparaitemnosoft = Tools.comVector.extractint32;
-    if ( temparaitemnosoft <= 0 || temparaitemnosoft > 10000 )
+    maxrowitem = Tools.comVector.extractint32;
+    if ( maxrowitem <= 0 || maxrowitem > 10000 )
     {
      Msg.ErrMc(425001);
      return (-99999);
@@ -2021,33 +2021,33 @@ e93100:
    }
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   // The assignment inside the test keeps factorb holding ';' so that the check below passes.
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != ';' )
+   // The assignment inside the test keeps delim holding ';' so that the check below passes.
+   if ( param != 1 || (delim = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(425004);
     return (-99999);
    }
   }
 
-  if ( factorb != ';' )
+  if ( delim != ';' )
   {
    Msg.ErrMc(425005);
    return (-99999);
   }
 
-  rowtablecnt = new int[temparaitemnosoft];
-  rowtablewt = new double[temparaitemnosoft];
-  rowtablenew = new string[temparaitemnosoft];
-  rowtablebase = new string[temparaitemnosoft];
+  rowtablecnt = new int[maxrowitem];
+  rowtablewt = new double[maxrowitem];
+  rowtablenew = new string[maxrowitem];
+  rowtablebase = new string[maxrowitem];
 
   i = 0;
-  if ( 0 < temparaitemnosoft )
+  if ( 0 < maxrowitem )
   do
   {
    rowtablecnt[i] = 0;
    i = i + 1;
   }
-  while ( i < temparaitemnosoft );
+  while ( i < maxrowitem );
 
   // Mode 6 reads the next code word. An error return ends the parse with -99999.
   if ( Tools.ExtractForce(6) != -99999 )
@@ -2065,12 +2065,12 @@ e93100:
 
     factorstring = Tools.comVector.extractstring;
 
-    factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != ' ' && factorb != ',' ) goto e811;
+    delim = Tools.comVector.extractdelimiter;
+    if ( delim != ' ' && delim != ',' ) goto e811;
     while (true)
     {
      if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
-     if ( nofrowitem >= temparaitemnosoft ) goto e807;
+     if ( nofrowitem >= maxrowitem ) goto e807;
      rowtablenew[nofrowitem] = factorstring;
      rowtablebase[nofrowitem] = Tools.comVector.extractstring;
      // A missing weight defaults to 1. An explicit weight may be 0, which removes the row's
@@ -2085,9 +2085,9 @@ e93100:
       rowtablewt[nofrowitem] = Tools.comVector.extractdouble;
      }
      nofrowitem = nofrowitem + 1;
-     factorb = Tools.comVector.extractdelimiter;
-     if ( factorb == ';' ) break;
-     if ( factorb != ' ' && factorb != ',' ) goto e810;
+     delim = Tools.comVector.extractdelimiter;
+     if ( delim == ';' ) break;
+     if ( delim != ' ' && delim != ',' ) goto e810;
     }
    }
    while ( Tools.ExtractForce(6) != -99999 );
@@ -2253,21 +2253,21 @@ e810:
  /// </summary>
  public static int ColumnSector()
  {
-  int i, j, param, m, factorb, temp, n;
+  int i, j, param, m, delim, temp, n;
   double temp2;
   string factorstring;
   object[] objdebug;
-  int tempaicolumnnosoft = Tools.comVector.parameter[79];
+  int maxcolitem = Tools.comVector.parameter[79];
 
-  factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == '(' )
+  delim = Tools.comVector.extractdelimiter;
+  if ( delim == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
    if ( param == 3 )
    {
-    tempaicolumnnosoft = Tools.comVector.extractint32;
-    if ( tempaicolumnnosoft <= 0 || tempaicolumnnosoft > 10000 )
+    maxcolitem = Tools.comVector.extractint32;
+    if ( maxcolitem <= 0 || maxcolitem > 10000 )
     {
      Msg.ErrMc(426001);
      return (-99999);
@@ -2285,32 +2285,32 @@ e810:
    }
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != ';' )
+   if ( param != 1 || (delim = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(426004);
     return (-99999);
    }
   }
 
-  if ( factorb != ';' )
+  if ( delim != ';' )
   {
    Msg.ErrMc(426005);
    return (-99999);
   }
 
-  coltablecnt = new int[tempaicolumnnosoft];
-  coltablewt = new double[tempaicolumnnosoft];
-  coltablenew = new string[tempaicolumnnosoft];
-  coltablebase = new string[tempaicolumnnosoft];
+  coltablecnt = new int[maxcolitem];
+  coltablewt = new double[maxcolitem];
+  coltablenew = new string[maxcolitem];
+  coltablebase = new string[maxcolitem];
 
   i = 0;
-  if ( 0 < tempaicolumnnosoft )
+  if ( 0 < maxcolitem )
   do
   {
    coltablecnt[i] = 0;
    i = i + 1;
   }
-  while ( i < tempaicolumnnosoft );
+  while ( i < maxcolitem );
 
   if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2327,12 +2327,12 @@ e810:
 
    factorstring = Tools.comVector.extractstring;
 
-   factorb = Tools.comVector.extractdelimiter;
-   if ( factorb != ' ' && factorb != ',' ) goto e813;
+   delim = Tools.comVector.extractdelimiter;
+   if ( delim != ' ' && delim != ',' ) goto e813;
    while (true)
    {
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
-    if ( nofcolitem >= tempaicolumnnosoft ) goto e809;
+    if ( nofcolitem >= maxcolitem ) goto e809;
     coltablenew[nofcolitem] = factorstring;
     coltablebase[nofcolitem] = Tools.comVector.extractstring;
     coltablewt[nofcolitem] = one;
@@ -2345,9 +2345,9 @@ e810:
      coltablewt[nofcolitem] = Tools.comVector.extractdouble;
     }
     nofcolitem = nofcolitem + 1;
-    factorb = Tools.comVector.extractdelimiter;
-    if ( factorb == ';' ) break;
-    if ( factorb != ' ' && factorb != ',' ) goto e812;
+    delim = Tools.comVector.extractdelimiter;
+    if ( delim == ';' ) break;
+    if ( delim != ' ' && delim != ',' ) goto e812;
    }
   }
   while ( Tools.ExtractForce(6) != -99999 );
@@ -2511,22 +2511,22 @@ e812:
  /// </summary>
  public static int WeightSector()
  {
-  int i, j, m, n, param, k, factorb, temp;
+  int i, j, m, n, param, k, delim, temp;
   double temp2;
   string factorstring;
   object[] objdebug;
 
-  int temparaitemnosoft = Tools.comVector.parameter[80];
+  int maxwtitem = Tools.comVector.parameter[80];
 
-  factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == '(' )
+  delim = Tools.comVector.extractdelimiter;
+  if ( delim == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
    if ( param == 3 )
    {
-    temparaitemnosoft = Tools.comVector.extractint32;
-    if ( temparaitemnosoft <= 0 || temparaitemnosoft > 10000 )
+    maxwtitem = Tools.comVector.extractint32;
+    if ( maxwtitem <= 0 || maxwtitem > 10000 )
     {
      Msg.ErrMc(427001);
      return (-99999);
@@ -2544,26 +2544,26 @@ e812:
    }
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != ';' )
+   if ( param != 1 || (delim = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(427004);
     return (-99999);
    }
   }
 
-  if ( factorb != ';' )
+  if ( delim != ';' )
   {
    Msg.ErrMc(427005);
    return (-99999);
   }
 
-  wtrowtablefrom = new string[temparaitemnosoft];
-  wtrowtableto = new string[temparaitemnosoft];
-  wtcoltablefrom = new string[temparaitemnosoft];
-  wtcoltableto = new string[temparaitemnosoft];
+  wtrowtablefrom = new string[maxwtitem];
+  wtrowtableto = new string[maxwtitem];
+  wtcoltablefrom = new string[maxwtitem];
+  wtcoltableto = new string[maxwtitem];
   // The number of margin types must be final here. This holds because MarginFace runs to
   // completion before any section is read.
-  wttableweight = new double[temparaitemnosoft,nofmgtype];
+  wttableweight = new double[maxwtitem,nofmgtype];
 
   if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2572,7 +2572,7 @@ e812:
    if ( Tools.ConvertChar(Tools.comVector.extractstring) == "endweight" ) goto e0;
    if ( Tools.ConvertChar(Tools.comVector.extractstring) == "endmargintable" ) goto e808;
 
-   if ( nofwtitem >= temparaitemnosoft ) goto e809;
+   if ( nofwtitem >= maxwtitem ) goto e809;
    wtrowtablefrom[nofwtitem] = Tools.comVector.extractstring;
    // With no ':' the rule covers a single code, from equal to to.
    wtrowtableto[nofwtitem] = Tools.comVector.extractstring;
@@ -2591,8 +2591,8 @@ e812:
      goto e813;
    }
  
-   factorb = Tools.comVector.extractdelimiter;
-   if ( factorb != ' ' && factorb !=  ',' ) goto e814;
+   delim = Tools.comVector.extractdelimiter;
+   if ( delim != ' ' && delim !=  ',' ) goto e814;
 
    if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2630,11 +2630,11 @@ e812:
     wttableweight[nofwtitem,m] = Tools.comVector.extractdouble;
     m = m + 1;
 
-    factorb = Tools.comVector.extractdelimiter;
+    delim = Tools.comVector.extractdelimiter;
    }
-   while ( factorb == ' ' || factorb ==  ',' );
+   while ( delim == ' ' || delim ==  ',' );
 
-   if ( factorb != ')' ) goto e825;
+   if ( delim != ')' ) goto e825;
    if ( m != nofmgtype ) goto e826;
 
    param = Tools.ExtractForce(0);
@@ -2789,7 +2789,7 @@ e0:
   // The dump reads weights 0 to 3, so it expects at least four margin types.
   if ( Tools.comVector.parameter[5] == 427 )
   {
-   Tools.PutNL(String.Format("maxwtitem<{0}> nofwtitem<{1}>",temparaitemnosoft,nofwtitem));
+   Tools.PutNL(String.Format("maxwtitem<{0}> nofwtitem<{1}>",maxwtitem,nofwtitem));
    i = 0;
    if ( 0 < nofwtitem )
    do
@@ -2875,9 +2875,9 @@ e827:
  /// </summary>
  public static int ExtraSector()
  {
-  int param, m, factorb, n;
+  int param, m, delim, n;
   double[] temp3v;
-  string workstringrow, workstring;
+  string workstringrow, workstringcolumn;
   object[] objdebug;
 
   n = nofmgtype+1;
@@ -2903,15 +2903,15 @@ e827:
     workstringrow = Tools.comVector.extractstring;
     if ( Tools.IndexSearch(ndxnorc,workstringrow) < 0 ) goto e2;
 
-    factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != ' ' && factorb !=  ',' ) goto e3;
+    delim = Tools.comVector.extractdelimiter;
+    if ( delim != ' ' && delim !=  ',' ) goto e3;
 
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
-    workstring = Tools.comVector.extractstring;
-    if ( Tools.IndexSearch(ndxnocc,workstring) < 0 ) goto e5;
-    factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != ' ' && factorb !=  ',' ) goto e6;
+    workstringcolumn = Tools.comVector.extractstring;
+    if ( Tools.IndexSearch(ndxnocc,workstringcolumn) < 0 ) goto e5;
+    delim = Tools.comVector.extractdelimiter;
+    if ( delim != ' ' && delim !=  ',' ) goto e6;
 
     param = Tools.ExtractForce(0);
     if ( param == -99999 ) return (-99999);
@@ -2933,9 +2933,9 @@ e827:
      temp3v[m] = Tools.comVector.extractdouble;
      m = m + 1;
 
-     factorb = Tools.comVector.extractdelimiter;
+     delim = Tools.comVector.extractdelimiter;
     }
-    while ( factorb == ' ' || factorb ==  ',' );
+    while ( delim == ' ' || delim ==  ',' );
 
     if ( Tools.comVector.extractdelimiter != ';' ) goto e15;
     if ( m != n ) goto e14;
@@ -2943,7 +2943,7 @@ e827:
     // This must match MarginConvert's record layout. bW1 is the file-0 writer that MakeMarginTable
     // opened before parsing the sections.
     bW1.Write(workstringrow);
-    bW1.Write(workstring);
+    bW1.Write(workstringcolumn);
 
     m = 0;
     if ( 0 < n )
@@ -2960,7 +2960,7 @@ e827:
     {
      objdebug = new object[9];
      objdebug[0] = workstringrow;
-     objdebug[1] = workstring;
+     objdebug[1] = workstringcolumn;
      objdebug[2] = temp3v[0];
      objdebug[3] = temp3v[1];
      objdebug[4] = temp3v[2];
