@@ -170,7 +170,7 @@ public class FctMargin
   int factorfield;
   int N_return_code;
   int tempi;
-  int tempj;
+  int fieldno;
 
   factorsectortable = 0;
   factormargintable = 0;
@@ -450,8 +450,8 @@ public class FctMargin
       Msg.ErrMc(421023);
       return (-99999);
      }
-     tempj = Tools.comVector.extractint32;
-     if ( tempj <= 0 )
+     fieldno = Tools.comVector.extractint32;
+     if ( fieldno <= 0 )
      {
       Msg.ErrMc(421024);
       return (-99999);
@@ -463,12 +463,12 @@ public class FctMargin
      if ( 0 < tempi )
      do
      {
-      if ( tempj == field[i] ) goto e803;
+      if ( fieldno == field[i] ) goto e803;
       i = i + 1;
      }
      while ( i < tempi );
 
-     field[noffield] = tempj;
+     field[noffield] = fieldno;
      noffield = noffield + 1;
 
      // Leaving the loop after the third number without ')' is not caught here. The parse then
@@ -568,8 +568,8 @@ public class FctMargin
       Tools.comVector.parameter[3] = 1;
       return (-99999);
      }
-     tempj = Tools.comVector.extractint32;
-     if ( tempj <= 0 )
+     fieldno = Tools.comVector.extractint32;
+     if ( fieldno <= 0 )
      {
       Tools.PutNL(Msg.MsgString(165001));
       Msg.ErrComDisp(2);
@@ -582,14 +582,14 @@ public class FctMargin
      if ( 0 < noffield )
      do
      {
-      if ( tempj == field[i] ) goto e805;
+      if ( fieldno == field[i] ) goto e805;
       i = i + 1;
      }
      while ( i < noffield );
 
      // field holds margin fields in statement order right after the three core fields.
      // MarginConvert relies on this order when it sums countvec[i] consecutive values.
-     field[noffield] = tempj;
+     field[noffield] = fieldno;
      noffield = noffield + 1;
      tempi = tempi + 1;
      if ( Tools.comVector.extractdelimiter == ')' )
@@ -1249,13 +1249,13 @@ e802:
  /// </summary>
  public static int MarginSortMerge()
  {
-  int j, factorx, m, i, p, k;
+  int j, outfile, m, i, p, k;
   string[] inkeyrow, inkeycolumn;
   double[,] indata;
   string tempkeyrow, tempkeycolumn;
   int nofvalue, tempcomp, tempmax, tempi, tempj;
   double tempdb;
-  double[] temp2v, temp3v;
+  double[] nextdata, currentdata;
   int bR1count, bR2count, bR3count, bW1count, bW2count, bW3count, segcount;
   object[] objdebug;
 
@@ -1274,15 +1274,15 @@ e802:
   inkeyrow = new string[Tools.comVector.parameter[82]];
   inkeycolumn = new string[Tools.comVector.parameter[82]];
   indata = new double[Tools.comVector.parameter[82],nofvalue];
-  temp3v = new double[nofvalue];
-  temp2v = new double[nofvalue];
+  currentdata = new double[nofvalue];
+  nextdata = new double[nofvalue];
 
   bR1 = new System.IO.BinaryReader(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[0],System.IO.FileMode.Open));
   bW1 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[3],System.IO.FileMode.Create));
   bW2 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[4],System.IO.FileMode.Create));
   bW3 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[5],System.IO.FileMode.Create));
 
-  factorx = 1;
+  outfile = 1;
   segcount = 0;
   bR1count = 0;
   bW1count = 0;
@@ -1430,8 +1430,8 @@ e802:
     while (tempmax > 0);
    }
 
-   // factorx cycles 1 to 3, spreading runs round-robin over the three output files.
-   if ( factorx == 1 )
+   // outfile cycles 1 to 3, spreading runs round-robin over the three output files.
+   if ( outfile == 1 )
    {
     i = 0;
     if ( 0 < j )
@@ -1454,7 +1454,7 @@ e802:
      while ( i < j );
     }
    }
-   else if ( factorx == 2 )
+   else if ( outfile == 2 )
    {
     i = 0;
     if ( 0 < j )
@@ -1477,7 +1477,7 @@ e802:
      while ( i < j );
     }
    }
-   else if ( factorx == 3 )
+   else if ( outfile == 3 )
    {
     i = 0;
     if ( 0 < j )
@@ -1502,8 +1502,8 @@ e802:
    }
 
    segcount = segcount + 1;
-   factorx = factorx + 1;
-   if ( factorx > 3 ) factorx = 1;
+   outfile = outfile + 1;
+   if ( outfile > 3 ) outfile = 1;
   }
 
   bR1.Close();
@@ -1547,7 +1547,7 @@ e0:
    bW3 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[2],System.IO.FileMode.Create));
   }
 
-  factorx = 1;
+  outfile = 1;
   segcount = 0;
   // The record counts from the last pass become the read limits. Readers are never read past the
   // count written.
@@ -1660,7 +1660,7 @@ e93000:
    if ( 0 < nofvalue )
    do
    {
-    temp3v[k] = bR1.ReadDouble();
+    currentdata[k] = bR1.ReadDouble();
     k = k + 1;
    }
    while ( k < nofvalue );
@@ -1685,7 +1685,7 @@ e93020:
    if ( 0 < nofvalue )
    do
    {
-    temp3v[k] = bR2.ReadDouble();
+    currentdata[k] = bR2.ReadDouble();
     k = k + 1;
    }
    while ( k < nofvalue );
@@ -1710,7 +1710,7 @@ e93040:
    if ( 0 < nofvalue )
    do
    {
-    temp3v[k] = bR3.ReadDouble();
+    currentdata[k] = bR3.ReadDouble();
     k = k + 1;
    }
    while ( k < nofvalue );
@@ -1729,7 +1729,7 @@ e93040:
    }
 e93080:
 
-   if ( factorx == 1 )
+   if ( outfile == 1 )
    {
     bW1count = bW1count + 1;
     bW1.Write(tempkeyrow);
@@ -1739,12 +1739,12 @@ e93080:
     if ( 0 < nofvalue )
     do
     {
-     bW1.Write(temp3v[k]);
+     bW1.Write(currentdata[k]);
      k = k + 1;
     }
     while ( k < nofvalue );
    }
-   else if ( factorx == 2 )
+   else if ( outfile == 2 )
    {
     bW2count = bW2count + 1;
     bW2.Write(tempkeyrow);
@@ -1754,12 +1754,12 @@ e93080:
     if ( 0 < nofvalue )
     do
     {
-     bW2.Write(temp3v[k]);
+     bW2.Write(currentdata[k]);
      k = k + 1;
     }
     while ( k < nofvalue );
    }
-   else if ( factorx == 3 )
+   else if ( outfile == 3 )
    {
     bW3count = bW3count + 1;
     bW3.Write(tempkeyrow);
@@ -1769,7 +1769,7 @@ e93080:
     if ( 0 < nofvalue )
     do
     {
-     bW3.Write(temp3v[k]);
+     bW3.Write(currentdata[k]);
      k = k + 1;
     }
     while ( k < nofvalue );
@@ -1781,8 +1781,8 @@ e93080:
    {
     segcount = segcount + 1;
     if ( factorR1 == 2 && factorR2 == 2 && factorR3 == 2 ) goto e93100;
-    factorx = factorx + 1;
-    if ( factorx > 3 ) factorx = 1;
+    outfile = outfile + 1;
+    if ( outfile > 3 ) outfile = 1;
     if ( factorR1 == 1 ) factorR1 = 0;
     if ( factorR2 == 1 ) factorR2 = 0;
     if ( factorR3 == 1 ) factorR3 = 0;
@@ -1857,7 +1857,7 @@ e93100:
   if ( 0 < nofvalue )
   do
   {
-   temp3v[j] = bR1.ReadDouble();
+   currentdata[j] = bR1.ReadDouble();
    j = j + 1;
   }
   while ( j < nofvalue );
@@ -1874,7 +1874,7 @@ e93100:
     if ( 0 < nofvalue )
     do
     {
-     temp2v[j] = bR1.ReadDouble();
+     nextdata[j] = bR1.ReadDouble();
      j = j + 1;
     }
     while ( j < nofvalue );
@@ -1890,7 +1890,7 @@ e93100:
      if ( 0 < nofvalue )
      do
      {
-      temp3v[j] = temp3v[j] + temp2v[j];
+      currentdata[j] = currentdata[j] + nextdata[j];
       j = j + 1;
      }
      while ( j < nofvalue );
@@ -1903,7 +1903,7 @@ e93100:
       if ( 0 < nofvalue )
       do
       {
-       temp2v[j] = bR1.ReadDouble();
+       nextdata[j] = bR1.ReadDouble();
        j = j + 1;
       }
       while ( j < nofvalue );
@@ -1927,7 +1927,7 @@ e93100:
    if ( 0 < nofvalue )
    do
    {
-    tempdb = temp3v[j] + tempdb;
+    tempdb = currentdata[j] + tempdb;
     j = j + 1;
    }
    while ( j < nofvalue );
@@ -1938,8 +1938,8 @@ e93100:
     if ( 0 < nofvalue )
     do
     {
-     temp3v[j] = temp3v[j]/tempdb;
-     bW1.Write(temp3v[j]);
+     currentdata[j] = currentdata[j]/tempdb;
+     bW1.Write(currentdata[j]);
      j = j + 1;
     }
     while ( j < nofvalue );
@@ -1963,7 +1963,7 @@ e93100:
    if ( 0 < nofvalue )
    do
    {
-    temp3v[j] = temp2v[j];
+    currentdata[j] = nextdata[j];
     j = j + 1;
    }
    while ( j < nofvalue );
@@ -2876,13 +2876,13 @@ e827:
  public static int ExtraSector()
  {
   int param, m, delim, n;
-  double[] temp3v;
+  double[] outdata;
   string workstringrow, workstringcolumn;
   object[] objdebug;
 
   n = nofmgtype+1;
 
-  temp3v = new double[n];
+  outdata = new double[n];
 
   if ( Tools.comVector.extractdelimiter != ';' )
   {
@@ -2918,7 +2918,7 @@ e827:
     if ( param != 3 && param != 4 ) goto e8;
     if ( Tools.comVector.extractdouble <= 0.0 ) goto e9;
 
-    temp3v[0] = Tools.comVector.extractdouble;
+    outdata[0] = Tools.comVector.extractdouble;
 
     m = 1;
     do
@@ -2930,7 +2930,7 @@ e827:
      if ( param != 3 && param != 4 ) goto e12;
      if ( Tools.comVector.extractdouble < 0.0 ) goto e13;
 
-     temp3v[m] = Tools.comVector.extractdouble;
+     outdata[m] = Tools.comVector.extractdouble;
      m = m + 1;
 
      delim = Tools.comVector.extractdelimiter;
@@ -2949,25 +2949,25 @@ e827:
     if ( 0 < n )
     do
     {
-     bW1.Write(temp3v[m]);
+     bW1.Write(outdata[m]);
      m = m + 1;
     }
     while ( m < n );
 
     dataoutcount = dataoutcount + 1;
-    // The dump reads temp3v[0..4], so it expects at least four margin types.
+    // The dump reads outdata[0..4], so it expects at least four margin types.
     if ( Tools.comVector.parameter[5] == 428 )
     {
      objdebug = new object[9];
      objdebug[0] = workstringrow;
      objdebug[1] = workstringcolumn;
-     objdebug[2] = temp3v[0];
-     objdebug[3] = temp3v[1];
-     objdebug[4] = temp3v[2];
-     objdebug[5] = temp3v[3];
-     objdebug[6] = temp3v[4];
-     objdebug[7] = temp3v[n-2];
-     objdebug[8] = temp3v[n-1];
+     objdebug[2] = outdata[0];
+     objdebug[3] = outdata[1];
+     objdebug[4] = outdata[2];
+     objdebug[5] = outdata[3];
+     objdebug[6] = outdata[4];
+     objdebug[7] = outdata[n-2];
+     objdebug[8] = outdata[n-1];
      Tools.PutNL(String.Format("row<{0}> col<{1}> pp<{2}> margin<{3} {4} {5} {6} ... {7} {8}>",objdebug));
     }
    }
