@@ -46,23 +46,17 @@ public class FctMargin
 
  /// <summary>
  /// Runs the full build. Returns 0 on success and -99999 on any failure. The six temp files in the
- /// project folder are deleted on both paths. factorbc stays 1 unless every stage succeeds.
+ /// project folder are deleted on both paths. factorfailed stays 1 unless every stage succeeds.
  /// </summary>
  public static int MakeMarginTable()
  {
-  int    factorbc, N_return_code, i;
-  string workfileextent0;
-  string workfileextent1;
-  string workfileextent2;
-  string workfileextent3;
-  string workfileextent4;
-  string workfileextent5;
+  int    factorfailed, N_return_code, i;
 
   // field holds the 3 core fields plus the margin fields. countvec and mgsectorcode hold one slot
   // per margin type, so parameter[81] caps the number of margin statements.
-  field = new int[(int)Tools.comVector.parameter[81]+3];
-  countvec = new int[(int)Tools.comVector.parameter[81]];
-  mgsectorcode = new string[(int)Tools.comVector.parameter[81]];
+  field = new int[Tools.comVector.parameter[81]+3];
+  countvec = new int[Tools.comVector.parameter[81]];
+  mgsectorcode = new string[Tools.comVector.parameter[81]];
   binfilename = new string[6];
 
   // The header must be parsed first. nofmgtype, field and the sector indexes it sets are needed by
@@ -76,18 +70,12 @@ public class FctMargin
 
   // Files 0-2 and 3-5 form two sets of three. The merge passes alternate between the sets, one set
   // read and the other written.
-  workfileextent0 = "_temp__0.tmp";
-  binfilename[0] = workfileextent0;
-  workfileextent1 = "_temp__1.tmp";
-  binfilename[1] = workfileextent1;
-  workfileextent2 = "_temp__2.tmp";
-  binfilename[2] = workfileextent2;
-  workfileextent3 = "_temp__3.tmp";
-  binfilename[3] = workfileextent3;
-  workfileextent4 = "_temp__4.tmp";
-  binfilename[4] = workfileextent4;
-  workfileextent5 = "_temp__5.tmp";
-  binfilename[5] = workfileextent5;
+  binfilename[0] = "_temp__0.tmp";
+  binfilename[1] = "_temp__1.tmp";
+  binfilename[2] = "_temp__2.tmp";
+  binfilename[3] = "_temp__3.tmp";
+  binfilename[4] = "_temp__4.tmp";
+  binfilename[5] = "_temp__5.tmp";
 
   // FileMode.Create truncates each file, so leftovers from an earlier run cannot be read as
   // records.
@@ -115,7 +103,7 @@ public class FctMargin
   bW2.Close();
   bW3.Close();
 
-  factorbc = 1;
+  factorfailed = 1;
 
   // File 0 stays open across MarginPart and MarginConvert. ExtraSector and MarginConvert both
   // append records to it through bW1.
@@ -141,7 +129,7 @@ public class FctMargin
      }
      // dataoutcount now counts both extra entries and converted data lines. MarginSortMerge reads
      // exactly that many records.
-     if ( MarginSortMerge() != -99999 ) factorbc = 0;
+     if ( MarginSortMerge() != -99999 ) factorfailed = 0;
     }
    }
   }
@@ -161,7 +149,7 @@ public class FctMargin
   }
   while ( i < 6 );
 
-  if ( factorbc == 1 ) return (-99999);
+  if ( factorfailed == 1 ) return (-99999);
 
   return (0);
  }
@@ -175,19 +163,19 @@ public class FctMargin
  public static int MarginFace()
  {
   int i;
-  int factorb;
-  int factorc;
-  int factore;
-  int factorf;
+  int factorsectortable;
+  int factormargintable;
+  int factordatafile;
+  int factorfieldsep;
   int factorfield;
   int N_return_code;
   int tempi;
-  int tempj;
+  int fieldno;
 
-  factorb = 0;
-  factorc = 0;
-  factore = 0;
-  factorf = 0;
+  factorsectortable = 0;
+  factormargintable = 0;
+  factordatafile = 0;
+  factorfieldsep = 0;
   factorfield = 0;
   noffield = 0;
   nofmgtype = 0;
@@ -197,7 +185,7 @@ public class FctMargin
   fieldsep = Tools.comVector.char_comma;
 
   // The header keyword must be followed by a space. Any other delimiter is a syntax error.
-  if ( Tools.comVector.extractdelimiter != (int)' ' )
+  if ( Tools.comVector.extractdelimiter != ' ' )
   {
    Tools.PutNL(Msg.MsgString(165001));
    Msg.ErrComDisp(2);
@@ -215,9 +203,9 @@ public class FctMargin
   {
    Tools.comVector.extractstring = Tools.ConvertChar(Tools.comVector.extractstring);
 
-   if ( (string)Tools.comVector.extractstring == "sectortable" )
+   if ( Tools.comVector.extractstring == "sectortable" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -225,7 +213,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( factorb > 0 )
+    if ( factorsectortable > 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -233,7 +221,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    factorb = 1;
+    factorsectortable = 1;
 
     N_return_code = Tools.ExtractForce(0);
     if ( N_return_code == -99999 ) return (-99999);
@@ -252,12 +240,12 @@ public class FctMargin
     tempi = 0;
     while (true)
     {
-     if ( tempi >= (int)Tools.comVector.parameter[37] ) goto e800;
-     if ( (string)Root.ndxindexname[tempi] == "S:"+sectortablename ) break;
+     if ( tempi >= Tools.comVector.parameter[37] ) goto e800;
+     if ( Root.ndxindexname[tempi] == "S:"+sectortablename ) break;
      tempi = tempi + 1;
     }
 
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Msg.ErrMb(421007);
      return (-99999);
@@ -271,16 +259,16 @@ public class FctMargin
     ndxnorc = 0;
     while (true)
     {
-     if ( ndxnorc >= (int)Tools.comVector.parameter[37] ) goto e801;
-     if ( (string)Root.ndxindexname[ndxnorc] == "V:_rc_"+sectortablename ) break;
+     if ( ndxnorc >= Tools.comVector.parameter[37] ) goto e801;
+     if ( Root.ndxindexname[ndxnorc] == "V:_rc_"+sectortablename ) break;
      ndxnorc = ndxnorc + 1;
     }
 
     ndxnocc = 0;
     while (true)
     {
-     if ( ndxnocc >= (int)Tools.comVector.parameter[37] ) goto e802;
-     if ( (string)Root.ndxindexname[ndxnocc] == "V:_cc_"+sectortablename ) break;
+     if ( ndxnocc >= Tools.comVector.parameter[37] ) goto e802;
+     if ( Root.ndxindexname[ndxnocc] == "V:_cc_"+sectortablename ) break;
      ndxnocc = ndxnocc + 1;
     }
 
@@ -289,9 +277,9 @@ public class FctMargin
      Tools.PutNL(String.Format("sectortable<{0}> current-time<{1}>",sectortablename,sectortablecurrenttime));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "margintable" )
+   else if ( Tools.comVector.extractstring == "margintable" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -299,7 +287,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( factorc > 0 )
+    if ( factormargintable > 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -307,7 +295,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    factorc = 1;
+    factormargintable = 1;
 
     N_return_code = Tools.ExtractForce(0);
     if ( N_return_code == -99999 ) return (-99999);
@@ -320,7 +308,7 @@ public class FctMargin
      return (-99999);
     }
     margintablename = Tools.comVector.extractstring;
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(1);
@@ -333,9 +321,9 @@ public class FctMargin
      Tools.PutNL(String.Format("margintable<{0}>",margintablename));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "datafile" )
+   else if ( Tools.comVector.extractstring == "datafile" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -343,7 +331,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( factore > 0 )
+    if ( factordatafile > 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -351,13 +339,13 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    factore = 1;
+    factordatafile = 1;
 
     // Mode 5 is used for the file name, unlike the plain mode 0 used for the other names. The name
     // must be followed directly by ')'.
     N_return_code = Tools.ExtractForce(5);
     if ( N_return_code == -99999 ) return (-99999);
-    if ( N_return_code != 2 || Tools.comVector.extractdelimiter != (int)')' )
+    if ( N_return_code != 2 || Tools.comVector.extractdelimiter != ')' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -374,9 +362,9 @@ public class FctMargin
      Tools.PutNL(String.Format("datafile<{0}>",datafilename));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "fieldsep" )
+   else if ( Tools.comVector.extractstring == "fieldsep" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -384,7 +372,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( factorf > 0 )
+    if ( factorfieldsep > 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -392,7 +380,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    factorf = 1;
+    factorfieldsep = 1;
 
     // Return code 1 means the next item is a single delimiter character. When that character is
     // ')', the separator written was a space, so char_space is used. Otherwise one more ')' must
@@ -408,7 +396,7 @@ public class FctMargin
      return (-99999);
     }
     fieldsep = Tools.comVector.extractchar;
-    if ( Tools.comVector.extractdelimiter == (int)')' )
+    if ( Tools.comVector.extractdelimiter == ')' )
     {
      fieldsep = Tools.comVector.char_space;
     }
@@ -416,7 +404,7 @@ public class FctMargin
     {
      N_return_code = Tools.ExtractForce(0);
      if ( N_return_code == -99999 ) return (-99999);
-     if ( N_return_code != 1 || Tools.comVector.extractdelimiter != (int)')' )
+     if ( N_return_code != 1 || Tools.comVector.extractdelimiter != ')' )
      {
       Tools.PutNL(Msg.MsgString(165001));
       Msg.ErrComDisp(2);
@@ -430,9 +418,9 @@ public class FctMargin
      Tools.PutNL(String.Format("fieldsep<{0}>",fieldsep));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "corefield" )
+   else if ( Tools.comVector.extractstring == "corefield" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -462,8 +450,8 @@ public class FctMargin
       Msg.ErrMc(421023);
       return (-99999);
      }
-     tempj = Tools.comVector.extractint32;
-     if ( tempj <= 0 )
+     fieldno = Tools.comVector.extractint32;
+     if ( fieldno <= 0 )
      {
       Msg.ErrMc(421024);
       return (-99999);
@@ -475,18 +463,18 @@ public class FctMargin
      if ( 0 < tempi )
      do
      {
-      if ( tempj == field[i] ) goto e803;
+      if ( fieldno == field[i] ) goto e803;
       i = i + 1;
      }
      while ( i < tempi );
 
-     field[noffield] = tempj;
+     field[noffield] = fieldno;
      noffield = noffield + 1;
 
      // Leaving the loop after the third number without ')' is not caught here. The parse then
      // continues from whatever delimiter came last.
-     if ( Tools.comVector.extractdelimiter == (int)')' ) break;
-     if ( Tools.comVector.extractdelimiter != (int)' ' && Tools.comVector.extractdelimiter != (int)',' ) goto e804;
+     if ( Tools.comVector.extractdelimiter == ')' ) break;
+     if ( Tools.comVector.extractdelimiter != ' ' && Tools.comVector.extractdelimiter != ',' ) goto e804;
 
      tempi = tempi + 1;
     }
@@ -503,11 +491,11 @@ public class FctMargin
      Tools.PutNL(String.Format("corefield<{0},{1},{2}>",field[0],field[1],field[2]));
     }
    }
-   else if ( (string)Tools.comVector.extractstring == "margin" )
+   else if ( Tools.comVector.extractstring == "margin" )
    {
     // A margin statement needs ndxnorc from sectortable and the three core fields from corefield.
     // That is why both must appear earlier.
-    if ( factorb == 0 )
+    if ( factorsectortable == 0 )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(1);
@@ -523,7 +511,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( Tools.comVector.extractdelimiter != (int)'(' )
+    if ( Tools.comVector.extractdelimiter != '(' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -544,7 +532,7 @@ public class FctMargin
      Tools.comVector.parameter[3] = 1;
      return (-99999);
     }
-    if ( nofmgtype >= (int)Tools.comVector.parameter[81] )
+    if ( nofmgtype >= Tools.comVector.parameter[81] )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -553,9 +541,9 @@ public class FctMargin
      return (-99999);
     }
     mgsectorcode[nofmgtype] = Tools.comVector.extractstring;
-    if ( Tools.comVector.extractdelimiter != (int)' ' )
+    if ( Tools.comVector.extractdelimiter != ' ' )
     {
-     if ( Tools.comVector.extractdelimiter != (int)',' )
+     if ( Tools.comVector.extractdelimiter != ',' )
      {
       Tools.PutNL(Msg.MsgString(165001));
       Msg.ErrComDisp(2);
@@ -580,8 +568,8 @@ public class FctMargin
       Tools.comVector.parameter[3] = 1;
       return (-99999);
      }
-     tempj = Tools.comVector.extractint32;
-     if ( tempj <= 0 )
+     fieldno = Tools.comVector.extractint32;
+     if ( fieldno <= 0 )
      {
       Tools.PutNL(Msg.MsgString(165001));
       Msg.ErrComDisp(2);
@@ -594,21 +582,21 @@ public class FctMargin
      if ( 0 < noffield )
      do
      {
-      if ( tempj == field[i] ) goto e805;
+      if ( fieldno == field[i] ) goto e805;
       i = i + 1;
      }
      while ( i < noffield );
 
      // field holds margin fields in statement order right after the three core fields.
      // MarginConvert relies on this order when it sums countvec[i] consecutive values.
-     field[noffield] = tempj;
+     field[noffield] = fieldno;
      noffield = noffield + 1;
      tempi = tempi + 1;
-     if ( Tools.comVector.extractdelimiter == (int)')' )
+     if ( Tools.comVector.extractdelimiter == ')' )
      {
       break;
      }
-     if ( Tools.comVector.extractdelimiter != (int)' ' && Tools.comVector.extractdelimiter != (int)',' ) goto e806;
+     if ( Tools.comVector.extractdelimiter != ' ' && Tools.comVector.extractdelimiter != ',' ) goto e806;
     }
     while (true);
 
@@ -643,8 +631,8 @@ public class FctMargin
    if ( N_return_code != 2 )
    {
     if ( N_return_code != 1 ) goto e807;
-    if ( Tools.comVector.extractdelimiter == (int)';' ) goto e0;
-    if ( Tools.comVector.extractdelimiter != (int)',' ) goto e807;
+    if ( Tools.comVector.extractdelimiter == ';' ) goto e0;
+    if ( Tools.comVector.extractdelimiter != ',' ) goto e807;
     N_return_code = Tools.ExtractForce(0);
     if ( N_return_code == -99999 ) return (-99999);
    }
@@ -695,7 +683,7 @@ e0:
   while ( i < nofmgtype );
  }
 
- if ( factorb == 0 )
+ if ( factorsectortable == 0 )
  {
   Tools.PutNL(Msg.MsgString(165001));
   Msg.ErrComDisp(0);
@@ -703,7 +691,7 @@ e0:
   Tools.comVector.parameter[3] = 1;
   return (-99999);
  }
- if ( factorc == 0 )
+ if ( factormargintable == 0 )
  {
   Tools.PutNL(Msg.MsgString(165001));
   Msg.ErrComDisp(0);
@@ -711,7 +699,7 @@ e0:
   Tools.comVector.parameter[3] = 1;
   return (-99999);
  }
- if ( factore == 0 )
+ if ( factordatafile == 0 )
  {
   Tools.PutNL(Msg.MsgString(165001));
   Msg.ErrComDisp(0);
@@ -803,9 +791,9 @@ e807:
 
    Tools.comVector.extractstring = Tools.ConvertChar(Tools.comVector.extractstring);
 
-   if ( (string)Tools.comVector.extractstring == "endmargintable" )
+   if ( Tools.comVector.extractstring == "endmargintable" )
    {
-    if ( Tools.comVector.extractdelimiter != (int)';' )
+    if ( Tools.comVector.extractdelimiter != ';' )
     {
      Tools.PutNL(Msg.MsgString(165001));
      Msg.ErrComDisp(2);
@@ -832,7 +820,7 @@ e807:
     return (0);
    }
 
-   if ( (string)Tools.comVector.extractstring == "beginrowsector" )
+   if ( Tools.comVector.extractstring == "beginrowsector" )
    {
     if ( Tag_beginrowsector > 0 )
     {
@@ -845,7 +833,7 @@ e807:
     Tag_beginrowsector = 1;
     if ( RowSector() == -99999 ) return (-99999);
    }
-   else if ( (string)Tools.comVector.extractstring == "begincolumnsector" )
+   else if ( Tools.comVector.extractstring == "begincolumnsector" )
    {
     if ( Tag_begincolumnsector > 0 )
     {
@@ -858,7 +846,7 @@ e807:
     Tag_begincolumnsector = 1;
     if ( ColumnSector() == -99999 ) return (-99999);
    }
-   else if ( (string)Tools.comVector.extractstring == "beginweight" )
+   else if ( Tools.comVector.extractstring == "beginweight" )
    {
     if ( Tag_beginweight > 0 )
     {
@@ -871,7 +859,7 @@ e807:
     Tag_beginweight = 1;
     if ( WeightSector() == -99999 ) return (-99999);
    }
-   else if ( (string)Tools.comVector.extractstring == "beginextra" )
+   else if ( Tools.comVector.extractstring == "beginextra" )
    {
     if ( Tag_beginextra > 0 )
     {
@@ -912,7 +900,7 @@ e807:
   int    iicommon, bpositionrowsearch, epositionrowsearch, mpositionrowsearch;
   int    bpositioncolumnsearch, epositioncolumnsearch, mpositioncolumnsearch, tempi, tempj;
   int    bpositionwtsearch, epositionwtsearch, mpositionwtsearch;
-  long   indexcurrentkey, ndxcount;
+  long   currentkey, nextkey;
   long[] fieldkey = new long[noffield];
   object[] objdebug;
   string workstringrow, workstringcolumn, newstringrow, newstringcolumn;
@@ -948,14 +936,12 @@ e807:
    if ( 0 >= noffield-1 ) break;
    do
    {
-    indexcurrentkey = fieldkey[i];
-    ndxcount = fieldkey[i+1];
-    if ( indexcurrentkey > ndxcount )
+    currentkey = fieldkey[i];
+    nextkey = fieldkey[i+1];
+    if ( currentkey > nextkey )
     {
-     long tempfieldkey;
-     tempfieldkey = indexcurrentkey;
-     fieldkey[i] = ndxcount;
-     fieldkey[i+1] = tempfieldkey;
+     fieldkey[i] = nextkey;
+     fieldkey[i+1] = currentkey;
      outfactor = 1;
     }
     i = i + 1;
@@ -1259,17 +1245,17 @@ e802:
 
  /// <summary>
  /// External sort by (column, row) ascending with three-way merging. It then combines records with
- /// equal keys and writes the ".adr" file. temp is the number of doubles per record, nofmgtype+1.
+ /// equal keys and writes the ".adr" file. nofvalue is the number of doubles per record, nofmgtype+1.
  /// </summary>
  public static int MarginSortMerge()
  {
-  int j, factorx, m, i, p, k;
+  int j, outfile, m, i, p, k;
   string[] inkeyrow, inkeycolumn;
   double[,] indata;
   string tempkeyrow, tempkeycolumn;
-  int temp, tempcomp, tempmax, tempi, tempj;
+  int nofvalue, tempcomp, tempmax, tempi, tempj;
   double tempdb;
-  double[] temp2v, temp3v;
+  double[] nextdata, currentdata;
   int bR1count, bR2count, bR3count, bW1count, bW2count, bW3count, segcount;
   object[] objdebug;
 
@@ -1279,24 +1265,24 @@ e802:
   int factorfound;
   string keyrow1 = null, keyrow2 = null, keyrow3 = null;
   string keycolumn1 = null, keycolumn2 = null, keycolumn3 = null;
-  string tempkey1 = null, tempkey2 = null;
+  string nextkeyrow = null, nextkeycolumn = null;
 
-  temp = nofmgtype+1;
+  nofvalue = nofmgtype+1;
 
   // parameter[82] is the number of records sorted in memory at once. It also sets the size of each
   // initial run.
-  inkeyrow = new string[(int)Tools.comVector.parameter[82]];
-  inkeycolumn = new string[(int)Tools.comVector.parameter[82]];
-  indata = new double[(int)Tools.comVector.parameter[82],temp];
-  temp3v = new double[temp];
-  temp2v = new double[temp];
+  inkeyrow = new string[Tools.comVector.parameter[82]];
+  inkeycolumn = new string[Tools.comVector.parameter[82]];
+  indata = new double[Tools.comVector.parameter[82],nofvalue];
+  currentdata = new double[nofvalue];
+  nextdata = new double[nofvalue];
 
   bR1 = new System.IO.BinaryReader(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[0],System.IO.FileMode.Open));
   bW1 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[3],System.IO.FileMode.Create));
   bW2 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[4],System.IO.FileMode.Create));
   bW3 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[5],System.IO.FileMode.Create));
 
-  factorx = 1;
+  outfile = 1;
   segcount = 0;
   bR1count = 0;
   bW1count = 0;
@@ -1316,13 +1302,13 @@ e802:
      inkeycolumn[j] = bR1.ReadString();
 
      p = 0;
-     if ( 0 < temp )
+     if ( 0 < nofvalue )
      do
      {
       indata[j,p] = bR1.ReadDouble();
       p = p + 1;
      }
-     while ( p < temp );
+     while ( p < nofvalue );
 
      bR1count = bR1count + 1;
      j = j + 1;
@@ -1355,7 +1341,7 @@ e802:
        inkeycolumn[k] = tempkeycolumn;
 
        i = 0;
-       if ( 0 < temp )
+       if ( 0 < nofvalue )
        do
        {
         tempdb = indata[m,i];
@@ -1363,7 +1349,7 @@ e802:
         indata[k,i] = tempdb;
         i = i + 1;
        }
-       while ( i < temp );
+       while ( i < nofvalue );
 
        k = m;
       }
@@ -1389,7 +1375,7 @@ e802:
      inkeycolumn[0] = tempkeycolumn;
 
      i = 0;
-     if ( 0 < temp )
+     if ( 0 < nofvalue )
      do
      {
       tempdb = indata[tempmax,i];
@@ -1397,7 +1383,7 @@ e802:
       indata[0,i] = tempdb;
       i = i + 1;
      }
-     while ( i < temp );
+     while ( i < nofvalue );
 
      tempj = 0;
      tempi = 1;
@@ -1423,7 +1409,7 @@ e802:
        inkeycolumn[tempi] = tempkeycolumn;
 
        i = 0;
-       if ( 0 < temp )
+       if ( 0 < nofvalue )
        do
        {
         tempdb = indata[tempj,i];
@@ -1431,7 +1417,7 @@ e802:
         indata[tempi,i] = tempdb;
         i = i + 1;
        }
-       while ( i < temp );
+       while ( i < nofvalue );
 
        tempj = tempi;
        tempi = (tempi*2)+1;
@@ -1444,8 +1430,8 @@ e802:
     while (tempmax > 0);
    }
 
-   // factorx cycles 1 to 3, spreading runs round-robin over the three output files.
-   if ( factorx == 1 )
+   // outfile cycles 1 to 3, spreading runs round-robin over the three output files.
+   if ( outfile == 1 )
    {
     i = 0;
     if ( 0 < j )
@@ -1456,19 +1442,19 @@ e802:
       bW1.Write(inkeyrow[i]);
       bW1.Write(inkeycolumn[i]);
       k = 0;
-      if ( 0 < temp )
+      if ( 0 < nofvalue )
       do
       {
        bW1.Write(indata[i,k]);
        k = k + 1;
       }
-      while ( k < temp );
+      while ( k < nofvalue );
       i = i + 1;
      }
      while ( i < j );
     }
    }
-   else if ( factorx == 2 )
+   else if ( outfile == 2 )
    {
     i = 0;
     if ( 0 < j )
@@ -1479,19 +1465,19 @@ e802:
       bW2.Write(inkeyrow[i]);
       bW2.Write(inkeycolumn[i]);
       k = 0;
-      if ( 0 < temp )
+      if ( 0 < nofvalue )
       do
       {
        bW2.Write(indata[i,k]);
        k = k + 1;
       }
-      while ( k < temp );
+      while ( k < nofvalue );
       i = i + 1;
      }
      while ( i < j );
     }
    }
-   else if ( factorx == 3 )
+   else if ( outfile == 3 )
    {
     i = 0;
     if ( 0 < j )
@@ -1502,13 +1488,13 @@ e802:
       bW3.Write(inkeyrow[i]);
       bW3.Write(inkeycolumn[i]);
       k = 0;
-      if ( 0 < temp )
+      if ( 0 < nofvalue )
       do
       {
        bW3.Write(indata[i,k]);
        k = k + 1;
       }
-      while ( k < temp );
+      while ( k < nofvalue );
       i = i + 1;
      }
      while ( i < j );
@@ -1516,8 +1502,8 @@ e802:
    }
 
    segcount = segcount + 1;
-   factorx = factorx + 1;
-   if ( factorx > 3 ) factorx = 1;
+   outfile = outfile + 1;
+   if ( outfile > 3 ) outfile = 1;
   }
 
   bR1.Close();
@@ -1561,7 +1547,7 @@ e0:
    bW3 = new System.IO.BinaryWriter(System.IO.File.Open(Tools.comVector.projfolderpath+binfilename[2],System.IO.FileMode.Create));
   }
 
-  factorx = 1;
+  outfile = 1;
   segcount = 0;
   // The record counts from the last pass become the read limits. Readers are never read past the
   // count written.
@@ -1671,13 +1657,13 @@ e93000:
    tempkeyrow = keyrow1;
    tempkeycolumn = keycolumn1;
    k = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
-    temp3v[k] = bR1.ReadDouble();
+    currentdata[k] = bR1.ReadDouble();
     k = k + 1;
    }
-   while ( k < temp );
+   while ( k < nofvalue );
 
    if ( bR1count < tempj )
    {
@@ -1696,13 +1682,13 @@ e93020:
    tempkeyrow = keyrow2;
    tempkeycolumn = keycolumn2;
    k = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
-    temp3v[k] = bR2.ReadDouble();
+    currentdata[k] = bR2.ReadDouble();
     k = k + 1;
    }
-   while ( k < temp );
+   while ( k < nofvalue );
 
    if ( bR2count < tempmax )
    {
@@ -1721,13 +1707,13 @@ e93040:
    tempkeyrow = keyrow3;
    tempkeycolumn = keycolumn3;
    k = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
-    temp3v[k] = bR3.ReadDouble();
+    currentdata[k] = bR3.ReadDouble();
     k = k + 1;
    }
-   while ( k < temp );
+   while ( k < nofvalue );
 
    if ( bR3count < tempi )
    {
@@ -1743,50 +1729,50 @@ e93040:
    }
 e93080:
 
-   if ( factorx == 1 )
+   if ( outfile == 1 )
    {
     bW1count = bW1count + 1;
     bW1.Write(tempkeyrow);
     bW1.Write(tempkeycolumn);
 
     k = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
-     bW1.Write(temp3v[k]);
+     bW1.Write(currentdata[k]);
      k = k + 1;
     }
-    while ( k < temp );
+    while ( k < nofvalue );
    }
-   else if ( factorx == 2 )
+   else if ( outfile == 2 )
    {
     bW2count = bW2count + 1;
     bW2.Write(tempkeyrow);
     bW2.Write(tempkeycolumn);
 
     k = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
-     bW2.Write(temp3v[k]);
+     bW2.Write(currentdata[k]);
      k = k + 1;
     }
-    while ( k < temp );
+    while ( k < nofvalue );
    }
-   else if ( factorx == 3 )
+   else if ( outfile == 3 )
    {
     bW3count = bW3count + 1;
     bW3.Write(tempkeyrow);
     bW3.Write(tempkeycolumn);
 
     k = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
-     bW3.Write(temp3v[k]);
+     bW3.Write(currentdata[k]);
      k = k + 1;
     }
-    while ( k < temp );
+    while ( k < nofvalue );
    }
 
    // When every reader is at a run end or exhausted, one merged output run is complete. Readers at
@@ -1795,8 +1781,8 @@ e93080:
    {
     segcount = segcount + 1;
     if ( factorR1 == 2 && factorR2 == 2 && factorR3 == 2 ) goto e93100;
-    factorx = factorx + 1;
-    if ( factorx > 3 ) factorx = 1;
+    outfile = outfile + 1;
+    if ( outfile > 3 ) outfile = 1;
     if ( factorR1 == 1 ) factorR1 = 0;
     if ( factorR2 == 1 ) factorR2 = 0;
     if ( factorR3 == 1 ) factorR3 = 0;
@@ -1868,100 +1854,100 @@ e93100:
   tempkeyrow = bR1.ReadString();
   tempkeycolumn = bR1.ReadString();
   j = 0;
-  if ( 0 < temp )
+  if ( 0 < nofvalue )
   do
   {
-   temp3v[j] = bR1.ReadDouble();
+   currentdata[j] = bR1.ReadDouble();
    j = j + 1;
   }
-  while ( j < temp );
+  while ( j < nofvalue );
 
   while (true)
   {
    // "_" marks that no further record was read. The check assumes no real row code is "_".
-   tempkey1 = "_";
+   nextkeyrow = "_";
    if ( bR1count < tempj )
    {
-    tempkey1 = bR1.ReadString();
-    tempkey2 = bR1.ReadString();
+    nextkeyrow = bR1.ReadString();
+    nextkeycolumn = bR1.ReadString();
     j = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
-     temp2v[j] = bR1.ReadDouble();
+     nextdata[j] = bR1.ReadDouble();
      j = j + 1;
     }
-    while ( j < temp );
+    while ( j < nofvalue );
     bR1count = bR1count + 1;
    }
-   // Merges consecutive records with equal row and column keys by adding all temp doubles. Sorting
+   // Merges consecutive records with equal row and column keys by adding all nofvalue doubles. Sorting
    // by (column, row) puts equal pairs next to each other.
-   if ( tempkeyrow == tempkey1 )
+   if ( tempkeyrow == nextkeyrow )
    {
-    while ( tempkeycolumn == tempkey2 )
+    while ( tempkeycolumn == nextkeycolumn )
     {
      j = 0;
-     if ( 0 < temp )
+     if ( 0 < nofvalue )
      do
      {
-      temp3v[j] = temp3v[j] + temp2v[j];
+      currentdata[j] = currentdata[j] + nextdata[j];
       j = j + 1;
      }
-     while ( j < temp );
-     tempkey1 = "_";
+     while ( j < nofvalue );
+     nextkeyrow = "_";
      if ( bR1count < tempj )
      {
-      tempkey1 = bR1.ReadString();
-      tempkey2 = bR1.ReadString();
+      nextkeyrow = bR1.ReadString();
+      nextkeycolumn = bR1.ReadString();
       j = 0;
-      if ( 0 < temp )
+      if ( 0 < nofvalue )
       do
       {
-       temp2v[j] = bR1.ReadDouble();
+       nextdata[j] = bR1.ReadDouble();
        j = j + 1;
       }
-      while ( j < temp );
+      while ( j < nofvalue );
       bR1count = bR1count + 1;
      }
-     if ( tempkeyrow != tempkey1 ) break;
+     if ( tempkeyrow != nextkeyrow ) break;
     }
    }
 
-   // Each output row has a 1-based sequence number, the row and column codes, and temp shares.
+   // Each output row has a 1-based sequence number, the row and column codes, and nofvalue shares.
    bW1count = bW1count + 1;
    bW1.Write(bW1count);
    bW1.Write(tempkeyrow);
    bW1.Write(tempkeycolumn);
 
-   // Each share is its value divided by the sum of all temp values, including value 0. For
+   // Each share is its value divided by the sum of all nofvalue values, including value 0. For
    // example, 2, 3 and 5 give 0.2, 0.3 and 0.5. A sum of zero or less writes zeros instead of
    // dividing.
    tempdb = zero;
    j = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
-    tempdb = temp3v[j] + tempdb;
+    tempdb = currentdata[j] + tempdb;
     j = j + 1;
    }
-   while ( j < temp );
+   while ( j < nofvalue );
 
    if ( tempdb > zero )
    {
     j = 0;
-    if ( 0 < temp )
+    if ( 0 < nofvalue )
     do
     {
-     temp3v[j] = temp3v[j]/tempdb;
-     bW1.Write(temp3v[j]);
+     currentdata[j] = currentdata[j]/tempdb;
+     bW1.Write(currentdata[j]);
      j = j + 1;
     }
-    while ( j < temp );
+    while ( j < nofvalue );
    }
    else
    {
-    m = (int)temp;
-    if ( 0 < temp )
+    m = nofvalue;
+    if ( 0 < nofvalue )
     do
     {
      bW1.Write(zero);
@@ -1970,17 +1956,17 @@ e93100:
     while ( m > 0 );
    }
 
-   if ( tempkey1 == "_" ) break;
-   tempkeyrow = tempkey1;
-   tempkeycolumn = tempkey2;
+   if ( nextkeyrow == "_" ) break;
+   tempkeyrow = nextkeyrow;
+   tempkeycolumn = nextkeycolumn;
    j = 0;
-   if ( 0 < temp )
+   if ( 0 < nofvalue )
    do
    {
-    temp3v[j] = temp2v[j];
+    currentdata[j] = nextdata[j];
     j = j + 1;
    }
-   while ( j < temp );
+   while ( j < nofvalue );
   }
 
   // A trailing 0 in place of a sequence number marks the end of the rows.
@@ -2003,65 +1989,65 @@ e93100:
  /// </summary>
  public static int RowSector()
  {
-  int i, j, param, m, factorb, temp, n;
+  int i, j, param, m, delim, temp, n;
   double temp2;
   string factorstring;
   object[] objdebug;
-  int temparaitemnosoft = Tools.comVector.parameter[78];
+  int maxrowitem = Tools.comVector.parameter[78];
 
-  factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == (int)'(' )
+  delim = Tools.comVector.extractdelimiter;
+  if ( delim == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
    if ( param == 3 )
    {
-    temparaitemnosoft = Tools.comVector.extractint32;
-    if ( temparaitemnosoft <= 0 || temparaitemnosoft > 10000 )
+    maxrowitem = Tools.comVector.extractint32;
+    if ( maxrowitem <= 0 || maxrowitem > 10000 )
     {
      Msg.ErrMc(425001);
      return (-99999);
     }
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Msg.ErrMc(425002);
      return (-99999);
     }
    }
-   else if ( param != 1 || Tools.comVector.extractdelimiter != (int)')' )
+   else if ( param != 1 || Tools.comVector.extractdelimiter != ')' )
    {
     Msg.ErrMc(425003);
     return (-99999);
    }
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   // The assignment inside the test keeps factorb holding ';' so that the check below passes.
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != (int)';' )
+   // The assignment inside the test keeps delim holding ';' so that the check below passes.
+   if ( param != 1 || (delim = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(425004);
     return (-99999);
    }
   }
 
-  if ( factorb != (int)';' )
+  if ( delim != ';' )
   {
    Msg.ErrMc(425005);
    return (-99999);
   }
 
-  rowtablecnt = new int[temparaitemnosoft];
-  rowtablewt = new double[temparaitemnosoft];
-  rowtablenew = new string[temparaitemnosoft];
-  rowtablebase = new string[temparaitemnosoft];
+  rowtablecnt = new int[maxrowitem];
+  rowtablewt = new double[maxrowitem];
+  rowtablenew = new string[maxrowitem];
+  rowtablebase = new string[maxrowitem];
 
   i = 0;
-  if ( 0 < temparaitemnosoft )
+  if ( 0 < maxrowitem )
   do
   {
    rowtablecnt[i] = 0;
    i = i + 1;
   }
-  while ( i < temparaitemnosoft );
+  while ( i < maxrowitem );
 
   // Mode 6 reads the next code word. An error return ends the parse with -99999.
   if ( Tools.ExtractForce(6) != -99999 )
@@ -2079,18 +2065,18 @@ e93100:
 
     factorstring = Tools.comVector.extractstring;
 
-    factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != (int)' ' && factorb != (int)',' ) goto e811;
+    delim = Tools.comVector.extractdelimiter;
+    if ( delim != ' ' && delim != ',' ) goto e811;
     while (true)
     {
      if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
-     if ( nofrowitem >= temparaitemnosoft ) goto e807;
+     if ( nofrowitem >= maxrowitem ) goto e807;
      rowtablenew[nofrowitem] = factorstring;
      rowtablebase[nofrowitem] = Tools.comVector.extractstring;
      // A missing weight defaults to 1. An explicit weight may be 0, which removes the row's
      // contribution while still marking the entry as matched.
      rowtablewt[nofrowitem] = one;
-     if ( Tools.comVector.extractdelimiter == (int)'*' )
+     if ( Tools.comVector.extractdelimiter == '*' )
      {
       param = Tools.ExtractForce(0);
       if ( param == -99999 ) return (-99999);
@@ -2099,9 +2085,9 @@ e93100:
       rowtablewt[nofrowitem] = Tools.comVector.extractdouble;
      }
      nofrowitem = nofrowitem + 1;
-     factorb = Tools.comVector.extractdelimiter;
-     if ( factorb == (int)';' ) break;
-     if ( factorb != (int)' ' && factorb != (int)',' ) goto e810;
+     delim = Tools.comVector.extractdelimiter;
+     if ( delim == ';' ) break;
+     if ( delim != ' ' && delim != ',' ) goto e810;
     }
    }
    while ( Tools.ExtractForce(6) != -99999 );
@@ -2109,7 +2095,7 @@ e93100:
   return (-99999);
 
 e0:
-  if ( Tools.comVector.extractdelimiter != (int)';' )
+  if ( Tools.comVector.extractdelimiter != ';' )
   {
    Msg.ErrMc(425006);
    return (-99999);
@@ -2267,64 +2253,64 @@ e810:
  /// </summary>
  public static int ColumnSector()
  {
-  int i, j, param, m, factorb, temp, n;
+  int i, j, param, m, delim, temp, n;
   double temp2;
   string factorstring;
   object[] objdebug;
-  int tempaicolumnnosoft = Tools.comVector.parameter[79];
+  int maxcolitem = Tools.comVector.parameter[79];
 
-  factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == (int)'(' )
+  delim = Tools.comVector.extractdelimiter;
+  if ( delim == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
    if ( param == 3 )
    {
-    tempaicolumnnosoft = Tools.comVector.extractint32;
-    if ( tempaicolumnnosoft <= 0 || tempaicolumnnosoft > 10000 )
+    maxcolitem = Tools.comVector.extractint32;
+    if ( maxcolitem <= 0 || maxcolitem > 10000 )
     {
      Msg.ErrMc(426001);
      return (-99999);
     }
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Msg.ErrMc(426002);
      return (-99999);
     }
    }
-   else if ( param != 1 || Tools.comVector.extractdelimiter != (int)')' )
+   else if ( param != 1 || Tools.comVector.extractdelimiter != ')' )
    {
     Msg.ErrMc(426003);
     return (-99999);
    }
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != (int)';' )
+   if ( param != 1 || (delim = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(426004);
     return (-99999);
    }
   }
 
-  if ( factorb != (int)';' )
+  if ( delim != ';' )
   {
    Msg.ErrMc(426005);
    return (-99999);
   }
 
-  coltablecnt = new int[tempaicolumnnosoft];
-  coltablewt = new double[tempaicolumnnosoft];
-  coltablenew = new string[tempaicolumnnosoft];
-  coltablebase = new string[tempaicolumnnosoft];
+  coltablecnt = new int[maxcolitem];
+  coltablewt = new double[maxcolitem];
+  coltablenew = new string[maxcolitem];
+  coltablebase = new string[maxcolitem];
 
   i = 0;
-  if ( 0 < tempaicolumnnosoft )
+  if ( 0 < maxcolitem )
   do
   {
    coltablecnt[i] = 0;
    i = i + 1;
   }
-  while ( i < tempaicolumnnosoft );
+  while ( i < maxcolitem );
 
   if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2341,16 +2327,16 @@ e810:
 
    factorstring = Tools.comVector.extractstring;
 
-   factorb = Tools.comVector.extractdelimiter;
-   if ( factorb != (int)' ' && factorb != (int)',' ) goto e813;
+   delim = Tools.comVector.extractdelimiter;
+   if ( delim != ' ' && delim != ',' ) goto e813;
    while (true)
    {
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
-    if ( nofcolitem >= tempaicolumnnosoft ) goto e809;
+    if ( nofcolitem >= maxcolitem ) goto e809;
     coltablenew[nofcolitem] = factorstring;
     coltablebase[nofcolitem] = Tools.comVector.extractstring;
     coltablewt[nofcolitem] = one;
-    if ( Tools.comVector.extractdelimiter == (int)'*' )
+    if ( Tools.comVector.extractdelimiter == '*' )
     {
      param = Tools.ExtractForce(0);
      if ( param == -99999 ) return (-99999);
@@ -2359,16 +2345,16 @@ e810:
      coltablewt[nofcolitem] = Tools.comVector.extractdouble;
     }
     nofcolitem = nofcolitem + 1;
-    factorb = Tools.comVector.extractdelimiter;
-    if ( factorb == (int)';' ) break;
-    if ( factorb != (int)' ' && factorb != (int)',' ) goto e812;
+    delim = Tools.comVector.extractdelimiter;
+    if ( delim == ';' ) break;
+    if ( delim != ' ' && delim != ',' ) goto e812;
    }
   }
   while ( Tools.ExtractForce(6) != -99999 );
   return (-99999);
 
 e0:
-  if ( Tools.comVector.extractdelimiter != (int)';' )
+  if ( Tools.comVector.extractdelimiter != ';' )
   {
    Msg.ErrMc(426006);
    return (-99999);
@@ -2525,59 +2511,59 @@ e812:
  /// </summary>
  public static int WeightSector()
  {
-  int i, j, m, n, param, k, factorb, temp;
+  int i, j, m, n, param, k, delim, temp;
   double temp2;
   string factorstring;
   object[] objdebug;
 
-  int temparaitemnosoft = Tools.comVector.parameter[80];
+  int maxwtitem = Tools.comVector.parameter[80];
 
-  factorb = Tools.comVector.extractdelimiter;
-  if ( factorb == (int)'(' )
+  delim = Tools.comVector.extractdelimiter;
+  if ( delim == '(' )
   {
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
    if ( param == 3 )
    {
-    temparaitemnosoft = Tools.comVector.extractint32;
-    if ( temparaitemnosoft <= 0 || temparaitemnosoft > 10000 )
+    maxwtitem = Tools.comVector.extractint32;
+    if ( maxwtitem <= 0 || maxwtitem > 10000 )
     {
      Msg.ErrMc(427001);
      return (-99999);
     }
-    if ( Tools.comVector.extractdelimiter != (int)')' )
+    if ( Tools.comVector.extractdelimiter != ')' )
     {
      Msg.ErrMc(427002);
      return (-99999);
     }
    }
-   else if ( param != 1 || Tools.comVector.extractdelimiter != (int)')' )
+   else if ( param != 1 || Tools.comVector.extractdelimiter != ')' )
    {
     Msg.ErrMc(427003);
     return (-99999);
    }
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   if ( param != 1 || (factorb = Tools.comVector.extractdelimiter) != (int)';' )
+   if ( param != 1 || (delim = Tools.comVector.extractdelimiter) != ';' )
    {
     Msg.ErrMc(427004);
     return (-99999);
    }
   }
 
-  if ( factorb != (int)';' )
+  if ( delim != ';' )
   {
    Msg.ErrMc(427005);
    return (-99999);
   }
 
-  wtrowtablefrom = new string[temparaitemnosoft];
-  wtrowtableto = new string[temparaitemnosoft];
-  wtcoltablefrom = new string[temparaitemnosoft];
-  wtcoltableto = new string[temparaitemnosoft];
+  wtrowtablefrom = new string[maxwtitem];
+  wtrowtableto = new string[maxwtitem];
+  wtcoltablefrom = new string[maxwtitem];
+  wtcoltableto = new string[maxwtitem];
   // The number of margin types must be final here. This holds because MarginFace runs to
   // completion before any section is read.
-  wttableweight = new double[temparaitemnosoft,nofmgtype];
+  wttableweight = new double[maxwtitem,nofmgtype];
 
   if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2586,14 +2572,14 @@ e812:
    if ( Tools.ConvertChar(Tools.comVector.extractstring) == "endweight" ) goto e0;
    if ( Tools.ConvertChar(Tools.comVector.extractstring) == "endmargintable" ) goto e808;
 
-   if ( nofwtitem >= temparaitemnosoft ) goto e809;
+   if ( nofwtitem >= maxwtitem ) goto e809;
    wtrowtablefrom[nofwtitem] = Tools.comVector.extractstring;
    // With no ':' the rule covers a single code, from equal to to.
    wtrowtableto[nofwtitem] = Tools.comVector.extractstring;
 
    if ( Tools.IndexSearch(ndxnorc,Tools.comVector.extractstring) < 0 ) goto e810;
 
-   if ( Tools.comVector.extractdelimiter == (int)':' )
+   if ( Tools.comVector.extractdelimiter == ':' )
    {
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2605,8 +2591,8 @@ e812:
      goto e813;
    }
  
-   factorb = Tools.comVector.extractdelimiter;
-   if ( factorb != (int)' ' && factorb !=  (int)',' ) goto e814;
+   delim = Tools.comVector.extractdelimiter;
+   if ( delim != ' ' && delim !=  ',' ) goto e814;
 
    if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2615,7 +2601,7 @@ e812:
 
    if ( Tools.IndexSearch(ndxnocc,Tools.comVector.extractstring) < 0 ) goto e815;
 
-   if ( Tools.comVector.extractdelimiter == (int)':' )
+   if ( Tools.comVector.extractdelimiter == ':' )
    {
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
@@ -2644,16 +2630,16 @@ e812:
     wttableweight[nofwtitem,m] = Tools.comVector.extractdouble;
     m = m + 1;
 
-    factorb = Tools.comVector.extractdelimiter;
+    delim = Tools.comVector.extractdelimiter;
    }
-   while ( factorb == (int)' ' || factorb ==  (int)',' );
+   while ( delim == ' ' || delim ==  ',' );
 
-   if ( factorb != ')' ) goto e825;
+   if ( delim != ')' ) goto e825;
    if ( m != nofmgtype ) goto e826;
 
    param = Tools.ExtractForce(0);
    if ( param == -99999 ) return (-99999);
-   if ( param != 1 || Tools.comVector.extractdelimiter != (int)';' ) goto e827;
+   if ( param != 1 || Tools.comVector.extractdelimiter != ';' ) goto e827;
 
    nofwtitem = nofwtitem + 1;
 
@@ -2661,7 +2647,7 @@ e812:
   return (-99999);
 
 e0:
-  if ( Tools.comVector.extractdelimiter != (int)';' )
+  if ( Tools.comVector.extractdelimiter != ';' )
   {
    Msg.ErrMc(427006);
    return (-99999);
@@ -2803,7 +2789,7 @@ e0:
   // The dump reads weights 0 to 3, so it expects at least four margin types.
   if ( Tools.comVector.parameter[5] == 427 )
   {
-   Tools.PutNL(String.Format("maxwtitem<{0}> nofwtitem<{1}>",temparaitemnosoft,nofwtitem));
+   Tools.PutNL(String.Format("maxwtitem<{0}> nofwtitem<{1}>",maxwtitem,nofwtitem));
    i = 0;
    if ( 0 < nofwtitem )
    do
@@ -2889,16 +2875,16 @@ e827:
  /// </summary>
  public static int ExtraSector()
  {
-  int param, m, factorb, n;
-  double[] temp3v;
-  string workstringrow, workstring;
+  int param, m, delim, n;
+  double[] outdata;
+  string workstringrow, workstringcolumn;
   object[] objdebug;
 
   n = nofmgtype+1;
 
-  temp3v = new double[n];
+  outdata = new double[n];
 
-  if ( Tools.comVector.extractdelimiter != (int)';' )
+  if ( Tools.comVector.extractdelimiter != ';' )
   {
    Tools.PutNL(Msg.MsgString(165001));
    Msg.ErrComDisp(2);
@@ -2917,22 +2903,22 @@ e827:
     workstringrow = Tools.comVector.extractstring;
     if ( Tools.IndexSearch(ndxnorc,workstringrow) < 0 ) goto e2;
 
-    factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != (int)' ' && factorb !=  (int)',' ) goto e3;
+    delim = Tools.comVector.extractdelimiter;
+    if ( delim != ' ' && delim !=  ',' ) goto e3;
 
     if ( Tools.ExtractForce(6) == -99999 ) return (-99999);
 
-    workstring = Tools.comVector.extractstring;
-    if ( Tools.IndexSearch(ndxnocc,workstring) < 0 ) goto e5;
-    factorb = Tools.comVector.extractdelimiter;
-    if ( factorb != (int)' ' && factorb !=  (int)',' ) goto e6;
+    workstringcolumn = Tools.comVector.extractstring;
+    if ( Tools.IndexSearch(ndxnocc,workstringcolumn) < 0 ) goto e5;
+    delim = Tools.comVector.extractdelimiter;
+    if ( delim != ' ' && delim !=  ',' ) goto e6;
 
     param = Tools.ExtractForce(0);
     if ( param == -99999 ) return (-99999);
     if ( param != 3 && param != 4 ) goto e8;
     if ( Tools.comVector.extractdouble <= 0.0 ) goto e9;
 
-    temp3v[0] = Tools.comVector.extractdouble;
+    outdata[0] = Tools.comVector.extractdouble;
 
     m = 1;
     do
@@ -2944,44 +2930,44 @@ e827:
      if ( param != 3 && param != 4 ) goto e12;
      if ( Tools.comVector.extractdouble < 0.0 ) goto e13;
 
-     temp3v[m] = Tools.comVector.extractdouble;
+     outdata[m] = Tools.comVector.extractdouble;
      m = m + 1;
 
-     factorb = Tools.comVector.extractdelimiter;
+     delim = Tools.comVector.extractdelimiter;
     }
-    while ( factorb == (int)' ' || factorb ==  (int)',' );
+    while ( delim == ' ' || delim ==  ',' );
 
-    if ( Tools.comVector.extractdelimiter != (int)';' ) goto e15;
+    if ( Tools.comVector.extractdelimiter != ';' ) goto e15;
     if ( m != n ) goto e14;
 
     // This must match MarginConvert's record layout. bW1 is the file-0 writer that MakeMarginTable
     // opened before parsing the sections.
     bW1.Write(workstringrow);
-    bW1.Write(workstring);
+    bW1.Write(workstringcolumn);
 
     m = 0;
     if ( 0 < n )
     do
     {
-     bW1.Write(temp3v[m]);
+     bW1.Write(outdata[m]);
      m = m + 1;
     }
     while ( m < n );
 
     dataoutcount = dataoutcount + 1;
-    // The dump reads temp3v[0..4], so it expects at least four margin types.
+    // The dump reads outdata[0..4], so it expects at least four margin types.
     if ( Tools.comVector.parameter[5] == 428 )
     {
      objdebug = new object[9];
      objdebug[0] = workstringrow;
-     objdebug[1] = workstring;
-     objdebug[2] = temp3v[0];
-     objdebug[3] = temp3v[1];
-     objdebug[4] = temp3v[2];
-     objdebug[5] = temp3v[3];
-     objdebug[6] = temp3v[4];
-     objdebug[7] = temp3v[n-2];
-     objdebug[8] = temp3v[n-1];
+     objdebug[1] = workstringcolumn;
+     objdebug[2] = outdata[0];
+     objdebug[3] = outdata[1];
+     objdebug[4] = outdata[2];
+     objdebug[5] = outdata[3];
+     objdebug[6] = outdata[4];
+     objdebug[7] = outdata[n-2];
+     objdebug[8] = outdata[n-1];
      Tools.PutNL(String.Format("row<{0}> col<{1}> pp<{2}> margin<{3} {4} {5} {6} ... {7} {8}>",objdebug));
     }
    }
@@ -2990,7 +2976,7 @@ e827:
   return (-99999);
 
 e0:
- if ( Tools.comVector.extractdelimiter != (int)';' )
+ if ( Tools.comVector.extractdelimiter != ';' )
  {
   Msg.ErrMc(428002);
   return (-99999);
