@@ -291,8 +291,7 @@ public partial class Aggregation
 		outcnamefilename = "";
 
 		// ExtractForce token types used here: 1 is a single character, 2 is a word, 3 is an
-		// integer. Delimiter 40 is '(', 41 is ')', 44 is ',', 32 is a space, and 59 is ';', which
-		// ends the statement.
+		// integer. The delimiter ';' ends the statement.
 		c = Tools.ExtractForce(0);
 		if (c == -99999)
 		{ return(-99999); }
@@ -314,7 +313,7 @@ public partial class Aggregation
 			//( INFIELDSEP
 			if (Tools.comVector.extractstring == "infieldsep")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -338,14 +337,14 @@ public partial class Aggregation
 				if (c == 1)
 				{
 					infieldsep = Tools.comVector.extractchar;
-					if (Tools.comVector.extractdelimiter == 41)
+					if (Tools.comVector.extractdelimiter == Tools.CL_PAREN)
 					{ infieldsep = Tools.comVector.char_space; }
 					else
 					{
 						c = Tools.ExtractForce(0);
 						if (c == -99999)
 						{ return(-99999); }
-						if ((c != 1) || (Tools.comVector.extractdelimiter != 41))
+						if ((c != 1) || (Tools.comVector.extractdelimiter != Tools.CL_PAREN))
 						{
 							Tools.PutNL(Msg.MsgString(165001));
 							Msg.ErrComDisp(2);
@@ -370,7 +369,7 @@ public partial class Aggregation
 			//( OUTFIELDSEP
 			else if (Tools.comVector.extractstring == "outfieldsep")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -394,14 +393,14 @@ public partial class Aggregation
 				if (c == 1)
 				{
 					outfieldsep = Tools.comVector.extractchar;
-					if (Tools.comVector.extractdelimiter == 41)
+					if (Tools.comVector.extractdelimiter == Tools.CL_PAREN)
 					{ outfieldsep = Tools.comVector.char_space; }
 					else
 					{
 						c = Tools.ExtractForce(0);
 						if (c == -99999)
 						{ return(-99999); }
-						if ((c != 1) || (Tools.comVector.extractdelimiter != 41))
+						if ((c != 1) || (Tools.comVector.extractdelimiter != Tools.CL_PAREN))
 						{
 							Tools.PutNL(Msg.MsgString(165001));
 							Msg.ErrComDisp(2);
@@ -426,7 +425,7 @@ public partial class Aggregation
 			//( INDATAFILE
 			else if (Tools.comVector.extractstring == "indatafile")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -453,7 +452,7 @@ public partial class Aggregation
 			//( OUTDATAFILE
 			else if (Tools.comVector.extractstring == "outdatafile")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -480,7 +479,7 @@ public partial class Aggregation
 			//( INRCODEFILE
 			else if (Tools.comVector.extractstring == "inrcodefile")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -515,7 +514,7 @@ public partial class Aggregation
 			//( INCCODEFILE
 			else if (Tools.comVector.extractstring == "inccodefile")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -550,7 +549,7 @@ public partial class Aggregation
 			//( OUTRNAMEFILE
 			else if (Tools.comVector.extractstring == "outrnamefile")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -585,7 +584,7 @@ public partial class Aggregation
 			//( OUTCNAMEFILE
 			else if (Tools.comVector.extractstring == "outcnamefile")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -620,7 +619,7 @@ public partial class Aggregation
 			//( INCODEFILE
 			else if (Tools.comVector.extractstring == "incodefile")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -655,7 +654,7 @@ public partial class Aggregation
 			//( OUTNAMEFILE
 			else if (Tools.comVector.extractstring == "outnamefile")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -690,7 +689,7 @@ public partial class Aggregation
 			//> INFIELD
 			else if (Tools.comVector.extractstring == "infield")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -749,9 +748,9 @@ public partial class Aggregation
 							return(-99999);
 						}
 						rc1 = Tools.comVector.extractdelimiter;
-						if (rc1 == 41)
+						if (rc1 == Tools.CL_PAREN)
 						{ break; }
-						if ((rc1 != 32) && (rc1 != 44))
+						if ((rc1 != Tools.SPACE) && (rc1 != Tools.COMMA))
 						{
 							Msg.ErrMc(304044);
 							return(-99999);
@@ -786,7 +785,7 @@ public partial class Aggregation
 			//> OUTFIELD
 			else if (Tools.comVector.extractstring == "outfield")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -853,9 +852,9 @@ public partial class Aggregation
 							return(-99999);
 						}
 						i = Tools.comVector.extractdelimiter;
-						if (i == 41)
+						if (i == Tools.CL_PAREN)
 						{ break; }
-						if ((i != 32) && (i != 44))
+						if ((i != Tools.SPACE) && (i != Tools.COMMA))
 						{
 							Tools.PutNL(Msg.MsgString(165001));
 							Msg.ErrComDisp(2);
@@ -918,7 +917,7 @@ public partial class Aggregation
 			//( MAXERROR
 			else if (Tools.comVector.extractstring == "maxerror")
 			{
-				if (Tools.comVector.extractdelimiter != 40)
+				if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -955,7 +954,7 @@ public partial class Aggregation
 					Tools.comVector.parameter[3]=1;
 					return(-99999);
 				}
-				if (Tools.comVector.extractdelimiter != 41)
+				if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -986,7 +985,7 @@ public partial class Aggregation
 				if (Tools.comVector.extractstring == "nzs")
 				{ outmode = 3; }
 				c1 = Tools.comVector.extractdelimiter;
-				if ((c1 != 32) && (c1 != 44) && (c1 != 59))
+				if ((c1 != Tools.SPACE) && (c1 != Tools.COMMA) && (c1 != Tools.SEMI_COLON))
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -1023,7 +1022,7 @@ public partial class Aggregation
 				if (Tools.comVector.extractstring == "rwise")
 				{ wisemode = 2; }
 				c1 = Tools.comVector.extractdelimiter;
-				if ((c1 != 32) && (c1 != 44) && (c1 != 59))
+				if ((c1 != Tools.SPACE) && (c1 != Tools.COMMA) && (c1 != Tools.SEMI_COLON))
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -1045,7 +1044,7 @@ public partial class Aggregation
 			}
 			// A semicolon right after a keyword's value ends the statement. Otherwise a comma or
 			// another word must follow.
-			if (Tools.comVector.extractdelimiter == 59)
+			if (Tools.comVector.extractdelimiter == Tools.SEMI_COLON)
 			{ break; }
 			c = Tools.ExtractForce(0);
 			if (c == -99999)
@@ -1061,9 +1060,9 @@ public partial class Aggregation
 					return(-99999);
 				}
 				c1 = Tools.comVector.extractdelimiter;
-				if (c1 == 59)
+				if (c1 == Tools.SEMI_COLON)
 				{ break; }
-				if (c1 != 44)
+				if (c1 != Tools.COMMA)
 				{
 					Tools.PutNL(Msg.MsgString(165001));
 					Msg.ErrComDisp(2);
@@ -1154,7 +1153,7 @@ public partial class Aggregation
 		c = Tools.ExtractForce(5);
 		if (c == -99999)
 		{ return(-99999); }
-		if ((c == 2) && (Tools.comVector.extractdelimiter == 41))
+		if ((c == 2) && (Tools.comVector.extractdelimiter == Tools.CL_PAREN))
 		{
 			if (e == 0)
 			{ return (0); }
