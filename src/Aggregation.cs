@@ -265,7 +265,7 @@ public partial class Aggregation
 		int	c;
 		int c1;
         int rc = 0, rc1;
-        object[] arg1;
+        object[] args;
 		int	infield_s	= 0;
 		int	outfield_s	= 0;
 		int	outrnamefile_s	= 0;
@@ -817,7 +817,7 @@ public partial class Aggregation
 					if (c == 3)
 					{
 						int i = Tools.comVector.extractint32;
-						int i1 = 0;
+						int j = 0;
 						if (i < 0)
 						{
 							Tools.PutNL(Msg.MsgString(165001));
@@ -829,9 +829,9 @@ public partial class Aggregation
 						if (i > 0)
 						{
 							rc = rc + 1;
-							for(i1 = 0 ; i1 < c1 ; i1 = i1 + 1)
+							for(j = 0 ; j < c1 ; j = j + 1)
 							{
-								if (i == outfieldnum[i1])
+								if (i == outfieldnum[j])
 								{
 									Msg.ErrMc(304050);
 									return(-99999);
@@ -908,7 +908,7 @@ public partial class Aggregation
 				if (Tools.comVector.parameter[5] == 304)
 				{
 					if (e == 313)
-					{ arg1 = new object[5]; arg1[0]=outfieldnum[0]; arg1[1]=outfieldnum[1]; arg1[2]=outfieldnum[2]; arg1[3]=outfieldnum[3]; arg1[4]=outfieldnum[4]; Tools.PutNL(string.Format("outfield<{0},{1},{2},{3},{4}>",arg1)); }
+					{ args = new object[5]; args[0]=outfieldnum[0]; args[1]=outfieldnum[1]; args[2]=outfieldnum[2]; args[3]=outfieldnum[3]; args[4]=outfieldnum[4]; Tools.PutNL(string.Format("outfield<{0},{1},{2},{3},{4}>",args)); }
 					else if (e == 322)
 					{ Tools.PutNL(string.Format("outfield<{0},{1},{2}>",outfieldnum[0],outfieldnum[1],outfieldnum[2])); }
 				}
@@ -1402,7 +1402,7 @@ public partial class Aggregation
 	/// </summary>
 	public static int AggrEditCodeConv(int e)
 	{
-		int c, i, j, k, l, m;
+		int c, i, j, k, olen, prefixlen;
 		int cnt = 0;	// 変換表の件数
 		int pos;	// 挿入する位置
 		int codelen;	// 古いコード(開始値)の長さ
@@ -1501,29 +1501,29 @@ public partial class Aggregation
 					{
 						if (orgcode1 != "null")
 						{
-							l    = aryrlength[i];
+							olen    = aryrlength[i];
 							// Entries of different lengths are compared on their common prefix
 							// only; equal prefixes are then ordered by length, so a shorter code
 							// sorts before a longer one with the same prefix.
-							m    = Math.Min(codelen,l);
-							lo   = orgcode1.Substring(0,m);
-							hi   = orgcode2.Substring(0,m);
-							olo  = aryrorgcode1[i].Substring(0,m);
-							ohi  = aryrorgcode2[i].Substring(0,m);
+							prefixlen    = Math.Min(codelen,olen);
+							lo   = orgcode1.Substring(0,prefixlen);
+							hi   = orgcode2.Substring(0,prefixlen);
+							olo  = aryrorgcode1[i].Substring(0,prefixlen);
+							ohi  = aryrorgcode2[i].Substring(0,prefixlen);
 							cmp1 = string.Compare(lo, olo);
 							cmp2 = string.Compare(hi, ohi);
 							if (cmp1 == 0)
 							{
-								if (codelen < l)
+								if (codelen < olen)
 								{ cmp1 = -1; }
-								if (codelen > l)
+								if (codelen > olen)
 								{ cmp1 = 1; }
 							}
 							if (cmp2 == 0)
 							{
-								if (codelen < l)
+								if (codelen < olen)
 								{ cmp2 = 1; }
-								if (codelen > l)
+								if (codelen > olen)
 								{ cmp2 = -1; }
 							}
 							if ((pos < 0) && (cmp1 < 0))
@@ -1562,8 +1562,8 @@ public partial class Aggregation
 				{
 					if (Tools.comVector.parameter[5] == 308)
 					{
-						object[] arg2 = { newname, newcode, orgcode1, orgcode2 };
-						Tools.PutNL(string.Format("Aggr name<{0}> nc<{1}> oc1<{2}> oc2<{3}>",arg2));
+						object[] args = { newname, newcode, orgcode1, orgcode2 };
+						Tools.PutNL(string.Format("Aggr name<{0}> nc<{1}> oc1<{2}> oc2<{3}>",args));
 					}
 				}
 				cnt = cnt + 1;
@@ -1591,8 +1591,8 @@ public partial class Aggregation
 			k = 0;
 			while (k < cnt)
 			{
-				object[] arg1 = { aryrorgcode1[k], aryrorgcode2[k], aryrnewcode[k], aryrnewname[k] };
-				Tools.PutNL(string.Format("{0,-6} {1,-6} {2,-6} {3}",arg1));
+				object[] args = { aryrorgcode1[k], aryrorgcode2[k], aryrnewcode[k], aryrnewname[k] };
+				Tools.PutNL(string.Format("{0,-6} {1,-6} {2,-6} {3}",args));
 				k = k + 1;
 			}
 		}
@@ -1696,7 +1696,7 @@ public partial class Aggregation
 	public static int AggrSumExec(int e)
 	{
 		int c;
-		long[] i = new long[3];
+		long[] fields = new long[3];
 		int po, lc;
 		const int nk = 5;	// 二分探索を行う境界
         uint k;
@@ -1714,23 +1714,23 @@ public partial class Aggregation
 			// Each field descriptor packs a field number times Hmillion plus a type code for
 			// SetForm. Sorting them puts the fields in file order, while the type codes keep
 			// strings and values apart.
-			i[0] = infieldnum[0] * Tools.comVector.Hmillion + 20000000L;
-			i[1] = infieldnum[1] * Tools.comVector.Hmillion + 20000001L;
-			i[2] = infieldnum[2] * Tools.comVector.Hmillion + 40000000L;
+			fields[0] = infieldnum[0] * Tools.comVector.Hmillion + 20000000L;
+			fields[1] = infieldnum[1] * Tools.comVector.Hmillion + 20000001L;
+			fields[2] = infieldnum[2] * Tools.comVector.Hmillion + 40000000L;
 			/* sort(バブルソート) */ 
 			k = 3;
 			do {
 				for (int j = 0; j < 3 - 1; j = j + 1) {
-					ll = i[j]; hh = i[j + 1];
+					ll = fields[j]; hh = fields[j + 1];
 					if (ll > hh) {
 						wrkll = ll;
-						i[j]   = hh;
-						i[j + 1] = wrkll;
+						fields[j]   = hh;
+						fields[j + 1] = wrkll;
 					}
 				}
 				k = k - 1;
 			} while(k > 0);
-			if(aggrafs.SetForm(2,0,1,infieldsep,i) < 0)
+			if(aggrafs.SetForm(2,0,1,infieldsep,fields) < 0)
 			{
 				AggrErrMc(309002);
 				return(-99999);
@@ -1738,17 +1738,17 @@ public partial class Aggregation
 		}
 		else if (e == 322)
 		{
-			i[0] = infieldnum[0] * Tools.comVector.Hmillion + 20000000L;
-			i[1] = infieldnum[1] * Tools.comVector.Hmillion + 40000000L;
-			hh = i[0];
-			hl = i[1];
+			fields[0] = infieldnum[0] * Tools.comVector.Hmillion + 20000000L;
+			fields[1] = infieldnum[1] * Tools.comVector.Hmillion + 40000000L;
+			hh = fields[0];
+			hl = fields[1];
 			if (hh > hl)
 			{
 				lh    = hh;
-				i[0]  = hl;
-				i[1]  = lh;
+				fields[0]  = hl;
+				fields[1]  = lh;
 			}
-			if(aggrafs.SetForm(1,0,1,infieldsep,i) < 0)
+			if(aggrafs.SetForm(1,0,1,infieldsep,fields) < 0)
 			{
 				AggrErrMc(309003);
 				return(-99999);
@@ -1981,10 +1981,10 @@ public partial class Aggregation
 
 	public static int AggrFileOut(int e)
 	{
-		int c = 0;
-		long[] i = new long[5];
+		int nfield = 0;
+		long[] fields = new long[5];
 		double s;
-		int rc, rc1 = 0, lc, ls;
+		int rc, nvalue = 0, lc, ls;
 		uint k;
 		long ll, hh;
 		long wrkll;
@@ -1994,33 +1994,33 @@ public partial class Aggregation
 		{
 			if (outfieldnum[0] > 0)
 			{
-				i[0] = outfieldnum[0] * Tools.comVector.Hmillion + 30010000L;
-				c   = 1;
+				fields[0] = outfieldnum[0] * Tools.comVector.Hmillion + 30010000L;
+				nfield   = 1;
 				nlc = 1;
 			}
 			if (outfieldnum[1] > 0)
 			{
-				i[c] = outfieldnum[1] * Tools.comVector.Hmillion + 30010001L;
-				c    = c + 1;
+				fields[nfield] = outfieldnum[1] * Tools.comVector.Hmillion + 30010001L;
+				nfield    = nfield + 1;
 				nlc  = nlc + 1;
 			}
 			if (outfieldnum[2] > 0)
 			{
-				i[c] = outfieldnum[2] * Tools.comVector.Hmillion + 21200000L;
-				c    = c + 1;
+				fields[nfield] = outfieldnum[2] * Tools.comVector.Hmillion + 21200000L;
+				nfield    = nfield + 1;
 				nrc  = 1;
 			}
 			if (outfieldnum[3] > 0)
 			{
-				i[c] = outfieldnum[3] * Tools.comVector.Hmillion + 21200001L;
-				c    = c + 1;
+				fields[nfield] = outfieldnum[3] * Tools.comVector.Hmillion + 21200001L;
+				nfield    = nfield + 1;
 				nrc  = nrc + 1;
 			}
 			if (outfieldnum[4] > 0)
 			{
-				i[c] = outfieldnum[4] * Tools.comVector.Hmillion + 40000000L;
-				c    = c + 1;
-				rc1  = 1;
+				fields[nfield] = outfieldnum[4] * Tools.comVector.Hmillion + 40000000L;
+				nfield    = nfield + 1;
+				nvalue  = 1;
 			}
 			// SetForm receives type counts rather than exact numbers; any int item is passed as 2,
 			// and any string item as 2.
@@ -2033,40 +2033,40 @@ public partial class Aggregation
 		{
 			if (outfieldnum[0] > 0)
 			{
-				i[0] = outfieldnum[0] * Tools.comVector.Hmillion + 30010000L;
-				c   = 1;
+				fields[0] = outfieldnum[0] * Tools.comVector.Hmillion + 30010000L;
+				nfield   = 1;
 				nlc = 1;
 			}
 			if (outfieldnum[1] > 0)
 			{
-				i[c] = outfieldnum[1] * Tools.comVector.Hmillion + 21200000L;
-				c    = c + 1;
+				fields[nfield] = outfieldnum[1] * Tools.comVector.Hmillion + 21200000L;
+				nfield    = nfield + 1;
 				nrc  = 1;
 			}
 			if (outfieldnum[2] > 0)
 			{
-				i[c] = outfieldnum[2] * Tools.comVector.Hmillion + 40000000L;
-				c    = c + 1;
-				rc1  = 1;
+				fields[nfield] = outfieldnum[2] * Tools.comVector.Hmillion + 40000000L;
+				nfield    = nfield + 1;
+				nvalue  = 1;
 			}
 		}
-		if (0 < c)	// 小さい順にする = バブルソート
+		if (0 < nfield)	// 小さい順にする = バブルソート
 		{
-			ls = c - 1;
-			k = (uint)c;
+			ls = nfield - 1;
+			k = (uint)nfield;
 			do
 			{
 				for (rc = 0; rc < ls; rc = rc + 1) {
-					ll = i[rc]; hh = i[rc + 1];
+					ll = fields[rc]; hh = fields[rc + 1];
 					if (ll > hh) {
 						wrkll = ll;
-						i[rc]   = hh;
-						i[rc + 1] = wrkll;
+						fields[rc]   = hh;
+						fields[rc + 1] = wrkll;
 					}
 				}
             } while (--k > 0);
         }
-        if (aggrafs.SetForm(nrc,nlc,rc1,outfieldsep,i) < 0)
+        if (aggrafs.SetForm(nrc,nlc,nvalue,outfieldsep,fields) < 0)
 		{
 			AggrErrMc(310001);
 			return(-99999);
@@ -2130,8 +2130,8 @@ public partial class Aggregation
 		}
 		aggrafs.CloseWrite();
 		// Name files always have two string fields: code, then name.
-		i[0] = 1L * Tools.comVector.Hmillion + 21200000L;
-		i[1] = 2L * Tools.comVector.Hmillion + 21200001L;
+		fields[0] = 1L * Tools.comVector.Hmillion + 21200000L;
+		fields[1] = 2L * Tools.comVector.Hmillion + 21200001L;
 		if (e == 313)
 		{
 			if (outrnamefilename != "")
@@ -2139,7 +2139,7 @@ public partial class Aggregation
 				exfilename   = outrnamefilename;
 				if(aggrafs.OpenWrite(Tools.comVector.projfolderpath + exfilename) == -99999)
 				{ return(-99999); }
-				if (aggrafs.SetForm(2,0,0,outfieldsep,i) < 0)
+				if (aggrafs.SetForm(2,0,0,outfieldsep,fields) < 0)
 				{
 					AggrErrMc(310002);
 					return(-99999);
@@ -2157,7 +2157,7 @@ public partial class Aggregation
 				exfilename   = outcnamefilename;
 				if(aggrafs.OpenWrite(Tools.comVector.projfolderpath + exfilename) == -99999)
 				{ return(-99999); }
-				if (aggrafs.SetForm(2,0,0,outfieldsep,i) < 0)
+				if (aggrafs.SetForm(2,0,0,outfieldsep,fields) < 0)
 				{
 					AggrErrMc(310003);
 					return(-99999);
@@ -2178,7 +2178,7 @@ public partial class Aggregation
 				exfilename   = outrnamefilename;
 				if(aggrafs.OpenWrite(Tools.comVector.projfolderpath + exfilename) == -99999)
 				{ return(-99999); }
-				if (aggrafs.SetForm(2,0,0,outfieldsep,i) < 0)
+				if (aggrafs.SetForm(2,0,0,outfieldsep,fields) < 0)
 				{
 					AggrErrMc(310004);
 					return(-99999);
