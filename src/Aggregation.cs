@@ -1705,8 +1705,8 @@ public partial class Aggregation
 		string readlg;
 		string rforg1;
 		string rfleft;	// もとのコードの左側
-		int rc, rc1, fd_r, wlen, pr;
-		int fo, et, fl;
+		int rc, rc1, codelen, wlen, pr;
+		int fo, et, matchlen;
 		int reqt = 0;	// 使われた変換表の位置
 		
 		if (e == 313)
@@ -1793,7 +1793,7 @@ public partial class Aggregation
 				AggrErrMsg0(309004);
 				return(-99999);
 			}
-			fd_r = rforg1.Length;
+			codelen = rforg1.Length;
 			// Binary search narrows [rc, rc1] on start codes until at most nk+1 entries are left.
 			// The linear scan below then finishes the match, because ranges of different lengths
 			// may all match one code.
@@ -1802,7 +1802,7 @@ public partial class Aggregation
 				do {
 					fo = (rc1 + rc) / 2;
 					wlen = aryrlength[fo];	// 古い行コードの長さ
-					if (fd_r < wlen) { wlen = fd_r ; }
+					if (codelen < wlen) { wlen = codelen ; }
 					rfleft = rforg1.Substring(0,wlen);
 					readlg = aryrorgcode1[fo];	// 古い行コード(開始値)
 					if (string.Compare(rfleft, readlg) < 0) { rc1 = fo; }
@@ -1812,20 +1812,20 @@ public partial class Aggregation
 			} 
 			// 値が入る行の検索
 			fo = -2;
-			fl = 0;
+			matchlen = 0;
 			for (pr = rc ; pr <= rc1 ; pr = pr + 1)
 			{
 				wlen       = aryrlength[pr];		// 古い行コードの長さ
-				if (fd_r < wlen) { wlen = fd_r ; }
+				if (codelen < wlen) { wlen = codelen ; }
 				rfleft     = rforg1.Substring(0,wlen);	// もとの行コードの左側
 				if (string.Compare(rfleft, aryrorgcode1[pr]) < 0) { break; }
 				// Among ranges that contain the code, a longer or equally long prefix replaces an
 				// earlier match. The most specific range therefore wins, and on a tie the later
 				// one wins.
-				if ((string.Compare(rfleft, aryrorgcode1[pr]) >= 0) && (string.Compare(rfleft, aryrorgcode2[pr]) <= 0) && (fl <= wlen))
+				if ((string.Compare(rfleft, aryrorgcode1[pr]) >= 0) && (string.Compare(rfleft, aryrorgcode2[pr]) <= 0) && (matchlen <= wlen))
 				{
 					fo = aryrconv[pr];	// 新しい行コードの番号(-1は集計しない)
-					fl = wlen;	// 以前に比べて長さが同じか長い時,必ずこの条件になる
+					matchlen = wlen;	// 以前に比べて長さが同じか長い時,必ずこの条件になる
 					reqt = pr;
 				}
 			}
@@ -1856,13 +1856,13 @@ public partial class Aggregation
 						AggrErrMsg0(309007);
 						return(-99999);
 					}
-					fd_r = rforg1.Length;
+					codelen = rforg1.Length;
 					if (rc1 > nk)
 					{
 						do {
 							pr = (rc1 + rc) / 2;
 							wlen = aryclength[pr];	// 古い列コードの長さ
-							if (fd_r < wlen) { wlen = fd_r ; }
+							if (codelen < wlen) { wlen = codelen ; }
 							rfleft = rforg1.Substring(0,wlen);
 							readlg = arycorgcode1[pr];	// 古い列コード(開始値)
 							if (string.Compare(rfleft, readlg) < 0) { rc1 = pr; }
@@ -1872,17 +1872,17 @@ public partial class Aggregation
 					} 
 					// 値が入る列の検索
 					et = -2;
-					fl = 0;
+					matchlen = 0;
 					for (pr = rc ; pr <= rc1 ; pr = pr + 1)
 					{
 						wlen       = aryclength[pr];		// 古い列コードの長さ
-						if (fd_r < wlen) { wlen = fd_r ; }
+						if (codelen < wlen) { wlen = codelen ; }
 						rfleft     = rforg1.Substring(0,wlen);	// もとの列コードの左側
 						if (string.Compare(rfleft, arycorgcode1[pr]) < 0) { break; }
-						if ((string.Compare(rfleft, arycorgcode1[pr]) >= 0) && (string.Compare(rfleft, arycorgcode2[pr]) <= 0) && (fl <= wlen))
+						if ((string.Compare(rfleft, arycorgcode1[pr]) >= 0) && (string.Compare(rfleft, arycorgcode2[pr]) <= 0) && (matchlen <= wlen))
 						{
 							et = arycconv[pr];	// 新しい列コードの番号(-1は集計しない)
-							fl = wlen;	// 以前に比べて長さが同じか長い時,必ずこの条件になる
+							matchlen = wlen;	// 以前に比べて長さが同じか長い時,必ずこの条件になる
 							reqt = pr;
 						}
 					}
