@@ -276,7 +276,7 @@ class Root
 					case 123:										// {
 					case 125:										// }
 						break;
-					case 40:										// (
+					case Tools.OP_PAREN:										// (
 					case 147:										// 右({)
 						// Delimiter 147 marks the point where '(' follows '}' in the same place,
 						// so the position is moved past it first, the same way MakeControlScope
@@ -381,7 +381,7 @@ class Root
 					// endproc and labels were resolved when the control scope was made
 				}
 				else if (Tools.comVector.extractstring=="return") {
-					if (Tools.comVector.extractdelimiter!=59) {
+					if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 						Msg.ErrMc(181012);
 						return -99999;
 					}
@@ -392,7 +392,7 @@ class Root
 					Tools.comVector.parameter[38]--;
 				}
 				else if (Tools.comVector.extractstring=="break") {
-					if ((ForControl(2)==-99999)) {
+					if (ForControl(2)==-99999) {
 						return -99999;
 					}
 				}
@@ -408,14 +408,14 @@ class Root
 				}
 				else if (Tools.comVector.extractstring=="goto") {
 					r=Tools.ExtractForce(0);
-					if ((r==-99999)) {
+					if (r==-99999) {
 						return -99999;
 					}
 					if (r!=2) {
 						Msg.ErrMb(181013);
 						return -99999;
 					}
-					if (Tools.comVector.extractdelimiter!=59) {
+					if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 						Msg.ErrMc(181014);
 						return -99999;
 					}
@@ -439,7 +439,7 @@ class Root
 					nctBeginPos[Tools.comVector.parameter[38]]=nctPos[Tools.comVector.parameter[38]];
 					nctOrgPos[Tools.comVector.parameter[38]]=nctBeginPos[Tools.comVector.parameter[38]];
 				}
-				else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==40) {
+				else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==Tools.OP_PAREN) {
 					if (ForControl(0)==-99999) {
 						return -99999;
 					}
@@ -458,10 +458,10 @@ class Root
 		}
 		// quit is set only where a statement cannot start; a failure stops the files queued after this one too.
 		if ((Tools.comVector.parameter[3]==1 && !quit) || Tools.comVector.parameter[4]==1) {	// End of the file, or quit
-			Tools.PutNL (Msg.MsgString((181020)));
+			Tools.PutNL (Msg.MsgString(181020));
 		}
 		else {
-			Tools.PutNL (Msg.MsgString((181021)));
+			Tools.PutNL (Msg.MsgString(181021));
 			return -99999;
 		}
 		return 0;
@@ -623,7 +623,7 @@ class Root
 			Msg.ErrMb(185001);
 			return -99999;
 		}
-		if (Tools.comVector.extractdelimiter!=59) {
+		if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 			Msg.ErrMc(185002);
 			return -99999;
 		}
@@ -779,7 +779,7 @@ class Root
 			}
 			if (r==1) {										// Numeric judgment
 				dpos=Tools.comVector.extractdelimiter;
-				if (dpos==40 || dpos==147) {				// ( or right half ({): if/else/while
+				if (dpos==Tools.OP_PAREN || dpos==147) {				// ( or right half ({): if/else/while
 					if (dpos==147) {
 						nctPos[0]++;
 					}
@@ -792,10 +792,10 @@ class Root
 							return -99999;
 						}
 						dpos=Tools.comVector.extractdelimiter;
-						if (dpos==40) {							// Left (add)
+						if (dpos==Tools.OP_PAREN) {							// Left (add)
 							n++;
 						}
-						if (dpos==41) {							// Right (remove)
+						if (dpos==Tools.CL_PAREN) {							// Right (remove)
 							n--;
 						}
 					} while (n>0);
@@ -908,7 +908,7 @@ class Root
 						Msg.ErrMc(186006);
 						return -99999;
 					}
-					if (Tools.comVector.extractdelimiter!=59) {
+					if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 						Msg.ErrMsg(186007);
 						return -99999;
 					}
@@ -937,7 +937,7 @@ class Root
 						Msg.ErrMc(186009);
 						return -99999;
 					}
-					if (Tools.comVector.extractdelimiter!=59) {
+					if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 						Msg.ErrMsg(186010);
 						return -99999;
 					}
@@ -958,7 +958,7 @@ class Root
 							Msg.ErrMb(186012);
 							return -99999;
 						}
-						if (Tools.comVector.extractdelimiter!=59) {
+						if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 							Msg.ErrMc(1860013);
 							return -99999;
 						}
@@ -995,7 +995,7 @@ class Root
 						continue;
 					}
 					else if (Tools.comVector.extractstring=="endproc") {		// endproc;
-						if (Tools.comVector.extractdelimiter!=59) {
+						if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 							Msg.ErrMc(186017);
 							return -99999;
 						}
@@ -1038,7 +1038,7 @@ class Root
 						}
 						continue;
 					}
-					else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==40) {			// if it's for (
+					else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==Tools.OP_PAREN) {			// if it's for (
 						namestring=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
 						n=1;
 						do {									// Repeat until the last right paren is removed
@@ -1046,10 +1046,10 @@ class Root
 								return -99999;
 							}
 							dpos=Tools.comVector.extractdelimiter;
-							if (dpos==40) {						// Left (add)
+							if (dpos==Tools.OP_PAREN) {						// Left (add)
 								n=n+1;
 							}
-							if (dpos==41) {						// Right (remove)
+							if (dpos==Tools.CL_PAREN) {						// Right (remove)
 								n=n-1;
 							}
 						} while (n>0);
@@ -1115,7 +1115,7 @@ class Root
 								wistsectable[cp]=namestring;
 								continue;
 							}
-							if (Tools.comVector.extractdelimiter==40 || Tools.comVector.extractdelimiter==147) {
+							if (Tools.comVector.extractdelimiter==Tools.OP_PAREN || Tools.comVector.extractdelimiter==147) {
 								Msg.ErrMc(186026);
 								return -99999;
 							}
@@ -1281,10 +1281,10 @@ class Root
 			// while an empty condition is an error.
 			do {									// 次の区切りを調べて次のセパレータを取得(非再帰型)
 				r=Tools.TakeChar();
-				if (r!=32) {						// 空白文字でない場合
+				if (r!=Tools.SPACE) {						// 空白文字でない場合
 					e=e+1;
 				}
-			} while (r!=59);
+			} while (r!=Tools.SEMI_COLON);
 			if (e==1) {								// 初期化式にはセミコロンだけあればよい
 				ftinitbegin[ftposition]=0;			// 初期化式位置をないものとする
 			}
@@ -1298,17 +1298,17 @@ class Root
 			s=0;
 			do {
 				r=Tools.TakeChar();								// 次の区切りを調べて次のデリミットを取得(非再帰型)
-				if (r==40) {						// 左カッコの場合
+				if (r==Tools.OP_PAREN) {						// 左カッコの場合
 					s=s+1;
 				}
-				else if (r==41) {					// 右カッコの場合
+				else if (r==Tools.CL_PAREN) {					// 右カッコの場合
 					s=s-1;
 				}
-				else if (r==32) {					// 空白文字の場合
+				else if (r==Tools.SPACE) {					// 空白文字の場合
 					continue;						// かさ上げを行わない
 				}
 				e=e+1;
-			} while (r!=59);
+			} while (r!=Tools.SEMI_COLON);
 			if (s!=0) {
 				Msg.ErrMc(187005);
 				return -99999;
@@ -1330,13 +1330,13 @@ class Root
 			s=1;										// 残り左カッコ
 			do {
 				r=Tools.TakeChar();								// 次の区切りを調べて次のデリミットを取得(非再帰型)
-				if (r==40) {						// 左カッコの場合
+				if (r==Tools.OP_PAREN) {						// 左カッコの場合
 					s=s+1;
 				}
-				else if (r==41) {					// 右カッコの場合
+				else if (r==Tools.CL_PAREN) {					// 右カッコの場合
 					s=s-1;
 				}
-				else if (r==32) {					// 空白文字の場合
+				else if (r==Tools.SPACE) {					// 空白文字の場合
 					continue;						// かさ上げを行わない
 				}
 				e=e+1;
@@ -1759,7 +1759,7 @@ class Root
 			}
 		}
 		else {													// Others (expressions)
-			if (Tools.comVector.extractdelimiter==32) {					// Check if there is a white space directly below
+			if (Tools.comVector.extractdelimiter==Tools.SPACE) {					// Check if there is a white space directly below
 				Tools.comVector.extractdelimiter=Tools.SkipSpace();							// Delimit the first character that is not blank
 				// The cursor is moved past the skipped space so that the expression starts at the
 				// first non-blank character.
@@ -1769,7 +1769,7 @@ class Root
 			// "q", "quit", "e" and "end" exit only when written as a bare statement ending in ';';
 			// otherwise they are treated as an expression.
 			if (Tools.comVector.extractstring=="q" || Tools.comVector.extractstring=="quit" || Tools.comVector.extractstring=="e" || Tools.comVector.extractstring=="end") {	// Exit
-				if (Tools.comVector.extractdelimiter==59) {
+				if (Tools.comVector.extractdelimiter==Tools.SEMI_COLON) {
 					return 1;										// Exit MAIN procedure
 				}
 			}
