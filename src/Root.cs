@@ -204,7 +204,7 @@ class Root
 	static public int RootCore(string projfname)
 	{
 		Int32 e,s,t,r;
-		string namestring;
+		string key;
 		bool quit=false;
 
 		if (Tools.Exists(Tools.comVector.projfolderpath+projfname)<0) {							// workspace contains the path with the project root file (default), path set in command $env PRJ
@@ -288,7 +288,7 @@ class Root
 						// line*TENTHOUSAND+column, e.g. line 12, column 34 gives 120034; the
 						// division and remainder below undo that.
 						e=nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;	// Control Information
-						namestring=string.Format("B:{0}",nctPos[Tools.comVector.parameter[38]]+e);
+						key=string.Format("B:{0}",nctPos[Tools.comVector.parameter[38]]+e);
 
 						// Formula.Main(1) evaluates the parenthesised condition; a result of 11
 						// means the condition holds, and any other value makes the block be
@@ -313,7 +313,7 @@ class Root
 						// closing brace or single statement; this needs the "B:" entry that
 						// MakeControlScope made from the same position.
 						for (s=0; s<Tools.comVector.parameter[37];s++) {
-							if (ndxindexname[s]==namestring) {
+							if (ndxindexname[s]==key) {
 								break;
 							}
 						}
@@ -358,9 +358,9 @@ class Root
 					if (Tools.ExtractForce(0)==-99999) {
 						return -99999;
 					}
-					namestring="P:"+Tools.comVector.extractstring;
+					key="P:"+Tools.comVector.extractstring;
 					for (s=0; s<Tools.comVector.parameter[37];s++) {
-						if (ndxindexname[s]==namestring) {
+						if (ndxindexname[s]==key) {
 							break;
 						}
 					}
@@ -422,9 +422,9 @@ class Root
 					// Label keys carry the label as ConvertChar gives it and the current procedure name,
 					// so a goto can only reach labels in the same procedure, or in "Main" when at the
 					// top level.
-					namestring="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+nctName[Tools.comVector.parameter[38]];
+					key="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+nctName[Tools.comVector.parameter[38]];
 					for (s=0; s<Tools.comVector.parameter[37];s++) {
-						if (ndxindexname[s]==namestring) {
+						if (ndxindexname[s]==key) {
 							break;
 						}
 					}
@@ -544,7 +544,7 @@ class Root
 	static public int InputCommand(string fpath)
 	{
 		string str;
-		int e,s;
+		int e,fileline;
 
 		// Appends the file's lines after those already loaded, so procedure files read by GetProc
 		// come after the main file, and a position keeps its meaning across loads.
@@ -553,7 +553,7 @@ class Root
 		if (afs.OpenRead(fpath)==-99999) {
 			return -99999;
 		}
-		s=0;
+		fileline=0;
 		// One slot is always kept free; if the file fills every slot, it is reported as too long
 		// instead of being cut short without notice.
 		while (Tools.comVector.parameter[34]<Tools.comVector.parameter[33]*ComVector.ONETHOUSAND) {
@@ -562,11 +562,11 @@ class Root
 				break;
 			}
 			commandarea[Tools.comVector.parameter[34]]=str;
-			// s counts every physical line, comments included, so commandline keeps the file's own
+			// fileline counts every physical line, comments included, so commandline keeps the file's own
 			// line numbers for messages, while blank and comment lines are overwritten by the next
 			// line read.
-			s++;
-			commandline[Tools.comVector.parameter[34]]=s;
+			fileline++;
+			commandline[Tools.comVector.parameter[34]]=fileline;
 			e=0;
 			// ReadLine ends every line with "\r\n", so an empty line or a line of only spaces
 			// still has the two characters compared below.
@@ -613,7 +613,7 @@ class Root
 		int e,t;
 		int[] ve;
 		string vs;
-		string namestring;
+		string key;
 
 		int r=Tools.ExtractForce(0);
 		if (r==-99999) {
@@ -635,9 +635,9 @@ class Root
 				return -99999;
 			}
 		}
-		namestring="P:"+Tools.comVector.extractstring;
+		key="P:"+Tools.comVector.extractstring;
 		for (t=0; t<Tools.comVector.parameter[37];t++) {
-			if (ndxindexname[t]==namestring) {
+			if (ndxindexname[t]==key) {
 				break;
 			}
 		}
@@ -689,7 +689,7 @@ class Root
 				return (-99999);
 			}
 			for (t=0; t<Tools.comVector.parameter[37];t++) {
-				if (ndxindexname[t]==namestring) {
+				if (ndxindexname[t]==key) {
 					break;
 				}
 			}
@@ -715,7 +715,7 @@ class Root
 		nctBeginPos[Tools.comVector.parameter[38]]=nctPos[Tools.comVector.parameter[38]];
 		nctOrgPos[Tools.comVector.parameter[38]]=nctBeginPos[Tools.comVector.parameter[38]];
 		ve=Tools.comVector.parameter;							// shorthanded
-		vs=namestring.Remove(0,2);
+		vs=key.Remove(0,2);
 		e=ndxarraysz[t, 1]/ComVector.TENTHOUSAND;
 		nctEndLine[Tools.comVector.parameter[38]]=e;
 		// The frame takes in the ';' after endproc, so endproc is read whole before the frame ends.
@@ -742,17 +742,17 @@ class Root
 	{
 		int e,r,s=0,t,n;
 		int[] info=Tools.comVector.parameter;
-		int cp,dpos,procpos,line,col;
-		string namestring,vs;
-		string[] wistsectable=new string[info[49]];		// Block name held at each brace depth
+		int bracedepth,delimiter,procpos,line,col;
+		string key,vs;
+		string[] blockkeys=new string[info[49]];		// Block name held at each brace depth
 
 		// The frame 0 cursor is used for scanning, so it is saved here and restored once the scan
 		// succeeds.
 		int saveprcdepth=info[38];
-		int lvstline=nctLine[0];
-		int lvstorgpos=nctOrgPos[0];
-		int lvstbeginpos=nctBeginPos[0];
-		int lvstpos=nctPos[0];
+		int saveline=nctLine[0];
+		int saveorgpos=nctOrgPos[0];
+		int savebeginpos=nctBeginPos[0];
+		int savepos=nctPos[0];
 
 		Tools.comVector.parameter[38]=0;
 		nctLine[0]=1;
@@ -760,11 +760,11 @@ class Root
 		nctBeginPos[0]=0;
 		nctPos[0]=0;
 
-		string pn="Main";									// procedure name
+		string procname="Main";									// procedure name
 
 		procpos=-1;											// Index of the procedure being defined, -1 if none
 
-		cp=0;												// brace nesting depth
+		bracedepth=0;												// brace nesting depth
 		Tools.comVector.parameter[2]=1;
 		Tools.comVector.parameter[4]=0;
 		// parameter[47] tells the extractor that the pass only indexes and does not run anything.
@@ -778,12 +778,12 @@ class Root
 				return -99999;
 			}
 			if (r==1) {										// Numeric judgment
-				dpos=Tools.comVector.extractdelimiter;
-				if (dpos==Tools.OP_PAREN || dpos==147) {				// ( or right half ({): if/else/while
-					if (dpos==147) {
+				delimiter=Tools.comVector.extractdelimiter;
+				if (delimiter==Tools.OP_PAREN || delimiter==147) {				// ( or right half ({): if/else/while
+					if (delimiter==147) {
 						nctPos[0]++;
 					}
-					namestring=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
+					key=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
 					// Skips the whole condition, counting nested parentheses, so that a ')' inside
 					// it does not end the scan early.
 					n=1;										// Until one closing paren remains
@@ -791,17 +791,17 @@ class Root
 						if (Tools.ExtractForce(0)==-99999) {
 							return -99999;
 						}
-						dpos=Tools.comVector.extractdelimiter;
-						if (dpos==Tools.OP_PAREN) {							// Left (add)
+						delimiter=Tools.comVector.extractdelimiter;
+						if (delimiter==Tools.OP_PAREN) {							// Left (add)
 							n++;
 						}
-						if (dpos==Tools.CL_PAREN) {							// Right (remove)
+						if (delimiter==Tools.CL_PAREN) {							// Right (remove)
 							n--;
 						}
 					} while (n>0);
 
 					for (e=0; e<Tools.comVector.parameter[37];e++) {
-						if (ndxindexname[e]==namestring) {
+						if (ndxindexname[e]==key) {
 							break;
 						}
 					}
@@ -814,7 +814,7 @@ class Root
 						Tools.comVector.parameter[3]=1;
 						return -99999;
 					}
-					ndxindexname[e]=namestring;
+					ndxindexname[e]=key;
 					ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
 					ndxarraysz[e, 1]=0;
 					info=Tools.comVector.parameter;
@@ -829,7 +829,7 @@ class Root
 					// A label written after the condition and before '{' or the statement is
 					// indexed with the same position as the block.
 					if (r==2 && Tools.comVector.extractdelimiter==58) {		// label L: written before '{'
-						vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+pn;
+						vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+procname;
 						for (s=0; s<Tools.comVector.parameter[37];s++) {
 							if (ndxindexname[s]==vs) {
 								break;
@@ -861,16 +861,16 @@ class Root
 							return -99999;
 						}
 					}
-					// For a braced block, wistsectable remembers its key at this depth, so the
+					// For a braced block, blockkeys remembers its key at this depth, so the
 					// matching '}' can write the block end.
 					if (r==1 && Tools.comVector.extractdelimiter==123) {
 						ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
-						cp++;
-						if (cp>=Tools.comVector.parameter[49]) {
+						bracedepth++;
+						if (bracedepth>=Tools.comVector.parameter[49]) {
 							Msg.ErrMsg(186004);
 							return -99999;
 						}
-						wistsectable[cp]=namestring;
+						blockkeys[bracedepth]=key;
 						continue;
 					}
 					// For a block without braces, the end is right after the single statement that
@@ -886,7 +886,7 @@ class Root
 				if (Tools.comVector.extractstring=="makemargintable") {
 					// Table definitions must be at the top level; their bodies are skipped here
 					// and run later by Router.
-					if (cp!=0) {
+					if (bracedepth!=0) {
 						Msg.ErrMsg(186005);
 						return -99999;
 					}
@@ -915,7 +915,7 @@ class Root
 					continue;
 				}
 				else if (Tools.comVector.extractstring=="makesectortable") {
-					if (cp!=0) {
+					if (bracedepth!=0) {
 						Msg.ErrMsg(186008);
 						return -99999;
 					}
@@ -946,7 +946,7 @@ class Root
 				else {
 					Tools.comVector.extractstring=Tools.ConvertChar(Tools.comVector.extractstring);
 					if (Tools.comVector.extractstring=="beginproc") {			// beginproc name;
-						if (cp!=0) {
+						if (bracedepth!=0) {
 							Msg.ErrMsg(186011);
 							return -99999;
 						}
@@ -969,10 +969,10 @@ class Root
 							Msg.ErrMb(1860014);
 							return -99999;
 						}
-						pn=Tools.comVector.extractstring;
-						namestring="P:"+pn;
+						procname=Tools.comVector.extractstring;
+						key="P:"+procname;
 						for (e=0; e<Tools.comVector.parameter[37];e++) {
-							if (ndxindexname[e]==namestring) {
+							if (ndxindexname[e]==key) {
 								break;
 							}
 						}
@@ -985,7 +985,7 @@ class Root
 							return -99999;
 						}
 						procpos=e;								// Store for retrieval of endproc
-						ndxindexname[e]=namestring;
+						ndxindexname[e]=key;
 						ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
 						info=Tools.comVector.parameter;
 						t=info[37];
@@ -999,7 +999,7 @@ class Root
 							Msg.ErrMc(186017);
 							return -99999;
 						}
-						if (cp!=0) {
+						if (bracedepth!=0) {
 							Msg.ErrMsg(186018);
 							return -99999;
 						}
@@ -1011,11 +1011,11 @@ class Root
 						// skip in RootCore end at endproc.
 						ndxarraysz[procpos, 1]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND-1;
 						procpos=-1;
-						pn="Main";
+						procname="Main";
 						continue;
 					}
 					else if (Tools.comVector.extractdelimiter==58) {		// label L:
-						vs="L:"+Tools.comVector.extractstring+"."+pn;
+						vs="L:"+Tools.comVector.extractstring+"."+procname;
 						for (s=0; s<Tools.comVector.parameter[37];s++) {
 							if (ndxindexname[s]==vs) {
 								break;
@@ -1039,22 +1039,22 @@ class Root
 						continue;
 					}
 					else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==Tools.OP_PAREN) {			// if it's for (
-						namestring=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
+						key=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
 						n=1;
 						do {									// Repeat until the last right paren is removed
 							if (Tools.ExtractForce(0)==-99999) {
 								return -99999;
 							}
-							dpos=Tools.comVector.extractdelimiter;
-							if (dpos==Tools.OP_PAREN) {						// Left (add)
+							delimiter=Tools.comVector.extractdelimiter;
+							if (delimiter==Tools.OP_PAREN) {						// Left (add)
 								n=n+1;
 							}
-							if (dpos==Tools.CL_PAREN) {						// Right (remove)
+							if (delimiter==Tools.CL_PAREN) {						// Right (remove)
 								n=n-1;
 							}
 						} while (n>0);
 						for (e=0; e<Tools.comVector.parameter[37];e++) {
-							if (ndxindexname[e]==namestring) {
+							if (ndxindexname[e]==key) {
 								break;
 							}
 						}
@@ -1069,7 +1069,7 @@ class Root
 							Msg.ErrMsg(186022);
 							return -99999;
 						}
-						ndxindexname[e]=namestring;
+						ndxindexname[e]=key;
 						ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
 						ndxarraysz[e, 1]=0;
 						Tools.comVector.parameter[37]=Tools.comVector.parameter[37]+1;
@@ -1078,7 +1078,7 @@ class Root
 							return -99999;
 						}
 						if (r==2 && Tools.comVector.extractdelimiter==58) {		// label L: written before '{'
-							vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+pn;
+							vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+procname;
 							for (s=0; s<Tools.comVector.parameter[37];s++) {
 								if (ndxindexname[s]==vs) {
 									break;
@@ -1107,12 +1107,12 @@ class Root
 						if (r==1) {
 							if (Tools.comVector.extractdelimiter==123) {
 								ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
-								cp++;
-								if (cp>=Tools.comVector.parameter[49]) {
+								bracedepth++;
+								if (bracedepth>=Tools.comVector.parameter[49]) {
 									Msg.ErrMsg(186025);
 									return -99999;
 								}
-								wistsectable[cp]=namestring;
+								blockkeys[bracedepth]=key;
 								continue;
 							}
 							if (Tools.comVector.extractdelimiter==Tools.OP_PAREN || Tools.comVector.extractdelimiter==147) {
@@ -1131,24 +1131,24 @@ class Root
 				}
 			}
 			if (Tools.comVector.extractdelimiter==123) {			// {
-				cp++;
-				if (cp>=Tools.comVector.parameter[49]) {
+				bracedepth++;
+				if (bracedepth>=Tools.comVector.parameter[49]) {
 					Msg.ErrMsg(186027);
 					return -99999;
 				}
 				else {
 					// A bare brace is pushed as "null" so that its closing brace writes no end.
-					wistsectable[cp]="null";
+					blockkeys[bracedepth]="null";
 				}
 			}
 			else if (Tools.comVector.extractdelimiter==125) {		// }
-				namestring=wistsectable[cp];
-				if (namestring=="null") {
-					cp--;
+				key=blockkeys[bracedepth];
+				if (key=="null") {
+					bracedepth--;
 				}
 				else {
 					for (e=0; e<Tools.comVector.parameter[37];e++) {
-						if (ndxindexname[e]==namestring) {
+						if (ndxindexname[e]==key) {
 							break;
 						}
 					}
@@ -1158,11 +1158,11 @@ class Root
 					}
 					ndxelement[e]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
 					ndxarraysz[e, 1]=ndxelement[e]-1;
-					cp--;
+					bracedepth--;
 				}
 			}
 		}
-		if (cp!=0) {
+		if (bracedepth!=0) {
 			Tools.PutNL (Msg.MsgString(165001));
 			Msg.ErrComDisp(0);
 			Tools.PutNL (Msg.MsgString(186029));
@@ -1170,10 +1170,10 @@ class Root
 			return -99999;
 		}
 		Tools.comVector.parameter[38]=saveprcdepth;
-		nctLine[0]=lvstline;
-		nctOrgPos[0]=lvstorgpos;
-		nctBeginPos[0]=lvstbeginpos;
-		nctPos[0]=lvstpos;
+		nctLine[0]=saveline;
+		nctOrgPos[0]=saveorgpos;
+		nctBeginPos[0]=savebeginpos;
+		nctPos[0]=savepos;
 
 		// After the scan, any "B:" or "P:" entry whose end is still 0 was never closed; all of
 		// them are reported before failing.
@@ -1710,8 +1710,8 @@ class Root
 			int s=0;
 			int e;
 			for (e=0; e<Tools.comVector.parameter[37];e++) {
-				string t=ndxindexname[e].Length<2 ? "" : ndxindexname[e].Substring(0,2);
-				if (t!="V:" && t!="D:" && t!="S:" && t!="A:") {
+				string prefix=ndxindexname[e].Length<2 ? "" : ndxindexname[e].Substring(0,2);
+				if (prefix!="V:" && prefix!="D:" && prefix!="S:" && prefix!="A:") {
 					string name=ndxindexname[e];
 					ndxindexname[s]=name;
 					ndxarraysz[s, 0]=ndxarraysz[e, 0];
