@@ -478,7 +478,6 @@ class Root
 	{
 
 		Int32 e;
-		string baseprocnam;
 
 		// This resets the run state kept in the shared parameter vector; a file started through
 		// RootCore always starts at depth 0 with an empty index.
@@ -497,8 +496,7 @@ class Root
 		nctOrgPos[0]=0;
 		nctBeginPos[0]=0;
 		nctPos[0]=0;
-		baseprocnam="Main";													// Store "Main" if the command mode, otherwise the executed procedure
-		nctName[0]=baseprocnam;
+		nctName[0]="Main";													// Store "Main" if the command mode, otherwise the executed procedure
 
 		Tools.comVector.parameter[39]=6;                                      // First variable
 
@@ -517,8 +515,7 @@ class Root
 		doubledata[1]=1;														// Second predefined: Real number 1
 		Tools.comVector.parameter[45]=1;
 
-		string s="";
-		stringdata[0]=s;
+		stringdata[0]="";
 		Tools.comVector.parameter[49]=50;									// Maximum brace {} nesting depth
 		Tools.comVector.parameter[66]=2;									// Subscripts have been carried to
 
@@ -611,7 +608,6 @@ class Root
 	static public int GetProc()
 	{
 		int e,t;
-		int[] ve;
 		string vs;
 		string key;
 
@@ -714,7 +710,6 @@ class Root
 		nctPos[Tools.comVector.parameter[38]]=e;
 		nctBeginPos[Tools.comVector.parameter[38]]=nctPos[Tools.comVector.parameter[38]];
 		nctOrgPos[Tools.comVector.parameter[38]]=nctBeginPos[Tools.comVector.parameter[38]];
-		ve=Tools.comVector.parameter;							// shorthanded
 		vs=key.Remove(0,2);
 		e=ndxarraysz[t, 1]/ComVector.TENTHOUSAND;
 		nctEndLine[Tools.comVector.parameter[38]]=e;
@@ -722,7 +717,7 @@ class Root
 		e=ndxarraysz[t, 1]%ComVector.TENTHOUSAND;
 		nctEndPos[Tools.comVector.parameter[38]]=e+1;
 		nctName[Tools.comVector.parameter[38]]=vs;
-		if (ve[5]==185) {
+		if (Tools.comVector.parameter[5]==185) {
 			for (e=0; e<=Tools.comVector.parameter[38]; e++) {
 				Tools.PutNL (string.Format("procHis<{0}>",nctName[e]));
 			}
@@ -1214,13 +1209,12 @@ class Root
 
 	static public int ForControl(int ope)
 	{
-		int e,r,s,t,n,condpos,scpos,mrctype;
+		int e,r,s,t,n,depth,topdepth,phase;
 		int[] info;
-		string p;
 
 		if (ope==0) {							// if it's the statement mode, make the initial setting.
 			e=nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;
-			string v=(string.Format("B:{0}",nctPos[Tools.comVector.parameter[38]]+e));
+			string key=string.Format("B:{0}",nctPos[Tools.comVector.parameter[38]]+e);
 			ftposition=ftposition+1;
 			info=Tools.comVector.parameter;
 			if (ftposition>=info[42]) {      	// Full + 1
@@ -1229,7 +1223,7 @@ class Root
 			}
 
 			for (r=0;r<Tools.comVector.parameter[37];r++) {
-				if (ndxindexname[r]==v) {
+				if (ndxindexname[r]==key) {
 					break;
 				}
 			}
@@ -1252,29 +1246,27 @@ class Root
 			info=Tools.comVector.parameter;
 			// A copy of the current frame is pushed above it, while the original frame is moved to
 			// just past the loop, so popping back resumes after the for statement.
-			condpos=info[38];										// shift buffer position
-			info[38]=condpos+1;
+			depth=info[38];										// shift buffer position
+			info[38]=depth+1;
 			if (info[38]>=info[36]) {
 				Msg.ErrMsg(187004);
 				return -99999;
 			}
-			nctLine[Tools.comVector.parameter[38]]=nctLine[condpos];
-			nctOrgPos[Tools.comVector.parameter[38]]=nctOrgPos[condpos];
-			nctBeginPos[Tools.comVector.parameter[38]]=nctBeginPos[condpos];
-			nctPos[Tools.comVector.parameter[38]]=nctPos[condpos];
-			nctEndLine[Tools.comVector.parameter[38]]=nctEndLine[condpos];
-			nctEndPos[Tools.comVector.parameter[38]]=nctEndPos[condpos];
-			nctName[Tools.comVector.parameter[38]]=nctName[condpos];
-			namestring=nctName[condpos];
+			nctLine[Tools.comVector.parameter[38]]=nctLine[depth];
+			nctOrgPos[Tools.comVector.parameter[38]]=nctOrgPos[depth];
+			nctBeginPos[Tools.comVector.parameter[38]]=nctBeginPos[depth];
+			nctPos[Tools.comVector.parameter[38]]=nctPos[depth];
+			nctEndLine[Tools.comVector.parameter[38]]=nctEndLine[depth];
+			nctEndPos[Tools.comVector.parameter[38]]=nctEndPos[depth];
+			nctName[Tools.comVector.parameter[38]]=nctName[depth];
+			namestring=nctName[depth];
 			e=ndxelement[r]/ComVector.TENTHOUSAND;				// Setting up the procedures and control of the format
-			nctLine[condpos]=e;
+			nctLine[depth]=e;
 			e=ndxelement[r]%ComVector.TENTHOUSAND;
-			nctPos[condpos]=e;
-			nctBeginPos[condpos]=nctPos[condpos];
-			nctOrgPos[condpos]=nctBeginPos[condpos];
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND;                              // モデルした行長の取得と開始／終了位置の取得
-			condpos=nctPos[Tools.comVector.parameter[38]]+mrctype;				// 先頭は左カッコが1つ有る状態
-			ftinitbegin[ftposition]=condpos;
+			nctPos[depth]=e;
+			nctBeginPos[depth]=nctPos[depth];
+			nctOrgPos[depth]=nctBeginPos[depth];
+			ftinitbegin[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;	// 先頭は左カッコが1つ有る状態
 			e=0;
 			// The header is read character by character up to each ';'; a part holding only the
 			// ';' is empty. An empty init or increment is recorded as position 0 and skipped,
@@ -1288,12 +1280,8 @@ class Root
 			if (e==1) {								// 初期化式にはセミコロンだけあればよい
 				ftinitbegin[ftposition]=0;			// 初期化式位置をないものとする
 			}
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND;
-			n=nctPos[Tools.comVector.parameter[38]]+mrctype;
-			ftinitend[ftposition]=n;
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND;
-			condpos=nctPos[Tools.comVector.parameter[38]]+mrctype;
-			ftdecisionbegin[ftposition]=condpos;
+			ftinitend[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;
+			ftdecisionbegin[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;
 			e=0;
 			s=0;
 			do {
@@ -1318,12 +1306,8 @@ class Root
 				return -99999;
 			}
 
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND-1;
-			condpos=nctPos[Tools.comVector.parameter[38]]+mrctype;
-			ftdecisionend[ftposition]=condpos;
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND;
-			condpos=nctPos[Tools.comVector.parameter[38]] + mrctype;
-			ftincbegin[ftposition]=condpos;
+			ftdecisionend[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND-1;
+			ftincbegin[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;
 			e=0;
 			// The increment ends at the ')' that closes the header, found by counting from the one
 			// '(' still open.
@@ -1344,9 +1328,7 @@ class Root
 			if (e==1) {								// インクリメント式にはカッコしかない
 				ftincbegin[ftposition]=0;			// インクリメント式位置をないものとする
 			}
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND-1;
-			n=nctPos[Tools.comVector.parameter[38]]+mrctype;
-			ftincend[ftposition]=n;
+			ftincend[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND-1;
 			if (Tools.comVector.parameter[5]==187) {
 				Tools.PutNL (string.Format("ftposition<{0}>",ftposition));
 				Tools.PutNL (string.Format("init<{0},{1}>",ftinitbegin[ftposition],ftinitend[ftposition]));
@@ -1369,15 +1351,15 @@ class Root
 			ftphase[ftposition]=3;
 		}
 // --- ここで各ブロックの切り換え --- //
-		mrctype=ftphase[ftposition];
+		phase=ftphase[ftposition];
 		// Missing parts fall through to the condition phase.
-		if (mrctype==1 && ftinitbegin[ftposition]==0) {				// 初期化式無しの場合は判定式へ進む
-			mrctype=2;
+		if (phase==1 && ftinitbegin[ftposition]==0) {				// 初期化式無しの場合は判定式へ進む
+			phase=2;
 		}
-		else if (mrctype==3 && ftincbegin[ftposition]==0) {			// 再代入式無しの場合は判定式へ進む
-			mrctype=2;
+		else if (phase==3 && ftincbegin[ftposition]==0) {			// 再代入式無しの場合は判定式へ進む
+			phase=2;
 		}
-		if (mrctype==1) {
+		if (phase==1) {
 			nctEndLine[Tools.comVector.parameter[38]]=0;
 			nctLine[Tools.comVector.parameter[38]]=0;
 			nctPos[Tools.comVector.parameter[38]]=1;                           // 初期化位置は左('('+1=1)
@@ -1405,7 +1387,7 @@ class Root
 			ftphase[ftposition]=2;
 			return 0;
 		}
-		else if (mrctype==3) {									// 再代入(increment分)実行解析
+		else if (phase==3) {									// 再代入(increment分)実行解析
 			nctEndLine[Tools.comVector.parameter[38]]=0;
 			nctLine[Tools.comVector.parameter[38]]=0;						// 1行の長さは0
 			nctPos[Tools.comVector.parameter[38]]=0;
@@ -1433,20 +1415,18 @@ class Root
 			ftphase[ftposition]=2;
 			return 0;
 		}
-		else if (mrctype==2) {                           // 判定式実行解析
+		else if (phase==2) {                           // 判定式実行解析
 			nctEndLine[Tools.comVector.parameter[38]]=0;
 			nctLine[Tools.comVector.parameter[38]]=0;
 			nctPos[Tools.comVector.parameter[38]]=3;
 			nctBeginPos[Tools.comVector.parameter[38]]=3;
 			nctOrgPos[Tools.comVector.parameter[38]]=3;
 			nctEndPos[Tools.comVector.parameter[38]]=5;
-			p="null";
-			nctName[Tools.comVector.parameter[38]]=p;
+			nctName[Tools.comVector.parameter[38]]="null";
 			info=Tools.comVector.parameter;
 			info[38]=info[38]+1;
-			info=Tools.comVector.parameter;
-			condpos=info[38];
-			if (condpos>=info[36]) {					// 現在の組から判断し、動作中の組に対し1を加える
+			depth=info[38];
+			if (depth>=info[36]) {					// 現在の組から判断し、動作中の組に対し1を加える
 				Msg.ErrMb(187010);
 				return -99999;
 			}
@@ -1463,23 +1443,22 @@ class Root
 			nctName[Tools.comVector.parameter[38]]=namestring;
 			Tools.comVector.parameter[38]=Tools.comVector.parameter[38]+1;
 			info=Tools.comVector.parameter;
-			scpos=info[38];
-			if (scpos>=info[36]) {
+			topdepth=info[38];
+			if (topdepth>=info[36]) {
 				Msg.ErrMsg(187011);
 				return -99999;
 			}
-			nctEndLine[scpos]=0;
+			nctEndLine[topdepth]=0;
 			nctLine[Tools.comVector.parameter[38]]=0;						// 1行の長さは(右カッコ-左カッコ)
 			nctPos[Tools.comVector.parameter[38]]=2;
 			nctBeginPos[Tools.comVector.parameter[38]]=2;
 			nctOrgPos[Tools.comVector.parameter[38]]=2;
 			nctEndPos[Tools.comVector.parameter[38]]=3;
-			p="null";
-			nctName[Tools.comVector.parameter[38]]=p;
+			nctName[Tools.comVector.parameter[38]]="null";
 			ftphase[ftposition]=4;
 			return 0;
 		}
-		else if (mrctype==4) {
+		else if (phase==4) {
 			// 11 means the condition held, so the body runs and the increment comes next.
 			if (condition==11) {			// for文が脱出していなければ、本体部分を設定
 				nctEndLine[Tools.comVector.parameter[38]]=0;
@@ -1488,11 +1467,9 @@ class Root
 				nctBeginPos[Tools.comVector.parameter[38]]=1;
 				nctOrgPos[Tools.comVector.parameter[38]]=1;
 				nctEndPos[Tools.comVector.parameter[38]]=2;
-				p="null";
-				nctName[Tools.comVector.parameter[38]]=p;
+				nctName[Tools.comVector.parameter[38]]="null";
 				info=Tools.comVector.parameter;
 				info[38]=info[38]+1;
-				info=Tools.comVector.parameter;
 				if (info[38]>=info[36]) {					// 現在の組から判断し、動作中の組に対し1を加える
 					Msg.ErrMsg(187012);
 					return -99999;
@@ -1712,12 +1689,10 @@ class Root
 			for (e=0; e<Tools.comVector.parameter[37];e++) {
 				string prefix=ndxindexname[e].Length<2 ? "" : ndxindexname[e].Substring(0,2);
 				if (prefix!="V:" && prefix!="D:" && prefix!="S:" && prefix!="A:") {
-					string name=ndxindexname[e];
-					ndxindexname[s]=name;
+					ndxindexname[s]=ndxindexname[e];
 					ndxarraysz[s, 0]=ndxarraysz[e, 0];
 					ndxarraysz[s, 1]=ndxarraysz[e, 1];
-					int element=ndxelement[e];
-					ndxelement[s]=element; s++;
+					ndxelement[s]=ndxelement[e]; s++;
 				}
 			}
 			Tools.comVector.parameter[37]=s;
@@ -1763,8 +1738,7 @@ class Root
 				Tools.comVector.extractdelimiter=Tools.SkipSpace();							// Delimit the first character that is not blank
 				// The cursor is moved past the skipped space so that the expression starts at the
 				// first non-blank character.
-				int e=nctPos[Tools.comVector.parameter[38]]+1;
-				nctPos[Tools.comVector.parameter[38]]=e;
+				nctPos[Tools.comVector.parameter[38]]=nctPos[Tools.comVector.parameter[38]]+1;
 			}
 			// "q", "quit", "e" and "end" exit only when written as a bare statement ending in ';';
 			// otherwise they are treated as an expression.
