@@ -14,7 +14,7 @@ public class CmdPack1
 
   public static int Def()
   {
-    int[] iarray;
+    int[] parameter;
     int     extkind;
     int     i;
 	  int     j;
@@ -27,7 +27,7 @@ public class CmdPack1
     Tools.comVector.extractstring = "D:"+ Tools.comVector.extractstring;
     i = 0;
     if (i < (Tools.comVector.parameter[37]))
-      for (; ! (((string)Root.ndxindexname[i]) == (Tools.comVector.extractstring)); ) 
+      for (; ! (Root.ndxindexname[i] == (Tools.comVector.extractstring)); ) 
       {
        i++;
        if (i >= (Tools.comVector.parameter[37]))
@@ -55,22 +55,21 @@ public class CmdPack1
         i = 0;
         j = (Tools.comVector.parameter[37]);
         if (i < j)
-          for (; ! (((string)Root.ndxindexname[i]) == ""); ) 
+          for (; ! (Root.ndxindexname[i] == ""); ) 
           {
            i++;
            if (i >= (Tools.comVector.parameter[37]))
              break;
           }
       }
-      iarray = (int[])(Tools.comVector.parameter);
-      j = iarray[37];
+      parameter = Tools.comVector.parameter;
+      j = parameter[37];
       // No free slot below the count, so the table grows by one. It is full once the count reaches
       // the limit in parameter[46].
       if (i >= j)
       {
-        iarray[37] = unchecked((int)(j + 1));
-        iarray = (int[])(Tools.comVector.parameter);
-        if (iarray[37] >= (iarray[46]))
+        parameter[37] = j + 1;
+        if (parameter[37] >= (parameter[46]))
         {
           Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(0);
           Tools.PutNL(global::Msg.MsgString(201003));
@@ -105,7 +104,7 @@ public class CmdPack1
 
   public static int Ndef()
   {
-    int[] iarray;
+    int[] parameter;
     int     autokind;
     int     i;
 	  int     j;
@@ -118,7 +117,7 @@ public class CmdPack1
     if (i < (Tools.comVector.parameter[37]))
       do 
       {
-        if (((string)Root.ndxindexname[i]) == (Tools.comVector.extractstring))
+        if (Root.ndxindexname[i] == (Tools.comVector.extractstring))
           goto L1_bof_1;
         i++;
       } while ( i < (Tools.comVector.parameter[37]) );
@@ -136,27 +135,25 @@ L2_bof_1:
       Tools.comVector.parameter[3] = 1;
       return( -99999 );
     }
-    iarray = (int[])(Tools.comVector.parameter);
-    j = iarray[37];
+    parameter = Tools.comVector.parameter;
+    j = parameter[37];
     if (i >= j)
     {
       i = 0;
       j = (Tools.comVector.parameter[37]);
       if (i < j)
-        for (; ! (((string)Root.ndxindexname[i]) == ""); ) 
+        for (; ! (Root.ndxindexname[i] == ""); ) 
         {
          i++;
          if (i >= (Tools.comVector.parameter[37]))
            break;
         }
     }
-    iarray = (int[])(Tools.comVector.parameter);
-    j = iarray[37];
+    j = parameter[37];
     if (i >= j)
     {
-      iarray[37] = unchecked((int)(j + 1));
-      iarray = (int[])(Tools.comVector.parameter);
-      if (iarray[37] >= (iarray[46]))
+      parameter[37] = j + 1;
+      if (parameter[37] >= (parameter[46]))
       {
         Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(0);
         Tools.PutNL(global::Msg.MsgString(201003));
@@ -183,7 +180,6 @@ L2_bof_1:
   public static int Lsv()
   {
     int ret;
-    int[] iarray;
     string sdummy="";
     int     i, j, n;
     int     nameind;
@@ -201,10 +197,9 @@ L2_bof_1:
     formatfirst = 0;
     precision = 12;
     seplines = 0;
-    iarray = (int[])(Tools.comVector.parameter);
     // parameter[67] is reset to parameter[66] so the subscript list built for this listing starts
     // at the fixed base every time.
-    iarray[67] = iarray[66];
+    Tools.comVector.parameter[67] = Tools.comVector.parameter[66];
     if (Tools.comVector.extractdelimiter != 32)
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
@@ -246,7 +241,7 @@ L2_bof_1:
           }
           else if (ret == 3)
           {
-            precision = ((int)(Tools.comVector.extractint32));
+            precision = Tools.comVector.extractint32;
             // The field width must be 4 to 30; it is 12 if no format is given.
             if ((precision > 30)
              || (precision < 4))
@@ -276,7 +271,7 @@ L2_bof_1:
             }
             else if (ret == 3)
             {
-              seplines = ((int)(Tools.comVector.extractint32));
+              seplines = Tools.comVector.extractint32;
               // The decimal count must be 0 to precision-3, leaving room for a sign, a digit and
               // the point. With width 12 at most 9 decimals are allowed.
               if ((seplines > (precision - 3))
@@ -317,7 +312,7 @@ L2_bof_1:
         sname = "V:" + Tools.ConvertChar(Tools.comVector.extractstring);
         i = 0;
         if (i < (Tools.comVector.parameter[37]))
-          for (; ! (((string)Root.ndxindexname[i]) == (sname)); ) 
+          for (; ! (Root.ndxindexname[i] == (sname)); ) 
           {
            i++;
            if (i >= (Tools.comVector.parameter[37]))
@@ -340,15 +335,15 @@ L2_bof_1:
           return( -99999 );
         }
         recfirst = 1;
-        vartype = ((int)(Root.ndxvartype[i]));
-        execpos = ((int)(Root.ndxbeginpos[i]));
-        sizeI = ((int)(Root.ndxarraysz[i, 0]));
-        sizeR = ((int)(Root.ndxarraysz[i, 1]));
-        cttdim = ((int)(Root.ndxdim[i]));
+        vartype = Root.ndxvartype[i];
+        execpos = Root.ndxbeginpos[i];
+        sizeI = Root.ndxarraysz[i, 0];
+        sizeR = Root.ndxarraysz[i, 1];
+        cttdim = Root.ndxdim[i];
         Root.cttposition = 0;
-        Root.cttarraysz[0, 0] = unchecked((int)(sizeI));
-        Root.cttarraysz[0, 1] = unchecked((int)(sizeR));
-        Root.cttdim[0] = unchecked((int)(cttdim));
+        Root.cttarraysz[0, 0] = sizeI;
+        Root.cttarraysz[0, 1] = sizeR;
+        Root.cttdim[0] = cttdim;
         if (cttdim > 2)
         {
           global::Msg.ErrMc(204013);
@@ -368,34 +363,30 @@ L2_bof_1:
           n = 20;
           if (20 > sizeI)
             n = sizeI;
-          Root.cttsubsfrom[0, 0] = unchecked((int)(Tools.comVector.parameter[67]));
+          Root.cttsubsfrom[0, 0] = Tools.comVector.parameter[67];
           j = 0;
           if (j < n)
             do 
             {
-              iarray = (int[])(Root.subscriptarea);
-              iarray[Tools.comVector.parameter[67]] = unchecked((int)(j));
-              iarray = (int[])(Tools.comVector.parameter);
-              iarray[67] = unchecked((int)(iarray[67] + 1));
+              Root.subscriptarea[Tools.comVector.parameter[67]] = j;
+              Tools.comVector.parameter[67] = Tools.comVector.parameter[67] + 1;
               j++;
             } while ( j < n );
-          Root.cttsubsto[0, 0] = unchecked((int)(Tools.comVector.parameter[67]));
+          Root.cttsubsto[0, 0] = Tools.comVector.parameter[67];
 
           n = 20;
           if (20 > sizeR)
             n = sizeR;
-          Root.cttsubsfrom[0, 1] = unchecked((int)(Tools.comVector.parameter[67]));
+          Root.cttsubsfrom[0, 1] = Tools.comVector.parameter[67];
           j = 0;
           if (j < n)
             do 
             {
-              iarray = (int[])(Root.subscriptarea);
-              iarray[Tools.comVector.parameter[67]] = unchecked((int)(j));
-              iarray = (int[])(Tools.comVector.parameter);
-              iarray[67] = unchecked((int)(iarray[67] + 1));
+              Root.subscriptarea[Tools.comVector.parameter[67]] = j;
+              Tools.comVector.parameter[67] = Tools.comVector.parameter[67] + 1;
               j++;
             } while ( j < n );
-          Root.cttsubsto[0, 1] = unchecked((int)(Tools.comVector.parameter[67]));
+          Root.cttsubsto[0, 1] = Tools.comVector.parameter[67];
 
           if ((Tools.comVector.extractdelimiter)/*;*/ == 59)
             goto L3_bof_3;
@@ -479,13 +470,13 @@ L2_bof_1:
     if (cttdim == 1)
     {
       Tools.PutNL(String.Format("------ {0} ------------------", sname));
-      n = ((int)(Root.cttsubsfrom[0, 0]));
-      if (n < ((int)(Root.cttsubsto[0, 0])))
+      n = Root.cttsubsfrom[0, 0];
+      if (n < Root.cttsubsto[0, 0])
         do 
         {
           string  k;
           int  i0;
-          i0 = ((int)(Root.subscriptarea[n]));
+          i0 = Root.subscriptarea[n];
           // The subscript is shown one-based with the bracket moved directly in front of the
           // digits: 4 prints as "   [5]".
           k = String.Format(@"{0,4}]", i0 + 1);
@@ -497,7 +488,7 @@ L2_bof_1:
           if (vartype == 4)
             Tools.PutNL(String.Format(@"{0} {1,"+precision.ToString()+":F"+seplines.ToString()+"}", k, Root.doubledata[i0 + execpos]));
           n++;
-        } while ( n < ((int)(Root.cttsubsto[0, 0])) );
+        } while ( n < Root.cttsubsto[0, 0] );
     }
     else
     {
@@ -510,8 +501,8 @@ L2_bof_1:
         precision = 40;
       }
 
-      int n1 = ((int)(Root.cttsubsfrom[0, 1]));
-      int tmax = ((int)(Root.cttsubsto[0, 1])) - n1;
+      int n1 = Root.cttsubsfrom[0, 1];
+      int tmax = Root.cttsubsto[0, 1] - n1;
       i = 0;
       if (i < tmax)
         do 
@@ -519,7 +510,7 @@ L2_bof_1:
           int kk;
           int i0;
           int i1;
-          n = ((int)(Root.cttsubsfrom[0, 0]));
+          n = Root.cttsubsfrom[0, 0];
           // Columns are printed in blocks of wordwidth, 10 for numbers and 2 for text. With 25
           // columns the blocks are 0..9, 10..19 and 20..24.
           kk = wordwidth + i;
@@ -529,10 +520,10 @@ L2_bof_1:
           if (i < kk)
           {
             i0 = n1 + i;
-            j = ((int)(unchecked((uint)(kk - i))));
+            j = kk - i;
             do 
             {
-              i1 = ((int)(Root.subscriptarea[i0]));
+              i1 = Root.subscriptarea[i0];
               if (vartype == 2)
               {
                 // For text a negative width of 2-precision (-38 here) left-aligns the column
@@ -561,12 +552,12 @@ L2_bof_1:
           if (i != 0)
             Tools.PutNL("  ");
           Tools.PutNL(sdummy);
-          nameind = ((int)(Root.cttsubsfrom[0, 0]));
-          if (nameind < ((int)(Root.cttsubsto[0, 0])))
+          nameind = Root.cttsubsfrom[0, 0];
+          if (nameind < Root.cttsubsto[0, 0])
             do 
             {
               int k1;
-              k1 = ((int)(Root.subscriptarea[nameind]));
+              k1 = Root.subscriptarea[nameind];
               sdummy = String.Format(@"{0,4}]", k1 + 1);
               sdummy = sdummy.Insert(sdummy.LastIndexOf(" ")+1, "[");
 
@@ -577,7 +568,7 @@ L2_bof_1:
                   // Two-dimensional data is stored with the first subscript varying fastest:
                   // element [r,c] sits at c*sizeI + r. For sizeI = 3, [2,1] (zero-based) is at
                   // offset 1*3 + 2 = 5.
-                  int k2 = ((int)(Root.subscriptarea[n1 + j])) * sizeI + k1;
+                  int k2 = Root.subscriptarea[n1 + j] * sizeI + k1;
                   sdummy = sdummy + String.Format(@" {0,-40}", Root.stringdata[(execpos + k2)]);
                 }
               }
@@ -585,7 +576,7 @@ L2_bof_1:
               {
                 for (j = i; j < kk; j++)
                 {
-                  int k2 = ((int)(Root.subscriptarea[n1 + j])) * sizeI + k1;
+                  int k2 = Root.subscriptarea[n1 + j] * sizeI + k1;
                   if (vartype == 3)
                     sdummy = sdummy + String.Format(@"{0,"+precision.ToString()+":D}", Root.int64data[(execpos + k2)]);
                   else if (vartype == 4)
@@ -595,7 +586,7 @@ L2_bof_1:
               Tools.PutNL(sdummy);
 
               nameind++;
-            } while ( nameind < ((int)(Root.cttsubsto[0, 0])) );
+            } while ( nameind < Root.cttsubsto[0, 0] );
           i = kk;
         } while ( i < tmax );
     }
@@ -678,8 +669,8 @@ L2_bof_1:
     int mult;
     int answerdelimiter;
     int execpos;
-    int[] iarray;
-    int[] sizearray = (int[])Array.CreateInstance(typeof(System.Int32), Tools.comVector.parameter[8]);
+    int[] parameter;
+    int[] sizearray = new int[Tools.comVector.parameter[8]];
     int dim;
     string sname;
     string sectable;
@@ -734,14 +725,14 @@ L2_bof_1:
             Tools.comVector.parameter[3] = 1;
             return( -99999 );
           }
-          if (dim >= ((int)(Tools.comVector.parameter[8]))) 
+          if (dim >= Tools.comVector.parameter[8]) 
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
             Tools.PutNL(global::Msg.MsgString(213004));
             Tools.comVector.parameter[3] = 1;
             return( -99999 );
           }
-          sizearray[dim] = unchecked((int)(ret));
+          sizearray[dim] = ret;
           dim++;
           answerdelimiter = Tools.comVector.extractdelimiter;
           if (! (
@@ -760,7 +751,7 @@ L2_bof_1:
         if (j < dim)
           do 
           {
-            mult = ((int)(sizearray[j])) * mult;
+            mult = sizearray[j] * mult;
             j++;
           } while ( j < dim );
       }
@@ -780,7 +771,7 @@ L2_bof_1:
         if (index < (Tools.comVector.parameter[37]))
           do 
           {
-            if (((string)Root.ndxindexname[index]) == (sdummy))
+            if (Root.ndxindexname[index] == (sdummy))
               goto L1_bof_6;
             index++;
           } while ( index < (Tools.comVector.parameter[37]) );
@@ -790,10 +781,10 @@ L1_bof_6:
         // A sector-table variable defaults to a two-dimensional mold whose shape is copied from
         // the table's index entry.
         varmrctype = 313;
-        sizearray[0] = unchecked((int)(Root.ndxarraysz[index, 0]));
-        sizearray[1] = unchecked((int)(Root.ndxarraysz[index, 1]));
+        sizearray[0] = Root.ndxarraysz[index, 0];
+        sizearray[1] = Root.ndxarraysz[index, 1];
 L2_bof_6:
-        if (index >= ((int)(Tools.comVector.parameter[37])))
+        if (index >= Tools.comVector.parameter[37])
         {
           // The table is loaded only when no "S:" entry exists, and the index is searched again
           // afterwards.
@@ -803,7 +794,7 @@ L2_bof_6:
           if (index < (Tools.comVector.parameter[37]))
             do 
             {
-              if (((string)Root.ndxindexname[index]) == (sdummy))
+              if (Root.ndxindexname[index] == (sdummy))
                 goto L3_bof_6;
               index++;
             } while ( index < (Tools.comVector.parameter[37]) );
@@ -811,8 +802,8 @@ L2_bof_6:
 L3_bof_6:
           dim = 2;
           varmrctype = 313;
-          sizearray[0] = unchecked((int)(Root.ndxarraysz[index, 0]));
-          sizearray[1] = unchecked((int)(Root.ndxarraysz[index, 1]));
+          sizearray[0] = Root.ndxarraysz[index, 0];
+          sizearray[1] = Root.ndxarraysz[index, 1];
 L4_bof_6:;
         }
         if (index >= (Tools.comVector.parameter[37]))
@@ -872,7 +863,7 @@ L4_bof_6:;
         if (j < dim)
           do 
           {
-            mult = ((int)(sizearray[j])) * mult;
+            mult = sizearray[j] * mult;
             j++;
           } while ( j < dim );
       }
@@ -881,7 +872,7 @@ L4_bof_6:;
       if (index < (Tools.comVector.parameter[37]))
         do 
         {
-          if (((string)Root.ndxindexname[index]) == (sname))
+          if (Root.ndxindexname[index] == (sname))
             goto L1_bof_7;
           index++;
         } while ( index < (Tools.comVector.parameter[37]) );
@@ -889,10 +880,10 @@ L4_bof_6:;
 // Redeclaring a name is allowed only if its type, rank, shape and sector table all match; the
 // existing storage is then reset to empty or zero.
 L1_bof_7:
-      if ((dim != ((int)(Root.ndxdim[index])))
-       || (vartype != ((int)(Root.ndxvartype[index])))
-       || (varmrctype != ((int)(Root.ndxmrctype[index])))
-       || (sectable != ((string)Root.ndxstring[index])))
+      if ((dim != Root.ndxdim[index])
+       || (vartype != Root.ndxvartype[index])
+       || (varmrctype != Root.ndxmrctype[index])
+       || (sectable != Root.ndxstring[index]))
       {
         Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(1);
         Tools.PutNL(global::Msg.MsgString(213015)); 
@@ -903,7 +894,7 @@ L1_bof_7:
       if (j < dim)
         do 
         {
-          if (((int)(sizearray[j])) != ((int)(Root.ndxarraysz[index, j])))
+          if (sizearray[j] != Root.ndxarraysz[index, j])
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
             Tools.PutNL(global::Msg.MsgString(213016));
@@ -922,19 +913,18 @@ L2_bof_7:
         index = 0;
         int i1 = (Tools.comVector.parameter[37]);
         if (index < i1)
-          for (; ! (((string)Root.ndxindexname[index]) == ""); ) 
+          for (; ! (Root.ndxindexname[index] == ""); ) 
           {
            index++;
            if (index >= (Tools.comVector.parameter[37]))
              break;
           }
-        iarray = (int[])(Tools.comVector.parameter);
-        j = iarray[37];
+        parameter = Tools.comVector.parameter;
+        j = parameter[37];
         if (index >= j)
         {
-          iarray[37] = unchecked((int)(j + 1));
-          iarray = (int[])(Tools.comVector.parameter);
-          if (iarray[37] >= (iarray[46]))
+          parameter[37] = j + 1;
+          if (parameter[37] >= (parameter[46]))
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(0);
             Tools.PutNL(global::Msg.MsgString(213017));
@@ -944,16 +934,16 @@ L2_bof_7:
         }
 
         Root.ndxindexname[index] = sname;
-        Root.ndxvartype[index] = unchecked((int)(vartype));
-        Root.ndxdim[index] = unchecked((int)(dim));
+        Root.ndxvartype[index] = vartype;
+        Root.ndxdim[index] = dim;
         j = 0;
         if (j < dim)
           do 
           {
-            Root.ndxarraysz[index, j] = unchecked((int)(sizearray[j]));
+            Root.ndxarraysz[index, j] = sizearray[j];
             j++;
           } while ( j < dim );
-        Root.ndxmrctype[index] = unchecked((int)(varmrctype));
+        Root.ndxmrctype[index] = varmrctype;
         Root.ndxstring[index] = (sectable);
         Root.ndxelement[index] = mult;
         Root.ndxorder[index] = 0;
@@ -962,13 +952,12 @@ L2_bof_7:
       {
         if (newcheck == 1)
         {
-          iarray = (int[])(Tools.comVector.parameter);
+          parameter = Tools.comVector.parameter;
           // The start position is taken from the pool's next-free counter, which then grows by
           // mult. The limit is 1000 times the configured size, for example parameter[29] for text.
-          Root.ndxbeginpos[index] = unchecked((int)(iarray[45]));
-          iarray[45] = unchecked((int)(iarray[45] + mult));
-          iarray = (int[])(Tools.comVector.parameter);
-          if (iarray[45] >= (iarray[29] * 1000))
+          Root.ndxbeginpos[index] = parameter[45];
+          parameter[45] = parameter[45] + mult;
+          if (parameter[45] >= (parameter[29] * 1000))
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
             Tools.PutNL(global::Msg.MsgString(213018));
@@ -976,7 +965,7 @@ L2_bof_7:
             return( -99999 );
           }
         }
-        execpos = ((int)(Root.ndxbeginpos[index]));
+        execpos = Root.ndxbeginpos[index];
         j = 0;
         if (j < mult)
           do 
@@ -990,12 +979,10 @@ L2_bof_7:
       {
         if (newcheck == 1)
         {
-          iarray = (int[])(Tools.comVector.parameter);
-          Root.ndxbeginpos[index] = unchecked((int)(iarray[43]));
-          iarray = (int[])(Tools.comVector.parameter);
-          iarray[43] = unchecked((int)(iarray[43] + mult));
-          iarray = (int[])(Tools.comVector.parameter);
-          if (iarray[43] >= (iarray[25] * 1000))
+          parameter = Tools.comVector.parameter;
+          Root.ndxbeginpos[index] = parameter[43];
+          parameter[43] = parameter[43] + mult;
+          if (parameter[43] >= (parameter[25] * 1000))
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
             Tools.PutNL(global::Msg.MsgString(213019));
@@ -1003,7 +990,7 @@ L2_bof_7:
             return( -99999 );
           }
         }
-        execpos = ((int)(Root.ndxbeginpos[index]));
+        execpos = Root.ndxbeginpos[index];
         j = 0;
         if (j < mult)
           do 
@@ -1016,12 +1003,10 @@ L2_bof_7:
       {
         if (newcheck == 1)
         {
-          iarray = (int[])(Tools.comVector.parameter);
-          Root.ndxbeginpos[index] = unchecked((int)(iarray[44]));
-          iarray = (int[])(Tools.comVector.parameter);
-          iarray[44] = unchecked((int)(iarray[44] + mult));
-          iarray = (int[])(Tools.comVector.parameter);
-          if (iarray[44] >= (iarray[27] * 1000))
+          parameter = Tools.comVector.parameter;
+          Root.ndxbeginpos[index] = parameter[44];
+          parameter[44] = parameter[44] + mult;
+          if (parameter[44] >= (parameter[27] * 1000))
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
             Tools.PutNL(global::Msg.MsgString(213020));
@@ -1029,7 +1014,7 @@ L2_bof_7:
             return( -99999 );
           }
         }
-        execpos = ((int)(Root.ndxbeginpos[index]));
+        execpos = Root.ndxbeginpos[index];
         j = 0;
         if (j < mult)
           do 
@@ -1157,10 +1142,9 @@ L2_bof_7:
         } while ( i < upper );
       Root.ndxindexname[upper] = (Tools.comVector.extractstring);
       upper--;
-      int[] iarray2 = (int[])(Tools.comVector.parameter);
       // parameter[46] is also the ceiling on index entries tested by Def, Ndef and VarDeclare, so
       // every queued file takes one slot away from macros and variables.
-      iarray2[46] = unchecked((int)(iarray2[46] - 1));
+      Tools.comVector.parameter[46] = Tools.comVector.parameter[46] - 1;
       if ((Tools.comVector.extractdelimiter)/*;*/ == 59)
         break;
       ret = Tools.ExtractForce(5);  // name of code file
@@ -1211,8 +1195,8 @@ L2_bof_7:
     // Sector tables are filed as "S:" plus the name, with the creation time in ndxstring and the
     // row and column counts in ndxarraysz. Freed entries have an empty name and match no prefix.
     for (i = 0; i < (Tools.comVector.parameter[37]); i++)
-      if (((string)Root.ndxindexname[i]).StartsWith("S:"))
-        Tools.PutNL(String.Format("------ {0} : {1}  rows {2}  columns {3}", ((string)Root.ndxindexname[i]).Remove(0,2),
+      if (Root.ndxindexname[i].StartsWith("S:"))
+        Tools.PutNL(String.Format("------ {0} : {1}  rows {2}  columns {3}", Root.ndxindexname[i].Remove(0,2),
           Root.ndxstring[i], Root.ndxarraysz[i, 0], Root.ndxarraysz[i, 1]));
     return( 0 );
   }
@@ -1230,14 +1214,14 @@ L2_bof_7:
     // sector table that VarDeclare keeps in ndxstring.
     for (i = 0; i < (Tools.comVector.parameter[37]); i++)
     {
-      if (! ((string)Root.ndxindexname[i]).StartsWith("V:"))
+      if (! Root.ndxindexname[i].StartsWith("V:"))
         continue;
       sdummy = (Root.ndxvartype[i] == 2) ? "string" : ((Root.ndxvartype[i] == 3) ? "int" : "double");
       for (j = 0; j < Root.ndxdim[i]; j++)
         sdummy = sdummy + ((j == 0) ? " [" : ",") + Root.ndxarraysz[i, j].ToString() + ((j == Root.ndxdim[i] - 1) ? "]" : "");
       if (! String.IsNullOrEmpty(Root.ndxstring[i]))
         sdummy = sdummy + " (" + Root.ndxstring[i] + ")";
-      Tools.PutNL(String.Format("------ {0} : {1}", ((string)Root.ndxindexname[i]).Remove(0,2), sdummy));
+      Tools.PutNL(String.Format("------ {0} : {1}", Root.ndxindexname[i].Remove(0,2), sdummy));
     }
     return( 0 );
   }
@@ -1255,7 +1239,7 @@ L2_bof_7:
     // the loaded commands and commandline turns it into the line of the script.
     for (i = 0; i < (Tools.comVector.parameter[37]); i++)
     {
-      sdummy = (string)Root.ndxindexname[i];
+      sdummy = Root.ndxindexname[i];
       if (! sdummy.StartsWith("L:"))
         continue;
       j = sdummy.IndexOf('.');
