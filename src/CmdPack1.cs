@@ -49,7 +49,7 @@ public class CmdPack1
       Tools.PutNL(global::Msg.MsgString(201001));
       Tools.comVector.parameter[3] = 1;
       return( -99999 );
-    case   32  :  
+    case Tools.SPACE:
       if (i >= (Tools.comVector.parameter[37]))
       {
         i = 0;
@@ -128,7 +128,7 @@ L1_bof_1:
     return( (Tools.Extract(12) == - 99999)?(- 99999):0 );
 
 L2_bof_1:
-    if (autokind != 32)
+    if (autokind != Tools.SPACE)
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
       Tools.PutNL(global::Msg.MsgString(202001));
@@ -200,7 +200,7 @@ L2_bof_1:
     // parameter[67] is reset to parameter[66] so the subscript list built for this listing starts
     // at the fixed base every time.
     Tools.comVector.parameter[67] = Tools.comVector.parameter[66];
-    if (Tools.comVector.extractdelimiter != 32)
+    if (Tools.comVector.extractdelimiter != Tools.SPACE)
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
       Tools.PutNL(global::Msg.MsgString(204001));
@@ -213,7 +213,7 @@ L2_bof_1:
     if (ret == 2)
       do 
       {
-        if (Tools.comVector.extractdelimiter == 40) /* ( */
+        if (Tools.comVector.extractdelimiter == Tools.OP_PAREN)
         {
           Tools.comVector.extractstring = Tools.ConvertChar(Tools.comVector.extractstring);
           if ((Tools.comVector.extractstring) != "format")
@@ -232,8 +232,8 @@ L2_bof_1:
             return( -99999 );
           if (ret == 1)
           {
-            if ((Tools.comVector.extractdelimiter != 41)/*)*/ 
-              && (Tools.comVector.extractdelimiter != 44))/*,*/
+            if ((Tools.comVector.extractdelimiter != Tools.CL_PAREN)
+              && (Tools.comVector.extractdelimiter != Tools.COMMA))
             {
               global::Msg.ErrMc(204005);
               return( -99999 );
@@ -255,15 +255,15 @@ L2_bof_1:
             global::Msg.ErrMc(204006);
             return( -99999 );
           }
-          if ((Tools.comVector.extractdelimiter == 32)/* */
-           || (Tools.comVector.extractdelimiter == 44))/*,*/
+          if ((Tools.comVector.extractdelimiter == Tools.SPACE)
+           || (Tools.comVector.extractdelimiter == Tools.COMMA))
           {
             ret = Tools.ExtractForce(0);
             if (ret == -99999)
               return( -99999 );
             if (ret == 1)
             {
-              if ((Tools.comVector.extractdelimiter != 41)/*)*/)
+              if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
               {
                 global::Msg.ErrMc(204008);
                 return( -99999 );
@@ -287,7 +287,7 @@ L2_bof_1:
               return( -99999 );
             }
           }
-          if ((Tools.comVector.extractdelimiter != 41)/*)*/)
+          if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
           {
             global::Msg.ErrMc(204010);
             return( -99999 );
@@ -297,9 +297,9 @@ L2_bof_1:
             return( -99999 );
           if (ret == 1)
           {
-            if ((Tools.comVector.extractdelimiter == 59)/*;*/)
+            if (Tools.comVector.extractdelimiter == Tools.SEMI_COLON)
               goto L3_bof_3;
-            if ((Tools.comVector.extractdelimiter == 44)/*,*/)
+            if (Tools.comVector.extractdelimiter == Tools.COMMA)
             {
               ret = Tools.ExtractForce(0);
               if (ret == -99999)
@@ -388,11 +388,11 @@ L2_bof_1:
             } while ( j < n );
           Root.cttsubsto[0, 1] = Tools.comVector.parameter[67];
 
-          if ((Tools.comVector.extractdelimiter)/*;*/ == 59)
+          if (Tools.comVector.extractdelimiter == Tools.SEMI_COLON)
             goto L3_bof_3;
           if (ret == 1)
           {
-            if ((Tools.comVector.extractdelimiter)/*,*/ == 44)
+            if (Tools.comVector.extractdelimiter == Tools.COMMA)
             {
               ret = Tools.ExtractForce(0);
               if (ret == -99999)
@@ -420,9 +420,9 @@ L2_bof_1:
             return( -99999 );
           if (ret == 1)
           {
-            if ((Tools.comVector.extractdelimiter)/*;*/ == 59)
+            if (Tools.comVector.extractdelimiter == Tools.SEMI_COLON)
               goto L3_bof_3;
-            if ((Tools.comVector.extractdelimiter)/*,*/ != 44)
+            if (Tools.comVector.extractdelimiter != Tools.COMMA)
               break;
             ret = Tools.ExtractForce(0);
             if (ret == -99999)
@@ -601,7 +601,7 @@ L2_bof_1:
     int answerdelimiter;
     string sdummy="";
 
-    if (Tools.comVector.extractdelimiter != 32)
+    if (Tools.comVector.extractdelimiter != Tools.SPACE)
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
       Tools.PutNL(global::Msg.MsgString(209001));
@@ -621,7 +621,7 @@ L2_bof_1:
         // other delimiter is an error.
         sdummy = sdummy + Tools.comVector.extractstring;
         answerdelimiter = Tools.comVector.extractdelimiter;
-        if (answerdelimiter == 59) /* ; */ goto L1_bof_3;
+        if (answerdelimiter == Tools.SEMI_COLON) goto L1_bof_3;
         if (answerdelimiter == 125) /* } */ goto L1_bof_3;
         if (answerdelimiter != 43) /* + */
         {
@@ -676,7 +676,7 @@ L2_bof_1:
     string sectable;
     string sdummy;
 
-    if (Tools.comVector.extractdelimiter != 32)
+    if (Tools.comVector.extractdelimiter != Tools.SPACE)
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
       Tools.PutNL(global::Msg.MsgString(213001));
@@ -736,8 +736,8 @@ L2_bof_1:
           dim++;
           answerdelimiter = Tools.comVector.extractdelimiter;
           if (! (
-                  (answerdelimiter == 32)/* */
-                || (answerdelimiter == 44)))/*,*/
+                  (answerdelimiter == Tools.SPACE)
+                || (answerdelimiter == Tools.COMMA)))
             break;
         }
         if (Tools.comVector.extractdelimiter != 93) /* ] */
@@ -755,7 +755,7 @@ L2_bof_1:
             j++;
           } while ( j < dim );
       }
-      else if (answerdelimiter == 40) // (
+      else if (answerdelimiter == Tools.OP_PAREN)
       {
         ret = Tools.ExtractForce(0);  
         if (ret == -99999)
@@ -815,8 +815,8 @@ L4_bof_6:;
         }
         
         answerdelimiter = Tools.comVector.extractdelimiter;
-        if ((answerdelimiter == 32)/* */
-         || (answerdelimiter == 44))/*,*/
+        if ((answerdelimiter == Tools.SPACE)
+         || (answerdelimiter == Tools.COMMA))
         {
           ret = Tools.ExtractForce(0);  // mold,row,contiguity
           if (ret == -99999)
@@ -852,7 +852,7 @@ L4_bof_6:;
             return( -99999 );
           }
         }
-        if (Tools.comVector.extractdelimiter != 41) /* ) */
+        if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
         {
           Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
           Tools.PutNL(global::Msg.MsgString(213010));
@@ -1046,10 +1046,10 @@ L2_bof_7:
          && (Formula.Main(2) == -99999))
           return( -99999 );
         answerdelimiter = Tools.comVector.extractdelimiter;
-        if (answerdelimiter == 59) /* ; */
+        if (answerdelimiter == Tools.SEMI_COLON)
           goto L5_bof_7;
-        if (answerdelimiter != 32) /*  */
-          if (answerdelimiter != 44) /*,*/
+        if (answerdelimiter != Tools.SPACE)
+          if (answerdelimiter != Tools.COMMA)
         {
           Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
           Tools.PutNL(global::Msg.MsgString(213021));
@@ -1063,9 +1063,9 @@ L2_bof_7:
       if (ret != 2)
       {
         answerdelimiter = Tools.comVector.extractdelimiter;
-        if (answerdelimiter == 59) /* ; */
+        if (answerdelimiter == Tools.SEMI_COLON)
           goto L5_bof_7;
-        if (answerdelimiter != 44) /*,*/
+        if (answerdelimiter != Tools.COMMA)
         {
           Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
           Tools.PutNL(global::Msg.MsgString(213022));
@@ -1099,7 +1099,7 @@ L2_bof_7:
     int i;
     int upper;
 
-    if (Tools.comVector.extractdelimiter != 32)
+    if (Tools.comVector.extractdelimiter != Tools.SPACE)
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
       Tools.PutNL(global::Msg.MsgString(214001));
@@ -1145,7 +1145,7 @@ L2_bof_7:
       // parameter[46] is also the ceiling on index entries tested by Def, Ndef and VarDeclare, so
       // every queued file takes one slot away from macros and variables.
       Tools.comVector.parameter[46] = Tools.comVector.parameter[46] - 1;
-      if ((Tools.comVector.extractdelimiter)/*;*/ == 59)
+      if (Tools.comVector.extractdelimiter == Tools.SEMI_COLON)
         break;
       ret = Tools.ExtractForce(5);  // name of code file
       if (ret == -99999)
@@ -1170,11 +1170,11 @@ L2_bof_7:
     int ret;
 
     ret = 1;
-    if (Tools.comVector.extractdelimiter == 32)
+    if (Tools.comVector.extractdelimiter == Tools.SPACE)
       ret = Tools.ExtractForce(0);
     if (ret == -99999)
       return( -99999 );
-    if ((ret != 1) || (Tools.comVector.extractdelimiter != 59))
+    if ((ret != 1) || (Tools.comVector.extractdelimiter != Tools.SEMI_COLON))
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(1);
       Tools.PutNL(global::Msg.MsgString(n));
