@@ -15,12 +15,12 @@ public class CmdPack1
   public static int Def()
   {
     int[] parameter;
-    int     extkind;
+    int     delimiter;
     int     i;
 	  int     j;
 
-    extkind = Tools.Extract(11);
-    if (extkind == -99999)
+    delimiter = Tools.Extract(11);
+    if (delimiter == -99999)
       return( -99999 );
     // Macros share the index table with variables ("V:") and sector tables ("S:"), so the "D:"
     // prefix keeps their names from clashing.
@@ -35,7 +35,7 @@ public class CmdPack1
       }
     // 136 and 150 are the delimiters that remove a macro. Only 32 defines one, reusing an existing
     // entry of the same name or the first empty slot.
-    switch(extkind)
+    switch(delimiter)
     {
     case  136  :   
     case  150  :   
@@ -77,7 +77,7 @@ public class CmdPack1
           return( -99999 );
         }
       }
-      string dummy1 = (Tools.comVector.extractstring);
+      string name = (Tools.comVector.extractstring);
       // The slot is cleared before the macro text is read, so a failed read or empty text leaves
       // the slot free and the old definition gone.
       Root.ndxindexname[i] = "";
@@ -87,7 +87,7 @@ public class CmdPack1
       // Empty macro text removes the definition and still counts as success.
       if ((Tools.comVector.extractstring) == "")
         return( 0 );
-      Root.ndxindexname[i] = dummy1;
+      Root.ndxindexname[i] = name;
       Root.ndxstring[i] = (Tools.comVector.extractstring);
       if ((Tools.comVector.parameter[5]) == 201)
         Tools.PutNL( String.Format("def indexname<{0}> string<{1}>", Root.ndxindexname[i], Root.ndxstring[i]) );
@@ -105,12 +105,12 @@ public class CmdPack1
   public static int Ndef()
   {
     int[] parameter;
-    int     autokind;
+    int     delimiter;
     int     i;
 	  int     j;
 
-    autokind = Tools.Extract(11);
-    if (autokind == -99999)
+    delimiter = Tools.Extract(11);
+    if (delimiter == -99999)
       return( -99999 );
     Tools.comVector.extractstring = "D:"+ Tools.comVector.extractstring;
     i = 0;
@@ -128,7 +128,7 @@ L1_bof_1:
     return( (Tools.Extract(12) == - 99999)?(- 99999):0 );
 
 L2_bof_1:
-    if (autokind != Tools.SPACE)
+    if (delimiter != Tools.SPACE)
     {
       Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
       Tools.PutNL(global::Msg.MsgString(202001));
@@ -161,14 +161,14 @@ L2_bof_1:
         return( -99999 );
       }
     }
-    string dummy1 = (Tools.comVector.extractstring);
+    string name = (Tools.comVector.extractstring);
     Root.ndxindexname[i] = "";
     Root.ndxstring[i] = "";
     if (Tools.Extract(12) == -99999)
       return( -99999 );
     if ((Tools.comVector.extractstring) == "")
       return( 0 );
-    Root.ndxindexname[i] = dummy1;
+    Root.ndxindexname[i] = name;
     Root.ndxstring[i] = (Tools.comVector.extractstring);
     if ((Tools.comVector.parameter[5]) == 201)
       Tools.PutNL( String.Format("ndef indexname<{0}> string<{1}>", Root.ndxindexname[i], Root.ndxstring[i]) );
@@ -180,23 +180,23 @@ L2_bof_1:
   public static int Lsv()
   {
     int ret;
-    string sdummy="";
+    string line="";
     int     i, j, n;
-    int     nameind;
+    int     pos;
     int     vartype = 0;
-    int     execpos = 0;
-    int     cttdim = 0;
-    int     sizeI = 0;
-    int     sizeR;
+    int     datapos = 0;
+    int     dim = 0;
+    int     rows = 0;
+    int     cols;
     string sname = null;
-    int     recfirst, precision;
-    int     formatfirst;
-    int     seplines;
+    int     varfound, width;
+    int     formatgiven;
+    int     decimals;
 
-    recfirst = 0;
-    formatfirst = 0;
-    precision = 12;
-    seplines = 0;
+    varfound = 0;
+    formatgiven = 0;
+    width = 12;
+    decimals = 0;
     // parameter[67] is reset to parameter[66] so the subscript list built for this listing starts
     // at the fixed base every time.
     Tools.comVector.parameter[67] = Tools.comVector.parameter[66];
@@ -221,12 +221,12 @@ L2_bof_1:
             global::Msg.ErrMc(204003);
             return( -99999 );
           }
-          if (formatfirst == 1)
+          if (formatgiven == 1)
           {
             global::Msg.ErrMc(204004);
             return( -99999 );
           }
-          formatfirst = 1;
+          formatgiven = 1;
           ret = Tools.ExtractForce(0);
           if (ret == -99999)
             return( -99999 );
@@ -241,10 +241,10 @@ L2_bof_1:
           }
           else if (ret == 3)
           {
-            precision = Tools.comVector.extractint32;
+            width = Tools.comVector.extractint32;
             // The field width must be 4 to 30; it is 12 if no format is given.
-            if ((precision > 30)
-             || (precision < 4))
+            if ((width > 30)
+             || (width < 4))
             {
               global::Msg.ErrMc(204007);
               return( -99999 );
@@ -271,11 +271,11 @@ L2_bof_1:
             }
             else if (ret == 3)
             {
-              seplines = Tools.comVector.extractint32;
-              // The decimal count must be 0 to precision-3, leaving room for a sign, a digit and
+              decimals = Tools.comVector.extractint32;
+              // The decimal count must be 0 to width-3, leaving room for a sign, a digit and
               // the point. With width 12 at most 9 decimals are allowed.
-              if ((seplines > (precision - 3))
-               || (seplines < 0))
+              if ((decimals > (width - 3))
+               || (decimals < 0))
               {
                 global::Msg.ErrMc(204010);
                 return( -99999 );
@@ -327,29 +327,29 @@ L2_bof_1:
         }
 
         // Only one variable can be listed per command; a second name is rejected.
-        if (recfirst == 1)
+        if (varfound == 1)
         {
           Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
           Tools.PutNL(global::Msg.MsgString(204012));
           Tools.comVector.parameter[3] = 1;
           return( -99999 );
         }
-        recfirst = 1;
+        varfound = 1;
         vartype = Root.ndxvartype[i];
-        execpos = Root.ndxbeginpos[i];
-        sizeI = Root.ndxarraysz[i, 0];
-        sizeR = Root.ndxarraysz[i, 1];
-        cttdim = Root.ndxdim[i];
+        datapos = Root.ndxbeginpos[i];
+        rows = Root.ndxarraysz[i, 0];
+        cols = Root.ndxarraysz[i, 1];
+        dim = Root.ndxdim[i];
         Root.cttposition = 0;
-        Root.cttarraysz[0, 0] = sizeI;
-        Root.cttarraysz[0, 1] = sizeR;
-        Root.cttdim[0] = cttdim;
-        if (cttdim > 2)
+        Root.cttarraysz[0, 0] = rows;
+        Root.cttarraysz[0, 1] = cols;
+        Root.cttdim[0] = dim;
+        if (dim > 2)
         {
           global::Msg.ErrMc(204013);
           return( -99999 );
         }
-        if ((cttdim == 0)
+        if ((dim == 0)
          && ((Tools.comVector.extractdelimiter)/*[*/ == 91))
         {
           global::Msg.ErrMc(204014);
@@ -361,8 +361,8 @@ L2_bof_1:
           // chosen indices go into subscriptarea from parameter[67] onward, and
           // cttsubsfrom/cttsubsto mark each range.
           n = 20;
-          if (20 > sizeI)
-            n = sizeI;
+          if (20 > rows)
+            n = rows;
           Root.cttsubsfrom[0, 0] = Tools.comVector.parameter[67];
           j = 0;
           if (j < n)
@@ -375,8 +375,8 @@ L2_bof_1:
           Root.cttsubsto[0, 0] = Tools.comVector.parameter[67];
 
           n = 20;
-          if (20 > sizeR)
-            n = sizeR;
+          if (20 > cols)
+            n = cols;
           Root.cttsubsfrom[0, 1] = Tools.comVector.parameter[67];
           j = 0;
           if (j < n)
@@ -405,7 +405,7 @@ L2_bof_1:
         {
           if (Tools.Subscript() == -99999)
             return( -99999 );
-          if ((Root.cttdimcount) != cttdim)
+          if ((Root.cttdimcount) != dim)
           {
             global::Msg.ErrMc(204015);
             return( -99999 );
@@ -438,7 +438,7 @@ L2_bof_1:
     return( -99999 );
 
     L3_bof_3:
-    if (recfirst == 0)
+    if (varfound == 0)
     {
        Tools.PutNL(global::Msg.MsgString(165001)); global::Msg.ErrComDisp(2);
        Tools.PutNL(global::Msg.MsgString(204017));
@@ -448,147 +448,147 @@ L2_bof_1:
 
     // The "V:" prefix added for the index lookup is removed before the name is printed.
     sname = sname.Remove(0,2);
-    if (cttdim == 0)
+    if (dim == 0)
     {
       if (vartype == 2)
       {
-        Tools.PutNL(String.Format("------ {0} : {1}", sname, Root.stringdata[execpos]));
+        Tools.PutNL(String.Format("------ {0} : {1}", sname, Root.stringdata[datapos]));
         return( 0 );
       }
       if (vartype == 3)
       {
-        Tools.PutNL(String.Format("------ {0} : {1,"+precision.ToString()+":D}", sname, Root.int64data[execpos]));
+        Tools.PutNL(String.Format("------ {0} : {1,"+width.ToString()+":D}", sname, Root.int64data[datapos]));
         return( 0 );
       }
       if (vartype == 4)
       {
-        Tools.PutNL(String.Format("------ {0} : {1,"+precision.ToString()+":F"+seplines.ToString()+"}", sname, Root.doubledata[execpos]));
+        Tools.PutNL(String.Format("------ {0} : {1,"+width.ToString()+":F"+decimals.ToString()+"}", sname, Root.doubledata[datapos]));
         return( 0 );
       }
       return( 0 );
     }
-    if (cttdim == 1)
+    if (dim == 1)
     {
       Tools.PutNL(String.Format("------ {0} ------------------", sname));
       n = Root.cttsubsfrom[0, 0];
       if (n < Root.cttsubsto[0, 0])
         do 
         {
-          string  k;
-          int  i0;
-          i0 = Root.subscriptarea[n];
+          string  label;
+          int  sub;
+          sub = Root.subscriptarea[n];
           // The subscript is shown one-based with the bracket moved directly in front of the
           // digits: 4 prints as "   [5]".
-          k = String.Format(@"{0,4}]", i0 + 1);
-          k = k.Insert(k.LastIndexOf(" ")+1, "[");
+          label = String.Format(@"{0,4}]", sub + 1);
+          label = label.Insert(label.LastIndexOf(" ")+1, "[");
           if (vartype == 2)
-            Tools.PutNL(String.Format("{0} {1}", k, Root.stringdata[i0 + execpos]));
+            Tools.PutNL(String.Format("{0} {1}", label, Root.stringdata[sub + datapos]));
           if (vartype == 3)
-            Tools.PutNL(String.Format(@"{0} {1,"+precision.ToString()+":D}", k, Root.int64data[i0 + execpos]));
+            Tools.PutNL(String.Format(@"{0} {1,"+width.ToString()+":D}", label, Root.int64data[sub + datapos]));
           if (vartype == 4)
-            Tools.PutNL(String.Format(@"{0} {1,"+precision.ToString()+":F"+seplines.ToString()+"}", k, Root.doubledata[i0 + execpos]));
+            Tools.PutNL(String.Format(@"{0} {1,"+width.ToString()+":F"+decimals.ToString()+"}", label, Root.doubledata[sub + datapos]));
           n++;
         } while ( n < Root.cttsubsto[0, 0] );
     }
     else
     {
       Tools.PutNL(String.Format("------ {0} ------------------", sname));
-      int wordwidth = 10;
+      int blockcols = 10;
       if (vartype == 2)
       {
-        wordwidth = 2;
+        blockcols = 2;
         // Text cells are printed 40 wide, so only two columns fit in a block.
-        precision = 40;
+        width = 40;
       }
 
-      int n1 = Root.cttsubsfrom[0, 1];
-      int tmax = Root.cttsubsto[0, 1] - n1;
+      int colfrom = Root.cttsubsfrom[0, 1];
+      int colcount = Root.cttsubsto[0, 1] - colfrom;
       i = 0;
-      if (i < tmax)
+      if (i < colcount)
         do 
         {
-          int kk;
-          int i0;
-          int i1;
+          int blockend;
+          int subpos;
+          int col;
           n = Root.cttsubsfrom[0, 0];
-          // Columns are printed in blocks of wordwidth, 10 for numbers and 2 for text. With 25
+          // Columns are printed in blocks of blockcols, 10 for numbers and 2 for text. With 25
           // columns the blocks are 0..9, 10..19 and 20..24.
-          kk = wordwidth + i;
-          if ((wordwidth + i) > tmax)
-            kk = tmax;
-          sdummy = "      ";
-          if (i < kk)
+          blockend = blockcols + i;
+          if ((blockcols + i) > colcount)
+            blockend = colcount;
+          line = "      ";
+          if (i < blockend)
           {
-            i0 = n1 + i;
-            j = kk - i;
+            subpos = colfrom + i;
+            j = blockend - i;
             do 
             {
-              i1 = Root.subscriptarea[i0];
+              col = Root.subscriptarea[subpos];
               if (vartype == 2)
               {
-                // For text a negative width of 2-precision (-38 here) left-aligns the column
+                // For text a negative field width of 2-width (-38 here) left-aligns the column
                 // number; the spaces that padding adds are then walked back so that "]" lands
                 // right after the digits.
-                sdummy = sdummy + String.Format(" [{0," + (2 - precision).ToString() + "}", i1 + 1);
-                nameind = sdummy.Length-1;
-                if (sdummy.Substring(nameind,1) == " ")
-                  for (; ! (sdummy.Substring(nameind,1) != " "); ) 
+                line = line + String.Format(" [{0," + (2 - width).ToString() + "}", col + 1);
+                pos = line.Length-1;
+                if (line.Substring(pos,1) == " ")
+                  for (; ! (line.Substring(pos,1) != " "); ) 
                   {
-                   nameind--;
+                   pos--;
                   }
-                sdummy = sdummy.Insert(nameind+1, "]");
+                line = line.Insert(pos+1, "]");
               }
               else
               {
-                // Numeric column headers take precision-2 characters plus the two brackets, so
-                // they line up with values printed at width precision.
-                sdummy = sdummy + String.Format("{0,"+(precision-2).ToString()+"}]", i1 + 1);
-                sdummy = sdummy.Insert(sdummy.LastIndexOf(" ")+1, "[");
+                // Numeric column headers take width-2 characters plus the two brackets, so
+                // they line up with values printed width characters wide.
+                line = line + String.Format("{0,"+(width-2).ToString()+"}]", col + 1);
+                line = line.Insert(line.LastIndexOf(" ")+1, "[");
               }
-              i0++;
+              subpos++;
               j--;
             } while ( j > 0 );
           }
           if (i != 0)
             Tools.PutNL("  ");
-          Tools.PutNL(sdummy);
-          nameind = Root.cttsubsfrom[0, 0];
-          if (nameind < Root.cttsubsto[0, 0])
+          Tools.PutNL(line);
+          pos = Root.cttsubsfrom[0, 0];
+          if (pos < Root.cttsubsto[0, 0])
             do 
             {
-              int k1;
-              k1 = Root.subscriptarea[nameind];
-              sdummy = String.Format(@"{0,4}]", k1 + 1);
-              sdummy = sdummy.Insert(sdummy.LastIndexOf(" ")+1, "[");
+              int row;
+              row = Root.subscriptarea[pos];
+              line = String.Format(@"{0,4}]", row + 1);
+              line = line.Insert(line.LastIndexOf(" ")+1, "[");
 
               if (vartype == 2)
               {
-                for (j = i; j < kk; j++)
+                for (j = i; j < blockend; j++)
                 {
                   // Two-dimensional data is stored with the first subscript varying fastest:
-                  // element [r,c] sits at c*sizeI + r. For sizeI = 3, [2,1] (zero-based) is at
+                  // element [r,c] sits at c*rows + r. For rows = 3, [2,1] (zero-based) is at
                   // offset 1*3 + 2 = 5.
-                  int k2 = Root.subscriptarea[n1 + j] * sizeI + k1;
-                  sdummy = sdummy + String.Format(@" {0,-40}", Root.stringdata[(execpos + k2)]);
+                  int offset = Root.subscriptarea[colfrom + j] * rows + row;
+                  line = line + String.Format(@" {0,-40}", Root.stringdata[(datapos + offset)]);
                 }
               }
               else
               {
-                for (j = i; j < kk; j++)
+                for (j = i; j < blockend; j++)
                 {
-                  int k2 = Root.subscriptarea[n1 + j] * sizeI + k1;
+                  int offset = Root.subscriptarea[colfrom + j] * rows + row;
                   if (vartype == 3)
-                    sdummy = sdummy + String.Format(@"{0,"+precision.ToString()+":D}", Root.int64data[(execpos + k2)]);
+                    line = line + String.Format(@"{0,"+width.ToString()+":D}", Root.int64data[(datapos + offset)]);
                   else if (vartype == 4)
-                    sdummy = sdummy + String.Format(@"{0,"+precision.ToString()+":F"+seplines.ToString()+"}", Root.doubledata[(execpos + k2)]);
+                    line = line + String.Format(@"{0,"+width.ToString()+":F"+decimals.ToString()+"}", Root.doubledata[(datapos + offset)]);
                 }
               }
-              Tools.PutNL(sdummy);
+              Tools.PutNL(line);
 
-              nameind++;
-            } while ( nameind < Root.cttsubsto[0, 0] );
-          i = kk;
-        } while ( i < tmax );
+              pos++;
+            } while ( pos < Root.cttsubsto[0, 0] );
+          i = blockend;
+        } while ( i < colcount );
     }
     return( 0 );
   }
@@ -598,8 +598,8 @@ L2_bof_1:
   public static int Msg()
   {
     int ret;
-    int answerdelimiter;
-    string sdummy="";
+    int delimiter;
+    string text="";
 
     if (Tools.comVector.extractdelimiter != Tools.SPACE)
     {
@@ -619,11 +619,11 @@ L2_bof_1:
         }
         // Text pieces joined by "+" are printed as one line. The command ends at ";" or "}"; any
         // other delimiter is an error.
-        sdummy = sdummy + Tools.comVector.extractstring;
-        answerdelimiter = Tools.comVector.extractdelimiter;
-        if (answerdelimiter == Tools.SEMI_COLON) goto L1_bof_3;
-        if (answerdelimiter == 125) /* } */ goto L1_bof_3;
-        if (answerdelimiter != 43) /* + */
+        text = text + Tools.comVector.extractstring;
+        delimiter = Tools.comVector.extractdelimiter;
+        if (delimiter == Tools.SEMI_COLON) goto L1_bof_3;
+        if (delimiter == 125) /* } */ goto L1_bof_3;
+        if (delimiter != 43) /* + */
         {
           global::Msg.ErrMc(209003);
           return( -99999 );
@@ -634,7 +634,7 @@ L2_bof_1:
 
 
     L1_bof_3:
-    Tools.PutNL(sdummy);
+    Tools.PutNL(text);
     return( 0 );
   }
 
@@ -666,15 +666,15 @@ L2_bof_1:
     int ret;
     int index;
     int j;
-    int mult;
-    int answerdelimiter;
-    int execpos;
+    int elements;
+    int delimiter;
+    int datapos;
     int[] parameter;
     int[] sizearray = new int[Tools.comVector.parameter[8]];
     int dim;
     string sname;
     string sectable;
-    string sdummy;
+    string tablekey;
 
     if (Tools.comVector.extractdelimiter != Tools.SPACE)
     {
@@ -696,7 +696,7 @@ L2_bof_1:
 
     while (true)
     {
-      mult = 1;
+      elements = 1;
       int varmrctype = 0;
       sectable = "";
       dim = 0;
@@ -704,14 +704,14 @@ L2_bof_1:
       if (j < Tools.comVector.parameter[8])
         do 
         {
-          // Unused dimensions stay at 1, so the product in mult counts only the declared
+          // Unused dimensions stay at 1, so the product in elements counts only the declared
           // dimensions. [3,4] gives 12 elements.
           sizearray[j] = 1;
           j++;
         } while ( j < Tools.comVector.parameter[8] );
       sname = "V:" + Tools.ConvertChar(Tools.comVector.extractstring);
-      answerdelimiter = Tools.comVector.extractdelimiter;
-      if (answerdelimiter == 91)  // [
+      delimiter = Tools.comVector.extractdelimiter;
+      if (delimiter == 91)  // [
       {
         for (; ; ) 
         {
@@ -734,10 +734,10 @@ L2_bof_1:
           }
           sizearray[dim] = ret;
           dim++;
-          answerdelimiter = Tools.comVector.extractdelimiter;
+          delimiter = Tools.comVector.extractdelimiter;
           if (! (
-                  (answerdelimiter == Tools.SPACE)
-                || (answerdelimiter == Tools.COMMA)))
+                  (delimiter == Tools.SPACE)
+                || (delimiter == Tools.COMMA)))
             break;
         }
         if (Tools.comVector.extractdelimiter != 93) /* ] */
@@ -751,11 +751,11 @@ L2_bof_1:
         if (j < dim)
           do 
           {
-            mult = sizearray[j] * mult;
+            elements = sizearray[j] * elements;
             j++;
           } while ( j < dim );
       }
-      else if (answerdelimiter == Tools.OP_PAREN)
+      else if (delimiter == Tools.OP_PAREN)
       {
         ret = Tools.ExtractForce(0);  
         if (ret == -99999)
@@ -766,12 +766,12 @@ L2_bof_1:
           return( -99999 );
         }
         sectable = Tools.comVector.extractstring;
-        sdummy = "S:" + sectable;
+        tablekey = "S:" + sectable;
         index = 0;
         if (index < (Tools.comVector.parameter[37]))
           do 
           {
-            if (Root.ndxindexname[index] == (sdummy))
+            if (Root.ndxindexname[index] == (tablekey))
               goto L1_bof_6;
             index++;
           } while ( index < (Tools.comVector.parameter[37]) );
@@ -794,7 +794,7 @@ L2_bof_6:
           if (index < (Tools.comVector.parameter[37]))
             do 
             {
-              if (Root.ndxindexname[index] == (sdummy))
+              if (Root.ndxindexname[index] == (tablekey))
                 goto L3_bof_6;
               index++;
             } while ( index < (Tools.comVector.parameter[37]) );
@@ -814,9 +814,9 @@ L4_bof_6:;
           return( -99999 );
         }
         
-        answerdelimiter = Tools.comVector.extractdelimiter;
-        if ((answerdelimiter == Tools.SPACE)
-         || (answerdelimiter == Tools.COMMA))
+        delimiter = Tools.comVector.extractdelimiter;
+        if ((delimiter == Tools.SPACE)
+         || (delimiter == Tools.COMMA))
         {
           ret = Tools.ExtractForce(0);  // mold,row,contiguity
           if (ret == -99999)
@@ -863,7 +863,7 @@ L4_bof_6:;
         if (j < dim)
           do 
           {
-            mult = sizearray[j] * mult;
+            elements = sizearray[j] * elements;
             j++;
           } while ( j < dim );
       }
@@ -905,14 +905,14 @@ L1_bof_7:
         } while ( j < dim );
 
 L2_bof_7:
-      int newcheck=0;
+      int isnew=0;
       j = Tools.comVector.parameter[37];
       if (index >= j)
       {
-        newcheck = 1;
+        isnew = 1;
         index = 0;
-        int i1 = (Tools.comVector.parameter[37]);
-        if (index < i1)
+        int count = (Tools.comVector.parameter[37]);
+        if (index < count)
           for (; ! (Root.ndxindexname[index] == ""); ) 
           {
            index++;
@@ -945,18 +945,18 @@ L2_bof_7:
           } while ( j < dim );
         Root.ndxmrctype[index] = varmrctype;
         Root.ndxstring[index] = (sectable);
-        Root.ndxelement[index] = mult;
+        Root.ndxelement[index] = elements;
         Root.ndxorder[index] = 0;
       }
       if (vartype == 2)
       {
-        if (newcheck == 1)
+        if (isnew == 1)
         {
           parameter = Tools.comVector.parameter;
           // The start position is taken from the pool's next-free counter, which then grows by
-          // mult. The limit is 1000 times the configured size, for example parameter[29] for text.
+          // elements. The limit is 1000 times the configured size, for example parameter[29] for text.
           Root.ndxbeginpos[index] = parameter[45];
-          parameter[45] = parameter[45] + mult;
+          parameter[45] = parameter[45] + elements;
           if (parameter[45] >= (parameter[29] * 1000))
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
@@ -965,23 +965,23 @@ L2_bof_7:
             return( -99999 );
           }
         }
-        execpos = Root.ndxbeginpos[index];
+        datapos = Root.ndxbeginpos[index];
         j = 0;
-        if (j < mult)
+        if (j < elements)
           do 
           {
             string dummy3 = (@"");
-            Root.stringdata[execpos + j] = (dummy3);
+            Root.stringdata[datapos + j] = (dummy3);
             j++;
-          } while ( j < mult );
+          } while ( j < elements );
       }
       else if (vartype == 3)
       {
-        if (newcheck == 1)
+        if (isnew == 1)
         {
           parameter = Tools.comVector.parameter;
           Root.ndxbeginpos[index] = parameter[43];
-          parameter[43] = parameter[43] + mult;
+          parameter[43] = parameter[43] + elements;
           if (parameter[43] >= (parameter[25] * 1000))
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
@@ -990,22 +990,22 @@ L2_bof_7:
             return( -99999 );
           }
         }
-        execpos = Root.ndxbeginpos[index];
+        datapos = Root.ndxbeginpos[index];
         j = 0;
-        if (j < mult)
+        if (j < elements)
           do 
           {
-            Root.int64data[execpos + j] = 0;
+            Root.int64data[datapos + j] = 0;
             j++;
-          } while ( j < mult );
+          } while ( j < elements );
       }
       else if (vartype == 4)
       {
-        if (newcheck == 1)
+        if (isnew == 1)
         {
           parameter = Tools.comVector.parameter;
           Root.ndxbeginpos[index] = parameter[44];
-          parameter[44] = parameter[44] + mult;
+          parameter[44] = parameter[44] + elements;
           if (parameter[44] >= (parameter[27] * 1000))
           {
             Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
@@ -1014,14 +1014,14 @@ L2_bof_7:
             return( -99999 );
           }
         }
-        execpos = Root.ndxbeginpos[index];
+        datapos = Root.ndxbeginpos[index];
         j = 0;
-        if (j < mult)
+        if (j < elements)
           do 
           {
-            Root.doubledata[execpos + j] = 0;
+            Root.doubledata[datapos + j] = 0;
             j++;
-          } while ( j < mult );
+          } while ( j < elements );
       }
       if ((Tools.comVector.parameter[5]) == 213)
       {
@@ -1045,11 +1045,11 @@ L2_bof_7:
         if ((Tools.comVector.extractdelimiter)/*=*/ == 61
          && (Formula.Main(2) == -99999))
           return( -99999 );
-        answerdelimiter = Tools.comVector.extractdelimiter;
-        if (answerdelimiter == Tools.SEMI_COLON)
+        delimiter = Tools.comVector.extractdelimiter;
+        if (delimiter == Tools.SEMI_COLON)
           goto L5_bof_7;
-        if (answerdelimiter != Tools.SPACE)
-          if (answerdelimiter != Tools.COMMA)
+        if (delimiter != Tools.SPACE)
+          if (delimiter != Tools.COMMA)
         {
           Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
           Tools.PutNL(global::Msg.MsgString(213021));
@@ -1062,10 +1062,10 @@ L2_bof_7:
         return( -99999 );
       if (ret != 2)
       {
-        answerdelimiter = Tools.comVector.extractdelimiter;
-        if (answerdelimiter == Tools.SEMI_COLON)
+        delimiter = Tools.comVector.extractdelimiter;
+        if (delimiter == Tools.SEMI_COLON)
           goto L5_bof_7;
-        if (answerdelimiter != Tools.COMMA)
+        if (delimiter != Tools.COMMA)
         {
           Tools.PutNL(global::Msg.MsgString(165001));global::Msg.ErrComDisp(2);
           Tools.PutNL(global::Msg.MsgString(213022));
@@ -1131,14 +1131,14 @@ L2_bof_7:
       if (i < upper)
         do 
         {
-          int n1 = i + 1;
+          int next = i + 1;
           // The pending file name is never stored at the slot just vacated by parameter[46];
           // instead each entry from parameter[46]+1 up to upper moves down one slot and the new
           // name goes at upper, so names queued by one command keep their typed order at the top
           // of the buffer.
-          ref string dummy1 = ref Root.ndxindexname[n1];
-          Root.ndxindexname[i] = (dummy1);
-          i = n1;
+          ref string nextname = ref Root.ndxindexname[next];
+          Root.ndxindexname[i] = (nextname);
+          i = next;
         } while ( i < upper );
       Root.ndxindexname[upper] = (Tools.comVector.extractstring);
       upper--;
@@ -1206,7 +1206,7 @@ L2_bof_7:
   public static int Lsvn()
   {
     int     i, j;
-    string sdummy;
+    string text;
 
     if (NoArgument(205001) == -99999)
       return( -99999 );
@@ -1216,12 +1216,12 @@ L2_bof_7:
     {
       if (! Root.ndxindexname[i].StartsWith("V:"))
         continue;
-      sdummy = (Root.ndxvartype[i] == 2) ? "string" : ((Root.ndxvartype[i] == 3) ? "int" : "double");
+      text = (Root.ndxvartype[i] == 2) ? "string" : ((Root.ndxvartype[i] == 3) ? "int" : "double");
       for (j = 0; j < Root.ndxdim[i]; j++)
-        sdummy = sdummy + ((j == 0) ? " [" : ",") + Root.ndxarraysz[i, j].ToString() + ((j == Root.ndxdim[i] - 1) ? "]" : "");
+        text = text + ((j == 0) ? " [" : ",") + Root.ndxarraysz[i, j].ToString() + ((j == Root.ndxdim[i] - 1) ? "]" : "");
       if (! String.IsNullOrEmpty(Root.ndxstring[i]))
-        sdummy = sdummy + " (" + Root.ndxstring[i] + ")";
-      Tools.PutNL(String.Format("------ {0} : {1}", Root.ndxindexname[i].Remove(0,2), sdummy));
+        text = text + " (" + Root.ndxstring[i] + ")";
+      Tools.PutNL(String.Format("------ {0} : {1}", Root.ndxindexname[i].Remove(0,2), text));
     }
     return( 0 );
   }
@@ -1231,7 +1231,7 @@ L2_bof_7:
   public static int Lslabel()
   {
     int     i, j;
-    string sdummy;
+    string key;
 
     if (NoArgument(206001) == -99999)
       return( -99999 );
@@ -1239,11 +1239,11 @@ L2_bof_7:
     // the loaded commands and commandline turns it into the line of the script.
     for (i = 0; i < (Tools.comVector.parameter[37]); i++)
     {
-      sdummy = Root.ndxindexname[i];
-      if (! sdummy.StartsWith("L:"))
+      key = Root.ndxindexname[i];
+      if (! key.StartsWith("L:"))
         continue;
-      j = sdummy.IndexOf('.');
-      Tools.PutNL(String.Format("------ {0} : {1}  line {2}", sdummy.Substring(2, j - 2), sdummy.Substring(j + 1),
+      j = key.IndexOf('.');
+      Tools.PutNL(String.Format("------ {0} : {1}  line {2}", key.Substring(2, j - 2), key.Substring(j + 1),
         Root.commandline[Root.ndxarraysz[i, 0] / ComVector.TENTHOUSAND]));
     }
     return( 0 );
