@@ -970,8 +970,7 @@ L2_bof_7:
         if (j < elements)
           do 
           {
-            string dummy3 = (@"");
-            Root.stringdata[datapos + j] = (dummy3);
+            Root.stringdata[datapos + j] = "";
             j++;
           } while ( j < elements );
       }
@@ -1136,8 +1135,7 @@ L2_bof_7:
           // instead each entry from parameter[46]+1 up to upper moves down one slot and the new
           // name goes at upper, so names queued by one command keep their typed order at the top
           // of the buffer.
-          ref string nextname = ref Root.ndxindexname[next];
-          Root.ndxindexname[i] = (nextname);
+          Root.ndxindexname[i] = Root.ndxindexname[next];
           i = next;
         } while ( i < upper );
       Root.ndxindexname[upper] = (Tools.comVector.extractstring);
