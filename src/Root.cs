@@ -9,7 +9,7 @@ class Root
 	// Slots of the option vector that Skyline.DrawPicture hands to SkylineFrame.Draw
 	public enum CgrafCopt { SPTitleposX, SPTitleposY, SPRectleft, SPRectbottom, SPRectright, SPRectbase, SPRecttop, SPRowsecsz, SPColsecsz, SPWindowsizeX, SPWindowsizeY }
 
-	static public string namestring;		// Variable name return
+	static public string forprocname;		// Procedure name given to the frames a for loop pushes
 	static public int condition;			// Constants / conditions are stored
 
 	static public long[] int64data;			// 64-bit integer data
@@ -1259,7 +1259,7 @@ class Root
 			nctEndLine[Tools.comVector.parameter[38]]=nctEndLine[depth];
 			nctEndPos[Tools.comVector.parameter[38]]=nctEndPos[depth];
 			nctName[Tools.comVector.parameter[38]]=nctName[depth];
-			namestring=nctName[depth];
+			forprocname=nctName[depth];
 			e=ndxelement[r]/ComVector.TENTHOUSAND;				// Setting up the procedures and control of the format
 			nctLine[depth]=e;
 			e=ndxelement[r]%ComVector.TENTHOUSAND;
@@ -1383,7 +1383,7 @@ class Root
 			nctEndLine[Tools.comVector.parameter[38]]=e;
 			e=ftinitend[ftposition]%ComVector.TENTHOUSAND;
 			nctEndPos[Tools.comVector.parameter[38]]=e;
-			nctName[Tools.comVector.parameter[38]]=namestring;
+			nctName[Tools.comVector.parameter[38]]=forprocname;
 			ftphase[ftposition]=2;
 			return 0;
 		}
@@ -1411,7 +1411,7 @@ class Root
 			nctEndLine[Tools.comVector.parameter[38]]=t;
 			t=ftincend[ftposition]%ComVector.TENTHOUSAND;
 			nctEndPos[Tools.comVector.parameter[38]]=t;
-			nctName[Tools.comVector.parameter[38]]=namestring;
+			nctName[Tools.comVector.parameter[38]]=forprocname;
 			ftphase[ftposition]=2;
 			return 0;
 		}
@@ -1440,7 +1440,7 @@ class Root
 			nctEndLine[Tools.comVector.parameter[38]]=n;
 			n=ftdecisionend[ftposition]%ComVector.TENTHOUSAND;
 			nctEndPos[Tools.comVector.parameter[38]]=n;
-			nctName[Tools.comVector.parameter[38]]=namestring;
+			nctName[Tools.comVector.parameter[38]]=forprocname;
 			Tools.comVector.parameter[38]=Tools.comVector.parameter[38]+1;
 			info=Tools.comVector.parameter;
 			topdepth=info[38];
@@ -1484,7 +1484,7 @@ class Root
 				nctEndLine[Tools.comVector.parameter[38]]=s;
 				s=ftbodyend[ftposition]%ComVector.TENTHOUSAND;
 				nctEndPos[Tools.comVector.parameter[38]]=s;
-				nctName[Tools.comVector.parameter[38]]=namestring;
+				nctName[Tools.comVector.parameter[38]]=forprocname;
 				ftphase[ftposition]=3;
 				return 0;
 			}
