@@ -9,7 +9,7 @@ class Root
 	// Slots of the option vector that Skyline.DrawPicture hands to SkylineFrame.Draw
 	public enum CgrafCopt { SPTitleposX, SPTitleposY, SPRectleft, SPRectbottom, SPRectright, SPRectbase, SPRecttop, SPRowsecsz, SPColsecsz, SPWindowsizeX, SPWindowsizeY }
 
-	static public string namestring;		// Variable name return
+	static public string forprocname;		// Procedure name given to the frames a for loop pushes
 	static public int condition;			// Constants / conditions are stored
 
 	static public long[] int64data;			// 64-bit integer data
@@ -204,7 +204,7 @@ class Root
 	static public int RootCore(string projfname)
 	{
 		Int32 e,s,t,r;
-		string namestring;
+		string key;
 		bool quit=false;
 
 		if (Tools.Exists(Tools.comVector.projfolderpath+projfname)<0) {							// workspace contains the path with the project root file (default), path set in command $env PRJ
@@ -276,7 +276,7 @@ class Root
 					case 123:										// {
 					case 125:										// }
 						break;
-					case 40:										// (
+					case Tools.OP_PAREN:										// (
 					case 147:										// 右({)
 						// Delimiter 147 marks the point where '(' follows '}' in the same place,
 						// so the position is moved past it first, the same way MakeControlScope
@@ -288,7 +288,7 @@ class Root
 						// line*TENTHOUSAND+column, e.g. line 12, column 34 gives 120034; the
 						// division and remainder below undo that.
 						e=nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;	// Control Information
-						namestring=string.Format("B:{0}",nctPos[Tools.comVector.parameter[38]]+e);
+						key=string.Format("B:{0}",nctPos[Tools.comVector.parameter[38]]+e);
 
 						// Formula.Main(1) evaluates the parenthesised condition; a result of 11
 						// means the condition holds, and any other value makes the block be
@@ -313,7 +313,7 @@ class Root
 						// closing brace or single statement; this needs the "B:" entry that
 						// MakeControlScope made from the same position.
 						for (s=0; s<Tools.comVector.parameter[37];s++) {
-							if (ndxindexname[s]==namestring) {
+							if (ndxindexname[s]==key) {
 								break;
 							}
 						}
@@ -358,9 +358,9 @@ class Root
 					if (Tools.ExtractForce(0)==-99999) {
 						return -99999;
 					}
-					namestring="P:"+Tools.comVector.extractstring;
+					key="P:"+Tools.comVector.extractstring;
 					for (s=0; s<Tools.comVector.parameter[37];s++) {
-						if (ndxindexname[s]==namestring) {
+						if (ndxindexname[s]==key) {
 							break;
 						}
 					}
@@ -381,7 +381,7 @@ class Root
 					// endproc and labels were resolved when the control scope was made
 				}
 				else if (Tools.comVector.extractstring=="return") {
-					if (Tools.comVector.extractdelimiter!=59) {
+					if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 						Msg.ErrMc(181012);
 						return -99999;
 					}
@@ -392,7 +392,7 @@ class Root
 					Tools.comVector.parameter[38]--;
 				}
 				else if (Tools.comVector.extractstring=="break") {
-					if ((ForControl(2)==-99999)) {
+					if (ForControl(2)==-99999) {
 						return -99999;
 					}
 				}
@@ -408,23 +408,23 @@ class Root
 				}
 				else if (Tools.comVector.extractstring=="goto") {
 					r=Tools.ExtractForce(0);
-					if ((r==-99999)) {
+					if (r==-99999) {
 						return -99999;
 					}
 					if (r!=2) {
 						Msg.ErrMb(181013);
 						return -99999;
 					}
-					if (Tools.comVector.extractdelimiter!=59) {
+					if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 						Msg.ErrMc(181014);
 						return -99999;
 					}
 					// Label keys carry the label as ConvertChar gives it and the current procedure name,
 					// so a goto can only reach labels in the same procedure, or in "Main" when at the
 					// top level.
-					namestring="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+nctName[Tools.comVector.parameter[38]];
+					key="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+nctName[Tools.comVector.parameter[38]];
 					for (s=0; s<Tools.comVector.parameter[37];s++) {
-						if (ndxindexname[s]==namestring) {
+						if (ndxindexname[s]==key) {
 							break;
 						}
 					}
@@ -439,7 +439,7 @@ class Root
 					nctBeginPos[Tools.comVector.parameter[38]]=nctPos[Tools.comVector.parameter[38]];
 					nctOrgPos[Tools.comVector.parameter[38]]=nctBeginPos[Tools.comVector.parameter[38]];
 				}
-				else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==40) {
+				else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==Tools.OP_PAREN) {
 					if (ForControl(0)==-99999) {
 						return -99999;
 					}
@@ -458,10 +458,10 @@ class Root
 		}
 		// quit is set only where a statement cannot start; a failure stops the files queued after this one too.
 		if ((Tools.comVector.parameter[3]==1 && !quit) || Tools.comVector.parameter[4]==1) {	// End of the file, or quit
-			Tools.PutNL (Msg.MsgString((181020)));
+			Tools.PutNL (Msg.MsgString(181020));
 		}
 		else {
-			Tools.PutNL (Msg.MsgString((181021)));
+			Tools.PutNL (Msg.MsgString(181021));
 			return -99999;
 		}
 		return 0;
@@ -478,7 +478,6 @@ class Root
 	{
 
 		Int32 e;
-		string baseprocnam;
 
 		// This resets the run state kept in the shared parameter vector; a file started through
 		// RootCore always starts at depth 0 with an empty index.
@@ -497,8 +496,7 @@ class Root
 		nctOrgPos[0]=0;
 		nctBeginPos[0]=0;
 		nctPos[0]=0;
-		baseprocnam="Main";													// Store "Main" if the command mode, otherwise the executed procedure
-		nctName[0]=baseprocnam;
+		nctName[0]="Main";													// Store "Main" if the command mode, otherwise the executed procedure
 
 		Tools.comVector.parameter[39]=6;                                      // First variable
 
@@ -517,8 +515,7 @@ class Root
 		doubledata[1]=1;														// Second predefined: Real number 1
 		Tools.comVector.parameter[45]=1;
 
-		string s="";
-		stringdata[0]=s;
+		stringdata[0]="";
 		Tools.comVector.parameter[49]=50;									// Maximum brace {} nesting depth
 		Tools.comVector.parameter[66]=2;									// Subscripts have been carried to
 
@@ -544,7 +541,7 @@ class Root
 	static public int InputCommand(string fpath)
 	{
 		string str;
-		int e,s;
+		int e,fileline;
 
 		// Appends the file's lines after those already loaded, so procedure files read by GetProc
 		// come after the main file, and a position keeps its meaning across loads.
@@ -553,7 +550,7 @@ class Root
 		if (afs.OpenRead(fpath)==-99999) {
 			return -99999;
 		}
-		s=0;
+		fileline=0;
 		// One slot is always kept free; if the file fills every slot, it is reported as too long
 		// instead of being cut short without notice.
 		while (Tools.comVector.parameter[34]<Tools.comVector.parameter[33]*ComVector.ONETHOUSAND) {
@@ -562,11 +559,11 @@ class Root
 				break;
 			}
 			commandarea[Tools.comVector.parameter[34]]=str;
-			// s counts every physical line, comments included, so commandline keeps the file's own
+			// fileline counts every physical line, comments included, so commandline keeps the file's own
 			// line numbers for messages, while blank and comment lines are overwritten by the next
 			// line read.
-			s++;
-			commandline[Tools.comVector.parameter[34]]=s;
+			fileline++;
+			commandline[Tools.comVector.parameter[34]]=fileline;
 			e=0;
 			// ReadLine ends every line with "\r\n", so an empty line or a line of only spaces
 			// still has the two characters compared below.
@@ -611,9 +608,8 @@ class Root
 	static public int GetProc()
 	{
 		int e,t;
-		int[] ve;
 		string vs;
-		string namestring;
+		string key;
 
 		int r=Tools.ExtractForce(0);
 		if (r==-99999) {
@@ -623,7 +619,7 @@ class Root
 			Msg.ErrMb(185001);
 			return -99999;
 		}
-		if (Tools.comVector.extractdelimiter!=59) {
+		if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 			Msg.ErrMc(185002);
 			return -99999;
 		}
@@ -635,9 +631,9 @@ class Root
 				return -99999;
 			}
 		}
-		namestring="P:"+Tools.comVector.extractstring;
+		key="P:"+Tools.comVector.extractstring;
 		for (t=0; t<Tools.comVector.parameter[37];t++) {
-			if (ndxindexname[t]==namestring) {
+			if (ndxindexname[t]==key) {
 				break;
 			}
 		}
@@ -689,7 +685,7 @@ class Root
 				return (-99999);
 			}
 			for (t=0; t<Tools.comVector.parameter[37];t++) {
-				if (ndxindexname[t]==namestring) {
+				if (ndxindexname[t]==key) {
 					break;
 				}
 			}
@@ -714,15 +710,14 @@ class Root
 		nctPos[Tools.comVector.parameter[38]]=e;
 		nctBeginPos[Tools.comVector.parameter[38]]=nctPos[Tools.comVector.parameter[38]];
 		nctOrgPos[Tools.comVector.parameter[38]]=nctBeginPos[Tools.comVector.parameter[38]];
-		ve=Tools.comVector.parameter;							// shorthanded
-		vs=namestring.Remove(0,2);
+		vs=key.Remove(0,2);
 		e=ndxarraysz[t, 1]/ComVector.TENTHOUSAND;
 		nctEndLine[Tools.comVector.parameter[38]]=e;
 		// The frame takes in the ';' after endproc, so endproc is read whole before the frame ends.
 		e=ndxarraysz[t, 1]%ComVector.TENTHOUSAND;
 		nctEndPos[Tools.comVector.parameter[38]]=e+1;
 		nctName[Tools.comVector.parameter[38]]=vs;
-		if (ve[5]==185) {
+		if (Tools.comVector.parameter[5]==185) {
 			for (e=0; e<=Tools.comVector.parameter[38]; e++) {
 				Tools.PutNL (string.Format("procHis<{0}>",nctName[e]));
 			}
@@ -742,17 +737,17 @@ class Root
 	{
 		int e,r,s=0,t,n;
 		int[] info=Tools.comVector.parameter;
-		int cp,dpos,procpos,line,col;
-		string namestring,vs;
-		string[] wistsectable=new string[info[49]];		// Block name held at each brace depth
+		int bracedepth,delimiter,procpos,line,col;
+		string key,vs;
+		string[] blockkeys=new string[info[49]];		// Block name held at each brace depth
 
 		// The frame 0 cursor is used for scanning, so it is saved here and restored once the scan
 		// succeeds.
 		int saveprcdepth=info[38];
-		int lvstline=nctLine[0];
-		int lvstorgpos=nctOrgPos[0];
-		int lvstbeginpos=nctBeginPos[0];
-		int lvstpos=nctPos[0];
+		int saveline=nctLine[0];
+		int saveorgpos=nctOrgPos[0];
+		int savebeginpos=nctBeginPos[0];
+		int savepos=nctPos[0];
 
 		Tools.comVector.parameter[38]=0;
 		nctLine[0]=1;
@@ -760,11 +755,11 @@ class Root
 		nctBeginPos[0]=0;
 		nctPos[0]=0;
 
-		string pn="Main";									// procedure name
+		string procname="Main";									// procedure name
 
 		procpos=-1;											// Index of the procedure being defined, -1 if none
 
-		cp=0;												// brace nesting depth
+		bracedepth=0;												// brace nesting depth
 		Tools.comVector.parameter[2]=1;
 		Tools.comVector.parameter[4]=0;
 		// parameter[47] tells the extractor that the pass only indexes and does not run anything.
@@ -778,12 +773,12 @@ class Root
 				return -99999;
 			}
 			if (r==1) {										// Numeric judgment
-				dpos=Tools.comVector.extractdelimiter;
-				if (dpos==40 || dpos==147) {				// ( or right half ({): if/else/while
-					if (dpos==147) {
+				delimiter=Tools.comVector.extractdelimiter;
+				if (delimiter==Tools.OP_PAREN || delimiter==147) {				// ( or right half ({): if/else/while
+					if (delimiter==147) {
 						nctPos[0]++;
 					}
-					namestring=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
+					key=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
 					// Skips the whole condition, counting nested parentheses, so that a ')' inside
 					// it does not end the scan early.
 					n=1;										// Until one closing paren remains
@@ -791,17 +786,17 @@ class Root
 						if (Tools.ExtractForce(0)==-99999) {
 							return -99999;
 						}
-						dpos=Tools.comVector.extractdelimiter;
-						if (dpos==40) {							// Left (add)
+						delimiter=Tools.comVector.extractdelimiter;
+						if (delimiter==Tools.OP_PAREN) {							// Left (add)
 							n++;
 						}
-						if (dpos==41) {							// Right (remove)
+						if (delimiter==Tools.CL_PAREN) {							// Right (remove)
 							n--;
 						}
 					} while (n>0);
 
 					for (e=0; e<Tools.comVector.parameter[37];e++) {
-						if (ndxindexname[e]==namestring) {
+						if (ndxindexname[e]==key) {
 							break;
 						}
 					}
@@ -814,7 +809,7 @@ class Root
 						Tools.comVector.parameter[3]=1;
 						return -99999;
 					}
-					ndxindexname[e]=namestring;
+					ndxindexname[e]=key;
 					ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
 					ndxarraysz[e, 1]=0;
 					info=Tools.comVector.parameter;
@@ -829,7 +824,7 @@ class Root
 					// A label written after the condition and before '{' or the statement is
 					// indexed with the same position as the block.
 					if (r==2 && Tools.comVector.extractdelimiter==58) {		// label L: written before '{'
-						vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+pn;
+						vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+procname;
 						for (s=0; s<Tools.comVector.parameter[37];s++) {
 							if (ndxindexname[s]==vs) {
 								break;
@@ -861,16 +856,16 @@ class Root
 							return -99999;
 						}
 					}
-					// For a braced block, wistsectable remembers its key at this depth, so the
+					// For a braced block, blockkeys remembers its key at this depth, so the
 					// matching '}' can write the block end.
 					if (r==1 && Tools.comVector.extractdelimiter==123) {
 						ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
-						cp++;
-						if (cp>=Tools.comVector.parameter[49]) {
+						bracedepth++;
+						if (bracedepth>=Tools.comVector.parameter[49]) {
 							Msg.ErrMsg(186004);
 							return -99999;
 						}
-						wistsectable[cp]=namestring;
+						blockkeys[bracedepth]=key;
 						continue;
 					}
 					// For a block without braces, the end is right after the single statement that
@@ -886,7 +881,7 @@ class Root
 				if (Tools.comVector.extractstring=="makemargintable") {
 					// Table definitions must be at the top level; their bodies are skipped here
 					// and run later by Router.
-					if (cp!=0) {
+					if (bracedepth!=0) {
 						Msg.ErrMsg(186005);
 						return -99999;
 					}
@@ -908,14 +903,14 @@ class Root
 						Msg.ErrMc(186006);
 						return -99999;
 					}
-					if (Tools.comVector.extractdelimiter!=59) {
+					if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 						Msg.ErrMsg(186007);
 						return -99999;
 					}
 					continue;
 				}
 				else if (Tools.comVector.extractstring=="makesectortable") {
-					if (cp!=0) {
+					if (bracedepth!=0) {
 						Msg.ErrMsg(186008);
 						return -99999;
 					}
@@ -937,7 +932,7 @@ class Root
 						Msg.ErrMc(186009);
 						return -99999;
 					}
-					if (Tools.comVector.extractdelimiter!=59) {
+					if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 						Msg.ErrMsg(186010);
 						return -99999;
 					}
@@ -946,7 +941,7 @@ class Root
 				else {
 					Tools.comVector.extractstring=Tools.ConvertChar(Tools.comVector.extractstring);
 					if (Tools.comVector.extractstring=="beginproc") {			// beginproc name;
-						if (cp!=0) {
+						if (bracedepth!=0) {
 							Msg.ErrMsg(186011);
 							return -99999;
 						}
@@ -958,7 +953,7 @@ class Root
 							Msg.ErrMb(186012);
 							return -99999;
 						}
-						if (Tools.comVector.extractdelimiter!=59) {
+						if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 							Msg.ErrMc(1860013);
 							return -99999;
 						}
@@ -969,10 +964,10 @@ class Root
 							Msg.ErrMb(1860014);
 							return -99999;
 						}
-						pn=Tools.comVector.extractstring;
-						namestring="P:"+pn;
+						procname=Tools.comVector.extractstring;
+						key="P:"+procname;
 						for (e=0; e<Tools.comVector.parameter[37];e++) {
-							if (ndxindexname[e]==namestring) {
+							if (ndxindexname[e]==key) {
 								break;
 							}
 						}
@@ -985,7 +980,7 @@ class Root
 							return -99999;
 						}
 						procpos=e;								// Store for retrieval of endproc
-						ndxindexname[e]=namestring;
+						ndxindexname[e]=key;
 						ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
 						info=Tools.comVector.parameter;
 						t=info[37];
@@ -995,11 +990,11 @@ class Root
 						continue;
 					}
 					else if (Tools.comVector.extractstring=="endproc") {		// endproc;
-						if (Tools.comVector.extractdelimiter!=59) {
+						if (Tools.comVector.extractdelimiter!=Tools.SEMI_COLON) {
 							Msg.ErrMc(186017);
 							return -99999;
 						}
-						if (cp!=0) {
+						if (bracedepth!=0) {
 							Msg.ErrMsg(186018);
 							return -99999;
 						}
@@ -1011,11 +1006,11 @@ class Root
 						// skip in RootCore end at endproc.
 						ndxarraysz[procpos, 1]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND-1;
 						procpos=-1;
-						pn="Main";
+						procname="Main";
 						continue;
 					}
 					else if (Tools.comVector.extractdelimiter==58) {		// label L:
-						vs="L:"+Tools.comVector.extractstring+"."+pn;
+						vs="L:"+Tools.comVector.extractstring+"."+procname;
 						for (s=0; s<Tools.comVector.parameter[37];s++) {
 							if (ndxindexname[s]==vs) {
 								break;
@@ -1038,23 +1033,23 @@ class Root
 						}
 						continue;
 					}
-					else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==40) {			// if it's for (
-						namestring=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
+					else if (Tools.comVector.extractstring=="for" && Tools.comVector.extractdelimiter==Tools.OP_PAREN) {			// if it's for (
+						key=string.Format("B:{0}",nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND);
 						n=1;
 						do {									// Repeat until the last right paren is removed
 							if (Tools.ExtractForce(0)==-99999) {
 								return -99999;
 							}
-							dpos=Tools.comVector.extractdelimiter;
-							if (dpos==40) {						// Left (add)
+							delimiter=Tools.comVector.extractdelimiter;
+							if (delimiter==Tools.OP_PAREN) {						// Left (add)
 								n=n+1;
 							}
-							if (dpos==41) {						// Right (remove)
+							if (delimiter==Tools.CL_PAREN) {						// Right (remove)
 								n=n-1;
 							}
 						} while (n>0);
 						for (e=0; e<Tools.comVector.parameter[37];e++) {
-							if (ndxindexname[e]==namestring) {
+							if (ndxindexname[e]==key) {
 								break;
 							}
 						}
@@ -1069,7 +1064,7 @@ class Root
 							Msg.ErrMsg(186022);
 							return -99999;
 						}
-						ndxindexname[e]=namestring;
+						ndxindexname[e]=key;
 						ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
 						ndxarraysz[e, 1]=0;
 						Tools.comVector.parameter[37]=Tools.comVector.parameter[37]+1;
@@ -1078,7 +1073,7 @@ class Root
 							return -99999;
 						}
 						if (r==2 && Tools.comVector.extractdelimiter==58) {		// label L: written before '{'
-							vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+pn;
+							vs="L:"+Tools.ConvertChar(Tools.comVector.extractstring)+"."+procname;
 							for (s=0; s<Tools.comVector.parameter[37];s++) {
 								if (ndxindexname[s]==vs) {
 									break;
@@ -1107,15 +1102,15 @@ class Root
 						if (r==1) {
 							if (Tools.comVector.extractdelimiter==123) {
 								ndxarraysz[e, 0]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
-								cp++;
-								if (cp>=Tools.comVector.parameter[49]) {
+								bracedepth++;
+								if (bracedepth>=Tools.comVector.parameter[49]) {
 									Msg.ErrMsg(186025);
 									return -99999;
 								}
-								wistsectable[cp]=namestring;
+								blockkeys[bracedepth]=key;
 								continue;
 							}
-							if (Tools.comVector.extractdelimiter==40 || Tools.comVector.extractdelimiter==147) {
+							if (Tools.comVector.extractdelimiter==Tools.OP_PAREN || Tools.comVector.extractdelimiter==147) {
 								Msg.ErrMc(186026);
 								return -99999;
 							}
@@ -1131,24 +1126,24 @@ class Root
 				}
 			}
 			if (Tools.comVector.extractdelimiter==123) {			// {
-				cp++;
-				if (cp>=Tools.comVector.parameter[49]) {
+				bracedepth++;
+				if (bracedepth>=Tools.comVector.parameter[49]) {
 					Msg.ErrMsg(186027);
 					return -99999;
 				}
 				else {
 					// A bare brace is pushed as "null" so that its closing brace writes no end.
-					wistsectable[cp]="null";
+					blockkeys[bracedepth]="null";
 				}
 			}
 			else if (Tools.comVector.extractdelimiter==125) {		// }
-				namestring=wistsectable[cp];
-				if (namestring=="null") {
-					cp--;
+				key=blockkeys[bracedepth];
+				if (key=="null") {
+					bracedepth--;
 				}
 				else {
 					for (e=0; e<Tools.comVector.parameter[37];e++) {
-						if (ndxindexname[e]==namestring) {
+						if (ndxindexname[e]==key) {
 							break;
 						}
 					}
@@ -1158,11 +1153,11 @@ class Root
 					}
 					ndxelement[e]=nctPos[0]+nctLine[0]*ComVector.TENTHOUSAND;
 					ndxarraysz[e, 1]=ndxelement[e]-1;
-					cp--;
+					bracedepth--;
 				}
 			}
 		}
-		if (cp!=0) {
+		if (bracedepth!=0) {
 			Tools.PutNL (Msg.MsgString(165001));
 			Msg.ErrComDisp(0);
 			Tools.PutNL (Msg.MsgString(186029));
@@ -1170,10 +1165,10 @@ class Root
 			return -99999;
 		}
 		Tools.comVector.parameter[38]=saveprcdepth;
-		nctLine[0]=lvstline;
-		nctOrgPos[0]=lvstorgpos;
-		nctBeginPos[0]=lvstbeginpos;
-		nctPos[0]=lvstpos;
+		nctLine[0]=saveline;
+		nctOrgPos[0]=saveorgpos;
+		nctBeginPos[0]=savebeginpos;
+		nctPos[0]=savepos;
 
 		// After the scan, any "B:" or "P:" entry whose end is still 0 was never closed; all of
 		// them are reported before failing.
@@ -1214,13 +1209,12 @@ class Root
 
 	static public int ForControl(int ope)
 	{
-		int e,r,s,t,n,condpos,scpos,mrctype;
+		int e,r,s,t,n,depth,topdepth,phase;
 		int[] info;
-		string p;
 
 		if (ope==0) {							// if it's the statement mode, make the initial setting.
 			e=nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;
-			string v=(string.Format("B:{0}",nctPos[Tools.comVector.parameter[38]]+e));
+			string key=string.Format("B:{0}",nctPos[Tools.comVector.parameter[38]]+e);
 			ftposition=ftposition+1;
 			info=Tools.comVector.parameter;
 			if (ftposition>=info[42]) {      	// Full + 1
@@ -1229,7 +1223,7 @@ class Root
 			}
 
 			for (r=0;r<Tools.comVector.parameter[37];r++) {
-				if (ndxindexname[r]==v) {
+				if (ndxindexname[r]==key) {
 					break;
 				}
 			}
@@ -1252,63 +1246,57 @@ class Root
 			info=Tools.comVector.parameter;
 			// A copy of the current frame is pushed above it, while the original frame is moved to
 			// just past the loop, so popping back resumes after the for statement.
-			condpos=info[38];										// shift buffer position
-			info[38]=condpos+1;
+			depth=info[38];										// shift buffer position
+			info[38]=depth+1;
 			if (info[38]>=info[36]) {
 				Msg.ErrMsg(187004);
 				return -99999;
 			}
-			nctLine[Tools.comVector.parameter[38]]=nctLine[condpos];
-			nctOrgPos[Tools.comVector.parameter[38]]=nctOrgPos[condpos];
-			nctBeginPos[Tools.comVector.parameter[38]]=nctBeginPos[condpos];
-			nctPos[Tools.comVector.parameter[38]]=nctPos[condpos];
-			nctEndLine[Tools.comVector.parameter[38]]=nctEndLine[condpos];
-			nctEndPos[Tools.comVector.parameter[38]]=nctEndPos[condpos];
-			nctName[Tools.comVector.parameter[38]]=nctName[condpos];
-			namestring=nctName[condpos];
+			nctLine[Tools.comVector.parameter[38]]=nctLine[depth];
+			nctOrgPos[Tools.comVector.parameter[38]]=nctOrgPos[depth];
+			nctBeginPos[Tools.comVector.parameter[38]]=nctBeginPos[depth];
+			nctPos[Tools.comVector.parameter[38]]=nctPos[depth];
+			nctEndLine[Tools.comVector.parameter[38]]=nctEndLine[depth];
+			nctEndPos[Tools.comVector.parameter[38]]=nctEndPos[depth];
+			nctName[Tools.comVector.parameter[38]]=nctName[depth];
+			forprocname=nctName[depth];
 			e=ndxelement[r]/ComVector.TENTHOUSAND;				// Setting up the procedures and control of the format
-			nctLine[condpos]=e;
+			nctLine[depth]=e;
 			e=ndxelement[r]%ComVector.TENTHOUSAND;
-			nctPos[condpos]=e;
-			nctBeginPos[condpos]=nctPos[condpos];
-			nctOrgPos[condpos]=nctBeginPos[condpos];
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND;                              // モデルした行長の取得と開始／終了位置の取得
-			condpos=nctPos[Tools.comVector.parameter[38]]+mrctype;				// 先頭は左カッコが1つ有る状態
-			ftinitbegin[ftposition]=condpos;
+			nctPos[depth]=e;
+			nctBeginPos[depth]=nctPos[depth];
+			nctOrgPos[depth]=nctBeginPos[depth];
+			ftinitbegin[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;	// 先頭は左カッコが1つ有る状態
 			e=0;
 			// The header is read character by character up to each ';'; a part holding only the
 			// ';' is empty. An empty init or increment is recorded as position 0 and skipped,
 			// while an empty condition is an error.
 			do {									// 次の区切りを調べて次のセパレータを取得(非再帰型)
 				r=Tools.TakeChar();
-				if (r!=32) {						// 空白文字でない場合
+				if (r!=Tools.SPACE) {						// 空白文字でない場合
 					e=e+1;
 				}
-			} while (r!=59);
+			} while (r!=Tools.SEMI_COLON);
 			if (e==1) {								// 初期化式にはセミコロンだけあればよい
 				ftinitbegin[ftposition]=0;			// 初期化式位置をないものとする
 			}
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND;
-			n=nctPos[Tools.comVector.parameter[38]]+mrctype;
-			ftinitend[ftposition]=n;
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND;
-			condpos=nctPos[Tools.comVector.parameter[38]]+mrctype;
-			ftdecisionbegin[ftposition]=condpos;
+			ftinitend[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;
+			ftdecisionbegin[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;
 			e=0;
 			s=0;
 			do {
 				r=Tools.TakeChar();								// 次の区切りを調べて次のデリミットを取得(非再帰型)
-				if (r==40) {						// 左カッコの場合
+				if (r==Tools.OP_PAREN) {						// 左カッコの場合
 					s=s+1;
 				}
-				else if (r==41) {					// 右カッコの場合
+				else if (r==Tools.CL_PAREN) {					// 右カッコの場合
 					s=s-1;
 				}
-				else if (r==32) {					// 空白文字の場合
+				else if (r==Tools.SPACE) {					// 空白文字の場合
 					continue;						// かさ上げを行わない
 				}
 				e=e+1;
-			} while (r!=59);
+			} while (r!=Tools.SEMI_COLON);
 			if (s!=0) {
 				Msg.ErrMc(187005);
 				return -99999;
@@ -1318,25 +1306,21 @@ class Root
 				return -99999;
 			}
 
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND-1;
-			condpos=nctPos[Tools.comVector.parameter[38]]+mrctype;
-			ftdecisionend[ftposition]=condpos;
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND;
-			condpos=nctPos[Tools.comVector.parameter[38]] + mrctype;
-			ftincbegin[ftposition]=condpos;
+			ftdecisionend[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND-1;
+			ftincbegin[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND;
 			e=0;
 			// The increment ends at the ')' that closes the header, found by counting from the one
 			// '(' still open.
 			s=1;										// 残り左カッコ
 			do {
 				r=Tools.TakeChar();								// 次の区切りを調べて次のデリミットを取得(非再帰型)
-				if (r==40) {						// 左カッコの場合
+				if (r==Tools.OP_PAREN) {						// 左カッコの場合
 					s=s+1;
 				}
-				else if (r==41) {					// 右カッコの場合
+				else if (r==Tools.CL_PAREN) {					// 右カッコの場合
 					s=s-1;
 				}
-				else if (r==32) {					// 空白文字の場合
+				else if (r==Tools.SPACE) {					// 空白文字の場合
 					continue;						// かさ上げを行わない
 				}
 				e=e+1;
@@ -1344,9 +1328,7 @@ class Root
 			if (e==1) {								// インクリメント式にはカッコしかない
 				ftincbegin[ftposition]=0;			// インクリメント式位置をないものとする
 			}
-			mrctype=nctLine[Tools.comVector.parameter[38]] * ComVector.TENTHOUSAND-1;
-			n=nctPos[Tools.comVector.parameter[38]]+mrctype;
-			ftincend[ftposition]=n;
+			ftincend[ftposition]=nctPos[Tools.comVector.parameter[38]]+nctLine[Tools.comVector.parameter[38]]*ComVector.TENTHOUSAND-1;
 			if (Tools.comVector.parameter[5]==187) {
 				Tools.PutNL (string.Format("ftposition<{0}>",ftposition));
 				Tools.PutNL (string.Format("init<{0},{1}>",ftinitbegin[ftposition],ftinitend[ftposition]));
@@ -1369,15 +1351,15 @@ class Root
 			ftphase[ftposition]=3;
 		}
 // --- ここで各ブロックの切り換え --- //
-		mrctype=ftphase[ftposition];
+		phase=ftphase[ftposition];
 		// Missing parts fall through to the condition phase.
-		if (mrctype==1 && ftinitbegin[ftposition]==0) {				// 初期化式無しの場合は判定式へ進む
-			mrctype=2;
+		if (phase==1 && ftinitbegin[ftposition]==0) {				// 初期化式無しの場合は判定式へ進む
+			phase=2;
 		}
-		else if (mrctype==3 && ftincbegin[ftposition]==0) {			// 再代入式無しの場合は判定式へ進む
-			mrctype=2;
+		else if (phase==3 && ftincbegin[ftposition]==0) {			// 再代入式無しの場合は判定式へ進む
+			phase=2;
 		}
-		if (mrctype==1) {
+		if (phase==1) {
 			nctEndLine[Tools.comVector.parameter[38]]=0;
 			nctLine[Tools.comVector.parameter[38]]=0;
 			nctPos[Tools.comVector.parameter[38]]=1;                           // 初期化位置は左('('+1=1)
@@ -1401,11 +1383,11 @@ class Root
 			nctEndLine[Tools.comVector.parameter[38]]=e;
 			e=ftinitend[ftposition]%ComVector.TENTHOUSAND;
 			nctEndPos[Tools.comVector.parameter[38]]=e;
-			nctName[Tools.comVector.parameter[38]]=namestring;
+			nctName[Tools.comVector.parameter[38]]=forprocname;
 			ftphase[ftposition]=2;
 			return 0;
 		}
-		else if (mrctype==3) {									// 再代入(increment分)実行解析
+		else if (phase==3) {									// 再代入(increment分)実行解析
 			nctEndLine[Tools.comVector.parameter[38]]=0;
 			nctLine[Tools.comVector.parameter[38]]=0;						// 1行の長さは0
 			nctPos[Tools.comVector.parameter[38]]=0;
@@ -1429,24 +1411,22 @@ class Root
 			nctEndLine[Tools.comVector.parameter[38]]=t;
 			t=ftincend[ftposition]%ComVector.TENTHOUSAND;
 			nctEndPos[Tools.comVector.parameter[38]]=t;
-			nctName[Tools.comVector.parameter[38]]=namestring;
+			nctName[Tools.comVector.parameter[38]]=forprocname;
 			ftphase[ftposition]=2;
 			return 0;
 		}
-		else if (mrctype==2) {                           // 判定式実行解析
+		else if (phase==2) {                           // 判定式実行解析
 			nctEndLine[Tools.comVector.parameter[38]]=0;
 			nctLine[Tools.comVector.parameter[38]]=0;
 			nctPos[Tools.comVector.parameter[38]]=3;
 			nctBeginPos[Tools.comVector.parameter[38]]=3;
 			nctOrgPos[Tools.comVector.parameter[38]]=3;
 			nctEndPos[Tools.comVector.parameter[38]]=5;
-			p="null";
-			nctName[Tools.comVector.parameter[38]]=p;
+			nctName[Tools.comVector.parameter[38]]="null";
 			info=Tools.comVector.parameter;
 			info[38]=info[38]+1;
-			info=Tools.comVector.parameter;
-			condpos=info[38];
-			if (condpos>=info[36]) {					// 現在の組から判断し、動作中の組に対し1を加える
+			depth=info[38];
+			if (depth>=info[36]) {					// 現在の組から判断し、動作中の組に対し1を加える
 				Msg.ErrMb(187010);
 				return -99999;
 			}
@@ -1460,26 +1440,25 @@ class Root
 			nctEndLine[Tools.comVector.parameter[38]]=n;
 			n=ftdecisionend[ftposition]%ComVector.TENTHOUSAND;
 			nctEndPos[Tools.comVector.parameter[38]]=n;
-			nctName[Tools.comVector.parameter[38]]=namestring;
+			nctName[Tools.comVector.parameter[38]]=forprocname;
 			Tools.comVector.parameter[38]=Tools.comVector.parameter[38]+1;
 			info=Tools.comVector.parameter;
-			scpos=info[38];
-			if (scpos>=info[36]) {
+			topdepth=info[38];
+			if (topdepth>=info[36]) {
 				Msg.ErrMsg(187011);
 				return -99999;
 			}
-			nctEndLine[scpos]=0;
+			nctEndLine[topdepth]=0;
 			nctLine[Tools.comVector.parameter[38]]=0;						// 1行の長さは(右カッコ-左カッコ)
 			nctPos[Tools.comVector.parameter[38]]=2;
 			nctBeginPos[Tools.comVector.parameter[38]]=2;
 			nctOrgPos[Tools.comVector.parameter[38]]=2;
 			nctEndPos[Tools.comVector.parameter[38]]=3;
-			p="null";
-			nctName[Tools.comVector.parameter[38]]=p;
+			nctName[Tools.comVector.parameter[38]]="null";
 			ftphase[ftposition]=4;
 			return 0;
 		}
-		else if (mrctype==4) {
+		else if (phase==4) {
 			// 11 means the condition held, so the body runs and the increment comes next.
 			if (condition==11) {			// for文が脱出していなければ、本体部分を設定
 				nctEndLine[Tools.comVector.parameter[38]]=0;
@@ -1488,11 +1467,9 @@ class Root
 				nctBeginPos[Tools.comVector.parameter[38]]=1;
 				nctOrgPos[Tools.comVector.parameter[38]]=1;
 				nctEndPos[Tools.comVector.parameter[38]]=2;
-				p="null";
-				nctName[Tools.comVector.parameter[38]]=p;
+				nctName[Tools.comVector.parameter[38]]="null";
 				info=Tools.comVector.parameter;
 				info[38]=info[38]+1;
-				info=Tools.comVector.parameter;
 				if (info[38]>=info[36]) {					// 現在の組から判断し、動作中の組に対し1を加える
 					Msg.ErrMsg(187012);
 					return -99999;
@@ -1507,7 +1484,7 @@ class Root
 				nctEndLine[Tools.comVector.parameter[38]]=s;
 				s=ftbodyend[ftposition]%ComVector.TENTHOUSAND;
 				nctEndPos[Tools.comVector.parameter[38]]=s;
-				nctName[Tools.comVector.parameter[38]]=namestring;
+				nctName[Tools.comVector.parameter[38]]=forprocname;
 				ftphase[ftposition]=3;
 				return 0;
 			}
@@ -1710,14 +1687,12 @@ class Root
 			int s=0;
 			int e;
 			for (e=0; e<Tools.comVector.parameter[37];e++) {
-				string t=ndxindexname[e].Length<2 ? "" : ndxindexname[e].Substring(0,2);
-				if (t!="V:" && t!="D:" && t!="S:" && t!="A:") {
-					string name=ndxindexname[e];
-					ndxindexname[s]=name;
+				string prefix=ndxindexname[e].Length<2 ? "" : ndxindexname[e].Substring(0,2);
+				if (prefix!="V:" && prefix!="D:" && prefix!="S:" && prefix!="A:") {
+					ndxindexname[s]=ndxindexname[e];
 					ndxarraysz[s, 0]=ndxarraysz[e, 0];
 					ndxarraysz[s, 1]=ndxarraysz[e, 1];
-					int element=ndxelement[e];
-					ndxelement[s]=element; s++;
+					ndxelement[s]=ndxelement[e]; s++;
 				}
 			}
 			Tools.comVector.parameter[37]=s;
@@ -1759,17 +1734,16 @@ class Root
 			}
 		}
 		else {													// Others (expressions)
-			if (Tools.comVector.extractdelimiter==32) {					// Check if there is a white space directly below
+			if (Tools.comVector.extractdelimiter==Tools.SPACE) {					// Check if there is a white space directly below
 				Tools.comVector.extractdelimiter=Tools.SkipSpace();							// Delimit the first character that is not blank
 				// The cursor is moved past the skipped space so that the expression starts at the
 				// first non-blank character.
-				int e=nctPos[Tools.comVector.parameter[38]]+1;
-				nctPos[Tools.comVector.parameter[38]]=e;
+				nctPos[Tools.comVector.parameter[38]]=nctPos[Tools.comVector.parameter[38]]+1;
 			}
 			// "q", "quit", "e" and "end" exit only when written as a bare statement ending in ';';
 			// otherwise they are treated as an expression.
 			if (Tools.comVector.extractstring=="q" || Tools.comVector.extractstring=="quit" || Tools.comVector.extractstring=="e" || Tools.comVector.extractstring=="end") {	// Exit
-				if (Tools.comVector.extractdelimiter==59) {
+				if (Tools.comVector.extractdelimiter==Tools.SEMI_COLON) {
 					return 1;										// Exit MAIN procedure
 				}
 			}
