@@ -355,7 +355,7 @@ public static int EditInsheetVarField()
 {
 // EditInsheetVarField parses one field at slot Root.cttposition: either "#n(range)" for a
 // subscript variable or "(name<#a,#b>)" for a variable.
-int i, sq, sq2, subsnum, dim;
+int i, form, delim, subsnum, dim;
 string indexname;
 ComVector   cvc = Tools.comVector;
 
@@ -370,10 +370,10 @@ ComVector   cvc = Tools.comVector;
     }
 
     if( cvc.extractdelimiter == Tools.SHARP ){
-        sq      = Tools.ExtractForce(0);
-        if( sq == -99999 ){ return -99999;}
+        form      = Tools.ExtractForce(0);
+        if( form == -99999 ){ return -99999;}
 
-        if( sq != Tools.ReservedWord ){
+        if( form != Tools.ReservedWord ){
             Tools.PutNL( Msg.MsgString(165001)                          );
             Msg.ErrComDisp(2);
             Tools.PutNL( Msg.MsgString(383001) );    
@@ -451,10 +451,10 @@ ComVector   cvc = Tools.comVector;
         }
     
     }
-    sq      = Tools.ExtractForce(0);
-    if( sq == -99999 ){ return -99999;}
+    form      = Tools.ExtractForce(0);
+    if( form == -99999 ){ return -99999;}
 
-    if( sq != Tools.Variable ){
+    if( form != Tools.Variable ){
         Tools.PutNL( Msg.MsgString(165001)                          );
         Msg.ErrComDisp(2);
         Tools.PutNL( Msg.MsgString(383007) );    
@@ -489,22 +489,22 @@ ComVector   cvc = Tools.comVector;
         }
 
         subsnum      = 0;
-        sq      = Tools.ExtractForce(0);
-        if( sq == -99999 ){ return -99999;}
+        form      = Tools.ExtractForce(0);
+        if( form == -99999 ){ return -99999;}
 
         // Subscripts may be separated by commas or spaces, and ">" ends the list. Closing early
         // leaves subsnum below dim, which is then reported.
         for( ; subsnum<dim; ){
-            if( sq != Tools.Operator || 
+            if( form != Tools.Operator || 
                 cvc.extractdelimiter != Tools.SHARP ){
                 Msg.ErrMc( 383011 );
                 return -99999;
             }
 
-            sq  = Tools.ExtractForce(0);
-            if( sq == -99999 ){ return -99999;}
+            form  = Tools.ExtractForce(0);
+            if( form == -99999 ){ return -99999;}
 
-            if( sq != Tools.ReservedWord){
+            if( form != Tools.ReservedWord){
                 Msg.ErrMc( 383012 );
                 return -99999;
             }
@@ -515,24 +515,24 @@ ComVector   cvc = Tools.comVector;
             Root.cttsubsnum[ Root.cttposition, subsnum ] = cvc.extractint32;
             subsnum++;
 
-            sq2      = cvc.extractdelimiter;
-            if( sq2 != Tools.GT_BRACKET && sq2 != Tools.COMMA && sq2 != Tools.SPACE ){
+            delim      = cvc.extractdelimiter;
+            if( delim != Tools.GT_BRACKET && delim != Tools.COMMA && delim != Tools.SPACE ){
                 Msg.ErrMc( 383014 );
                 return -99999;
             }
-            if( sq2 == Tools.GT_BRACKET ){ break; }
+            if( delim == Tools.GT_BRACKET ){ break; }
 
-            sq      = Tools.ExtractForce(0);
-            if( sq == -99999 ){ return -99999;}
+            form      = Tools.ExtractForce(0);
+            if( form == -99999 ){ return -99999;}
         }
         if( subsnum != dim ){
             Msg.ErrMc( 383015 );
             return -99999;
         }
-        sq      = Tools.ExtractForce(0);
-        if( sq == -99999 ){ return -99999;}
+        form      = Tools.ExtractForce(0);
+        if( form == -99999 ){ return -99999;}
 
-        if( sq != Tools.Operator ||
+        if( form != Tools.Operator ||
             cvc.extractdelimiter != Tools.CL_PAREN ){
             Msg.ErrMc( 383016 );
             return -99999;
@@ -575,40 +575,39 @@ ComVector   cvc = Tools.comVector;
 public static int SubmitInsheet()
 {
 // SubmitInsheet reads the head rows first and then one file line for each #1 subscript, storing
-// the fields into Root's typed data arrays.
-int i, j, k, sq, mode, headcount;
+// the fields into Root's typed data descriptors.
+int i, j, k, fieldnum, mode, headcount;
 int vp, vp2, vp3, vtype, dim;
 int insertpos, insertpos2, insertpos3, insertpos4, strcount, intcount, dblcount;
-int dimcount, headfrom, headto, rowcount, colcount, arraysize;
+int dimcount, rowfrom, rowto, colfrom, colto, arraysize;
 int onelinecount;
-long[]  arrays;
+long[]  descriptors;
 long[]  int64s;
 string[]    strings;
 double[]    doubles;
 ComVector   cvc = Tools.comVector;
 
-    headfrom = 0;    headto = 0;
-    rowcount = 0;    colcount = 0;      
-    // headfrom and headto come from #1, and rowcount and colcount come from #2; despite the names,
-    // the last two are the start and end of the column range. Because of the sort, #1 is always
-    // seen before #2, and the break stops after #2.
+    rowfrom = 0;    rowto = 0;
+    colfrom = 0;    colto = 0;      
+    // rowfrom and rowto are the range of #1, and colfrom and colto the range of #2. Because of
+    // the sort, #1 is always seen before #2, and the break stops after #2.
     for(i=0; i < Root.cttposition; i ++){
         if( Root.cttmode[i] == 1 ){
-            headfrom = Root.cttsubsfrom[ i, 0 ];
-            headto   = Root.cttsubsto[ i, 0 ];
+            rowfrom = Root.cttsubsfrom[ i, 0 ];
+            rowto   = Root.cttsubsto[ i, 0 ];
         }
         if( Root.cttmode[i] == 2 ){
-            rowcount = Root.cttsubsfrom[ i, 0 ];
-            colcount = Root.cttsubsto[ i, 0 ];
+            colfrom = Root.cttsubsfrom[ i, 0 ];
+            colto = Root.cttsubsto[ i, 0 ];
             break;
         }
     }
 //------------------------------------------------------
     headcount = 0;
     // Width of one line's column block. For example, with #2 from 3 to 7, onelinecount is 4.
-    onelinecount = colcount - rowcount;
+    onelinecount = colto - colfrom;
     // The array holds one descriptor per field: one per side column plus one per column.
-    arrays = new long[ sidevarcount + onelinecount] ;
+    descriptors = new long[ sidevarcount + onelinecount] ;
 
     for(i=0; i < Root.cttposition ; i ++){
         /***** headvarのみのインサートモード *****/
@@ -623,7 +622,7 @@ ComVector   cvc = Tools.comVector;
                     vp2 = vp2 + 1;
                     // Descriptor encoding: Hmillion times the field number, plus the buffer slot,
                     // plus the type code times 10000000.
-                    arrays[k] = cvc.Hmillion*vp2 + k + vtype * 10000000;
+                    descriptors[k] = cvc.Hmillion*vp2 + k + vtype * 10000000;
                     k ++;
                 }
             }
@@ -633,7 +632,7 @@ ComVector   cvc = Tools.comVector;
             else if( vtype == Tools.INT64 ){ intcount = onelinecount; }
             else if( vtype == Tools.DOUBLE ){ dblcount = onelinecount; }
 
-            if( afs.SetForm( strcount , intcount , dblcount , fieldsep , arrays ) < 0 ){
+            if( afs.SetForm( strcount , intcount , dblcount , fieldsep , descriptors ) < 0 ){
                 return -99999;
             }
             // A positive return from ReadData is end of input. headcount already counts this
@@ -658,7 +657,7 @@ ComVector   cvc = Tools.comVector;
             if( onelinecount > 0 ){
                 for(int m=0; m< onelinecount; m++){
                     insertpos = Root.subscriptarea[ 
-                        dimcount + rowcount ]; 
+                        dimcount + colfrom ]; 
                     // Head values are bounds-checked against the variable's first dimension one at
                     // a time, so values already stored stay in place if a later one fails.
                     if( insertpos >= Root.ndxarraysz[vp,0] ){
@@ -700,7 +699,7 @@ ComVector   cvc = Tools.comVector;
         // Every #1 subscript value is checked against each side variable's size and each matrix's
         // first dimension before any data line is read, so a bad range stores nothing.
         if( mode == Tools.MD_SIDEVAR || mode == Tools.MD_MTXVAR ){
-            for(j = headfrom; j < headto; j ++){
+            for(j = rowfrom; j < rowto; j ++){
                 vp2 = Root.subscriptarea[j];
                 if( vp2 >= Root.ndxarraysz[vp,0] ){
                     string s1 = string.Format(
@@ -715,7 +714,7 @@ ComVector   cvc = Tools.comVector;
         }
         if( mode == Tools.MD_MTXVAR ){
             // Column subscripts are checked against the matrix's second dimension.
-            for(j = rowcount; j < colcount; j++){
+            for(j = colfrom; j < colto; j++){
                 vp2 = Root.subscriptarea[j];
                 if( vp2 >= Root.ndxarraysz[vp,1] ){
                     string s1 = string.Format(
@@ -730,7 +729,7 @@ ComVector   cvc = Tools.comVector;
         }
     }
 //--------------------------------------------
-    sq  = 0;  k = 0;  insertpos= 0;  insertpos2 = 0;  insertpos3 = 0;
+    fieldnum  = 0;  k = 0;  insertpos= 0;  insertpos2 = 0;  insertpos3 = 0;
 
     /**** 配列宣言のための計算 ****/
     for(i=0; i<Root.cttposition; i++){
@@ -738,21 +737,21 @@ ComVector   cvc = Tools.comVector;
         vp      = Root.cttvarndxpos[i];
         vtype = Root.ndxvartype[ vp ];
         if( mode == Tools.MD_SIDEVAR ){
-            sq ++;
+            fieldnum ++;
             if( vtype == Tools.STRING ){
                 // Type codes 20000000, 30000000 and 40000000 are used for string, integer and
                 // double; the head pass computes the type code as vtype*10000000.
-                arrays[k] = Tools.comVector.Hmillion*sq 
+                descriptors[k] = Tools.comVector.Hmillion*fieldnum 
                     + insertpos + 20000000; k ++;
                 Root.cttbufferpos[i] = insertpos; insertpos ++;
             }
             else if( vtype == Tools.INT64 ){
-                arrays[k] = Tools.comVector.Hmillion*sq 
+                descriptors[k] = Tools.comVector.Hmillion*fieldnum 
                     + insertpos2 + 30000000; k ++;
                 Root.cttbufferpos[i] = insertpos2; insertpos2 ++;
             }
             else if( vtype == Tools.DOUBLE ){
-                arrays[k] = Tools.comVector.Hmillion*sq 
+                descriptors[k] = Tools.comVector.Hmillion*fieldnum 
                     + insertpos3 + 40000000; k ++;
                 Root.cttbufferpos[i] = insertpos3; insertpos3 ++;
             }
@@ -769,20 +768,20 @@ ComVector   cvc = Tools.comVector;
             }
             // The matrix starts at the current slot of its own type and takes onelinecount
             // consecutive slots.
-            if( rowcount < colcount ){
-                onelinecount = colcount - rowcount;
+            if( colfrom < colto ){
+                onelinecount = colto - colfrom;
                 for( j = 0; j<onelinecount; j++ ){
-                    sq ++;
+                    fieldnum ++;
                     if( vtype == Tools.STRING ){
-                        arrays[k] = Tools.comVector.Hmillion*sq 
+                        descriptors[k] = Tools.comVector.Hmillion*fieldnum 
                             + insertpos + 20000000; k ++; insertpos ++;
                     }
                     else if( vtype == Tools.INT64 ){
-                        arrays[k] = Tools.comVector.Hmillion*sq 
+                        descriptors[k] = Tools.comVector.Hmillion*fieldnum 
                             +  insertpos2 + 30000000; k ++; insertpos2 ++;
                     }
                     else if( vtype == Tools.DOUBLE ){
-                        arrays[k] = Tools.comVector.Hmillion*sq 
+                        descriptors[k] = Tools.comVector.Hmillion*fieldnum 
                             +  insertpos3 + 40000000; k ++; insertpos3 ++;
                     }
                 }
@@ -792,12 +791,12 @@ ComVector   cvc = Tools.comVector;
 
     strcount = insertpos;    intcount = insertpos2;    dblcount = insertpos3;
 
-    if( afs.SetForm( strcount , intcount , dblcount , fieldsep , arrays ) < 0 ){ 
+    if( afs.SetForm( strcount , intcount , dblcount , fieldsep , descriptors ) < 0 ){ 
         return -99999;
     }
 
     /**** 配列ロード以下、インサート文実行**********/
-    for(i = headfrom; i < headto; i ++){
+    for(i = rowfrom; i < rowto; i ++){
 
         // Hitting the end of input before every #1 row is read is an error, and rows already
         // stored stay stored.
@@ -838,13 +837,13 @@ ComVector   cvc = Tools.comVector;
             else if( mode == Tools.MD_MTXVAR ){
                 arraysize = Root.ndxarraysz[vp,0];
                 insertpos4 = Root.subscriptarea[ i ];
-                if( rowcount < colcount ){
-                    onelinecount = colcount - rowcount;
+                if( colfrom < colto ){
+                    onelinecount = colto - colfrom;
                     for( k = 0; k<onelinecount; k++ ){
                         // Matrix storage is column-major: the element index is column subscript
                         // times the first dimension size plus the row subscript. For example, with
                         // size 10, row 2 and column 3, the offset is 32.
-                        insertpos2 = Root.subscriptarea[ k + rowcount ] 
+                        insertpos2 = Root.subscriptarea[ k + colfrom ] 
                             * arraysize + insertpos4;
                         if( vtype == Tools.STRING ){
                             strings = afs.afsstringdata;
@@ -1197,7 +1196,7 @@ public static int EditOutsheetVarField()
 {
 // EditOutsheetVarField parses one field, including an optional format number after the subscript
 // list.
-int i, k, sq, sq2, subsnum, dim, fm;
+int i, vtype, form, delim, subsnum, dim, fm;
 string indexname;
 ComVector   cvc = Tools.comVector;
 
@@ -1211,10 +1210,10 @@ ComVector   cvc = Tools.comVector;
     }
 
     if( cvc.extractdelimiter == Tools.SHARP ){
-        sq      = Tools.ExtractForce(0);
-        if( sq == -99999 ){ return -99999;}
+        form      = Tools.ExtractForce(0);
+        if( form == -99999 ){ return -99999;}
 
-        if( sq != Tools.ReservedWord ){
+        if( form != Tools.ReservedWord ){
             Msg.ErrMc( 387001 );
             return -99999;
         }
@@ -1271,10 +1270,10 @@ ComVector   cvc = Tools.comVector;
         }
     
     }
-    sq      = Tools.ExtractForce(0);
-    if( sq == -99999 ){ return -99999;}
+    form      = Tools.ExtractForce(0);
+    if( form == -99999 ){ return -99999;}
 
-    if( sq != Tools.Variable ){
+    if( form != Tools.Variable ){
         Msg.ErrMc( 387007 );
         return -99999;
     }
@@ -1299,20 +1298,20 @@ ComVector   cvc = Tools.comVector;
         }
 
         subsnum      = 0;
-        sq      = Tools.ExtractForce(0);
-        if( sq == -99999 ){ return -99999;}
+        form      = Tools.ExtractForce(0);
+        if( form == -99999 ){ return -99999;}
 
         for( ; subsnum<dim; ){
-            if( sq != Tools.Operator || 
+            if( form != Tools.Operator || 
                 cvc.extractdelimiter != Tools.SHARP ){
                 Msg.ErrMb( 387011 );
                 return -99999;
             }
 
-            sq  = Tools.ExtractForce(0);
-            if( sq == -99999 ){ return -99999;}
+            form  = Tools.ExtractForce(0);
+            if( form == -99999 ){ return -99999;}
 
-            if( sq != Tools.ReservedWord){
+            if( form != Tools.ReservedWord){
                 Msg.ErrMc( 387012 );
                 return -99999;
             }
@@ -1323,15 +1322,15 @@ ComVector   cvc = Tools.comVector;
             Root.cttsubsnum[ Root.cttposition, subsnum ] = cvc.extractint32;
             subsnum++;
 
-            sq2      = cvc.extractdelimiter;
-            if( sq2 != Tools.GT_BRACKET && sq2 != Tools.COMMA && sq2 != Tools.SPACE ){
+            delim      = cvc.extractdelimiter;
+            if( delim != Tools.GT_BRACKET && delim != Tools.COMMA && delim != Tools.SPACE ){
                 Msg.ErrMc( 387014 );
                 return -99999;
             }
-            if( sq2 == Tools.GT_BRACKET ){ break; }
+            if( delim == Tools.GT_BRACKET ){ break; }
 
-            sq      = Tools.ExtractForce(0);
-            if( sq == -99999 ){ return -99999;}
+            form      = Tools.ExtractForce(0);
+            if( form == -99999 ){ return -99999;}
         }
 
         if( subsnum != dim ){
@@ -1340,39 +1339,39 @@ ComVector   cvc = Tools.comVector;
         }        
 
         // Default formats by type are 120 for strings, 1 for integers and 12 for doubles.
-        k = Root.ndxvartype[ i ];
-        if( k == Tools.STRING ){
+        vtype = Root.ndxvartype[ i ];
+        if( vtype == Tools.STRING ){
             Root.cttformat[ Root.cttposition ] = 120;
         }
-        else if( k == Tools.INT64 ){
+        else if( vtype == Tools.INT64 ){
             Root.cttformat[ Root.cttposition ] = 1;
         }
-        else if( k == Tools.DOUBLE ){
+        else if( vtype == Tools.DOUBLE ){
             Root.cttformat[ Root.cttposition ] = 12;
         }
 
-        sq      = Tools.ExtractForce(0);
-        if( sq == -99999 ){ return -99999;}
+        form      = Tools.ExtractForce(0);
+        if( form == -99999 ){ return -99999;}
 
         // Anything other than a close paren must be a space or comma followed by a format number,
         // which overrides the default.
-        if( sq != Tools.Operator ||
+        if( form != Tools.Operator ||
             cvc.extractdelimiter != Tools.CL_PAREN ){
 
-            sq2 = cvc.extractdelimiter;
-            if( sq2 != Tools.SPACE && sq2 != Tools.COMMA ){
+            delim = cvc.extractdelimiter;
+            if( delim != Tools.SPACE && delim != Tools.COMMA ){
                 Msg.ErrMc( 387016 );
                 return -99999;
             }
 
-            sq  = Tools.ExtractForce(0);
-            if( sq == -99999 ){ return -99999;}
+            form  = Tools.ExtractForce(0);
+            if( form == -99999 ){ return -99999;}
 
-            if( sq != Tools.ReservedWord){
+            if( form != Tools.ReservedWord){
                 Msg.ErrMc( 387017 );
                 return -99999;
             }
-            if( k == Tools.STRING ){
+            if( vtype == Tools.STRING ){
                 fm = cvc.extractint32 ;
                 // Accepted format ranges are 1–999 for strings, 1–19 for integers and 0–29 for
                 // doubles. Any other value is an error.
@@ -1384,7 +1383,7 @@ ComVector   cvc = Tools.comVector;
                     return -99999;
                 }
             }
-            else if( k == Tools.INT64 ){
+            else if( vtype == Tools.INT64 ){
                 fm = cvc.extractint32;
                 if( fm >= 1 && fm <= 19 ){
                     Root.cttformat[ Root.cttposition ] = cvc.extractint32;
@@ -1394,7 +1393,7 @@ ComVector   cvc = Tools.comVector;
                     return -99999;
                 }
             }
-            else if( k == Tools.DOUBLE ){
+            else if( vtype == Tools.DOUBLE ){
                 fm = cvc.extractint32;
                 if( fm >= 0 && fm <= 29 ){
                     Root.cttformat[ Root.cttposition ] = cvc.extractint32;
@@ -1405,10 +1404,10 @@ ComVector   cvc = Tools.comVector;
                 }
             }
             else{
-                sq      = Tools.ExtractForce(0);
-                if( sq == -99999 ){ return -99999;}
+                form      = Tools.ExtractForce(0);
+                if( form == -99999 ){ return -99999;}
 
-                if( sq != Tools.Operator ||
+                if( form != Tools.Operator ||
                     cvc.extractdelimiter != Tools.CL_PAREN ){
                     Msg.ErrMc( 387021 );
                     return -99999;
@@ -1447,75 +1446,75 @@ public static int SubmitOutsheet()
 {
 // SubmitOutsheet writes one line for each head variable, then one line for each #1 subscript
 // value.
-int i, j, k, sq, mode;
+int i, j, k, fieldnum, mode;
 int vp, vp2, vp3, vtype, dim;
 
 int insertpos, insertpos2, insertpos3, insertpos4;
-int headfrom, headto, rowcount, colcount, arraysize;
+int rowfrom, rowto, colfrom, colto, arraysize;
 int loopcount1, onelinecount;
 
-long[]  arrays;
+long[]  descriptors;
 ComVector   cvc = Tools.comVector;
 
-    headfrom = 0;    headto = 0;
-    rowcount = 0;    colcount = 0;      
+    rowfrom = 0;    rowto = 0;
+    colfrom = 0;    colto = 0;      
     for(i=0; i < Root.cttposition; i ++){
         if( Root.cttmode[i] == 1 ){
-            headfrom = Root.cttsubsfrom[ i, 0 ];
-            headto   = Root.cttsubsto[ i, 0 ];
+            rowfrom = Root.cttsubsfrom[ i, 0 ];
+            rowto   = Root.cttsubsto[ i, 0 ];
         }
         if( Root.cttmode[i] == 2 ){
-            rowcount = Root.cttsubsfrom[ i, 0 ];
-            colcount = Root.cttsubsto[ i, 0 ];
+            colfrom = Root.cttsubsfrom[ i, 0 ];
+            colto = Root.cttsubsto[ i, 0 ];
             break;
         }
     }
 //------------------------------------------------------
-    onelinecount = colcount - rowcount;
-    arrays = new long[ sidevarcount + onelinecount ];
+    onelinecount = colto - colfrom;
+    descriptors = new long[ sidevarcount + onelinecount ];
 
     for(i=0; i < Root.cttposition ; i ++){
         /***** headvarのみのアウトサートモード *****/
         if( Root.cttmode[i] == Tools.MD_HEADVAR ){
             vp = Root.cttvarndxpos[ i ];  vtype = Root.ndxvartype[ vp ];
             vp3 = Root.ndxbeginpos[ vp ];
-            sq = 0;  insertpos = 0;  insertpos2 = 0;  insertpos3 = 0;
+            fieldnum = 0;  insertpos = 0;  insertpos2 = 0;  insertpos3 = 0;
 
             /**** 配列宣言 ****/
-            while( sq < sidevarcount ){
-                sq ++;
-                arrays[sq-1] = Tools.comVector.Hmillion*sq 
+            while( fieldnum < sidevarcount ){
+                fieldnum ++;
+                descriptors[fieldnum-1] = Tools.comVector.Hmillion*fieldnum 
                     + insertpos + 21200000;
                 insertpos ++;
             }
             if( onelinecount > 0 ){
-                loopcount1  = sq - 1;
+                loopcount1  = fieldnum - 1;
                 for( j = 0; j<onelinecount; j++ ){
-                    sq ++;
+                    fieldnum ++;
                     loopcount1 ++;
                     if( vtype == Tools.STRING ){
                         // The output descriptor adds format times 10000 to the field and slot
                         // encoding. For example, format 12, field 3, slot 0, double gives 120000 +
                         // 3·Hmillion + 40000000.
-                        arrays[loopcount1] = Root.cttformat[i] * 10000 
-                            + Tools.comVector.Hmillion*sq 
+                        descriptors[loopcount1] = Root.cttformat[i] * 10000 
+                            + Tools.comVector.Hmillion*fieldnum 
                             + insertpos + 20000000; insertpos ++;
                     }
                     else if( vtype == Tools.INT64 ){
-                        arrays[loopcount1] = Root.cttformat[i] * 10000 
-                            + Tools.comVector.Hmillion*sq 
+                        descriptors[loopcount1] = Root.cttformat[i] * 10000 
+                            + Tools.comVector.Hmillion*fieldnum 
                             + insertpos2 + 30000000; insertpos2 ++;
                     }
                     else if( vtype == Tools.DOUBLE ){
-                        arrays[loopcount1] = Root.cttformat[i] * 10000 
-                            + Tools.comVector.Hmillion*sq 
+                        descriptors[loopcount1] = Root.cttformat[i] * 10000 
+                            + Tools.comVector.Hmillion*fieldnum 
                             + insertpos3 + 40000000; insertpos3 ++;
                     }
                 }
             }
             
             if( afs.SetForm( insertpos , insertpos2 , insertpos3
-                , fieldsep , arrays ) < 0 ){ return -99999; }
+                , fieldsep , descriptors ) < 0 ){ return -99999; }
 
             insertpos = 0;  insertpos2 = 0;  insertpos3 = 0;
             // insertpos continues past the blank side fields, so string head values start at slot
@@ -1526,7 +1525,7 @@ ComVector   cvc = Tools.comVector;
             }
 
             for(int m=0; m< onelinecount; m++){
-                vp2 = Root.subscriptarea[ m + rowcount ];
+                vp2 = Root.subscriptarea[ m + colfrom ];
                 // Head subscripts come from the #2 range and are checked against the first
                 // dimension, because the head variable is one-dimensional.
                 if( vp2 >= Root.ndxarraysz[vp,0] ){
@@ -1562,7 +1561,7 @@ ComVector   cvc = Tools.comVector;
         // All row subscripts are checked against side and matrix variables, and column subscripts
         // against the matrix's second dimension, before any data line is written.
         if( mode == Tools.MD_SIDEVAR || mode == Tools.MD_MTXVAR ){
-            for(j = headfrom; j < headto; j++){
+            for(j = rowfrom; j < rowto; j++){
                 vp2 = Root.subscriptarea[j];
                 if( vp2 >= Root.ndxarraysz[vp,0] ){
                     string s1 = string.Format(
@@ -1575,7 +1574,7 @@ ComVector   cvc = Tools.comVector;
                 }
             }
             if( mode == Tools.MD_MTXVAR ){
-                for(j = rowcount; j < colcount ; j ++){
+                for(j = colfrom; j < colto ; j ++){
                     vp3 = Root.subscriptarea[j];
                     if( vp3 >= Root.ndxarraysz[vp,1] ){
                         string s1 = string.Format(
@@ -1591,7 +1590,7 @@ ComVector   cvc = Tools.comVector;
         }
     }
 //--------------------------------------------
-    sq  = 0;  insertpos= 0;  insertpos2 = 0;  insertpos3 = 0;
+    fieldnum  = 0;  insertpos= 0;  insertpos2 = 0;  insertpos3 = 0;
 
     /**** 配列宣言のための計算 ****/
     for(i=0; i<Root.cttposition; i++){
@@ -1599,22 +1598,22 @@ ComVector   cvc = Tools.comVector;
         vp      = Root.cttvarndxpos[i];
         vtype = Root.ndxvartype[ vp ];
         if( mode == Tools.MD_SIDEVAR ){
-            sq ++;
+            fieldnum ++;
             if( vtype == Tools.STRING ){
-                arrays[sq-1] = Root.cttformat[i] * 10000 
-                    + Tools.comVector.Hmillion*sq 
+                descriptors[fieldnum-1] = Root.cttformat[i] * 10000 
+                    + Tools.comVector.Hmillion*fieldnum 
                     + insertpos + 20000000;
                 Root.cttbufferpos[i] = insertpos; insertpos ++;
             }
             else if( vtype == Tools.INT64 ){
-                arrays[sq-1] = Root.cttformat[i] * 10000 
-                    + Tools.comVector.Hmillion*sq 
+                descriptors[fieldnum-1] = Root.cttformat[i] * 10000 
+                    + Tools.comVector.Hmillion*fieldnum 
                     + insertpos2 + 30000000;
                 Root.cttbufferpos[i] = insertpos2; insertpos2 ++;
             }
             else if( vtype == Tools.DOUBLE ){
-                arrays[sq-1] = Root.cttformat[i] * 10000 
-                    + Tools.comVector.Hmillion*sq 
+                descriptors[fieldnum-1] = Root.cttformat[i] * 10000 
+                    + Tools.comVector.Hmillion*fieldnum 
                     + insertpos3 + 40000000;
                 Root.cttbufferpos[i] = insertpos3; insertpos3 ++;
             }
@@ -1629,25 +1628,25 @@ ComVector   cvc = Tools.comVector;
             else if( vtype == Tools.DOUBLE ){
                 Root.cttbufferpos[i] = insertpos3; 
             }
-            if( rowcount < colcount ){
-                onelinecount = colcount - rowcount;
-                loopcount1  = sq - 1;
+            if( colfrom < colto ){
+                onelinecount = colto - colfrom;
+                loopcount1  = fieldnum - 1;
                 for( j = 0; j<onelinecount; j++ ){
-                    sq ++;
+                    fieldnum ++;
                     loopcount1 ++;
                     if( vtype == Tools.STRING ){
-                        arrays[loopcount1] = Root.cttformat[i] * 10000 
-                            + Tools.comVector.Hmillion*sq 
+                        descriptors[loopcount1] = Root.cttformat[i] * 10000 
+                            + Tools.comVector.Hmillion*fieldnum 
                             + insertpos + 20000000; insertpos ++;
                     }
                     else if( vtype == Tools.INT64 ){
-                        arrays[loopcount1] = Root.cttformat[i] * 10000 
-                            + Tools.comVector.Hmillion*sq 
+                        descriptors[loopcount1] = Root.cttformat[i] * 10000 
+                            + Tools.comVector.Hmillion*fieldnum 
                             + insertpos2 + 30000000; insertpos2 ++;
                     }
                     else if( vtype == Tools.DOUBLE ){
-                        arrays[loopcount1] = Root.cttformat[i] * 10000 
-                            + Tools.comVector.Hmillion*sq 
+                        descriptors[loopcount1] = Root.cttformat[i] * 10000 
+                            + Tools.comVector.Hmillion*fieldnum 
                             + insertpos3 + 40000000; insertpos3 ++;
                     }
                 }
@@ -1656,11 +1655,11 @@ ComVector   cvc = Tools.comVector;
     }
     /**** 配列宣言以下、出力データ配列の生成 **********/
     if( afs.SetForm( insertpos , insertpos2 , insertpos3 , 
-        fieldsep , arrays ) < 0 ){ return -99999; }
+        fieldsep , descriptors ) < 0 ){ return -99999; }
 
     // One line is written per #1 subscript: side columns first, then the matrix row read in
     // column-major order.
-    for(i = headfrom; i < headto; i ++){
+    for(i = rowfrom; i < rowto; i ++){
         for(j=0; j<Root.cttposition; j++){
             mode = Root.cttmode[j];
             vp   = Root.cttvarndxpos[j];
@@ -1685,11 +1684,11 @@ ComVector   cvc = Tools.comVector;
             else if( mode == Tools.MD_MTXVAR ){
                 arraysize = Root.ndxarraysz[vp,0];
                 insertpos4 = Root.subscriptarea[ i ];
-                if( rowcount < colcount ){
-                    onelinecount = colcount - rowcount;
+                if( colfrom < colto ){
+                    onelinecount = colto - colfrom;
                     for( k = 0; k<onelinecount; k++ ){
                         insertpos2 = Root.subscriptarea[ 
-                            k + rowcount ] * arraysize + insertpos4;
+                            k + colfrom ] * arraysize + insertpos4;
 
                         if( vtype == Tools.STRING ){
                             afs.afsstringdata[ insertpos ] = 
