@@ -582,9 +582,6 @@ int insertpos, insertpos2, insertpos3, insertpos4, strcount, intcount, dblcount;
 int dimcount, rowfrom, rowto, colfrom, colto, arraysize;
 int onelinecount;
 long[]  descriptors;
-long[]  int64s;
-string[]    strings;
-double[]    doubles;
 ComVector   cvc = Tools.comVector;
 
     rowfrom = 0;    rowto = 0;
@@ -668,19 +665,16 @@ ComVector   cvc = Tools.comVector;
                     }
 
                     if( vtype == Tools.STRING ){
-                        strings = afs.afsstringdata;
                         Root.stringdata[insertpos+vp3] 
-                            = strings[dimcount];
+                            = afs.afsstringdata[dimcount];
                     }
                     else if( vtype == Tools.INT64 ){
-                        int64s = afs.afsint64data;
                         Root.int64data[insertpos+vp3] 
-                            = int64s[dimcount];
+                            = afs.afsint64data[dimcount];
                     }
                     else if( vtype == Tools.DOUBLE ){
-                        doubles = afs.afsdoubledata;
                         Root.doubledata[insertpos+vp3] 
-                            = doubles[dimcount];
+                            = afs.afsdoubledata[dimcount];
                     }
                     dimcount ++;
                 }
@@ -821,17 +815,14 @@ ComVector   cvc = Tools.comVector;
                 // in the shared data array.
                 insertpos2 = Root.subscriptarea[ i ];
                 if( vtype == Tools.STRING ){
-                    strings = afs.afsstringdata;
                     Root.stringdata[insertpos2+vp3] = 
-                        strings[insertpos];
+                        afs.afsstringdata[insertpos];
                 }
                 else if( vtype == Tools.INT64 ){
-                    int64s = afs.afsint64data;
-                    Root.int64data[insertpos2+vp3] = int64s[insertpos];
+                    Root.int64data[insertpos2+vp3] = afs.afsint64data[insertpos];
                 }
                 else if( vtype == Tools.DOUBLE ){
-                    doubles = afs.afsdoubledata;
-                    Root.doubledata[insertpos2+vp3] = doubles[insertpos];
+                    Root.doubledata[insertpos2+vp3] = afs.afsdoubledata[insertpos];
                 }
             }
             else if( mode == Tools.MD_MTXVAR ){
@@ -846,21 +837,18 @@ ComVector   cvc = Tools.comVector;
                         insertpos2 = Root.subscriptarea[ k + colfrom ] 
                             * arraysize + insertpos4;
                         if( vtype == Tools.STRING ){
-                            strings = afs.afsstringdata;
                             Root.stringdata[insertpos2+vp3] 
-                                = strings[insertpos];
+                                = afs.afsstringdata[insertpos];
                             insertpos ++; 
                         }
                         else if( vtype == Tools.INT64 ){
-                            int64s = afs.afsint64data;
                             Root.int64data[insertpos2+vp3] 
-                                = int64s[insertpos];
+                                = afs.afsint64data[insertpos];
                             insertpos ++;
                         }
                         else if( vtype == Tools.DOUBLE ){
-                            doubles = afs.afsdoubledata;
                             Root.doubledata[insertpos2+vp3] 
-                                = doubles[insertpos];
+                                = afs.afsdoubledata[insertpos];
                             insertpos ++;
                         }
                     }
