@@ -52,18 +52,18 @@ public class IOstandard
         int n;
         int tmp;
         int i_asnum;
-        int i_minmode;
+        int i_maxmode;
         int i_temp;
         int status;
         int num_data;
-        int num_comma;
+        int num_fieldsep;
 
         status = 0;
         Root.cttposition = 0;
         /* flag of input datafile(.csv) name */
         num_data = 0;
         /* flag of field separator */
-        num_comma = 0;
+        num_fieldsep = 0;
         // The separator defaults to a comma unless fieldsep(...) is given.
         IOstandard.fieldsep = Tools.comVector.char_comma;
 
@@ -131,14 +131,14 @@ public class IOstandard
                         Tools.comVector.parameter[3] = 1;
                         return -99999;
                     }
-                    if (num_comma > 0) {
+                    if (num_fieldsep > 0) {
                         Tools.PutNL(Msg.MsgString(165001));
                         Msg.ErrComDisp(2);
                         Tools.PutNL(Msg.MsgString(361006));
                         Tools.comVector.parameter[3] = 1;
                         return -99999;
                     }
-                    num_comma = 1;
+                    num_fieldsep = 1;
 
                     status = Tools.ExtractForce(0);
                     if (status == -99999) return -99999;
@@ -260,31 +260,31 @@ public class IOstandard
 
         //-------- sort the variable list by 'Root.cttmode' in descending order ---
         for (i = 0; i < Root.cttposition - 1; ++i) {
-            i_minmode = i;
+            i_maxmode = i;
             i_temp = Root.cttmode[i];
             for (k = i + 1; k < Root.cttposition; ++k) {
                 if (i_temp < Root.cttmode[k]) {
-                    i_minmode = k;
+                    i_maxmode = k;
                     i_temp = Root.cttmode[k];
                 }
             }
-            if (i != i_minmode) {
+            if (i != i_maxmode) {
                 m = Tools.comVector.parameter[9];
-                tmp = Root.cttmode[i_minmode];
-                Root.cttmode[i_minmode] = Root.cttmode[i];
+                tmp = Root.cttmode[i_maxmode];
+                Root.cttmode[i_maxmode] = Root.cttmode[i];
                 Root.cttmode[i] = tmp;
-                tmp = Root.cttsubsvarnum[i_minmode];
-                Root.cttsubsvarnum[i_minmode] = Root.cttsubsvarnum[i];
+                tmp = Root.cttsubsvarnum[i_maxmode];
+                Root.cttsubsvarnum[i_maxmode] = Root.cttsubsvarnum[i];
                 Root.cttsubsvarnum[i] = tmp;
-                tmp = Root.cttfieldnum[i_minmode];
-                Root.cttfieldnum[i_minmode] = Root.cttfieldnum[i];
+                tmp = Root.cttfieldnum[i_maxmode];
+                Root.cttfieldnum[i_maxmode] = Root.cttfieldnum[i];
                 Root.cttfieldnum[i] = tmp;
-                tmp = Root.cttvarndxpos[i_minmode];
-                Root.cttvarndxpos[i_minmode] = Root.cttvarndxpos[i];
+                tmp = Root.cttvarndxpos[i_maxmode];
+                Root.cttvarndxpos[i_maxmode] = Root.cttvarndxpos[i];
                 Root.cttvarndxpos[i] = tmp;
                 for (k = 0; k < m; ++k) {
-                    tmp = Root.cttsubsnum[i_minmode, k];
-                    Root.cttsubsnum[i_minmode, k] = Root.cttsubsnum[i, k];
+                    tmp = Root.cttsubsnum[i_maxmode, k];
+                    Root.cttsubsnum[i_maxmode, k] = Root.cttsubsnum[i, k];
                     Root.cttsubsnum[i, k] = tmp;
                 }
             }
@@ -325,7 +325,7 @@ public class IOstandard
         int k;
         int m;
         int n;
-        int j1;
+        int dim;
         int m1;
         int status;
         int i_asnum;
@@ -459,15 +459,15 @@ public class IOstandard
         }
 
         Root.cttvarndxpos[Root.cttposition] = i_asnum;
-        j1 = Root.ndxdim[i_asnum];
-        if (j1 > 0)
+        dim = Root.ndxdim[i_asnum];
+        if (dim > 0)
         {
             dim_counter = 0;
             do
             {
                 Root.cttsubsnum[Root.cttposition, dim_counter] = 0;
                 ++dim_counter;
-            } while (j1 > dim_counter);
+            } while (dim > dim_counter);
         }
         /*--if self field --*/
         if (Root.cttsubsvarnum[Root.cttposition] > 0)
@@ -533,7 +533,7 @@ public class IOstandard
         j = 0;
         // Each subscript is stored as a code: +n for "#n", 0 for "#0", and -i for the fixed
         // position i, whether given by a number, $, index(...) or an integer scalar.
-        while (j < j1)
+        while (j < dim)
         {
             if (status == 1)
             {
@@ -549,7 +549,7 @@ public class IOstandard
                     // character data it also resets ndxorder.
                     if (m == 0)
                     {
-                        if (j1 != 1) { Msg.ErrMc(363026); return -99999; }
+                        if (dim != 1) { Msg.ErrMc(363026); return -99999; }
                         if (Root.ndxvartype[i_asnum] == 2)
                             Root.ndxorder[i_asnum] = 0;
                     }
@@ -564,7 +564,7 @@ public class IOstandard
                     if (status == -99999) return -99999;
                     if (status != 2) { Msg.ErrMb(363028); return -99999; }
                     Root.cttdimcount = j;
-                    Root.cttdim[Root.cttposition] = j1;
+                    Root.cttdim[Root.cttposition] = dim;
                     if (Root.ndxmrctype[i_asnum] > 0) {
                         Root.cttsectable[Root.cttposition] = Root.ndxstring[i_asnum];
                         Root.cttmrctype[Root.cttposition] = Root.ndxmrctype[i_asnum];
@@ -575,8 +575,8 @@ public class IOstandard
                                 Root.cttsectable[Root.cttposition] = Root.ndxstring[n];
                         }
                         Root.cttmrctype[Root.cttposition] = 0;
-                        if (j1 == 1) Root.cttmrctype[Root.cttposition] = 303;
-                        else if (j1 == 2) Root.cttmrctype[Root.cttposition] = 313;
+                        if (dim == 1) Root.cttmrctype[Root.cttposition] = 303;
+                        else if (dim == 2) Root.cttmrctype[Root.cttposition] = 313;
                     }
                     // IndexDollar resolves the "$" subscript using the table and type set just
                     // above.
@@ -650,7 +650,7 @@ public class IOstandard
             if (status == -99999) return -99999;
         }
         // The number of subscripts must equal the variable's dimension count.
-        if (j != j1)
+        if (j != dim)
         {
             Msg.ErrMc(363040);
             return -99999;
@@ -870,9 +870,9 @@ public class IOstandard
         int k;
         int m;
         int n;
-        int g;
+        int vtype;
         int mm;
-        int maxnum;
+        int subsvalue;
         int line;
         int status;
         long t;
@@ -887,16 +887,16 @@ public class IOstandard
             n = Root.cttmode[k];
             m = Root.cttvarndxpos[k];
             if (n == 0) {
-                g = Root.ndxvartype[m];
-                if (g == 2) {
+                vtype = Root.ndxvartype[m];
+                if (vtype == 2) {
                     pointer[k] = Root.cttfieldnum[k] * Tools.comVector.Hmillion + relnum_qual + 20000000L;
                     Root.cttbufferpos[k] = relnum_qual;
                     ++relnum_qual;
-                } else if (g == 3) {
+                } else if (vtype == 3) {
                     pointer[k] = Root.cttfieldnum[k] * Tools.comVector.Hmillion + relnum_quan + 30000000L;
                     Root.cttbufferpos[k] = relnum_quan;
                     ++relnum_quan;
-                } else if (g == 4) {
+                } else if (vtype == 4) {
                     pointer[k] = Root.cttfieldnum[k] * Tools.comVector.Hmillion + relnum_back + 40000000L;
                     Root.cttbufferpos[k] = relnum_back;
                     ++relnum_back;
@@ -977,30 +977,30 @@ public class IOstandard
                         {
                             // subscriptarea holds subscript values 1-based, starting at offset
                             // parameter[66].
-                            maxnum = Root.subscriptarea[Tools.comVector.parameter[66] + subsnum] - 1;
+                            subsvalue = Root.subscriptarea[Tools.comVector.parameter[66] + subsnum] - 1;
                         }
                         else if (subsnum == 0)
                         {
-                            maxnum = mm;
+                            subsvalue = mm;
                         }
                         else
                         {
-                            maxnum = (-1) - subsnum;
+                            subsvalue = (-1) - subsnum;
                         }
                         int ref_ndxarraysz_var = Root.ndxarraysz[asnum, element_index];
                         // A subscript at or past the declared size stops the whole input and
                         // reports the line, the subscript and its value.
-                        if (maxnum >= ref_ndxarraysz_var)
+                        if (subsvalue >= ref_ndxarraysz_var)
                         {
                             string string1 = string.Format(" dadaline:{0} 添字値 #{1}={2} は変数{3} の領域を超えた",
-                                IOstandard.afs.afsline, Root.cttsubsnum[var_i, element_index], maxnum,
+                                IOstandard.afs.afsline, Root.cttsubsnum[var_i, element_index], subsvalue,
                                 Root.ndxindexname[asnum].Remove(0, 2));
                             Msg.ErrMsg1(365001, string1);
                             return -99999;
                         }
                         // The first subscript varies fastest. For sizes [4,5] and subscripts
                         // (2,3), the offset is 2 + 3*4 = 14.
-                        index_becomes = (maxnum) * total_element + index_becomes;
+                        index_becomes = (subsvalue) * total_element + index_becomes;
                         total_element = ref_ndxarraysz_var * total_element;
                     }
                     // 2: character, 3: integer, 4: real
@@ -1013,8 +1013,8 @@ public class IOstandard
                 } else if (mode == 1) {
                     // The integer read from the field is stored unchanged as the subscript value.
                     // Mode 0 subtracts 1 when it uses it, so the file holds 1-based numbers.
-                    maxnum = (int)IOstandard.afs.afsint64data[buffer_pos];
-                    Root.subscriptarea[Root.cttsubsvarnum[var_i] + Tools.comVector.parameter[66]] = maxnum;
+                    subsvalue = (int)IOstandard.afs.afsint64data[buffer_pos];
+                    Root.subscriptarea[Root.cttsubsvarnum[var_i] + Tools.comVector.parameter[66]] = subsvalue;
                 } else if (mode >= 2) {
                     string string1 = IOstandard.afs.afsstringdata[buffer_pos];
                     // The string is looked up in the index variable. Any negative result stops the
@@ -1073,7 +1073,7 @@ public class IOstandard
         int tmp;
         int num_order;
         int num_data;
-        int num_comma;
+        int num_fieldsep;
 
         // parameter[67] is set 110 entries past the subscript area's base, parameter[66].
         Tools.comVector.parameter[67] = Tools.comVector.parameter[66] + 110;
@@ -1084,8 +1084,8 @@ public class IOstandard
         Root.cttposition = 0;
         // datafilename not opened
         num_data = 0;
-        // comma not opened
-        num_comma = 0;
+        // fieldsep not given
+        num_fieldsep = 0;
 
         IOstandard.fieldsep = Tools.comVector.char_comma;
 
@@ -1155,14 +1155,14 @@ public class IOstandard
                         Tools.comVector.parameter[3] = 1;
                         return (-99999);
                     }
-                    if (num_comma > 0) {
+                    if (num_fieldsep > 0) {
                         Tools.PutNL(Msg.MsgString(165001));
                         Msg.ErrComDisp(2);
                         Tools.PutNL(Msg.MsgString(367007));
                         Tools.comVector.parameter[3] = 1;
                         return (-99999);
                     }
-                    num_comma = 1;
+                    num_fieldsep = 1;
                     k = Tools.ExtractForce(0);
                     if (k == -99999) return (-99999);
                     if (k != 1) {
@@ -1705,7 +1705,7 @@ public class IOstandard
         int j1;
         int k1;
         int m;
-        int sign;
+        int subsvalue;
         int size;
         int i_idx;
         int i_newcolvar = 0;
@@ -1828,20 +1828,20 @@ public class IOstandard
                             // This uses the same decoding as input: a positive code uses the
                             // current 1-based subscript, and a negative code -i is the fixed
                             // position i - 1.
-                            sign = Root.subscriptarea[Tools.comVector.parameter[66] + m] - 1;
+                            subsvalue = Root.subscriptarea[Tools.comVector.parameter[66] + m] - 1;
                         } else {
-                            sign = -1 - m;
+                            subsvalue = -1 - m;
                         }
                         size = Root.ndxarraysz[i1, i_idx];
-                        if (sign >= size) {
+                        if (subsvalue >= size) {
                             string string1 = string.Format("添字値 #{0}={1} は変数 {2} の領域を超えた",
-                                Root.cttsubsnum[e, i_idx], sign + 1, Root.ndxindexname[i1].Remove(0, 2));
+                                Root.cttsubsnum[e, i_idx], subsvalue + 1, Root.ndxindexname[i1].Remove(0, 2));
                             Msg.ErrMsg1(369001, string1);
                             return (-99999);
                         }
                         // The first subscript varies fastest. For sizes [4,5] and subscripts
                         // (2,3), the offset is 14.
-                        index_becomes = sign * total_element + index_becomes;
+                        index_becomes = subsvalue * total_element + index_becomes;
                         total_element = size * total_element;
                     }
                     if (k == 2)
