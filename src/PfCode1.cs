@@ -96,16 +96,16 @@ public class PfCode1
         int sizeSet = 0;
         // Defaults of 85 lines per page, 114 characters per line and a blank line every 5 rows,
         // kept unless psize overrides them.
-        g_maxline = 0x55;
-        g_maxchar = 0x72;
+        g_maxline = 85;
+        g_maxchar = 114;
         g_maxsepline = 5;
-        key = Root.commandarea[Root.nctLine[Tools.comVector.parameter[0x26]]];
+        key = Root.commandarea[Root.nctLine[Tools.comVector.parameter[38]]];
         // Drops the last three characters of the command text before it becomes the title.
         key = key.Remove(key.Length - 3, 3);
         // Leaves 36 characters of the line width for the rest of the page header.
-        g_title = key.Substring(0, Math.Min(key.Length, g_maxchar - 0x24));
+        g_title = key.Substring(0, Math.Min(key.Length, g_maxchar - 36));
         // The command name must be followed by a space before any options.
-        if (Tools.comVector.extractdelimiter != 0x20)
+        if (Tools.comVector.extractdelimiter != Tools.SPACE)
         {
             Tools.PutNL(Msg.MsgString(165001));
             Msg.ErrComDisp(2);
@@ -134,7 +134,7 @@ public class PfCode1
             {
                 // Each option needs '(' right after its name and may appear only once; a repeat is
                 // an error.
-                if (Tools.comVector.extractdelimiter != 40)
+                if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
                 {
                     Msg.ErrMc(442003);
                     return -99999;
@@ -157,7 +157,7 @@ public class PfCode1
             }
             else if (Tools.comVector.extractstring == "sectortable")
             {
-                if (Tools.comVector.extractdelimiter != 40)
+                if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
                 {
                     Msg.ErrMc(442007);
                     return -99999;
@@ -183,18 +183,18 @@ public class PfCode1
                 // come from that entry.
                 key = "S:" + sectorName;
                 index = 0;
-                while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+                while (index < Tools.comVector.parameter[37] && Root.ndxindexname[index] != key)
                 {
                     index++;
                 }
-                if (index >= Tools.comVector.parameter[0x25])
+                if (index >= Tools.comVector.parameter[37])
                 {
                     Msg.ErrMc(442010);
                     return -99999;
                 }
                 rowCount = Root.ndxarraysz[index, 0];
                 columnCount = Root.ndxarraysz[index, 1];
-                if (Tools.comVector.extractdelimiter != 0x29)
+                if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
                 {
                     Msg.ErrMc(442011);
                     return -99999;
@@ -211,7 +211,7 @@ public class PfCode1
                     Msg.ErrMc(442024);
                     return -99999;
                 }
-                if (Tools.comVector.extractdelimiter != 40)
+                if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
                 {
                     Msg.ErrMc(442012);
                     return -99999;
@@ -237,11 +237,11 @@ public class PfCode1
             if (result == 1)
             {
                 delimiter = Tools.comVector.extractdelimiter;
-                if (delimiter == 0x3b)
+                if (delimiter == Tools.SEMI_COLON)
                 {
                     break;
                 }
-                if (delimiter == 0x2c)
+                if (delimiter == Tools.COMMA)
                 {
                     result = Tools.ExtractForce(0);
                     if (result == -99999)
@@ -279,11 +279,11 @@ public class PfCode1
         // each one starts at its ndxbeginpos in stringdata.
         key = "V:_rc_" + sectorName;
         index = 0;
-        while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+        while (index < Tools.comVector.parameter[37] && Root.ndxindexname[index] != key)
         {
             index++;
         }
-        if (index >= Tools.comVector.parameter[0x25])
+        if (index >= Tools.comVector.parameter[37])
         {
             Msg.ErrMsg(442027);
             g_afs.CloseWrite();
@@ -292,11 +292,11 @@ public class PfCode1
         beginPos = Root.ndxbeginpos[index];
         key = "V:_rn_" + sectorName;
         index = 0;
-        while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+        while (index < Tools.comVector.parameter[37] && Root.ndxindexname[index] != key)
         {
             index++;
         }
-        if (index >= Tools.comVector.parameter[0x25])
+        if (index >= Tools.comVector.parameter[37])
         {
             Msg.ErrMsg(442028);
             g_afs.CloseWrite();
@@ -320,11 +320,11 @@ public class PfCode1
         }
         key = "V:_cc_" + sectorName;
         index = 0;
-        while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+        while (index < Tools.comVector.parameter[37] && Root.ndxindexname[index] != key)
         {
             index++;
         }
-        if (index >= Tools.comVector.parameter[0x25])
+        if (index >= Tools.comVector.parameter[37])
         {
             Msg.ErrMsg(442030);
             g_afs.CloseWrite();
@@ -333,11 +333,11 @@ public class PfCode1
         beginPos = Root.ndxbeginpos[index];
         key = "V:_cn_" + sectorName;
         index = 0;
-        while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != key)
+        while (index < Tools.comVector.parameter[37] && Root.ndxindexname[index] != key)
         {
             index++;
         }
-        if (index >= Tools.comVector.parameter[0x25])
+        if (index >= Tools.comVector.parameter[37])
         {
             Msg.ErrMsg(442031);
             g_afs.CloseWrite();
@@ -377,7 +377,7 @@ public class PfCode1
             return -99999;
         }
         fileName = Tools.comVector.extractstring;
-        if (Tools.comVector.extractdelimiter != 0x29)
+        if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
         {
             Msg.ErrMc(msgClose);
             return -99999;
@@ -405,7 +405,7 @@ public class PfCode1
         if (result == 1)
         {
             delimiter = Tools.comVector.extractdelimiter;
-            if (delimiter != 0x29 && delimiter != 0x2c)
+            if (delimiter != Tools.CL_PAREN && delimiter != Tools.COMMA)
             {
                 Msg.ErrMc(msg);
                 return -99999;
@@ -426,7 +426,7 @@ public class PfCode1
             }
         }
         delimiter = Tools.comVector.extractdelimiter;
-        if (delimiter == 0x20 || delimiter == 0x2c)
+        if (delimiter == Tools.SPACE || delimiter == Tools.COMMA)
         {
             result = Tools.ExtractForce(0);
             if (result == -99999)
@@ -436,7 +436,7 @@ public class PfCode1
             if (result == 1)
             {
                 delimiter = Tools.comVector.extractdelimiter;
-                if (delimiter != 0x29 && delimiter != 0x2c)
+                if (delimiter != Tools.CL_PAREN && delimiter != Tools.COMMA)
                 {
                     Msg.ErrMc(msg + 3);
                     return -99999;
@@ -458,7 +458,7 @@ public class PfCode1
             }
         }
         delimiter = Tools.comVector.extractdelimiter;
-        if (delimiter == 0x20 || delimiter == 0x2c)
+        if (delimiter == Tools.SPACE || delimiter == Tools.COMMA)
         {
             result = Tools.ExtractForce(0);
             if (result == -99999)
@@ -467,7 +467,7 @@ public class PfCode1
             }
             if (result == 1)
             {
-                if (Tools.comVector.extractdelimiter != 0x29 && Tools.comVector.extractdelimiter != 0x2c)
+                if (Tools.comVector.extractdelimiter != Tools.CL_PAREN && Tools.comVector.extractdelimiter != Tools.COMMA)
                 {
                     Msg.ErrMc(msg + 6);
                     return -99999;
@@ -488,7 +488,7 @@ public class PfCode1
                 }
             }
         }
-        if (Tools.comVector.extractdelimiter != 0x29)
+        if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
         {
             Msg.ErrMc(msg + 9);
             return -99999;
@@ -521,10 +521,10 @@ public class PfCode1
         int fileSet = 0;
         int marginSet = 0;
         int sizeSet = 0;
-        g_maxline = 0x55;
-        g_maxchar = 0x72;
+        g_maxline = 85;
+        g_maxchar = 114;
         g_maxsepline = 5;
-        if (Tools.comVector.extractdelimiter != 0x20)
+        if (Tools.comVector.extractdelimiter != Tools.SPACE)
         {
             Msg.ErrMc(441001);
             return -99999;
@@ -544,7 +544,7 @@ public class PfCode1
             Tools.comVector.extractstring = Tools.ConvertChar(Tools.comVector.extractstring);
             if (Tools.comVector.extractstring == "file")
             {
-                if (Tools.comVector.extractdelimiter != 40)
+                if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
                 {
                     Msg.ErrMc(441003);
                     return -99999;
@@ -566,7 +566,7 @@ public class PfCode1
             }
             else if (Tools.comVector.extractstring == "margintable")
             {
-                if (Tools.comVector.extractdelimiter != 40)
+                if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
                 {
                     Msg.ErrMc(441007);
                     return -99999;
@@ -588,7 +588,7 @@ public class PfCode1
                     return -99999;
                 }
                 marginName = Tools.comVector.extractstring;
-                if (Tools.comVector.extractdelimiter != 0x29)
+                if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
                 {
                     Msg.ErrMc(441010);
                     return -99999;
@@ -606,11 +606,11 @@ public class PfCode1
                 string time = reader.ReadString();
                 count = reader.ReadInt32();
                 index = 0;
-                while (index < Tools.comVector.parameter[0x25] && Root.ndxindexname[index] != "S:" + sectorName)
+                while (index < Tools.comVector.parameter[37] && Root.ndxindexname[index] != "S:" + sectorName)
                 {
                     index++;
                 }
-                if (index >= Tools.comVector.parameter[0x25])
+                if (index >= Tools.comVector.parameter[37])
                 {
                     Msg.ErrMc(441011);
                     return -99999;
@@ -634,7 +634,7 @@ public class PfCode1
                     Msg.ErrMc(441025);
                     return -99999;
                 }
-                if (Tools.comVector.extractdelimiter != 40)
+                if (Tools.comVector.extractdelimiter != Tools.OP_PAREN)
                 {
                     Msg.ErrMc(441013);
                     return -99999;
@@ -658,11 +658,11 @@ public class PfCode1
             if (result == 1)
             {
                 delimiter = Tools.comVector.extractdelimiter;
-                if (delimiter == 0x3b)
+                if (delimiter == Tools.SEMI_COLON)
                 {
                     break;
                 }
-                if (delimiter == 0x2c)
+                if (delimiter == Tools.COMMA)
                 {
                     result = Tools.ExtractForce(0);
                     if (result == -99999)
