@@ -73,7 +73,7 @@ public partial class PfCode2
             // Modes below 1000 read stored data; modes above 1000 are derived from other items in
             // the second loop, so those must come after this one. Mode exactly 1000 is left
             // unchanged.
-            if (Root.cttmode[item] < 0x3e8)
+            if (Root.cttmode[item] < 1000)
             {
                 beginPos = Root.cttbeginpos[item];
                 varType = Root.cttvartype[item];
@@ -112,21 +112,21 @@ public partial class PfCode2
         for (item = 0; item < Root.cttposition; item++)
         {
             mode = Root.cttmode[item];
-            if (mode > 0x3e8)
+            if (mode > 1000)
             {
                 value1 = g_datavector[g_var1pos];
                 value2 = g_datavector[g_var2pos];
                 switch (mode)
                 {
-                    case 0x3e9:
+                    case 1001:
                         g_datavector[item] = Math.Abs(value1 - value2);
                         break;
 
-                    case 0x3ea:
+                    case 1002:
                         g_datavector[item] = value1 - value2;
                         break;
 
-                    case 0x3eb:
+                    case 1003:
                         // Ratio as a percentage, e.g. 3 / 4 gives 75. When the divisor is zero the
                         // result is 0 if both are zero, or 9999 otherwise.
                         if (value2 != 0.0)
@@ -143,7 +143,7 @@ public partial class PfCode2
                         }
                         break;
 
-                    case 0x3ec:
+                    case 1004:
                         if (value2 != 0.0)
                         {
                             g_datavector[item] = (value1 / value2) * 100.0;
@@ -182,7 +182,7 @@ public partial class PfCode2
                     switch (leftCond)
                     {
                         // Condition codes are the characters '<', '=', '>' and three codes above
-                        // 0x8F for not-equal, <= and >=. The left value is written as "value op
+                        // 143 for not-equal, <= and >=. The left value is written as "value op
                         // item", e.g. "5 < x".
                         case 60:
                             if (value2 < value1)
@@ -191,35 +191,35 @@ public partial class PfCode2
                             }
                             break;
 
-                        case 0x3d:
+                        case 61:
                             if (value2 == value1)
                             {
                                 leftMatch = 1;
                             }
                             break;
 
-                        case 0x3e:
+                        case 62:
                             if (value2 > value1)
                             {
                                 leftMatch = 1;
                             }
                             break;
 
-                        case 0x90:
+                        case 144:
                             if (value2 != value1)
                             {
                                 leftMatch = 1;
                             }
                             break;
 
-                        case 0x91:
+                        case 145:
                             if (value2 <= value1)
                             {
                                 leftMatch = 1;
                             }
                             break;
 
-                        case 0x92:
+                        case 146:
                             if (value2 >= value1)
                             {
                                 leftMatch = 1;
@@ -242,35 +242,35 @@ public partial class PfCode2
                             }
                             break;
 
-                        case 0x3d:
+                        case 61:
                             if (value1 == value2)
                             {
                                 rightMatch = 1;
                             }
                             break;
 
-                        case 0x3e:
+                        case 62:
                             if (value1 > value2)
                             {
                                 rightMatch = 1;
                             }
                             break;
 
-                        case 0x90:
+                        case 144:
                             if (value1 != value2)
                             {
                                 rightMatch = 1;
                             }
                             break;
 
-                        case 0x91:
+                        case 145:
                             if (value1 <= value2)
                             {
                                 rightMatch = 1;
                             }
                             break;
 
-                        case 0x92:
+                        case 146:
                             if (value1 >= value2)
                             {
                                 rightMatch = 1;
@@ -384,7 +384,7 @@ public partial class PfCode2
         string[] fileName = new string[1];
         int[] set = new int[4];
         // Lines, characters and rows between blank lines as pfst's defaults, then the order.
-        int[] size = new int[] { 0x55, 0x72, 5, 1 };
+        int[] size = new int[] { 85, 114, 5, 1 };
         g_consist = 0;
         g_restrict = 0;
         g_var1pos = -1;
@@ -396,7 +396,7 @@ public partial class PfCode2
             {
                 return -99999;
             }
-            if (result == 2 && Tools.comVector.extractdelimiter == 40)
+            if (result == 2 && Tools.comVector.extractdelimiter == Tools.OP_PAREN)
             {
                 key = Tools.ConvertChar(Tools.comVector.extractstring);
                 result = Clause(key, set, fileName, size);
@@ -427,7 +427,7 @@ public partial class PfCode2
                         Msg.ErrMb(443010);
                         return -99999;
                     }
-                    if (Tools.comVector.extractdelimiter != 0x29)
+                    if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
                     {
                         Msg.ErrMc(443004);
                         return -99999;
@@ -461,8 +461,8 @@ public partial class PfCode2
                     return -99999;
                 }
                 key = Tools.ConvertChar(Tools.comVector.extractstring);
-                mode = Array.IndexOf(new string[] { "absdiff", "diff", "absratio", "ratio" }, key) + 0x3e9;
-                if (mode > 0x3e8 && Tools.comVector.extractdelimiter != 91)
+                mode = Array.IndexOf(new string[] { "absdiff", "diff", "absratio", "ratio" }, key) + 1001;
+                if (mode > 1000 && Tools.comVector.extractdelimiter != 91)
                 {
                     if (Root.cttposition >= Tools.comVector.parameter[63])
                     {
@@ -513,7 +513,7 @@ public partial class PfCode2
                 Root.cttleftcond[item] = leftCond;
                 Root.cttleftvalue[item] = leftValue;
                 Root.cttrightcond[item] = 0;
-                Root.cttformat[item] = 0x4b3;
+                Root.cttformat[item] = 1203;
                 if (leftCond > 0)
                 {
                     g_restrict = 1;
@@ -648,7 +648,7 @@ public partial class PfCode2
     /// </summary>
     public static int Next()
     {
-        if (Tools.comVector.extractdelimiter == 0x20)
+        if (Tools.comVector.extractdelimiter == Tools.SPACE)
         {
             return Tools.ExtractForce(0);
         }
@@ -670,10 +670,10 @@ public partial class PfCode2
     {
         Tools.comVector.parameter[67] = Tools.comVector.parameter[66];
         Root.cttposition = 0;
-        string key = Root.commandarea[Root.nctLine[Tools.comVector.parameter[0x26]]];
+        string key = Root.commandarea[Root.nctLine[Tools.comVector.parameter[38]]];
         key = key.Remove(key.Length - 3, 3);
-        title = key.Substring(0, Math.Min(key.Length, maxchar - 0x24));
-        if (Tools.comVector.extractdelimiter != 0x20)
+        title = key.Substring(0, Math.Min(key.Length, maxchar - 36));
+        if (Tools.comVector.extractdelimiter != Tools.SPACE)
         {
             Msg.ErrMc(443001);
             return -99999;
@@ -739,7 +739,7 @@ public partial class PfCode2
                     Msg.ErrMb(443008);
                     return -99999;
                 }
-                if (Tools.comVector.extractdelimiter != 0x2c)
+                if (Tools.comVector.extractdelimiter != Tools.COMMA)
                 {
                     break;
                 }
@@ -759,7 +759,7 @@ public partial class PfCode2
                 return -99999;
             }
         }
-        if (Tools.comVector.extractdelimiter != 0x29)
+        if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
         {
             Msg.ErrMc(443004);
             return -99999;
@@ -780,11 +780,11 @@ public partial class PfCode2
         }
         if (result == 1)
         {
-            if (Tools.comVector.extractdelimiter == 0x3b)
+            if (Tools.comVector.extractdelimiter == Tools.SEMI_COLON)
             {
                 return true;
             }
-            if (Tools.comVector.extractdelimiter != 0x2c)
+            if (Tools.comVector.extractdelimiter != Tools.COMMA)
             {
                 Msg.ErrMc(443018);
                 result = -99999;
@@ -801,7 +801,7 @@ public partial class PfCode2
     /// </summary>
     public static int SignedValue(int result)
     {
-        if (result == 1 && Tools.comVector.extractdelimiter == 0x2d)
+        if (result == 1 && Tools.comVector.extractdelimiter == 45)
         {
             result = Tools.ExtractForce(3);
             Tools.comVector.extractdouble = -Tools.comVector.extractdouble;
