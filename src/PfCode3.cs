@@ -151,7 +151,7 @@ public class PfCode3
         string[] fileName = new string[1];
         int[] set = new int[6];
         // Lines, characters and rows between blank lines as pfst's defaults, then the order.
-        int[] size = new int[] { 0x55, 0x72, 5, 1 };
+        int[] size = new int[] { 85, 114, 5, 1 };
         g_rank = 0;
         g_coverage = 0.0;
         g_sum = 0;
@@ -162,7 +162,7 @@ public class PfCode3
             {
                 return -99999;
             }
-            if (result == 2 && Tools.comVector.extractdelimiter == 40)
+            if (result == 2 && Tools.comVector.extractdelimiter == Tools.OP_PAREN)
             {
                 key = Tools.ConvertChar(Tools.comVector.extractstring);
                 result = PfCode2.Clause(key, set, fileName, size);
@@ -206,7 +206,7 @@ public class PfCode3
                             return -99999;
                         }
                     }
-                    if (Tools.comVector.extractdelimiter != 0x29)
+                    if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
                     {
                         Msg.ErrMc(443004);
                         return -99999;
@@ -246,7 +246,7 @@ public class PfCode3
                         Msg.ErrMb(443014);
                         return -99999;
                     }
-                    Root.cttformat[item] = 0x4b3;
+                    Root.cttformat[item] = 1203;
                     if (result == 3 || result == 4)
                     {
                         Root.cttformat[item] = PfCode2.Format();
