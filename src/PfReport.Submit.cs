@@ -37,7 +37,7 @@ public partial class PfReport
 		Root.cttleftcond[0] = 0;
 		Root.cttrightcond[0] = 0;
 		Tools.comVector.parameter[67] = Tools.comVector.parameter[66];
-		if (Tools.comVector.extractdelimiter != 0x20)
+		if (Tools.comVector.extractdelimiter != Tools.SPACE)
 		{
 			Msg.ErrMc(465002);
 			return -99999;
@@ -50,7 +50,7 @@ public partial class PfReport
 		// Each pass reads one clause and leaves the ',' or ';' after it in extractdelimiter.
 		while (true)
 		{
-			if (result == 2 && Tools.comVector.extractdelimiter == 40 && Tools.ConvertChar(Tools.comVector.extractstring) == "file")
+			if (result == 2 && Tools.comVector.extractdelimiter == Tools.OP_PAREN && Tools.ConvertChar(Tools.comVector.extractstring) == "file")
 			{
 				if (fileSet == 1)
 				{
@@ -117,7 +117,7 @@ public partial class PfReport
 					Msg.ErrMb(465011);
 					return -99999;
 				}
-				if (Tools.comVector.extractdelimiter != 0x5b)
+				if (Tools.comVector.extractdelimiter != 91)
 				{
 					Msg.ErrMc(465012);
 					return -99999;
@@ -139,7 +139,7 @@ public partial class PfReport
 					Msg.ErrMc(465013);
 					return -99999;
 				}
-				if (Tools.comVector.extractdelimiter != 0x5d)
+				if (Tools.comVector.extractdelimiter != 93)
 				{
 					Msg.ErrMc(465014);
 					return -99999;
@@ -185,7 +185,7 @@ public partial class PfReport
 						return -99999;
 					}
 					Root.cttrightvalue[0] = Tools.comVector.extractdouble;
-					if (Tools.comVector.extractdelimiter == 0x20)
+					if (Tools.comVector.extractdelimiter == Tools.SPACE)
 					{
 						result = Tools.ExtractForce(0);
 						if (result == -99999)
@@ -220,12 +220,12 @@ public partial class PfReport
 			{
 				return -99999;
 			}
-			if (result != 1 || (Tools.comVector.extractdelimiter != 0x2c && Tools.comVector.extractdelimiter != 0x3b))
+			if (result != 1 || (Tools.comVector.extractdelimiter != Tools.COMMA && Tools.comVector.extractdelimiter != Tools.SEMI_COLON))
 			{
 				Msg.ErrMc(465019);
 				return -99999;
 			}
-			if (Tools.comVector.extractdelimiter == 0x3b)
+			if (Tools.comVector.extractdelimiter == Tools.SEMI_COLON)
 			{
 				break;
 			}
