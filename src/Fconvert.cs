@@ -97,7 +97,7 @@ public static int EditUnit(int e) {
 		return -99999;
 	}
 
-	if (Tools.comVector.extractdelimiter != 40) {
+	if (Tools.comVector.extractdelimiter != Tools.OP_PAREN) {
 		Msg.ErrMc(471004);
 		return -99999;
 	}
@@ -175,7 +175,7 @@ public static int EditUnit(int e) {
 	}
 
 	x = Tools.comVector.extractdelimiter;
-	if (x != 41) {
+	if (x != Tools.CL_PAREN) {
 		Msg.ErrMc(471013);
 		return -99999;
 	}
@@ -183,11 +183,11 @@ public static int EditUnit(int e) {
 	if (e == 0) { return 0; }
 
 	for (;;) {
-		// Skips characters coded 32, then steps the position back one so the next extract rereads
+		// Skips spaces, then steps the position back one so the next extract rereads
 		// the first other character.
 		j = Tools.TakeChar() ;
 		if (j == -99999) { return -99999; }
-		if (j != 32) {  break; }
+		if (j != Tools.SPACE) {  break; }
 	}
 
 	Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] - 1;
@@ -291,7 +291,7 @@ public static int Fconv() {
 	insep = Tools.comVector.char_comma;
 	outsep = Tools.comVector.char_comma;
 
-	if (Tools.comVector.extractdelimiter != 32) {
+	if (Tools.comVector.extractdelimiter != Tools.SPACE) {
 		Msg.ErrMc(471018);
 		return -99999;
 	}
@@ -299,14 +299,14 @@ public static int Fconv() {
 	if (t == -99999) { return -99999; }
 
 	for (;;) {
-		if (t == 1 && Tools.comVector.extractdelimiter == 59) { break; }
+		if (t == 1 && Tools.comVector.extractdelimiter == Tools.SEMI_COLON) { break; }
 		if (t != 2) {
 			Msg.ErrMc(471018);
 			return -99999;
 		}
 		s = Tools.ConvertChar(Tools.comVector.extractstring);
 		if (s == "indatafile" || s == "outdatafile") {
-			if (Tools.comVector.extractdelimiter != 40) {
+			if (Tools.comVector.extractdelimiter != Tools.OP_PAREN) {
 				Msg.ErrMc(471019);
 				return -99999;
 			}
@@ -316,7 +316,7 @@ public static int Fconv() {
 			}
 			t = Tools.ExtractForce(5);
 			if (t == -99999) { return -99999; }
-			if (t != 2 || Tools.comVector.extractdelimiter != 41) {
+			if (t != 2 || Tools.comVector.extractdelimiter != Tools.CL_PAREN) {
 				Msg.ErrMc(471021);
 				return -99999;
 			}
@@ -332,7 +332,7 @@ public static int Fconv() {
 			}
 		}
 		else if (s == "infieldsep" || s == "outfieldsep") {
-			if (Tools.comVector.extractdelimiter != 40) {
+			if (Tools.comVector.extractdelimiter != Tools.OP_PAREN) {
 				Msg.ErrMc(471019);
 				return -99999;
 			}
@@ -348,11 +348,11 @@ public static int Fconv() {
 			}
 			// An empty "()" is a space, as in the other commands.
 			line = Tools.comVector.extractchar;
-			if (Tools.comVector.extractdelimiter == 41) { line = Tools.comVector.char_space; }
+			if (Tools.comVector.extractdelimiter == Tools.CL_PAREN) { line = Tools.comVector.char_space; }
 			else {
 				t = Tools.ExtractForce(0);
 				if (t == -99999) { return -99999; }
-				if (t != 1 || Tools.comVector.extractdelimiter != 41) {
+				if (t != 1 || Tools.comVector.extractdelimiter != Tools.CL_PAREN) {
 					Msg.ErrMc(471022);
 					return -99999;
 				}
@@ -361,7 +361,7 @@ public static int Fconv() {
 			else { outsep = line; noutsep = 1; }
 		}
 		else if (s == "select") {
-			if (Tools.comVector.extractdelimiter != 40) {
+			if (Tools.comVector.extractdelimiter != Tools.OP_PAREN) {
 				Msg.ErrMc(471019);
 				return -99999;
 			}
@@ -380,11 +380,11 @@ public static int Fconv() {
 				t = Tools.ExtractForce(0);
 				if (t == -99999) { return -99999; }
 				x = Tools.comVector.extractdelimiter;
-				if (t != 1 || (x != 41 && x != 44)) {
+				if (t != 1 || (x != Tools.CL_PAREN && x != Tools.COMMA)) {
 					Msg.ErrMc(471025);
 					return -99999;
 				}
-				if (x == 41) { break; }
+				if (x == Tools.CL_PAREN) { break; }
 			}
 		}
 		else {
@@ -412,7 +412,7 @@ public static int Fconv() {
 		}
 		t = Tools.ExtractForce(0);
 		if (t == -99999) { return -99999; }
-		if (t == 1 && Tools.comVector.extractdelimiter == 44) {
+		if (t == 1 && Tools.comVector.extractdelimiter == Tools.COMMA) {
 			t = Tools.ExtractForce(0);
 			if (t == -99999) { return -99999; }
 		}
