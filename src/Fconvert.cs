@@ -10,12 +10,12 @@ public static double[] g_numberdata;
 public static string[] g_stringdata;
 
 /// <summary>
-/// Parses one unit instruction into row 0 of g_table. e == 1 allows a leading comparison value and
-/// a trailing comparison; e == 0 stops after the closing delimiter. Returns 0 on success and -99999
-/// on any failure.
+/// Parses one unit instruction into row 0 of g_table. select == 1 allows a leading comparison
+/// value and a trailing comparison; select == 0 stops after the closing delimiter. Returns 0 on
+/// success and -99999 on any failure.
 /// </summary>
-public static int EditUnit(int e) {
-	int i, j, w, d, t;
+public static int EditUnit(int select) {
+	int i, ch, kind, leading, t;
 	int x;
 	string s;
 
@@ -30,10 +30,10 @@ public static int EditUnit(int e) {
 
 	// A leading number or a string that is not a field or position keyword is taken as the
 	// comparison value; slot 1 records its kind (4 number, 2 string).
-	if (e == 1) {
-		d = 0;
+	if (select == 1) {
+		leading = 0;
 		if (t == 3 || t == 4 ) {
-			d = 2;
+			leading = 2;
 			g_table[0, 1] = 4;
 			g_numberdata[g_countnumberdata] = Tools.comVector.extractdouble;
 			g_table[0, 2] = g_countnumberdata++;
@@ -47,11 +47,11 @@ public static int EditUnit(int e) {
 				g_table[0, 1] = 2;
 				g_stringdata[g_countstringdata] = Tools.comVector.extractstring;
 				g_table[0, 2] = g_countstringdata++;
-				d = 2;
+				leading = 2;
 			}
 		}
 
-		if (d == 2) {
+		if (leading == 2) {
 			x = Tools.comVector.extractdelimiter;
 			if (x == 60 || x == 61 || x == 62
 				|| x == 143 || x == 144 || x == 145 || x == 146 ) {
@@ -85,10 +85,10 @@ public static int EditUnit(int e) {
 
 
 	s = Tools.ConvertChar(Tools.comVector.extractstring);
-	if (s == "inf" || s == "infield")  { w = 11; }
-	else if (s == "inp" || s == "inpos")    { w = 12; }
-	else if (s == "outf" || s == "outfield") { w = 21; }
-	else if (s == "outp" || s == "outpos")   { w = 22; }
+	if (s == "inf" || s == "infield")  { kind = 11; }
+	else if (s == "inp" || s == "inpos")    { kind = 12; }
+	else if (s == "outf" || s == "outfield") { kind = 21; }
+	else if (s == "outp" || s == "outpos")   { kind = 22; }
 	else {
 		Tools.PutNL(Msg.MsgString(165001) );
 		Msg.ErrComDisp(2);
@@ -101,7 +101,7 @@ public static int EditUnit(int e) {
 		Msg.ErrMc(471004);
 		return -99999;
 	}
-	g_table[0, 0] = w;
+	g_table[0, 0] = kind;
 
 	t = Tools.ExtractForce(0);
 	if (t == -99999) { return -99999; }
@@ -114,7 +114,7 @@ public static int EditUnit(int e) {
 		Msg.ErrMc(471006);
 		return -99999;
 	}
-	if (w == 12 || w == 22) {
+	if (kind == 12 || kind == 22) {
 		if (Tools.comVector.extractdelimiter != 58) {
 			Msg.ErrMc(471007);
 			return -99999;
@@ -138,12 +138,12 @@ public static int EditUnit(int e) {
 	// Default mode is 32 for input and 41 for output; an explicit mode after 58 replaces it, and
 	// outfield takes none.
 	g_table[0, 6] = 32;
-	if (w > 20) {
+	if (kind > 20) {
 		g_table[0, 6] = 41;
 	}
 
 	if (Tools.comVector.extractdelimiter == 58) {
-		if (w == 21) {
+		if (kind == 21) {
 			Msg.ErrMc(471010);
 			return -99999;
 		}
@@ -154,7 +154,7 @@ public static int EditUnit(int e) {
 			return -99999;
 		}
 		s = Tools.ConvertChar(Tools.comVector.extractstring);
-		if (w < 20) {
+		if (kind < 20) {
 			if (s == "t") { g_table[0, 6] = 31; }
 			else if (s == "nt") { g_table[0, 6] = 32; }
 			else if (s == "ts") { g_table[0, 6] = 33; }
@@ -180,20 +180,20 @@ public static int EditUnit(int e) {
 		return -99999;
 	}
 	
-	if (e == 0) { return 0; }
+	if (select == 0) { return 0; }
 
 	for (;;) {
 		// Skips spaces, then steps the position back one so the next extract rereads
 		// the first other character.
-		j = Tools.TakeChar() ;
-		if (j == -99999) { return -99999; }
-		if (j != Tools.SPACE) {  break; }
+		ch = Tools.TakeChar() ;
+		if (ch == -99999) { return -99999; }
+		if (ch != Tools.SPACE) {  break; }
 	}
 
 	Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] - 1;
 
-	if (j == 60 || j == 61 || j == 62 
-		|| j == 143 || j == 144 || j == 145 || j == 146 ) {
+	if (ch == 60 || ch == 61 || ch == 62 
+		|| ch == 143 || ch == 144 || ch == 145 || ch == 146 ) {
         t = Tools.ExtractForce(0);
         if (t == -99999) { return -99999; }
 		x = Tools.comVector.extractdelimiter;
@@ -245,7 +245,7 @@ public static int EditUnit(int e) {
 		}
 	}
 
-	// At least one comparison, leading or trailing, is required when e == 1.
+	// At least one comparison, leading or trailing, is required when select == 1.
 	if (g_table[0, 3] == 0 && g_table[0, 7] == 0) {
 		Msg.ErrMc(471017);
 		return -99999;
