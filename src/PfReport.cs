@@ -36,7 +36,7 @@ public partial class PfReport
 		stream = File.Open(Tools.comVector.projfolderpath + "_temp__5.tmp", FileMode.Create);
 		PfReport.bW1 = new BinaryWriter(stream);
 		PfReport.bW1.Close();
-		int num = PfReport.ReportSubmit();
+		int result = PfReport.ReportSubmit();
 		Tools.Delete(Tools.comVector.projfolderpath + "_temp__0.tmp");
 		Tools.Delete(Tools.comVector.projfolderpath + "_temp__1.tmp");
 		Tools.Delete(Tools.comVector.projfolderpath + "_temp__2.tmp");
@@ -44,7 +44,7 @@ public partial class PfReport
 		Tools.Delete(Tools.comVector.projfolderpath + "_temp__4.tmp");
 		Tools.Delete(Tools.comVector.projfolderpath + "_temp__5.tmp");
 		// Any result other than -99999 is reported as 0.
-		if (num != -99999)
+		if (result != -99999)
 		{
 			return 0;
 		}
