@@ -10,12 +10,12 @@ public static double[] g_numberdata;
 public static string[] g_stringdata;
 
 /// <summary>
-/// Parses one unit instruction into row 0 of g_table. e == 1 allows a leading comparison value and
-/// a trailing comparison; e == 0 stops after the closing delimiter. Returns 0 on success and -99999
-/// on any failure.
+/// Parses one unit instruction into row 0 of g_table. select == 1 allows a leading comparison
+/// value and a trailing comparison; select == 0 stops after the closing delimiter. Returns 0 on
+/// success and -99999 on any failure.
 /// </summary>
-public static int EditUnit(int e) {
-	int i, j, w, d, t;
+public static int EditUnit(int select) {
+	int i, ch, kind, leading, t;
 	int x;
 	string s;
 
@@ -30,10 +30,10 @@ public static int EditUnit(int e) {
 
 	// A leading number or a string that is not a field or position keyword is taken as the
 	// comparison value; slot 1 records its kind (4 number, 2 string).
-	if (e == 1) {
-		d = 0;
+	if (select == 1) {
+		leading = 0;
 		if (t == 3 || t == 4 ) {
-			d = 2;
+			leading = 2;
 			g_table[0, 1] = 4;
 			g_numberdata[g_countnumberdata] = Tools.comVector.extractdouble;
 			g_table[0, 2] = g_countnumberdata++;
@@ -47,11 +47,11 @@ public static int EditUnit(int e) {
 				g_table[0, 1] = 2;
 				g_stringdata[g_countstringdata] = Tools.comVector.extractstring;
 				g_table[0, 2] = g_countstringdata++;
-				d = 2;
+				leading = 2;
 			}
 		}
 
-		if (d == 2) {
+		if (leading == 2) {
 			x = Tools.comVector.extractdelimiter;
 			if (x == 60 || x == 61 || x == 62
 				|| x == 143 || x == 144 || x == 145 || x == 146 ) {
@@ -85,10 +85,10 @@ public static int EditUnit(int e) {
 
 
 	s = Tools.ConvertChar(Tools.comVector.extractstring);
-	if (s == "inf" || s == "infield")  { w = 11; }
-	else if (s == "inp" || s == "inpos")    { w = 12; }
-	else if (s == "outf" || s == "outfield") { w = 21; }
-	else if (s == "outp" || s == "outpos")   { w = 22; }
+	if (s == "inf" || s == "infield")  { kind = 11; }
+	else if (s == "inp" || s == "inpos")    { kind = 12; }
+	else if (s == "outf" || s == "outfield") { kind = 21; }
+	else if (s == "outp" || s == "outpos")   { kind = 22; }
 	else {
 		Tools.PutNL(Msg.MsgString(165001) );
 		Msg.ErrComDisp(2);
@@ -97,11 +97,11 @@ public static int EditUnit(int e) {
 		return -99999;
 	}
 
-	if (Tools.comVector.extractdelimiter != 40) {
+	if (Tools.comVector.extractdelimiter != Tools.OP_PAREN) {
 		Msg.ErrMc(471004);
 		return -99999;
 	}
-	g_table[0, 0] = w;
+	g_table[0, 0] = kind;
 
 	t = Tools.ExtractForce(0);
 	if (t == -99999) { return -99999; }
@@ -114,7 +114,7 @@ public static int EditUnit(int e) {
 		Msg.ErrMc(471006);
 		return -99999;
 	}
-	if (w == 12 || w == 22) {
+	if (kind == 12 || kind == 22) {
 		if (Tools.comVector.extractdelimiter != 58) {
 			Msg.ErrMc(471007);
 			return -99999;
@@ -138,12 +138,12 @@ public static int EditUnit(int e) {
 	// Default mode is 32 for input and 41 for output; an explicit mode after 58 replaces it, and
 	// outfield takes none.
 	g_table[0, 6] = 32;
-	if (w > 20) {
+	if (kind > 20) {
 		g_table[0, 6] = 41;
 	}
 
 	if (Tools.comVector.extractdelimiter == 58) {
-		if (w == 21) {
+		if (kind == 21) {
 			Msg.ErrMc(471010);
 			return -99999;
 		}
@@ -154,7 +154,7 @@ public static int EditUnit(int e) {
 			return -99999;
 		}
 		s = Tools.ConvertChar(Tools.comVector.extractstring);
-		if (w < 20) {
+		if (kind < 20) {
 			if (s == "t") { g_table[0, 6] = 31; }
 			else if (s == "nt") { g_table[0, 6] = 32; }
 			else if (s == "ts") { g_table[0, 6] = 33; }
@@ -175,25 +175,25 @@ public static int EditUnit(int e) {
 	}
 
 	x = Tools.comVector.extractdelimiter;
-	if (x != 41) {
+	if (x != Tools.CL_PAREN) {
 		Msg.ErrMc(471013);
 		return -99999;
 	}
 	
-	if (e == 0) { return 0; }
+	if (select == 0) { return 0; }
 
 	for (;;) {
-		// Skips characters coded 32, then steps the position back one so the next extract rereads
+		// Skips spaces, then steps the position back one so the next extract rereads
 		// the first other character.
-		j = Tools.TakeChar() ;
-		if (j == -99999) { return -99999; }
-		if (j != 32) {  break; }
+		ch = Tools.TakeChar() ;
+		if (ch == -99999) { return -99999; }
+		if (ch != Tools.SPACE) {  break; }
 	}
 
 	Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] - 1;
 
-	if (j == 60 || j == 61 || j == 62 
-		|| j == 143 || j == 144 || j == 145 || j == 146 ) {
+	if (ch == 60 || ch == 61 || ch == 62 
+		|| ch == 143 || ch == 144 || ch == 145 || ch == 146 ) {
         t = Tools.ExtractForce(0);
         if (t == -99999) { return -99999; }
 		x = Tools.comVector.extractdelimiter;
@@ -245,7 +245,7 @@ public static int EditUnit(int e) {
 		}
 	}
 
-	// At least one comparison, leading or trailing, is required when e == 1.
+	// At least one comparison, leading or trailing, is required when select == 1.
 	if (g_table[0, 3] == 0 && g_table[0, 7] == 0) {
 		Msg.ErrMc(471017);
 		return -99999;
@@ -291,7 +291,7 @@ public static int Fconv() {
 	insep = Tools.comVector.char_comma;
 	outsep = Tools.comVector.char_comma;
 
-	if (Tools.comVector.extractdelimiter != 32) {
+	if (Tools.comVector.extractdelimiter != Tools.SPACE) {
 		Msg.ErrMc(471018);
 		return -99999;
 	}
@@ -299,14 +299,14 @@ public static int Fconv() {
 	if (t == -99999) { return -99999; }
 
 	for (;;) {
-		if (t == 1 && Tools.comVector.extractdelimiter == 59) { break; }
+		if (t == 1 && Tools.comVector.extractdelimiter == Tools.SEMI_COLON) { break; }
 		if (t != 2) {
 			Msg.ErrMc(471018);
 			return -99999;
 		}
 		s = Tools.ConvertChar(Tools.comVector.extractstring);
 		if (s == "indatafile" || s == "outdatafile") {
-			if (Tools.comVector.extractdelimiter != 40) {
+			if (Tools.comVector.extractdelimiter != Tools.OP_PAREN) {
 				Msg.ErrMc(471019);
 				return -99999;
 			}
@@ -316,7 +316,7 @@ public static int Fconv() {
 			}
 			t = Tools.ExtractForce(5);
 			if (t == -99999) { return -99999; }
-			if (t != 2 || Tools.comVector.extractdelimiter != 41) {
+			if (t != 2 || Tools.comVector.extractdelimiter != Tools.CL_PAREN) {
 				Msg.ErrMc(471021);
 				return -99999;
 			}
@@ -332,7 +332,7 @@ public static int Fconv() {
 			}
 		}
 		else if (s == "infieldsep" || s == "outfieldsep") {
-			if (Tools.comVector.extractdelimiter != 40) {
+			if (Tools.comVector.extractdelimiter != Tools.OP_PAREN) {
 				Msg.ErrMc(471019);
 				return -99999;
 			}
@@ -348,11 +348,11 @@ public static int Fconv() {
 			}
 			// An empty "()" is a space, as in the other commands.
 			line = Tools.comVector.extractchar;
-			if (Tools.comVector.extractdelimiter == 41) { line = Tools.comVector.char_space; }
+			if (Tools.comVector.extractdelimiter == Tools.CL_PAREN) { line = Tools.comVector.char_space; }
 			else {
 				t = Tools.ExtractForce(0);
 				if (t == -99999) { return -99999; }
-				if (t != 1 || Tools.comVector.extractdelimiter != 41) {
+				if (t != 1 || Tools.comVector.extractdelimiter != Tools.CL_PAREN) {
 					Msg.ErrMc(471022);
 					return -99999;
 				}
@@ -361,7 +361,7 @@ public static int Fconv() {
 			else { outsep = line; noutsep = 1; }
 		}
 		else if (s == "select") {
-			if (Tools.comVector.extractdelimiter != 40) {
+			if (Tools.comVector.extractdelimiter != Tools.OP_PAREN) {
 				Msg.ErrMc(471019);
 				return -99999;
 			}
@@ -380,11 +380,11 @@ public static int Fconv() {
 				t = Tools.ExtractForce(0);
 				if (t == -99999) { return -99999; }
 				x = Tools.comVector.extractdelimiter;
-				if (t != 1 || (x != 41 && x != 44)) {
+				if (t != 1 || (x != Tools.CL_PAREN && x != Tools.COMMA)) {
 					Msg.ErrMc(471025);
 					return -99999;
 				}
-				if (x == 41) { break; }
+				if (x == Tools.CL_PAREN) { break; }
 			}
 		}
 		else {
@@ -412,7 +412,7 @@ public static int Fconv() {
 		}
 		t = Tools.ExtractForce(0);
 		if (t == -99999) { return -99999; }
-		if (t == 1 && Tools.comVector.extractdelimiter == 44) {
+		if (t == 1 && Tools.comVector.extractdelimiter == Tools.COMMA) {
 			t = Tools.ExtractForce(0);
 			if (t == -99999) { return -99999; }
 		}

@@ -97,8 +97,7 @@ public class PfCode3
                 {
                     share = (g_valuevector[index, entry] / g_sumvector[index]) * 100.0;
                 }
-                double cumulative = g_cummvector[index] + share;
-                g_cummvector[index] = cumulative;
+                g_cummvector[index] = g_cummvector[index] + share;
                 if (index == 0)
                 {
                     g_printline = g_printline + string.Format("{0,7:F1}{1,7:F1}", share, g_cummvector[0]);
@@ -151,7 +150,7 @@ public class PfCode3
         string[] fileName = new string[1];
         int[] set = new int[6];
         // Lines, characters and rows between blank lines as pfst's defaults, then the order.
-        int[] size = new int[] { 0x55, 0x72, 5, 1 };
+        int[] size = new int[] { 85, 114, 5, 1 };
         g_rank = 0;
         g_coverage = 0.0;
         g_sum = 0;
@@ -162,7 +161,7 @@ public class PfCode3
             {
                 return -99999;
             }
-            if (result == 2 && Tools.comVector.extractdelimiter == 40)
+            if (result == 2 && Tools.comVector.extractdelimiter == Tools.OP_PAREN)
             {
                 key = Tools.ConvertChar(Tools.comVector.extractstring);
                 result = PfCode2.Clause(key, set, fileName, size);
@@ -206,7 +205,7 @@ public class PfCode3
                             return -99999;
                         }
                     }
-                    if (Tools.comVector.extractdelimiter != 0x29)
+                    if (Tools.comVector.extractdelimiter != Tools.CL_PAREN)
                     {
                         Msg.ErrMc(443004);
                         return -99999;
@@ -246,7 +245,7 @@ public class PfCode3
                         Msg.ErrMb(443014);
                         return -99999;
                     }
-                    Root.cttformat[item] = 0x4b3;
+                    Root.cttformat[item] = 1203;
                     if (result == 3 || result == 4)
                     {
                         Root.cttformat[item] = PfCode2.Format();
