@@ -297,16 +297,16 @@ namespace ADAM
 			pictureBox1.Refresh();
 		}
 		private void pictureBox1_Paint(object sender, PaintEventArgs e){
-			int i, i3, i4, i6;
+			int barleft, barwidth, i, row;
 			int x1, x2, y1, y2, y3, y4, y5;
-			double xw, yw, dummy;
-			int dummyx, dummyy;
-			float x, y, dummy2, xz, ylabel;
+			double xw, yw, center;
+			int barright, yvalue;
+			float x, y, textx, textwidth, ylabel;
 			System.Drawing.Graphics skdc;				// Graphics
 
 			Metafile skimf;             // MetaFile型のクラス変数宣言
             IntPtr hemf;                // 変数宣言
-            IntPtr dummyhndl;
+            IntPtr hndl;
             Graphics gfx;               // Graphics型のクラス変数宣言
 
 			Rectangle r = pictureBox1.ClientRectangle;
@@ -325,94 +325,94 @@ namespace ADAM
 			// 15 pixels higher.
 			ylabel = (float)((peak - 45) * yw);
 			x = x1;
-			i6 = 0;
+			row = 0;
 			if (0 < mxstep) {
 				do {
 					// Every label row starts free from the left edge of the chart.
-					step [i6] = x;
-					i6 = i6+1;
-				} while (i6 < mxstep);
+					step [row] = x;
+					row = row+1;
+				} while (row < mxstep);
 			}
-			i = x1;
+			barleft = x1;
 
       // Drawing goes to an EMF+ dual metafile tied to the form's device context. The same image
       // can then be shown and, if asked, placed on the clipboard as vector data.
       gfx = this.CreateGraphics();				    // Graphics オブジェクト生成
-		    dummyhndl = gfx.GetHdc();				    // ハンドルを取得する
-		    skimf = new Metafile(dummyhndl,EmfType.EmfPlusDual);	// デバイスコンテキストと この Metafileインスタンス を結びつける
-		    gfx.ReleaseHdc(dummyhndl);			        // ハンドルの解放
+		    hndl = gfx.GetHdc();				    // ハンドルを取得する
+		    skimf = new Metafile(hndl,EmfType.EmfPlusDual);	// デバイスコンテキストと この Metafileインスタンス を結びつける
+		    gfx.ReleaseHdc(hndl);			        // ハンドルの解放
 		    skdc = Graphics.FromImage(skimf);			// Metafileインスタンスにする
 
 		    skdc.FillRectangle( System.Drawing.Brushes.White, r); // 画面クリア
 			e.Graphics.FillRectangle( System.Drawing.Brushes.White, r); // 画面クリア
 
-			i4 = 0;
+			i = 0;
 			if (0 < rowsecsz) {
 				do {
-					dummyx = (int)(dtx [i4,0] * xw + 0.5);		// 四捨五入
-					dummyy = (int)(dtx [i4,1] * yw + 0.5);
-					y5 = (int)(dtx [i4,2] * yw + 0.5);
-					y4 = (int)(dtx [i4,3] * yw + 0.5);
+					barright = (int)(dtx [i,0] * xw + 0.5);		// 四捨五入
+					yvalue = (int)(dtx [i,1] * yw + 0.5);
+					y5 = (int)(dtx [i,2] * yw + 0.5);
+					y4 = (int)(dtx [i,3] * yw + 0.5);
 					// Sections whose column-1 value lies below the base line (larger y) are drawn
 					// with brush2 between base and value. Those above it use brush1 between value
 					// and base.
-					if (dummyy > y2) {
+					if (yvalue > y2) {
 						// Bars are laid side by side. Each starts at the previous bar's right
 						// edge, and column 0 holds the cumulative right x.
-						i3 = dummyx - i;
-						skdc.FillRectangle(brush0,i, dummyy, i3, y1-dummyy);
-						skdc.FillRectangle(brush2,i, y2, i3, dummyy-y2);
-						skdc.FillRectangle(brush3,i, y5, i3, y2-y5);
-						skdc.FillRectangle(brush4,i, y4, i3, y5-y4);
+						barwidth = barright - barleft;
+						skdc.FillRectangle(brush0,barleft, yvalue, barwidth, y1-yvalue);
+						skdc.FillRectangle(brush2,barleft, y2, barwidth, yvalue-y2);
+						skdc.FillRectangle(brush3,barleft, y5, barwidth, y2-y5);
+						skdc.FillRectangle(brush4,barleft, y4, barwidth, y5-y4);
 					} else {
-						i3 = dummyx - i;
-						skdc.FillRectangle(brush0,i, y2, i3, y1-y2);
-						skdc.FillRectangle(brush1,i, dummyy, i3, y2-dummyy);
-						skdc.FillRectangle(brush3,i, y5, i3, dummyy-y5);
-						skdc.FillRectangle(brush4,i, y4, i3, y5-y4);
+						barwidth = barright - barleft;
+						skdc.FillRectangle(brush0,barleft, y2, barwidth, y1-y2);
+						skdc.FillRectangle(brush1,barleft, yvalue, barwidth, y2-yvalue);
+						skdc.FillRectangle(brush3,barleft, y5, barwidth, yvalue-y5);
+						skdc.FillRectangle(brush4,barleft, y4, barwidth, y5-y4);
 					}
-					skdc.DrawLine(pen1, i, y1, i, y4);
-					skdc.DrawLine(pen1, dummyx, y1, dummyx, y4);
-					skdc.DrawLine(pen1, i, dummyy, dummyx, dummyy);
-					skdc.DrawLine(pen1, i, y5, dummyx, y5);
-					skdc.DrawLine(pen1, i, y4, dummyx, y4);
-					if (secname[i4] != "") {
-						System.Drawing.SizeF size = skdc.MeasureString(secname [i4],font);
-						xz = size.Width;
-						dummy = (dummyx + i) * 0.5;	// 中心基準
-						dummy2 = (float)(dummy - xz * 0.5);	// センタリング
+					skdc.DrawLine(pen1, barleft, y1, barleft, y4);
+					skdc.DrawLine(pen1, barright, y1, barright, y4);
+					skdc.DrawLine(pen1, barleft, yvalue, barright, yvalue);
+					skdc.DrawLine(pen1, barleft, y5, barright, y5);
+					skdc.DrawLine(pen1, barleft, y4, barright, y4);
+					if (secname[i] != "") {
+						System.Drawing.SizeF size = skdc.MeasureString(secname [i],font);
+						textwidth = size.Width;
+						center = (barright + barleft) * 0.5;	// 中心基準
+						textx = (float)(center - textwidth * 0.5);	// センタリング
 						// A centred label is not allowed to start left of the chart's left edge.
-						if (dummy2 < x) {dummy2 = x;}		// 超過した場合の対策
-						i6 = 0;
+						if (textx < x) {textx = x;}		// 超過した場合の対策
+						row = 0;
 						if (0 < mxstep) {
 							do {
 								// The label is placed on the first row whose last label ended left
 								// of this start. The next label on that row must then begin at
 								// least 4 pixels past this one.
-								if (step [i6] < dummy2) {
-									skdc.DrawString(secname [i4], font, System.Drawing.Brushes.Black,dummy2, (float)(ylabel-i6*15.0));
-									step [i6] = (float)(dummy2+xz+4);
+								if (step [row] < textx) {
+									skdc.DrawString(secname [i], font, System.Drawing.Brushes.Black,textx, (float)(ylabel-row*15.0));
+									step [row] = (float)(textx+textwidth+4);
 									break;
 								}
-								i6 = i6+1;
-							} while (i6 < mxstep);
+								row = row+1;
+							} while (row < mxstep);
 						}
 					}
-					i = dummyx;
-					i4 = i4+1;
-				} while (i4 < rowsecsz);
+					barleft = barright;
+					i = i+1;
+				} while (i < rowsecsz);
 			}
 			skdc.DrawLine(pen2, x1, y1, x1, y3);
 			skdc.DrawLine(pen2, x1, y1, x2+5, y1);
 			skdc.DrawLine(pen1, x1, y2, x2+5, y2);
 			System.Drawing.SizeF size2 = skdc.MeasureString("100%",font);
-			xz = size2.Width;
+			textwidth = size2.Width;
 			System.Drawing.SizeF size3 = skdc.MeasureString("100%",font);
 			y = (float)(y2 - size3.Height * 0.5);
-			skdc.DrawString("100%",font, System.Drawing.Brushes.Black, (float)(x - xz), y);
-			dummy2 = titleposX;
+			skdc.DrawString("100%",font, System.Drawing.Brushes.Black, (float)(x - textwidth), y);
+			textx = titleposX;
 			y = titleposY;
-			skdc.DrawString(title, font2, System.Drawing.Brushes.Black, dummy2, y);
+			skdc.DrawString(title, font2, System.Drawing.Brushes.Black, textx, y);
 
 			// The metafile Graphics must be disposed before the metafile is drawn or its handle is
 			// taken, otherwise the recording is incomplete.
@@ -424,14 +424,14 @@ namespace ADAM
 		        hemf = skimf.GetHenhmetafile();                 // Metafileインスタンスのハンドルを戻す
 		        // The clipboard receives a copy of the metafile and owns it once SetClipboardData
 		        // has taken it; only a copy it refused is deleted here.
-		        IntPtr dummyhndl2 = CopyEnhMetaFile(hemf, IntPtr.Zero);	// ハンドルをもとにイメージのコピーを作る
+		        IntPtr hemfcopy = CopyEnhMetaFile(hemf, IntPtr.Zero);	// ハンドルをもとにイメージのコピーを作る
 				OpenClipboard(this.Handle);
 				EmptyClipboard();
-				dummyhndl = SetClipboardData(14, dummyhndl2);	// [14 : 拡張メタファイル形式を使用します].
+				hndl = SetClipboardData(14, hemfcopy);	// [14 : 拡張メタファイル形式を使用します].
 				CloseClipboard();
 				DeleteEnhMetaFile(hemf);	// ハンドルの解放
-				if (dummyhndl == IntPtr.Zero)
-					DeleteEnhMetaFile(dummyhndl2);	// ハンドルの解放
+				if (hndl == IntPtr.Zero)
+					DeleteEnhMetaFile(hemfcopy);	// ハンドルの解放
 				// After copying, a translucent gray overlay marks the on-screen view. The next
 				// resize or click repaints without it.
 				docopy = 0;
