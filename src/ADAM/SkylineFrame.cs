@@ -259,9 +259,8 @@ namespace ADAM
 			mxstep = 5;
 			step = new float[5];
 
-			int cntlinp = rowsecsz;
-			secname = new string[cntlinp];
-			dtx = new double[cntlinp,colsecsz];
+			secname = new string[rowsecsz];
+			dtx = new double[rowsecsz,colsecsz];
 
 			// コンストラクタの引数は線の太さ
 			pen1 = new System.Drawing.Pen(System.Drawing.Color.Black, 1f);
@@ -377,8 +376,7 @@ namespace ADAM
 					skdc.DrawLine(pen1, barleft, y5, barright, y5);
 					skdc.DrawLine(pen1, barleft, y4, barright, y4);
 					if (secname[i] != "") {
-						System.Drawing.SizeF size = skdc.MeasureString(secname [i],font);
-						textwidth = size.Width;
+						textwidth = skdc.MeasureString(secname [i],font).Width;
 						center = (barright + barleft) * 0.5;	// 中心基準
 						textx = (float)(center - textwidth * 0.5);	// センタリング
 						// A centred label is not allowed to start left of the chart's left edge.
@@ -391,7 +389,7 @@ namespace ADAM
 								// least 4 pixels past this one.
 								if (step [row] < textx) {
 									skdc.DrawString(secname [i], font, System.Drawing.Brushes.Black,textx, (float)(ylabel-row*15.0));
-									step [row] = (float)(textx+textwidth+4);
+									step [row] = textx+textwidth+4;
 									break;
 								}
 								row = row+1;
@@ -405,11 +403,9 @@ namespace ADAM
 			skdc.DrawLine(pen2, x1, y1, x1, y3);
 			skdc.DrawLine(pen2, x1, y1, x2+5, y1);
 			skdc.DrawLine(pen1, x1, y2, x2+5, y2);
-			System.Drawing.SizeF size2 = skdc.MeasureString("100%",font);
-			textwidth = size2.Width;
-			System.Drawing.SizeF size3 = skdc.MeasureString("100%",font);
-			y = (float)(y2 - size3.Height * 0.5);
-			skdc.DrawString("100%",font, System.Drawing.Brushes.Black, (float)(x - textwidth), y);
+			textwidth = skdc.MeasureString("100%",font).Width;
+			y = (float)(y2 - skdc.MeasureString("100%",font).Height * 0.5);
+			skdc.DrawString("100%",font, System.Drawing.Brushes.Black, x - textwidth, y);
 			textx = titleposX;
 			y = titleposY;
 			skdc.DrawString(title, font2, System.Drawing.Brushes.Black, textx, y);
@@ -436,13 +432,9 @@ namespace ADAM
 				// resize or click repaints without it.
 				docopy = 0;
 				Rectangle r2 = new Rectangle(r.Left + 2, r.Top + 2, r.Right - 9, r.Bottom - 9);
-				System.Drawing.Color dummy3;
-				System.Drawing.Color dummy4;
-				dummy4 = System.Drawing.Color.Gray;
-				dummy3 = System.Drawing.Color.FromArgb(100, dummy4);
-				System.Drawing.Brush dummy5 = new System.Drawing.SolidBrush(dummy3);
-				e.Graphics.FillRectangle(dummy5, r2);
-				dummy5.Dispose();
+				System.Drawing.Brush overlay = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(100, System.Drawing.Color.Gray));
+				e.Graphics.FillRectangle(overlay, r2);
+				overlay.Dispose();
 			}
 			skimf.Dispose();
 			gfx.Dispose();
