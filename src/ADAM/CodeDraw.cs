@@ -125,13 +125,13 @@ public class Skyline
 		  int beginpos, subsndxfrom;
 		  int cttpos = 0, secstart = 0, vartype = 0;
 		  // begin
-		  int flag2 = 0;
-		  int flag3 = 0;
-		  int flag4 = 0;
-		  int flag5 = 0;
-		  int flag6 = 0;
-		  int flag7 = 0;
-		  int flag8 = 0;
+		  int colorSet = 0;
+		  int matrixSet = 0;
+		  int windowsizeSet = 0;
+		  int titleSet = 0;
+		  int sectornameSet = 0;
+		  int modelSet = 0;
+		  int optionSet = 0;
 		  // Each chart command starts its subscript table from slot 0. The sector-label entry and
 		  // the matrix entry both take the next slot, and secstart and cttpos remember which slot
 		  // belongs to which.
@@ -158,11 +158,11 @@ public class Skyline
 					   Msg.ErrMc(476004);
 					   return Define.FAIL;
 				   }
-				   if (flag5 > 0)  {
+				   if (titleSet > 0)  {
 					   Msg.ErrMc(476005);
 					   return Define.FAIL;
 				   }
-				   flag5++;
+				   titleSet++;
 				   stat = Tools.ExtractForce(0);
 				   if (stat == Define.FAIL)
 					   return Define.FAIL;
@@ -183,33 +183,33 @@ public class Skyline
 					   Msg.ErrMc(476008);
 					   return Define.FAIL;
 				   }
-				   if (flag4 > 0)  {
+				   if (windowsizeSet > 0)  {
 					   Msg.ErrMc(476009);
 					   return Define.FAIL;
 				   }
-				   flag4++;
+				   windowsizeSet++;
 				   stat = Tools.ExtractForce(0);
 				   if (stat == Define.FAIL)
 					   return Define.FAIL;
 				   // Takes at most two values, width then height. An empty slot (TOKNONAME) keeps
 				   // that default, so "windowsize(,300)" changes only the height.
-				   for (int i5 = 0; i5 < 2; i5++)  {
+				   for (int argno = 0; argno < 2; argno++)  {
 					   if (stat == Define.TOKNONAME)  {
-						   int chx0 = Tools.comVector.extractdelimiter;
-						   if (chx0 != ')' && chx0 != ',')  {
+						   int emptydelim = Tools.comVector.extractdelimiter;
+						   if (emptydelim != ')' && emptydelim != ',')  {
 							   Msg.ErrMc(476010);
 							   return Define.FAIL;
 						   }
 					   }
 					   else if (stat == Define.TOKINT32)  {
-						   if (i5 == 0)  {
+						   if (argno == 0)  {
 							   windowszwidth = Tools.comVector.extractint32;
 							   if (windowszwidth < 300 || windowszwidth > 740)  {
 								   Msg.ErrMc(476011);
 								   return Define.FAIL;
 							   }
 						   }
-						   else if (i5 == 1)  {
+						   else if (argno == 1)  {
 							   windowszheight = Tools.comVector.extractint32;
 							   if (windowszheight < 150 || windowszheight > 500)  {
 								   Msg.ErrMc(476012);
@@ -221,10 +221,10 @@ public class Skyline
 						   Msg.ErrMc(476013);
 						   return Define.FAIL;
 					   }
-					   int chx1 = Tools.comVector.extractdelimiter;
-					   if (chx1 == ')')
+					   int delim = Tools.comVector.extractdelimiter;
+					   if (delim == ')')
 						   break;
-					   if (chx1 != ',')  {
+					   if (delim != ',')  {
 						   Msg.ErrMc(476014);
 						   return Define.FAIL;
 					   }
@@ -244,55 +244,55 @@ public class Skyline
 					   Msg.ErrMc(476016);
 					   return Define.FAIL;
 				   }
-				   if (flag8 > 0)  {
+				   if (optionSet > 0)  {
 					   Msg.ErrMc(476017);
 					   return Define.FAIL;
 				   }
-				   flag8++;
+				   optionSet++;
 				   stat = Tools.ExtractForce(0);
 				   if (stat == Define.FAIL)
 					   return Define.FAIL;
 				   // Sets up to seven positions in order: title x, title y, left, bottom, right,
 				   // top, base. A later value is checked against one set earlier, so right >=
 				   // left, top >= bottom and bottom <= base <= top.
-				   for (int i5 = 0; i5 < 7; i5++)  {
+				   for (int argno = 0; argno < 7; argno++)  {
 					   if (stat == Define.TOKNONAME)  {
-						   int chx2 = Tools.comVector.extractdelimiter;
-						   if (chx2 != ')' && chx2 != ',')  {
+						   int emptydelim = Tools.comVector.extractdelimiter;
+						   if (emptydelim != ')' && emptydelim != ',')  {
 							   Msg.ErrMc(476018);
 							   return Define.FAIL;
 						   }
 					   }
 					   else if (stat == Define.TOKINT32)  {
-						   int chx3 = Tools.comVector.extractint32;
-						   if (chx3 < 0)  {
+						   int value = Tools.comVector.extractint32;
+						   if (value < 0)  {
 							   Msg.ErrMc(476019);
 							   return Define.FAIL;
 						   }
-						   if (i5 == 0)
-							   xtitle = chx3;
-						   else if (i5 == 1)
-							   ytitle = chx3;
-						   else if (i5 == 2)
-							   xfrom = chx3;
-						   else if (i5 == 3)
-							   yfrom = chx3;
-						   else if (i5 == 4)  {
-							   xto = chx3;
+						   if (argno == 0)
+							   xtitle = value;
+						   else if (argno == 1)
+							   ytitle = value;
+						   else if (argno == 2)
+							   xfrom = value;
+						   else if (argno == 3)
+							   yfrom = value;
+						   else if (argno == 4)  {
+							   xto = value;
 							   if (xto < xfrom)  {
 								   Msg.ErrMc(476020);
 								   return Define.FAIL;
 							   }
 						   }
-						   else if (i5 == 5)  {
-							   yto = chx3;
+						   else if (argno == 5)  {
+							   yto = value;
 							   if (yto < yfrom)  {
 								   Msg.ErrMc(476021);
 								   return Define.FAIL;
 							   }
 						   }
-						   else if (i5 == 6)  {
-							   ybox = chx3;
+						   else if (argno == 6)  {
+							   ybox = value;
 							   if (ybox < yfrom)  {
 								   Msg.ErrMc(476022);
 								   return Define.FAIL;
@@ -307,10 +307,10 @@ public class Skyline
 						   Msg.ErrMc(476024);
 						   return Define.FAIL;
 					   }
-					   int chx4 = Tools.comVector.extractdelimiter;
-					   if (chx4 == ')')
+					   int delim = Tools.comVector.extractdelimiter;
+					   if (delim == ')')
 						   break;
-					   if (chx4 != ',')  {
+					   if (delim != ',')  {
 						   Msg.ErrMc(476025);
 						   return Define.FAIL;
 					   }
@@ -335,11 +335,11 @@ public class Skyline
 					   Msg.ErrMc(476027);
 					   return Define.FAIL;
 				   }
-				   if (flag7 > 0)  {
+				   if (modelSet > 0)  {
 					   Msg.ErrMc(476028);
 					   return Define.FAIL;
 				   }
-				   flag7++;
+				   modelSet++;
 				   stat = Tools.ExtractForce(0);
 				   if (stat == Define.FAIL)
 					   return Define.FAIL;
@@ -369,11 +369,11 @@ public class Skyline
 					   Msg.ErrMc(476032);
 					   return Define.FAIL;
 				   }
-				   if (flag2 > 0)  {
+				   if (colorSet > 0)  {
 					   Msg.ErrMc(476033);
 					   return Define.FAIL;
 				   }
-				   flag2++;
+				   colorSet++;
 				   stat = Tools.ExtractForce(0);
 				   if (stat == Define.FAIL)
 					   return Define.FAIL;
@@ -390,22 +390,22 @@ public class Skyline
 						   return Define.FAIL;
 					   }
 					   str = Tools.ConvertChar(Tools.comVector.extractstring);
-					   int color1 = 0;
-					   for (; color1 < allcolornum; color1++)  {
-						   if (str == allcolor[color1])  {
+					   int colorindex = 0;
+					   for (; colorindex < allcolornum; colorindex++)  {
+						   if (str == allcolor[colorindex])  {
 							   color[count] = Tools.comVector.extractstring;
 							   count++;
 							   break;
 						   }
 					   }
-					   if (color1 >= allcolornum)  {
+					   if (colorindex >= allcolornum)  {
 						   Msg.ErrMc(476036);
 						   return Define.FAIL;
 					   }
-					   int chx5 = Tools.comVector.extractdelimiter;
-					   if (chx5 == ')')
+					   int delim = Tools.comVector.extractdelimiter;
+					   if (delim == ')')
 						   break;
-					   if (chx5 != ',')  {
+					   if (delim != ',')  {
 						   Msg.ErrMc(476037);
 						   return Define.FAIL;
 					   }
@@ -414,13 +414,13 @@ public class Skyline
 						   return Define.FAIL;
 				   }
 				   if (Tools.comVector.parameter[5] == 476)  {
-					   int k1 = 0;
-					   if (k1 < count)  {
+					   int index = 0;
+					   if (index < count)  {
 						   do  {
-							   Tools.PutNL(string.Format("color<{0}>", color[k1]));
-							   k1++;
+							   Tools.PutNL(string.Format("color<{0}>", color[index]));
+							   index++;
 						   }
-						   while (k1 < count);
+						   while (index < count);
 					   }
 				   }
 			   } // range color
@@ -429,11 +429,11 @@ public class Skyline
 					   Msg.ErrMc(476038);
 					   return Define.FAIL;
 				   }
-				   if (flag6 > 0)  {
+				   if (sectornameSet > 0)  {
 					   Msg.ErrMc(476039);
 					   return Define.FAIL;
 				   }
-				   flag6++;
+				   sectornameSet++;
 				   stat = Tools.ExtractForce(0);
 				   if (stat == Define.FAIL)
 					   return Define.FAIL;
@@ -501,7 +501,7 @@ public class Skyline
 			   } // var - structure sectorname
 			   else  {
 				   // Any other word has to be a known two-dimensional int or double array; this is
-				   // the data matrix. It may be given only once (flag3).
+				   // the data matrix. It may be given only once (matrixSet).
 				   str = "V:" + Tools.comVector.extractstring;
 				   for (varindex = 0; varindex < Tools.comVector.parameter[37]; varindex++)  {
 					   if (Root.ndxindexname[varindex] == str)
@@ -511,11 +511,11 @@ public class Skyline
 					   Msg.ErrMc(476048);
 					   return Define.FAIL;
 				   }
-				   if (flag3 > 0)  {
+				   if (matrixSet > 0)  {
 					   Msg.ErrMc(476049);
 					   return Define.FAIL;
 				   }
-				   flag3++;
+				   matrixSet++;
 				   cttpos = Root.cttposition;
 				   vartype = Root.ndxvartype[varindex];
 				   Root.cttvartype[Root.cttposition] = vartype;
@@ -561,10 +561,10 @@ public class Skyline
 			   if (stat == Define.FAIL)
 				   return Define.FAIL;
 			   if (stat == Define.TOKNONAME)  {
-				   int ch8 = Tools.comVector.extractdelimiter;
-				   if (ch8 == ';')
+				   int delim = Tools.comVector.extractdelimiter;
+				   if (delim == ';')
 					   break;
-				   if (ch8 == ',')  {
+				   if (delim == ',')  {
 					   stat = Tools.ExtractForce(0);
 					   if (stat == Define.FAIL)
 						   return Define.FAIL;
@@ -594,21 +594,21 @@ public class Skyline
 				   Msg.ErrMsg(476060);
 				   return Define.FAIL;
 			   }
-			   if (flag3 == 0)  {
+			   if (matrixSet == 0)  {
 				   Msg.ErrMsg(476061);
 				   return Define.FAIL;
 			   }
 			   // The row and column counts come from the subscript range given for the matrix.
 			   // Each row is one sector; column 0 is its share, and the columns that follow are
 			   // the heights.
-			   int a0 = Root.cttsubsto[cttpos, 0] - Root.cttsubsfrom[cttpos, 0];
-			   int a1 = Root.cttsubsto[cttpos, 1] - Root.cttsubsfrom[cttpos, 1];
+			   int rowcount = Root.cttsubsto[cttpos, 0] - Root.cttsubsfrom[cttpos, 0];
+			   int colcount = Root.cttsubsto[cttpos, 1] - Root.cttsubsfrom[cttpos, 1];
 			   if (Tools.comVector.parameter[5] == 476)
-				   Tools.PutNL(string.Format("matrix size<{0},{1}>", a0, a1));
+				   Tools.PutNL(string.Format("matrix size<{0},{1}>", rowcount, colcount));
 			   // If sector labels are given, there must be exactly as many of them as there are
 			   // matrix rows.
-			   if (flag6 != 0)  {
-				   if (a0 != Root.cttsubsto[secstart, 0] - Root.cttsubsfrom[secstart, 0])  {
+			   if (sectornameSet != 0)  {
+				   if (rowcount != Root.cttsubsto[secstart, 0] - Root.cttsubsfrom[secstart, 0])  {
 					   Msg.ErrMsg(476062);
 					   return Define.FAIL;
 				   }
@@ -616,7 +616,7 @@ public class Skyline
 			   // The t models need 4 columns and the m models need 5. Without a colour list, count
 			   // is set to the column count. With one, its length must equal that count.
 			   if (drawmodel == "t1" || drawmodel == "t2")  {
-				   if (a1 != 4)  {
+				   if (colcount != 4)  {
 					   Msg.ErrMsg(476063);
 					   return Define.FAIL;
 				   }
@@ -628,7 +628,7 @@ public class Skyline
 				   }
 			   }
 			   if (drawmodel == "m1" || drawmodel == "m2")  {
-				   if (a1 != 5)  {
+				   if (colcount != 5)  {
 					   Msg.ErrMsg(476065);
 					   return Define.FAIL;
 				   }
@@ -640,50 +640,50 @@ public class Skyline
 				   }
 			   }
 			   int[] coption = new int[11];
-			   string[] xstring = new string[a0];
+			   string[] secname = new string[rowcount];
 			   // One more column than the data holds. After loading, the last column keeps a copy
 			   // of column 1, which is later the divisor for the height scaling.
-			   double[,] grid = new Double[a0, a1 + 1];
-			   if (flag6 == 0)  {
-				   for (k = 0; k < a0; k++)  {
-					   xstring[k] = "";
+			   double[,] grid = new Double[rowcount, colcount + 1];
+			   if (sectornameSet == 0)  {
+				   for (k = 0; k < rowcount; k++)  {
+					   secname[k] = "";
 				   }
 			   } else  {
 				   beginpos = Root.cttbeginpos[secstart];
 				   subsndxfrom = Root.cttsubsfrom[secstart, 0];
-				   for (k = 0; k < a0; k++)  {
-					   xstring[k] = Root.stringdata[
+				   for (k = 0; k < rowcount; k++)  {
+					   secname[k] = Root.stringdata[
 					    Root.subscriptarea[subsndxfrom + k] + beginpos];
 				   }
 			   }
 			   float af = ybox - yfrom;
 			   beginpos = Root.cttbeginpos[cttpos];
 			   subsndxfrom = Root.cttsubsfrom[cttpos, 0];
-			   int subscriptWidthInElements =
+			   int colsubsfrom =
 				Root.cttsubsfrom[cttpos, 1];
-			   int elemcount = Root.cttarraysz[cttpos, 0];
-			   for (i = 0; i < a1; i++)  {
+			   int rowsize = Root.cttarraysz[cttpos, 0];
+			   for (i = 0; i < colcount; i++)  {
 				   // Locates column i in flat storage: the column subscript times the length of
 				   // the first dimension, plus the row subscript and the variable's start offset.
-				   int parameter0 =
-				    Root.subscriptarea[i+subscriptWidthInElements] * elemcount;
-				   for (k = 0; k < a0; k++)  {
+				   int coloffset =
+				    Root.subscriptarea[i+colsubsfrom] * rowsize;
+				   for (k = 0; k < rowcount; k++)  {
 					   if (vartype == Define.INT32VAR)
 						   grid[k, i] = (double)
 						    Root.int64data[Root.subscriptarea[subsndxfrom + k]
-						    + parameter0 + beginpos];
+						    + coloffset + beginpos];
 					   else  {
 						   grid[k, i] =
 						    Root.doubledata[Root.subscriptarea[subsndxfrom + k]
-						    + parameter0 + beginpos];
+						    + coloffset + beginpos];
 					   }
 				   }
 			   }
-			   for (k = 0; k < a0; k++)  {
-				   grid[k, a1] = grid[k, 1];
+			   for (k = 0; k < rowcount; k++)  {
+				   grid[k, colcount] = grid[k, 1];
 			   }
 			   double sum = 0;
-			   for (k = 0; k < a0; k++)  {
+			   for (k = 0; k < rowcount; k++)  {
 				   sum = grid[k, 0] + sum;
 				   // [ea,ml,me]h,s
 				   double chsum = grid[k, 2] + grid[k, 1];
@@ -696,13 +696,13 @@ public class Skyline
 			   }
 			   // The t2 and m2 models use column 1 as the share instead of column 0.
 			   if (drawmodel == "t2" || drawmodel == "m2")  {
-				   for (k = 0; k < a0; k++)  {
+				   for (k = 0; k < rowcount; k++)  {
 					   grid[k, 0] = grid[k, 1];
 				   }
 			   }
 			   // standard to fix sum
 			   sum = 0;
-			   for (k = 0; k < a0; k++)  {
+			   for (k = 0; k < rowcount; k++)  {
 				   sum = grid[k, 0] + sum;
 			   }
 			   // If the shares add up to zero, the widths cannot be scaled, so the command stops
@@ -718,12 +718,12 @@ public class Skyline
 			   double xwidth = (xto- xfrom)/sum;
 			   // share
 			   grid[0, 0] = grid[0, 0] * xwidth + xfrom;
-			   for (k = 1; k < a0; k++)  {
+			   for (k = 1; k < rowcount; k++)  {
 				   grid[k, 0] = grid[k-1, 0] + grid[k, 0] * xwidth;
 			   }
 			   // ea
-			   for (k = 0; k < a0; k++)  {
-				   if (grid[k, a1] == 0)  {
+			   for (k = 0; k < rowcount; k++)  {
+				   if (grid[k, colcount] == 0)  {
 					   // the height equals zero is height=0,base=ybase
 					   grid[k, 1] = ybase;
 					   grid[k, 2] = ybase;
@@ -733,15 +733,15 @@ public class Skyline
 					   // column 1, then placed on the base line. A row whose copy is zero is drawn
 					   // flat on the base line so that no division by zero happens.
 					   double chz = grid[k, 2] * af;
-					   grid[k, 2] = chz/grid[k,a1] + ybase;
+					   grid[k, 2] = chz/grid[k,colcount] + ybase;
 					   double chm = grid[k, 3] * af;
-					   grid[k, 1] = grid[k, 2] - chm/grid[k, a1];
+					   grid[k, 1] = grid[k, 2] - chm/grid[k, colcount];
 					   if(drawmodel == "t1" || drawmodel == "t2")  {
 						   grid[k, 3] = grid[k, 2];
 					   }
 					   else  {
 						   double chs = grid[k, 4] * af;
-						   double chme = chs/grid[k, a1];
+						   double chme = chs/grid[k, colcount];
 						   grid[k, 3] = grid[k, 2] + chme;
 					   }
 				   }
@@ -757,7 +757,7 @@ public class Skyline
 			   // The values above count upward from the bottom, while the screen counts downward
 			   // from the top, so each y is flipped against the window height. The y parts of
 			   // coption are flipped the same way.
-			   for (k = 0; k < a0; k++)  {
+			   for (k = 0; k < rowcount; k++)  {
 				   float yh = windowszheight;  // window height
 				   grid[k, 1] = yh-grid[k, 1];
 				   grid[k, 2] = yh-grid[k, 2];
@@ -772,13 +772,13 @@ public class Skyline
 			   coption[4] = xto;
 			   coption[5] = windowszheight-ybox;
 			   coption[6] = windowszheight-yto;
-			   coption[7] = a0;
+			   coption[7] = rowcount;
 			   // This slot is always 4, even for the 5-column models.
 			   coption[8] = 4;  // graph
 			   coption[9] = windowszwidth;
 			   coption[10] = windowszheight;
 			   if (Tools.comVector.parameter[5] == 476)  {
-				   for (k = 0; k < a0; k++) {
+				   for (k = 0; k < rowcount; k++) {
 					   Tools.PutNL(String.Format
 						("Share<{0,5:F1} Xm<{1,5:F1}> Xe<{2,5:F1}> Xme<{3,5:F1}>"
 						, grid[k, 0], grid[k, 1], grid[k, 2], grid[k, 3]));
@@ -794,7 +794,7 @@ public class Skyline
 			   Tools.comVector.skyline[Tools.comVector.parameter[73]] =
 			    new SkylineFrame();
 			   Tools.comVector.skyline[Tools.comVector.parameter[73]].Draw
-			    (title, coption, color, grid, xstring);
+			    (title, coption, color, grid, secname);
 			   Tools.comVector.skyline[Tools.comVector.parameter[73]].Show();
 			   Tools.comVector.parameter[73]++;
 			   return 0;
