@@ -67,24 +67,24 @@ namespace ADAM
         static public int MakeSectorTable()
         {
             int idxsize = Tools.comVector.parameter[46];
-            int nsize;
+            int stat;
             int ndxn;
-            int api;
+            int tablendx;
             int row;
-            int col;
-            int ii;
-            int nbl;
-            int nrow;
-            int nrow4;
+            int count;
+            int section;
+            int codepos;
+            int namecell;
+            int nametop;
             int namepos;
             string ndxname;
             string tablename;
-            string outfile = null;
-            string ch;
-            int ndxorder = 0;
-            int nsectordim = 0;
-            int nrow3 = 0;
-            int ncol3 = 0;
+            string codename = null;
+            string lastcode;
+            int rowseen = 0;
+            int colseen = 0;
+            int rowcount = 0;
+            int colcount = 0;
             int mrctype = 0;
             int rowcodepos = 0;
             int rownamepos = 0;
@@ -99,12 +99,12 @@ namespace ADAM
             }
 
             /* get sector table name */
-            nsize = Tools.ExtractForce(0);
-            if (nsize == -99999)
+            stat = Tools.ExtractForce(0);
+            if (stat == -99999)
             {
                 return (-99999);
             }
-            if (nsize != 2)
+            if (stat != 2)
             {
                 Msg.ErrMb(401002);
                 return (-99999);
@@ -130,9 +130,9 @@ namespace ADAM
                 Msg.ErrMsg(401005);
                 return (-99999);
             }
-            // api keeps the table's own slot, so its row and column sizes can be stored once each
+            // tablendx keeps the table's slot, so its row and column sizes can be stored once each
             // section closes.
-            api = ndxn;
+            tablendx = ndxn;
             Root.ndxindexname[ndxn] = ndxname;
             // The creation time is written into the .adt file. Saved variables and margin tables
             // record it too, and loading them fails unless it matches the loaded table's time.
@@ -142,10 +142,10 @@ namespace ADAM
             Tools.comVector.parameter[37]++;
 
             /*set row,col sector*/
-            nsize = Tools.ExtractForce(0);
-            while (nsize != -99999)
+            stat = Tools.ExtractForce(0);
+            while (stat != -99999)
             {
-                if (nsize != 2)
+                if (stat != 2)
                 {
                     Msg.ErrMb(401006);
                     return (-99999);
@@ -157,58 +157,58 @@ namespace ADAM
                 }
                 if (Tools.comVector.extractstring == "endsectortable")
                     break;
-                // ii records which section this block is: 1 for rows, 2 for columns. The later
+                // section records which block this is: 1 for rows, 2 for columns. The later
                 // checks use it to make sure the closing keyword matches the opening one.
-                ii = 0;
+                section = 0;
 
                 /* check row or column */
                 if (Tools.comVector.extractstring == "beginrowsector")
                 {
-                    // ndxorder and nsectordim are only "seen" flags for the row and column
+                    // rowseen and colseen are the "seen" flags for the row and column
                     // sections. Each section may appear at most once, and both are required before
                     // endsectortable.
-                    if (ndxorder != 0)
+                    if (rowseen != 0)
                     {
                         Msg.ErrMb(401008);
                         return (-99999);
                     }
-                    ndxorder = 1;
-                    ii = 1;
+                    rowseen = 1;
+                    section = 1;
                 }
                 if (Tools.comVector.extractstring == "begincolumnsector")
                 {
-                    if (nsectordim != 0)
+                    if (colseen != 0)
                     {
                         Msg.ErrMb(401009);
                         return (-99999);
                     }
-                    nsectordim = 2;
-                    ii = 2;
+                    colseen = 2;
+                    section = 2;
                 }
-                else if (ii == 0)
+                else if (section == 0)
                 {
                     Msg.ErrMb(401010);
                     return (-99999);
                 }
 
-                col = 0;
-                ch = "";
+                count = 0;
+                lastcode = "";
 
                 // Codes are appended upward from the current end of the string area
                 // (parameter[45]).
-                nbl = Tools.comVector.parameter[45];    //index for stringdata
+                codepos = Tools.comVector.parameter[45];    //index for stringdata
                 // Names are stacked downward from the last cell of the string area
                 // (parameter[29]*1000 slots), because their count is not known until the section
                 // ends. For example, with parameter[29] = 5, the first name goes to cell 4999, the
                 // second to 4998, and so on.
-                nrow4 = Tools.comVector.parameter[29] * 1000 - 1;
-                nrow = nrow4;
+                nametop = Tools.comVector.parameter[29] * 1000 - 1;
+                namecell = nametop;
                 while (true)
                 {
-                    nsize = Tools.ExtractForce(6);
-                    if (nsize == -99999)
+                    stat = Tools.ExtractForce(6);
+                    if (stat == -99999)
                         return (-99999);
-                    if (nsize != 2)
+                    if (stat != 2)
                     {
                         Msg.ErrMb(401011);
                         return (-99999);
@@ -219,13 +219,13 @@ namespace ADAM
                         break;
                     // Codes must be strictly ascending in ordinal-culture string order. A
                     // duplicate or out-of-order code stops the command.
-                    if (String.Compare(ch, Tools.comVector.extractstring) >= 0)
+                    if (String.Compare(lastcode, Tools.comVector.extractstring) >= 0)
                     {
                         Msg.ErrMb(401013);
                         return (-99999);
                     }
-                    ch = Tools.comVector.extractstring;
-                    Root.stringdata[col + nbl] = ch;
+                    lastcode = Tools.comVector.extractstring;
+                    Root.stringdata[count + codepos] = lastcode;
 
                     /* get sector name */
                     if (Tools.comVector.extractdelimiter != ' ' && Tools.comVector.extractdelimiter != ',')
@@ -233,10 +233,10 @@ namespace ADAM
                         Msg.ErrMc(401014);
                         return (-99999);
                     }
-                    nsize = Tools.ExtractForce(6);
-                    if (nsize == -99999)
+                    stat = Tools.ExtractForce(6);
+                    if (stat == -99999)
                         return (-99999);
-                    if (nsize != 2)
+                    if (stat != 2)
                     {
                         Msg.ErrMc(401015);
                         return (-99999);
@@ -258,19 +258,19 @@ namespace ADAM
                     }
                     // This stops when the upward code run meets the downward name stack, which
                     // means the string area is full.
-                    if (col + nbl >= nrow)
+                    if (count + codepos >= namecell)
                     {
                         Msg.ErrMsg(401018);
                         return (-99999);
                     }
 
                     /* save sector name*/
-                    Root.stringdata[nrow] = Tools.comVector.extractstring;
-                    col++;
-                    nrow--;
+                    Root.stringdata[namecell] = Tools.comVector.extractstring;
+                    count++;
+                    namecell--;
                     if (Tools.comVector.parameter[5] == 401)
                         Tools.PutNL(String.Format("sector<{0}> code<{1}> name<{2}>",
-                            col, Root.stringdata[col + nbl - 1], Root.stringdata[nrow + 1]));
+                            count, Root.stringdata[count + codepos - 1], Root.stringdata[namecell + 1]));
                 }
                 if (Tools.comVector.extractdelimiter != ';')
                 {
@@ -288,39 +288,39 @@ namespace ADAM
                 /* check close sector */
                 if (Tools.comVector.extractstring == "endrowsector")
                 {
-                    if (ii != 1)
+                    if (section != 1)
                     {
                         Msg.ErrMb(401020);
                         return (-99999);
                     }
-                    nrow3 = col;
-                    Root.ndxarraysz[api, 0] = col;
+                    rowcount = count;
+                    Root.ndxarraysz[tablendx, 0] = count;
                     // 303 marks row code or name variables and 305 marks column ones.
                     // ReadSectorPart uses the same values when loading.
                     mrctype = 303;
-                    outfile = "V:_rc_" + tablename;
+                    codename = "V:_rc_" + tablename;
                     ndxname = "V:_rn_" + tablename;
                 }
                 if (Tools.comVector.extractstring == "endcolumnsector")
                 {
-                    if (ii != 2)
+                    if (section != 2)
                     {
                         Msg.ErrMb(401021);
                         return (-99999);
                     }
-                    ncol3 = col;
-                    Root.ndxarraysz[api, 1] = col;
+                    colcount = count;
+                    Root.ndxarraysz[tablendx, 1] = count;
                     mrctype = 305;
-                    outfile = "V:_cc_" + tablename;
+                    codename = "V:_cc_" + tablename;
                     ndxname = "V:_cn_" + tablename;
                 }
 
                 // The code variable must not already exist. A table name that is already in use by
                 // earlier variables stops the command here.
-                ndxn = FindNdx(outfile);
+                ndxn = FindNdx(codename);
                 if (ndxn < Tools.comVector.parameter[37])
                 {
-                    Msg.ErrMsg1(401022, outfile.Remove(0, 2));
+                    Msg.ErrMsg1(401022, codename.Remove(0, 2));
                     return (-99999);
                 }
                 if (ndxn >= idxsize)
@@ -330,8 +330,8 @@ namespace ADAM
                 }
 
                 /* row or column code */
-                SetSectorIndex(ndxn, outfile, col, nbl, mrctype, tablename, 301);
-                Tools.comVector.parameter[45] += col;
+                SetSectorIndex(ndxn, codename, count, codepos, mrctype, tablename, 301);
+                Tools.comVector.parameter[45] += count;
 
                 ndxn = FindNdx(ndxname);
                 if (ndxn < Tools.comVector.parameter[37])
@@ -347,41 +347,41 @@ namespace ADAM
 
                 /* row or column name */
                 namepos = Tools.comVector.parameter[45];
-                for (row = 0; row < col; row++)
+                for (row = 0; row < count; row++)
                 {
-                    // Reading from nrow4 - row undoes the downward stacking, so name i lines up
-                    // with code i. For three names, cells nrow4, nrow4-1 and nrow4-2 become
+                    // Reading from nametop - row undoes the downward stacking, so name i lines up
+                    // with code i. For three names, cells nametop, nametop-1 and nametop-2 become
                     // positions 0, 1 and 2.
-                    Root.stringdata[namepos + row] = Root.stringdata[nrow4 - row];
+                    Root.stringdata[namepos + row] = Root.stringdata[nametop - row];
                 }
-                SetSectorIndex(ndxn, ndxname, col, namepos, mrctype, tablename, 318);
-                Tools.comVector.parameter[45] += col;
+                SetSectorIndex(ndxn, ndxname, count, namepos, mrctype, tablename, 318);
+                Tools.comVector.parameter[45] += count;
 
                 // These positions are kept for writing the file once both sections have been
                 // parsed.
-                if (ii == 1)
+                if (section == 1)
                 {
-                    rowcodepos = nbl;
+                    rowcodepos = codepos;
                     rownamepos = namepos;
                 }
                 else
                 {
-                    colcodepos = nbl;
+                    colcodepos = codepos;
                     colnamepos = namepos;
                 }
                 // Reading the next keyword; a -99999 here ends the loop and is caught just after
                 // it.
-                nsize = Tools.ExtractForce(0);
+                stat = Tools.ExtractForce(0);
             }
-            if (nsize == -99999)
+            if (stat == -99999)
                 return (-99999);
 
             /* endsectortable */
-            if (ndxorder == 0)
+            if (rowseen == 0)
             {
                 return ComError(0, 401026);
             }
-            if (nsectordim == 0)
+            if (colseen == 0)
             {
                 Msg.ErrMsg(401027);
                 return (-99999);
@@ -393,26 +393,26 @@ namespace ADAM
             // names. ReadSectorPart checks these keys, so the run order and key bases must match
             // there.
             bW = new BinaryWriter(File.Open(Tools.comVector.projfolderpath + tablename + ".adt", FileMode.Create));
-            bW.Write(Root.ndxindexname[api]);
-            bW.Write(Root.ndxstring[api]);
-            bW.Write(nrow3);
-            bW.Write(ncol3);
-            for (row = 0; row < nrow3; row++)
+            bW.Write(Root.ndxindexname[tablendx]);
+            bW.Write(Root.ndxstring[tablendx]);
+            bW.Write(rowcount);
+            bW.Write(colcount);
+            for (row = 0; row < rowcount; row++)
             {
                 bW.Write(100000 + row);
                 bW.Write(Root.stringdata[rowcodepos + row]);
             }
-            for (row = 0; row < nrow3; row++)
+            for (row = 0; row < rowcount; row++)
             {
                 bW.Write(200000 + row);
                 bW.Write(Root.stringdata[rownamepos + row]);
             }
-            for (row = 0; row < ncol3; row++)
+            for (row = 0; row < colcount; row++)
             {
                 bW.Write(300000 + row);
                 bW.Write(Root.stringdata[colcodepos + row]);
             }
-            for (row = 0; row < ncol3; row++)
+            for (row = 0; row < colcount; row++)
             {
                 bW.Write(400000 + row);
                 bW.Write(Root.stringdata[colnamepos + row]);
@@ -423,19 +423,19 @@ namespace ADAM
         /*40.5 sectortable*/
         static public int SectorTable()
         {
-            int nsize;
+            int stat;
             string ndxname;
             if (Tools.comVector.extractdelimiter != ' ')
             {
                 return ComError(2, 402001);
             }
 
-            nsize = Tools.ExtractForce(0);
-            if (nsize == -99999)
+            stat = Tools.ExtractForce(0);
+            if (stat == -99999)
             {
                 return (-99999);
             }
-            if (nsize != 2)
+            if (stat != 2)
             {
                 Msg.ErrMb(402002);
                 return (-99999);
@@ -463,30 +463,30 @@ namespace ADAM
         static int ReadSectorPart(BinaryReader bR, string tablename, string prefix, int count,
             int mrctype, int order, int keybase, int msgno)
         {
-            string stst = prefix + tablename;
+            string indexname = prefix + tablename;
             // This is the size of the string area in cells. The string data of all variables must
             // stay below it.
             int posmaxn = Tools.comVector.parameter[29] * 1000;
             int ndxn;
-            int api;
+            int beginpos;
             int row;
             int key;
 
-            ndxn = FindNdx(stst);
+            ndxn = FindNdx(indexname);
             if (ndxn < Tools.comVector.parameter[37])
             {
                 // Remove(0, 2) drops the "V:" prefix from the name shown in the message.
-                Msg.ErrMsg1(msgno, stst.Remove(0, 2));
+                Msg.ErrMsg1(msgno, indexname.Remove(0, 2));
                 return (-99999);
             }
             if (ndxn >= Tools.comVector.parameter[46])
             {
                 return ComError(0, msgno + 1);
             }
-            api = Tools.comVector.parameter[45];
+            beginpos = Tools.comVector.parameter[45];
             // The variable is registered before the capacity check and before the strings are
             // read.
-            SetSectorIndex(ndxn, stst, count, api, mrctype, tablename, order);
+            SetSectorIndex(ndxn, indexname, count, beginpos, mrctype, tablename, order);
             if (Tools.comVector.parameter[45] + count >= posmaxn)
             {
                 return ComError(0, msgno + 2);
@@ -495,7 +495,7 @@ namespace ADAM
             for (row = 0; row < count; row++)
             {
                 key = bR.ReadInt32();
-                Root.stringdata[api + row] = bR.ReadString();
+                Root.stringdata[beginpos + row] = bR.ReadString();
                 // The key of every record must equal keybase + row. This catches a file whose runs
                 // are shifted or truncated.
                 if (key != keybase + row)
@@ -504,14 +504,14 @@ namespace ADAM
                 }
             }
             Tools.comVector.parameter[45] += count;
-            // api is never -99999 here, so callers can tell a start position apart from failure.
-            return api;
+            // beginpos is never -99999, so callers can tell a start position apart from failure.
+            return beginpos;
         }
 
         static public int SectorTableRead(String ndxname) //40.5
         {
             int ndxn;
-            string stst;
+            string indexname;
             int rown;
             int coln;
             int row;
@@ -523,8 +523,8 @@ namespace ADAM
             int idxsize = Tools.comVector.parameter[46];
 
             /* already read? */
-            stst = "S:" + ndxname;
-            ndxn = FindNdx(stst);
+            indexname = "S:" + ndxname;
+            ndxn = FindNdx(indexname);
             if (ndxn < Tools.comVector.parameter[37])
             {
                 return (0);
@@ -559,7 +559,7 @@ namespace ADAM
             Root.ndxarraysz[ndxn, 1] = coln;
             // The stored index name must be "S:" plus the requested name, so a renamed .adt file
             // is refused.
-            if (stst != Root.ndxindexname[ndxn])
+            if (indexname != Root.ndxindexname[ndxn])
             {
                 Msg.ErrMb(403007);
                 return (-99999);
@@ -613,8 +613,8 @@ namespace ADAM
         static public int AssumedSectorTable()
         {
             int ndxn;
-            int nsize;
-            string stst;
+            int stat;
+            string indexname;
             string tablename;
 
             /* check first delimiter */
@@ -623,12 +623,12 @@ namespace ADAM
                 return ComError(2, 404001);
             }
 
-            nsize = Tools.ExtractForce(0);
-            if (nsize == -99999)
+            stat = Tools.ExtractForce(0);
+            if (stat == -99999)
             {
                 return (-99999);
             }
-            if (nsize != 2)
+            if (stat != 2)
             {
                 Msg.ErrMb(404002);
                 return (-99999);
@@ -640,8 +640,8 @@ namespace ADAM
             }
             tablename = Tools.comVector.extractstring;
 
-            stst = "A:assumed_st_";
-            ndxn = FindNdx(stst);
+            indexname = "A:assumed_st_";
+            ndxn = FindNdx(indexname);
             /* out of range */
             if (ndxn >= Tools.comVector.parameter[46])
             {
@@ -649,7 +649,7 @@ namespace ADAM
                 return (-99999);
             }
 
-            Root.ndxindexname[ndxn] = stst;
+            Root.ndxindexname[ndxn] = indexname;
             Root.ndxstring[ndxn] = tablename;
             // The count only grows when the slot is new; a slot that is already in use is
             // rewritten in place.
@@ -675,23 +675,23 @@ namespace ADAM
             // stays in bounds because dim does not exceed maxdim.
             int[] iidx = new int[maxdim + 1];
             int[] idimz = new int[maxdim];
-            int api;
+            int stat;
             int ndxn;
             int sndx;
             int vartype;
             int dim;
-            int rown;
-            int sectordim;
-            int cc;
-            int posC;
-            int posD;
+            int elemcount;
+            int mrctype;
+            int i;
+            int offset;
+            int digit;
             int weight;
             int beginpos;
             int delim;
-            string outfield;
-            string ndxname;
-            string charvar;
-            string foldername;
+            string varname;
+            string filename;
+            string tablename;
+            string storedname;
             string ctime;
             BinaryReader bR;
 
@@ -699,20 +699,20 @@ namespace ADAM
             {
                 return ComError(2, 405001);
             }
-            api = Tools.ExtractForce(0);
-            if (api == -99999)
+            stat = Tools.ExtractForce(0);
+            if (stat == -99999)
             {
                 return (-99999);
             }
-            if (api == 2)
+            if (stat == 2)
             {
                 while (true)
                 {
-                    outfield = Tools.comVector.extractstring;
-                    ndxname = outfield;
+                    varname = Tools.comVector.extractstring;
+                    filename = varname;
                     // Loading never overwrites: an existing variable with the same name stops the
                     // command.
-                    if (FindNdx("V:" + outfield) < Tools.comVector.parameter[37])
+                    if (FindNdx("V:" + varname) < Tools.comVector.parameter[37])
                     {
                         Msg.ErrMc(405003);
                         return (-99999);
@@ -721,10 +721,10 @@ namespace ADAM
                     /* (file name) notation*/
                     if (Tools.comVector.extractdelimiter == '(')
                     {
-                        api = Tools.ExtractForce(0);
-                        if (api == -99999)
+                        stat = Tools.ExtractForce(0);
+                        if (stat == -99999)
                             return (-99999);
-                        if (api != 2)
+                        if (stat != 2)
                         {
                             Msg.ErrMc(405004);
                             return (-99999);
@@ -734,11 +734,11 @@ namespace ADAM
                             Msg.ErrMc(405005);
                             return (-99999);
                         }
-                        ndxname = Tools.comVector.extractstring;
+                        filename = Tools.comVector.extractstring;
                     }
 
                     /* open binary file*/
-                    if (Tools.FindFileName(1, ndxname + ".adv") == -99999)
+                    if (Tools.FindFileName(1, filename + ".adv") == -99999)
                     {
                         return (-99999);
                     }
@@ -748,39 +748,39 @@ namespace ADAM
                         Msg.ErrMb(405006);
                         return (-99999);
                     }
-                    rown = 1;
-                    charvar = "";
-                    foldername = bR.ReadString();
+                    elemcount = 1;
+                    tablename = "";
+                    storedname = bR.ReadString();
                     // The name stored in the file must equal the file name used, so a renamed .adv
                     // file is rejected.
-                    if (foldername != ndxname)
+                    if (storedname != filename)
                     {
                         Msg.ErrMc(405007);
                         return (-99999);
                     }
                     vartype = bR.ReadInt32();
                     dim = bR.ReadInt32();
-                    // rown ends as the element count, the product of all dimension sizes. For a 3
+                    // elemcount ends as the product of all dimension sizes. For a 3
                     // x 4 variable it is 12.
-                    for (cc = 0; cc < dim; cc++)
+                    for (i = 0; i < dim; i++)
                     {
-                        idimz[cc] = bR.ReadInt32();
-                        rown = idimz[cc] * rown;
+                        idimz[i] = bR.ReadInt32();
+                        elemcount = idimz[i] * elemcount;
                     }
 
                     /* sector table check */
-                    sectordim = bR.ReadInt32();
-                    // A positive sectordim means the variable was tied to a sector table. That
+                    mrctype = bR.ReadInt32();
+                    // A positive mrctype means the variable was tied to a sector table. That
                     // table must already be loaded and have the same creation time, so codes saved
                     // against one version of the table are not read against another.
-                    if (sectordim > 0)
+                    if (mrctype > 0)
                     {
-                        charvar = bR.ReadString();
+                        tablename = bR.ReadString();
                         ctime = bR.ReadString();
-                        sndx = FindNdx("S:" + charvar);
+                        sndx = FindNdx("S:" + tablename);
                         if (sndx >= Tools.comVector.parameter[37])
                         {
-                            Msg.ErrMsg1(405008, charvar);
+                            Msg.ErrMsg1(405008, tablename);
                             return (-99999);
                         }
                         if (ctime != Root.ndxstring[sndx])
@@ -801,23 +801,23 @@ namespace ADAM
                         }
                         Tools.comVector.parameter[37]++;
                     }
-                    Root.ndxindexname[ndxn] = "V:" + outfield;
+                    Root.ndxindexname[ndxn] = "V:" + varname;
                     Root.ndxvartype[ndxn] = vartype;
                     Root.ndxdim[ndxn] = dim;
-                    Root.ndxmrctype[ndxn] = sectordim;
-                    Root.ndxstring[ndxn] = charvar;
-                    Root.ndxelement[ndxn] = rown;
+                    Root.ndxmrctype[ndxn] = mrctype;
+                    Root.ndxstring[ndxn] = tablename;
+                    Root.ndxelement[ndxn] = elemcount;
                     Root.ndxorder[ndxn] = 0;
-                    for (cc = 0; cc < dim; cc++)
+                    for (i = 0; i < dim; i++)
                     {
-                        Root.ndxarraysz[ndxn, cc] = idimz[cc];
+                        Root.ndxarraysz[ndxn, i] = idimz[i];
                     }
 
                     /* data area */
                     if (vartype == 2)
                     {
                         Root.ndxbeginpos[ndxn] = Tools.comVector.parameter[45];
-                        Tools.comVector.parameter[45] += rown;
+                        Tools.comVector.parameter[45] += elemcount;
                         if (Tools.comVector.parameter[45] >= Tools.comVector.parameter[29] * 1000)
                         {
                             Msg.ErrMc(405011);
@@ -827,7 +827,7 @@ namespace ADAM
                     else if (vartype == 3)
                     {
                         Root.ndxbeginpos[ndxn] = Tools.comVector.parameter[43];
-                        Tools.comVector.parameter[43] += rown;
+                        Tools.comVector.parameter[43] += elemcount;
                         if (Tools.comVector.parameter[43] >= Tools.comVector.parameter[25] * 1000)
                         {
                             Msg.ErrMc(405012);
@@ -837,7 +837,7 @@ namespace ADAM
                     else if (vartype == 4)
                     {
                         Root.ndxbeginpos[ndxn] = Tools.comVector.parameter[44];
-                        Tools.comVector.parameter[44] += rown;
+                        Tools.comVector.parameter[44] += elemcount;
                         if (Tools.comVector.parameter[44] >= Tools.comVector.parameter[27] * 1000)
                         {
                             Msg.ErrMc(405013);
@@ -847,9 +847,9 @@ namespace ADAM
                     beginpos = Root.ndxbeginpos[ndxn];
 
                     /* data read */
-                    for (cc = 0; cc <= dim; cc++)
+                    for (i = 0; i <= dim; i++)
                     {
-                        iidx[cc] = 0;
+                        iidx[i] = 0;
                     }
                     // The odometer starts at -1 so that the first increment gives the all-zero
                     // index.
@@ -857,20 +857,20 @@ namespace ADAM
                     while (true)
                     {
                         iidx[0] += 1;
-                        posD = 0;
+                        digit = 0;
                         if (0 >= dim)
                             break;
                         // Carry: when a digit reaches its size it resets and the next digit
                         // advances. The loop ends when the carry passes the last dimension.
-                        while (iidx[posD] >= idimz[posD])
+                        while (iidx[digit] >= idimz[digit])
                         {
-                            iidx[posD] = 0;
-                            iidx[posD + 1] += 1;
-                            posD++;
-                            if (posD >= dim)
+                            iidx[digit] = 0;
+                            iidx[digit + 1] += 1;
+                            digit++;
+                            if (digit >= dim)
                                 break;
                         }
-                        if (posD >= dim)
+                        if (digit >= dim)
                             break;
                         // At the start of each run of the first index, the file holds the current
                         // second index as a check value. PutBinaryFile writes the same value, so
@@ -885,32 +885,32 @@ namespace ADAM
                             }
                         }
                         weight = 1;
-                        posC = 0;
+                        offset = 0;
                         // The offset is column-major (first index fastest). For sizes 3 x 4,
                         // element (2, 1) is at 2 + 1*3 = 5.
-                        for (cc = 0; cc < dim; cc++)
+                        for (i = 0; i < dim; i++)
                         {
-                            posC = iidx[cc] * weight + posC;
-                            weight = idimz[cc] * weight;
+                            offset = iidx[i] * weight + offset;
+                            weight = idimz[i] * weight;
                         }
                         if (vartype == 2)
-                            Root.stringdata[posC + beginpos] = bR.ReadString();
+                            Root.stringdata[offset + beginpos] = bR.ReadString();
                         else if (vartype == 3)
-                            Root.int64data[posC + beginpos] = bR.ReadInt64();
+                            Root.int64data[offset + beginpos] = bR.ReadInt64();
                         else if (vartype == 4)
-                            Root.doubledata[posC + beginpos] = bR.ReadDouble();
+                            Root.doubledata[offset + beginpos] = bR.ReadDouble();
                     }
                     bR.Close();
                     // When the delimiter after VAR or ")" is ';', the list is complete.
                     if (Tools.comVector.extractdelimiter == ';')
                         return (0);
-                    api = Tools.ExtractForce(0);
-                    if (api == -99999)
+                    stat = Tools.ExtractForce(0);
+                    if (stat == -99999)
                         return (-99999);
-                    if (api != 2)
+                    if (stat != 2)
                     {
                         /* end delimiter or , */
-                        if (api != 1)
+                        if (stat != 1)
                         {
                             Msg.ErrMc(405015);
                             return (-99999);
@@ -923,11 +923,11 @@ namespace ADAM
                             Msg.ErrMc(405015);
                             return (-99999);
                         }
-                        api = Tools.ExtractForce(0);
-                        if (api == -99999)
+                        stat = Tools.ExtractForce(0);
+                        if (stat == -99999)
                             return (-99999);
                         // A non-name after ',' leaves the loop and reports 405002.
-                        if (api != 2)
+                        if (stat != 2)
                             break;
                     }
                 }
@@ -945,36 +945,36 @@ namespace ADAM
             int[] idimz = new int[maxdim];
             int ndxn;
             int sndx = 0;
-            int iretc;
+            int stat;
             int dim;
             int vartype;
             int mrctype;
             int beginpos;
-            int nrow;
-            int posC;
-            int posD;
+            int i;
+            int offset;
+            int digit;
             int weight;
             int delim;
-            string ndxname2;
-            string ndxname3;
-            string charvar;
+            string varname;
+            string filename;
+            string tablename;
 
             if (Tools.comVector.extractdelimiter != ' ')
             {
                 return ComError(2, 406001);
             }
-            iretc = Tools.ExtractForce(0);
-            if (iretc == -99999)
+            stat = Tools.ExtractForce(0);
+            if (stat == -99999)
             {
                 return (-99999);
             }
-            if (iretc == 2)
+            if (stat == 2)
             {
                 while (true)
                 {
-                    ndxname2 = Tools.comVector.extractstring;
-                    ndxname3 = ndxname2;
-                    ndxn = FindNdx("V:" + ndxname2);
+                    varname = Tools.comVector.extractstring;
+                    filename = varname;
+                    ndxn = FindNdx("V:" + varname);
                     /* not found */
                     if (ndxn >= Tools.comVector.parameter[37])
                     {
@@ -991,17 +991,17 @@ namespace ADAM
                         return (-99999);
                     }
 
-                    charvar = "";
+                    tablename = "";
                     mrctype = Root.ndxmrctype[ndxn];
                     // The table's creation time is taken from the loaded table, not from the
                     // variable, so reloading later checks against that table version.
                     if (mrctype > 0)
                     {
-                        charvar = Root.ndxstring[ndxn];
-                        sndx = FindNdx("S:" + charvar);
+                        tablename = Root.ndxstring[ndxn];
+                        sndx = FindNdx("S:" + tablename);
                         if (sndx >= Tools.comVector.parameter[37])
                         {
-                            Msg.ErrMsg1(406005, charvar);
+                            Msg.ErrMsg1(406005, tablename);
                             return (-99999);
                         }
                     }
@@ -1009,10 +1009,10 @@ namespace ADAM
                     /* (file name) notation*/
                     if (Tools.comVector.extractdelimiter == '(')
                     {
-                        iretc = Tools.ExtractForce(0);
-                        if (iretc == -99999)
+                        stat = Tools.ExtractForce(0);
+                        if (stat == -99999)
                             return (-99999);
-                        if (iretc != 2)
+                        if (stat != 2)
                         {
                             Msg.ErrMc(406006);
                             return (-99999);
@@ -1022,58 +1022,58 @@ namespace ADAM
                             Msg.ErrMc(406007);
                             return (-99999);
                         }
-                        ndxname3 = Tools.comVector.extractstring;
+                        filename = Tools.comVector.extractstring;
                     }
 
                     vartype = Root.ndxvartype[ndxn];
                     beginpos = Root.ndxbeginpos[ndxn];
-                    for (nrow = 0; nrow < dim; nrow++)
+                    for (i = 0; i < dim; i++)
                     {
-                        idimz[nrow] = Root.ndxarraysz[ndxn, nrow];
+                        idimz[i] = Root.ndxarraysz[ndxn, i];
                     }
 
                     // FileMode.Create replaces any existing file of that name.
-                    bW = new BinaryWriter(File.Open(Tools.comVector.projfolderpath + ndxname3 + ".adv",
+                    bW = new BinaryWriter(File.Open(Tools.comVector.projfolderpath + filename + ".adv",
                             FileMode.Create));
 
                     /* header write */
-                    bW.Write(ndxname3);
+                    bW.Write(filename);
                     bW.Write(vartype);
                     bW.Write(dim);
-                    for (nrow = 0; nrow < dim; nrow++)
+                    for (i = 0; i < dim; i++)
                     {
-                        bW.Write(idimz[nrow]);
+                        bW.Write(idimz[i]);
                     }
 
                     /*sector table name write*/
                     bW.Write(mrctype);
                     if (mrctype > 0)
                     {
-                        bW.Write(charvar);
+                        bW.Write(tablename);
                         bW.Write(Root.ndxstring[sndx]);
                     }
 
                     /* data write */
-                    for (nrow = 0; nrow <= dim; nrow++)
+                    for (i = 0; i <= dim; i++)
                     {
-                        iidx[nrow] = 0;
+                        iidx[i] = 0;
                     }
                     iidx[0] -= 1;
                     while (true)
                     {
                         iidx[0] += 1;
-                        posD = 0;
+                        digit = 0;
                         if (0 >= dim)
                             break;
-                        while (iidx[posD] >= idimz[posD])
+                        while (iidx[digit] >= idimz[digit])
                         {
-                            iidx[posD] = 0;
-                            iidx[posD + 1] += 1;
-                            posD++;
-                            if (posD >= dim)
+                            iidx[digit] = 0;
+                            iidx[digit + 1] += 1;
+                            digit++;
+                            if (digit >= dim)
                                 break;
                         }
-                        if (posD >= dim)
+                        if (digit >= dim)
                             break;
                         if (iidx[0] == 0)
                         {
@@ -1082,29 +1082,29 @@ namespace ADAM
                             bW.Write(iidx[1]);
                         }
                         weight = 1;
-                        posC = 0;
-                        for (nrow = 0; nrow < dim; nrow++)
+                        offset = 0;
+                        for (i = 0; i < dim; i++)
                         {
-                            posC = iidx[nrow] * weight + posC;
-                            weight = idimz[nrow] * weight;
+                            offset = iidx[i] * weight + offset;
+                            weight = idimz[i] * weight;
                         }
                         if (vartype == 2)
-                            bW.Write(Root.stringdata[posC + beginpos]);
+                            bW.Write(Root.stringdata[offset + beginpos]);
                         else if (vartype == 3)
-                            bW.Write(Root.int64data[posC + beginpos]);
+                            bW.Write(Root.int64data[offset + beginpos]);
                         else if (vartype == 4)
-                            bW.Write(Root.doubledata[posC + beginpos]);
+                            bW.Write(Root.doubledata[offset + beginpos]);
                     }
                     bW.Close();
                     if (Tools.comVector.extractdelimiter == ';')
                         return (0);
-                    iretc = Tools.ExtractForce(0);
-                    if (iretc == -99999)
+                    stat = Tools.ExtractForce(0);
+                    if (stat == -99999)
                         return (-99999);
-                    if (iretc != 2)
+                    if (stat != 2)
                     {
                         /* end delimiter or , */
-                        if (iretc != 1)
+                        if (stat != 1)
                         {
                             Msg.ErrMc(406008);
                             return (-99999);
@@ -1117,10 +1117,10 @@ namespace ADAM
                             Msg.ErrMc(406008);
                             return (-99999);
                         }
-                        iretc = Tools.ExtractForce(0);
-                        if (iretc == -99999)
+                        stat = Tools.ExtractForce(0);
+                        if (stat == -99999)
                             return (-99999);
-                        if (iretc != 2)
+                        if (stat != 2)
                             break;
                     }
                 }
@@ -1137,18 +1137,18 @@ namespace ADAM
         /// </summary>
         static public int Move()
         {
-            int i1;
-            int ii;
-            int ss;
-            int isn;
+            int i;
+            int k;
+            int operand;
+            int stat;
             int delim;
-            int sortndx0;
+            int ndxn;
             int dim;
             int vartype;
-            int jnoss;
+            int j;
             int rcndx = 0;
             int ccndx = 0;
-            int sss;
+            int missing;
             int srctype;
             int dsttype;
             int rowfrom;
@@ -1173,45 +1173,45 @@ namespace ADAM
                 return ComError(2, 407001);
             }
 
-            isn = Tools.ExtractForce(0);
-            if (isn == -99999)
+            stat = Tools.ExtractForce(0);
+            if (stat == -99999)
             {
                 return (-99999);
             }
-            // Each pass fills ctt slot ss with the operand's description. cttposition must reach
+            // Each pass fills ctt slot number operand with its description. cttposition must reach
             // 3, which means all four operands were given.
-            for (ss = 0; ss < 4; ss++)
+            for (operand = 0; operand < 4; operand++)
             {
-                Root.cttposition = ss;
-                if (isn != 2)
+                Root.cttposition = operand;
+                if (stat != 2)
                 {
                     return ComError(2, 407002);
                 }
                 str = "V:" + Tools.comVector.extractstring;
-                sortndx0 = FindNdx(str);
-                if (sortndx0 >= Tools.comVector.parameter[37])
+                ndxn = FindNdx(str);
+                if (ndxn >= Tools.comVector.parameter[37])
                 {
                     return ComError(2, 407003);
                 }
 
-                dim = Root.ndxdim[sortndx0];
-                vartype = Root.ndxvartype[sortndx0];
-                Root.cttvarndxpos[Root.cttposition] = sortndx0;
+                dim = Root.ndxdim[ndxn];
+                vartype = Root.ndxvartype[ndxn];
+                Root.cttvarndxpos[Root.cttposition] = ndxn;
                 Root.cttvartype[Root.cttposition] = vartype;
                 Root.cttdim[Root.cttposition] = dim;
-                Root.cttbeginpos[Root.cttposition] = Root.ndxbeginpos[sortndx0];
-                Root.cttarraysz[Root.cttposition, 0] = Root.ndxarraysz[sortndx0, 0];
-                Root.cttarraysz[Root.cttposition, 1] = Root.ndxarraysz[sortndx0, 1];
+                Root.cttbeginpos[Root.cttposition] = Root.ndxbeginpos[ndxn];
+                Root.cttarraysz[Root.cttposition, 0] = Root.ndxarraysz[ndxn, 0];
+                Root.cttarraysz[Root.cttposition, 1] = Root.ndxarraysz[ndxn, 1];
                 Root.cttsectable[Root.cttposition] = "";
                 // Every operand gets the same assumed table name. The last matching slot wins if
                 // there are several.
-                for (jnoss = 0; jnoss < Tools.comVector.parameter[37]; jnoss++)
+                for (j = 0; j < Tools.comVector.parameter[37]; j++)
                 {
-                    if (Root.ndxindexname[jnoss] == "A:assumed_st_")
-                        Root.cttsectable[Root.cttposition] = Root.ndxstring[jnoss];
+                    if (Root.ndxindexname[j] == "A:assumed_st_")
+                        Root.cttsectable[Root.cttposition] = Root.ndxstring[j];
                 }
 
-                if (ss == 0)
+                if (operand == 0)
                 {
                     /* source matrix */
                     if (dim != 2)
@@ -1234,20 +1234,20 @@ namespace ADAM
                         Msg.ErrMc(407008);
                         return (-99999);
                     }
-                    isn = Tools.ExtractForce(0);
-                    if (isn == -99999)
+                    stat = Tools.ExtractForce(0);
+                    if (stat == -99999)
                         return (-99999);
                     // When a name follows directly, the next operand is handled without checking a
                     // delimiter.
-                    if (isn == 2)
+                    if (stat == 2)
                         continue;
-                    if (isn != 1)
+                    if (stat != 1)
                     {
                         Msg.ErrMc(407009);
                         return (-99999);
                     }
                 }
-                else if (ss == 1)
+                else if (operand == 1)
                 {
                     /* row code */
                     if (dim != 1)
@@ -1262,7 +1262,7 @@ namespace ADAM
                         return (-99999);
                     }
                 }
-                else if (ss == 2)
+                else if (operand == 2)
                 {
                     /* column code */
                     if (dim != 1)
@@ -1275,7 +1275,7 @@ namespace ADAM
                         return (-99999);
                     }
                 }
-                else if (ss == 3)
+                else if (operand == 3)
                 {
                     /* destination matrix */
                     if (dim != 2)
@@ -1287,15 +1287,15 @@ namespace ADAM
                     }
                     // Only a matrix laid out on a sector table can be a destination, because its
                     // _rc_ and _cc_ code variables are what the codes are looked up in.
-                    if (Root.ndxmrctype[sortndx0] != 313)
+                    if (Root.ndxmrctype[ndxn] != 313)
                     {
                         Msg.ErrMc(407018);
                         return (-99999);
                     }
-                    rcndx = FindNdx("V:_rc_" + Root.ndxstring[sortndx0]);
+                    rcndx = FindNdx("V:_rc_" + Root.ndxstring[ndxn]);
                     if (rcndx >= Tools.comVector.parameter[37])
                         return ComError(2, 407019);
-                    ccndx = FindNdx("V:_cc_" + Root.ndxstring[sortndx0]);
+                    ccndx = FindNdx("V:_cc_" + Root.ndxstring[ndxn]);
                     if (ccndx >= Tools.comVector.parameter[37])
                         return ComError(2, 407020);
                 }
@@ -1305,8 +1305,8 @@ namespace ADAM
                     break;
                 if (delim != ' ' && delim != ',')
                     return ComError(2, 407021);
-                isn = Tools.ExtractForce(0);
-                if (isn == -99999)
+                stat = Tools.ExtractForce(0);
+                if (stat == -99999)
                     return (-99999);
             }
 
@@ -1317,29 +1317,29 @@ namespace ADAM
 
             if (Tools.comVector.parameter[5] == 407)
             {
-                for (i1 = 0; i1 < 4; ++i1)
+                for (i = 0; i < 4; ++i)
                 {
                     Tools.Put(String.Format("var{0} ndxpos<{1}> type<{2}> dim<{3}> ",
-                        i1, Root.cttvarndxpos[i1], Root.cttvartype[i1], Root.cttdim[i1]));
-                    if (i1 == 0 || i1 == 3)
+                        i, Root.cttvarndxpos[i], Root.cttvartype[i], Root.cttdim[i]));
+                    if (i == 0 || i == 3)
                     {
                         Tools.Put(String.Format("size<{0},{1}> ",
-                                        Root.cttarraysz[i1, 0], Root.cttarraysz[i1, 1]));
+                                        Root.cttarraysz[i, 0], Root.cttarraysz[i, 1]));
                     }
 
-                    if (i1 == 1 || i1 == 2)
+                    if (i == 1 || i == 2)
                     {
                         Tools.Put(String.Format("size<{0}> ",
-                                    Root.cttarraysz[i1, 0]));
+                                    Root.cttarraysz[i, 0]));
                     }
 
-                    if (i1 == 0)
+                    if (i == 0)
                     {
                         Tools.PutNL(String.Format("subs-row<{0},{1}> subs-col<{2},{3}>",
                                     Root.cttsubsfrom[0, 0], Root.cttsubsto[0, 0],
                                     Root.cttsubsfrom[0, 1], Root.cttsubsto[0, 1]));
                     }
-                    else if (i1 == 3)
+                    else if (i == 3)
                     {
                         Tools.Put(String.Format("ndxnorc<{0}> ndxnocc<{1}>", rcndx, ccndx));
                     }
@@ -1362,37 +1362,37 @@ namespace ADAM
             dstbegin = Root.cttbeginpos[3];
 
             /* code check */
-            sss = 0;
-            for (i1 = 0; i1 < rowcount; ++i1)
+            missing = 0;
+            for (i = 0; i < rowcount; ++i)
             {
-                row = Root.subscriptarea[i1 + rowfrom];
+                row = Root.subscriptarea[i + rowfrom];
                 if (Root.stringdata[Root.cttbeginpos[1] + row] == "")
                 {
-                    if (sss == 0)
+                    if (missing == 0)
                         Msg.ErrMsg1(407023, String.Format("行部門コード変数 第{0}番目のコードがない",
                                     row + 1));
                     else
                         Msg.Warning1(407023, String.Format("行部門コード変数 第{0}番目のコードがない",
                                     row + 1));
-                    sss = 1;
+                    missing = 1;
                 }
             }
 
-            for (i1 = 0; i1 < colcount; ++i1)
+            for (i = 0; i < colcount; ++i)
             {
-                col = Root.subscriptarea[i1 + colfrom];
+                col = Root.subscriptarea[i + colfrom];
                 if (Root.stringdata[Root.cttbeginpos[2] + col] == "")
                 {
-                    if (sss == 0)
+                    if (missing == 0)
                         Msg.ErrMsg1(407024, String.Format("列部門コード変数 第{0}番目のコードがない",
                                         col + 1));
                     else
                         Msg.Warning1(407024, String.Format("列部門コード変数 第{0}番目のコードがない",
                                         col + 1));
-                    sss = 1;
+                    missing = 1;
                 }
             }
-            if (sss != 0)
+            if (missing != 0)
                 return (-99999);
 
             // The operand checks above already require numeric types on both sides.
@@ -1400,9 +1400,9 @@ namespace ADAM
                 return (0);
 
             /* matrix copy by sector code */
-            for (i1 = 0; i1 < colcount; i1++)
+            for (i = 0; i < colcount; i++)
             {
-                col = Root.subscriptarea[i1 + colfrom];
+                col = Root.subscriptarea[i + colfrom];
                 // IndexSearch returns a 1-based position and a negative value when the code is not
                 // found. Hence the -1 offsets below, and any unknown code aborts the copy partway.
                 dcol = Tools.IndexSearch(ccndx, Root.stringdata[Root.cttbeginpos[2] + col]);
@@ -1412,9 +1412,9 @@ namespace ADAM
                 // col * rowsize + row from the start.
                 src = col * srcrowsz + srcbegin;
                 dst = (dcol - 1) * dstrowsz + dstbegin;
-                for (ii = 0; ii < rowcount; ii++)
+                for (k = 0; k < rowcount; k++)
                 {
-                    row = Root.subscriptarea[ii + rowfrom];
+                    row = Root.subscriptarea[k + rowfrom];
                     drow = Tools.IndexSearch(rcndx, Root.stringdata[Root.cttbeginpos[1] + row]);
                     if (drow < 0)
                         return (-99999);
@@ -1476,7 +1476,7 @@ namespace ADAM
         {
             int marginfile = 0;
             int varfound = 0;
-            int nsder = 0;
+            int nmargin = 0;
             int vartype = 0;
             int rcndx = 0;
             int rcpos = 0;
@@ -1484,12 +1484,12 @@ namespace ADAM
             int databegin = 0;
             int rowsize = 0;
             int ndxn;
-            int isn;
+            int stat;
             int delim;
-            int apx;
+            int rowno;
             int s;
-            int bf;
-            int ew;
+            int colsub;
+            int rowsub;
             int row;
             int col;
             int colbase;
@@ -1511,7 +1511,7 @@ namespace ADAM
             long lpart;
             bool finished = false;
             bool found;
-            string chara;
+            string name;
             string ctime;
             string rowcode;
             string colcode;
@@ -1524,12 +1524,12 @@ namespace ADAM
                 return (-99999);
             }
 
-            isn = Tools.ExtractForce(0);
-            if (isn == -99999)
+            stat = Tools.ExtractForce(0);
+            if (stat == -99999)
             {
                 return (-99999);
             }
-            while (isn == 2)
+            while (stat == 2)
             {
                 if (Tools.ConvertChar(Tools.comVector.extractstring) == "margintable")
                 {
@@ -1545,10 +1545,10 @@ namespace ADAM
                         return (-99999);
                     }
                     marginfile = 1;
-                    isn = Tools.ExtractForce(0);
-                    if (isn == -99999)
+                    stat = Tools.ExtractForce(0);
+                    if (stat == -99999)
                         return (-99999);
-                    if (isn != 2)
+                    if (stat != 2)
                     {
                         Msg.ErrMc(410005);
                         return (-99999);
@@ -1564,13 +1564,13 @@ namespace ADAM
                     bR1 = new BinaryReader(File.Open(Tools.comVector.extractstring2, FileMode.Open));
                     openfile = 1;
                     // .adr header: one skipped string, the sector table name, its creation time,
-                    // and the margin sector count nsder.
+                    // and the margin sector count nmargin.
                     bR1.ReadString();
-                    chara = bR1.ReadString();
+                    name = bR1.ReadString();
                     ctime = bR1.ReadString();
-                    nsder = bR1.ReadInt32();
+                    nmargin = bR1.ReadInt32();
 
-                    ndxn = FindNdx("S:" + chara);
+                    ndxn = FindNdx("S:" + name);
                     if (ndxn >= Tools.comVector.parameter[37])
                     {
                         Msg.ErrMc(410007);
@@ -1583,24 +1583,24 @@ namespace ADAM
                         Msg.ErrMb(410008);
                         return (-99999);
                     }
-                    rcndx = FindNdx("V:_rc_" + chara);
+                    rcndx = FindNdx("V:_rc_" + name);
                     if (rcndx >= Tools.comVector.parameter[37])
                     {
                         Msg.ErrMb(410009);
                         return (-99999);
                     }
                     rcpos = Root.ndxbeginpos[rcndx];
-                    ndxn = FindNdx("V:_cc_" + chara);
+                    ndxn = FindNdx("V:_cc_" + name);
                     if (ndxn >= Tools.comVector.parameter[37])
                     {
                         Msg.ErrMb(410010);
                         return (-99999);
                     }
                     ccpos = Root.ndxbeginpos[ndxn];
-                    isn = Tools.ExtractForce(0);
-                    if (isn == -99999)
+                    stat = Tools.ExtractForce(0);
+                    if (stat == -99999)
                         return (-99999);
-                    if (isn == 1)
+                    if (stat == 1)
                     {
                         delim = Tools.comVector.extractdelimiter;
                         if (delim == ';')
@@ -1610,8 +1610,8 @@ namespace ADAM
                         }
                         if (delim != ',')
                             break;
-                        isn = Tools.ExtractForce(0);
-                        if (isn == -99999)
+                        stat = Tools.ExtractForce(0);
+                        if (stat == -99999)
                             return (-99999);
                     }
                 }
@@ -1663,9 +1663,9 @@ namespace ADAM
                         return (-99999);
                     }
                     /* column subscripts must be ascending */
-                    for (bf = Root.cttsubsfrom[0, 1] + 1; bf < Root.cttsubsto[0, 1]; bf++)
+                    for (colsub = Root.cttsubsfrom[0, 1] + 1; colsub < Root.cttsubsto[0, 1]; colsub++)
                     {
-                        if (Root.subscriptarea[bf - 1] >= Root.subscriptarea[bf])
+                        if (Root.subscriptarea[colsub - 1] >= Root.subscriptarea[colsub])
                         {
                             Msg.ErrMc(410017);
                             return (-99999);
@@ -1676,10 +1676,10 @@ namespace ADAM
                         Msg.ErrMc(410018);
                         return (-99999);
                     }
-                    isn = Tools.ExtractForce(0);
-                    if (isn == -99999)
+                    stat = Tools.ExtractForce(0);
+                    if (stat == -99999)
                         return (-99999);
-                    if (isn == 1)
+                    if (stat == 1)
                     {
                         delim = Tools.comVector.extractdelimiter;
                         if (delim == ';')
@@ -1689,8 +1689,8 @@ namespace ADAM
                         }
                         if (delim != ',')
                             break;
-                        isn = Tools.ExtractForce(0);
-                        if (isn == -99999)
+                        stat = Tools.ExtractForce(0);
+                        if (stat == -99999)
                             return (-99999);
                     }
                 }
@@ -1713,11 +1713,11 @@ namespace ADAM
             }
 
             /* margin sector position */
-            marginarr = new int[nsder];
-            isum = new long[nsder];
-            dsum = new double[nsder];
-            ratio = new double[nsder + 1];
-            for (s = 0; s < nsder; s++)
+            marginarr = new int[nmargin];
+            isum = new long[nmargin];
+            dsum = new double[nmargin];
+            ratio = new double[nmargin + 1];
+            for (s = 0; s < nmargin; s++)
             {
                 // Margin records must be numbered 0, 1, ... in order. Each names the row code of a
                 // margin sector, stored as a 0-based row within a column.
@@ -1726,27 +1726,27 @@ namespace ADAM
                     Msg.ErrMsg(410021);
                     return (-99999);
                 }
-                chara = bR1.ReadString();
-                apx = Tools.IndexSearch(rcndx, chara);
-                if (apx < 0)
+                name = bR1.ReadString();
+                rowno = Tools.IndexSearch(rcndx, name);
+                if (rowno < 0)
                 {
                     Msg.ErrMsg(410022);
                     return (-99999);
                 }
-                marginarr[s] = apx - 1;
+                marginarr[s] = rowno - 1;
             }
 
             recno = 1;
             readcount = 0;
             errcount = 0;
-            for (bf = Root.cttsubsfrom[0, 1]; bf < Root.cttsubsto[0, 1]; bf++)
+            for (colsub = Root.cttsubsfrom[0, 1]; colsub < Root.cttsubsto[0, 1]; colsub++)
             {
-                col = Root.subscriptarea[bf];
+                col = Root.subscriptarea[colsub];
                 // Offsets are column-major, matching how the matrices are laid out: cell (row,
                 // col) is at col*rowsize + row.
                 colbase = col * rowsize + databegin;
                 colcode = Root.stringdata[col + ccpos];
-                for (s = 0; s < nsder; s++)
+                for (s = 0; s < nmargin; s++)
                 {
                     if (vartype == 3)
                         isum[s] = 0L;
@@ -1754,9 +1754,9 @@ namespace ADAM
                         dsum[s] = 0.0;
                 }
                 // The sums are reset for each column, because margin amounts are kept per column.
-                for (ew = Root.cttsubsfrom[0, 0]; ew < Root.cttsubsto[0, 0]; ew++)
+                for (rowsub = Root.cttsubsfrom[0, 0]; rowsub < Root.cttsubsto[0, 0]; rowsub++)
                 {
-                    row = Root.subscriptarea[ew];
+                    row = Root.subscriptarea[rowsub];
                     rowcode = Root.stringdata[row + rcpos];
                     pos = colbase + row;
                     if (vartype == 3)
@@ -1789,7 +1789,7 @@ namespace ADAM
                         }
                         rowname = bR1.ReadString();
                         colname = bR1.ReadString();
-                        for (s = 0; s <= nsder; s++)
+                        for (s = 0; s <= nmargin; s++)
                         {
                             ratio[s] = bR1.ReadDouble();
                         }
@@ -1836,7 +1836,7 @@ namespace ADAM
                             if (vartype == 3)
                             {
                                 lrest = Root.int64data[pos];
-                                for (s = 0; s < nsder; s++)
+                                for (s = 0; s < nmargin; s++)
                                 {
                                     // Each part is rounded by adding 0.5 and truncating. The rest
                                     // keeps whatever the rounding leaves, so the parts plus the
@@ -1853,7 +1853,7 @@ namespace ADAM
                                 // In the double case the cell keeps qtty minus the sum of the
                                 // unrounded parts.
                                 drest = qtty;
-                                for (s = 0; s < nsder; s++)
+                                for (s = 0; s < nmargin; s++)
                                 {
                                     dpart = ratio[s + 1] * qtty;
                                     dsum[s] += dpart;
@@ -1875,7 +1875,7 @@ namespace ADAM
                 }
 
                 /* margin sector store */
-                for (s = 0; s < nsder; s++)
+                for (s = 0; s < nmargin; s++)
                 {
                     if (se == 1)
                     {
