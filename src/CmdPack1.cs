@@ -369,7 +369,7 @@ L2_bof_1:
             do 
             {
               Root.subscriptarea[Tools.comVector.parameter[67]] = j;
-              Tools.comVector.parameter[67] = Tools.comVector.parameter[67] + 1;
+              Tools.comVector.parameter[67]++;
               j++;
             } while ( j < n );
           Root.cttsubsto[0, 0] = Tools.comVector.parameter[67];
@@ -383,7 +383,7 @@ L2_bof_1:
             do 
             {
               Root.subscriptarea[Tools.comVector.parameter[67]] = j;
-              Tools.comVector.parameter[67] = Tools.comVector.parameter[67] + 1;
+              Tools.comVector.parameter[67]++;
               j++;
             } while ( j < n );
           Root.cttsubsto[0, 1] = Tools.comVector.parameter[67];
@@ -1142,7 +1142,7 @@ L2_bof_7:
       upper--;
       // parameter[46] is also the ceiling on index entries tested by Def, Ndef and VarDeclare, so
       // every queued file takes one slot away from macros and variables.
-      Tools.comVector.parameter[46] = Tools.comVector.parameter[46] - 1;
+      Tools.comVector.parameter[46]--;
       if (Tools.comVector.extractdelimiter == Tools.SEMI_COLON)
         break;
       ret = Tools.ExtractForce(5);  // name of code file

@@ -127,7 +127,7 @@ public static int EditUnit(int select) {
 		}
 		// Position ranges are stored 0-based, so "inpos(3:5)" gives slots 4 and 5 the values 2 and
 		// 4. An empty range (start after end) is rejected.
-		g_table[0, 4] = --g_table[0, 4];
+		g_table[0, 4]--;
 		g_table[0, 5] = Tools.comVector.extractint32 - 1;
 		if (g_table[0, 4] > g_table[0, 5]) {
 			Msg.ErrMc(471009);

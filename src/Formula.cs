@@ -120,32 +120,32 @@ public static int Main(int e)
 		if (PolStack(102, 100) == -99999) {
 		    return(-99999);
 		}
-		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		Root.nctPos[Tools.comVector.parameter[38]]++;
 	    } else if (delim == 138) {
 		if (PolStack(103, 100) == -99999) {
 		    return(-99999);
 		}
-		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		Root.nctPos[Tools.comVector.parameter[38]]++;
 	    } else if (delim == 139) {
 		if (PolStack(104, 100) == -99999) {
 		    return(-99999);
 		}
-		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		Root.nctPos[Tools.comVector.parameter[38]]++;
 	    } else if (delim == 140) {
 		if (PolStack(105, 100) == -99999) {
 		    return(-99999);
 		}
-		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		Root.nctPos[Tools.comVector.parameter[38]]++;
 	    } else if (delim == 148) {
 		if (PolStack(191, 190) == -99999) {
 		    return(-99999);
 		}
-		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		Root.nctPos[Tools.comVector.parameter[38]]++;
 	    } else if (delim == 149) {
 		if (PolStack(192, 190) == -99999) {
 		    return(-99999);
 		}
-		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		Root.nctPos[Tools.comVector.parameter[38]]++;
 	    } else {
 		Msg.ErrMc(320002);
 		return(-99999);
@@ -391,12 +391,12 @@ public static int Main(int e)
 		if (PolStack(191, 190) == -99999) {
 		    return(-99999);
 		}
-		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		Root.nctPos[Tools.comVector.parameter[38]]++;
 	    } else if (delim == 149) {
 		if (PolStack(192, 190) == -99999) {
 		    return(-99999);
 		}
-		Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		Root.nctPos[Tools.comVector.parameter[38]]++;
 	    } else {
 		if (infunction > 0) {
 		    delim = Tools.comVector.extractdelimiter;
@@ -414,7 +414,7 @@ public static int Main(int e)
 		// This delimiter is a membership test against the "D:" names. It pushes a truth value: 11
 		// when the name exists, 10 when it does not.
 		if (Tools.comVector.extractdelimiter == 135) {
-		    Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+		    Root.nctPos[Tools.comVector.parameter[38]]++;
 		    
 		    type = Tools.ExtractForce(0);
 		    if (type == -99999) {
@@ -530,17 +530,17 @@ public static int Main(int e)
 			if (PolStack(111, 110) == -99999) {
 			    return(-99999);
 			}
-			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+			Root.nctPos[Tools.comVector.parameter[38]]++;
 		    } else if (delim == 142) {
 			if (PolStack(121, 120) == -99999) {
 			    return(-99999);
 			}
-			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+			Root.nctPos[Tools.comVector.parameter[38]]++;
 		    } else if (delim == 143) {
 			if (PolStack(141, 140) == -99999) {
 			    return(-99999);
 			}
-			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+			Root.nctPos[Tools.comVector.parameter[38]]++;
 		    } else if (delim == 61) {
 			if (PolStack(141, 140) == -99999) {
 			    return(-99999);
@@ -549,7 +549,7 @@ public static int Main(int e)
 			if (PolStack(142, 140) == -99999) {
 			    return(-99999);
 			}
-			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+			Root.nctPos[Tools.comVector.parameter[38]]++;
 		    } else if (delim == Tools.LT_BRACKET) {
 			if (PolStack(151, 150) == -99999) {
 			    return(-99999);
@@ -558,7 +558,7 @@ public static int Main(int e)
 			if (PolStack(152, 150) == -99999) {
 			    return(-99999);
 			}
-			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+			Root.nctPos[Tools.comVector.parameter[38]]++;
 		    } else if (delim == Tools.GT_BRACKET) {
 			if (PolStack(153, 150) == -99999) {
 			    return(-99999);
@@ -567,7 +567,7 @@ public static int Main(int e)
 			if (PolStack(154, 150) == -99999) {
 			    return(-99999);
 			}
-			Root.nctPos[Tools.comVector.parameter[38]] = Root.nctPos[Tools.comVector.parameter[38]] + 1;
+			Root.nctPos[Tools.comVector.parameter[38]]++;
 		    } else {
 			Tools.PutNL(Msg.MsgString(165001));
 			Msg.ErrComDisp(2);

@@ -70,7 +70,7 @@ ComVector   cvc = Tools.comVector;
 
     // The statement must start with a command delimiter; anything else is rejected before any
     // token is read.
-    if( cvc.extractdelimiter != Tools.COMMAND ){
+    if( cvc.extractdelimiter != Tools.SPACE ){
         Tools.PutNL( Msg.MsgString(165001) );
         Msg.ErrComDisp(2);
         Tools.PutNL( Msg.MsgString(381001) );
@@ -909,7 +909,7 @@ ComVector   cvc = Tools.comVector;
 
     datafile_flag = 0;  fieldsep_flag = 0;
 
-    if( cvc.extractdelimiter != Tools.COMMAND ){
+    if( cvc.extractdelimiter != Tools.SPACE ){
         Tools.PutNL( Msg.MsgString(165001) );
         Msg.ErrComDisp(2);
         Tools.PutNL( Msg.MsgString(386001) );

@@ -97,7 +97,7 @@ public class PfCode3
                 {
                     share = (g_valuevector[index, entry] / g_sumvector[index]) * 100.0;
                 }
-                g_cummvector[index] = g_cummvector[index] + share;
+                g_cummvector[index] += share;
                 if (index == 0)
                 {
                     g_printline = g_printline + string.Format("{0,7:F1}{1,7:F1}", share, g_cummvector[0]);

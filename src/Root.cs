@@ -5,7 +5,6 @@ class Root
 {
 	// Slots of Tools.comVector.parameter that the debug commands set or read
 	public enum Einindex { EinEinerror = 3, EinModule = 5, EinLevel = 6, EinNumindex = 37 }
-	public enum Csindex { CsModuleindex = 38 }
 	// Slots of the option vector that Skyline.DrawPicture hands to SkylineFrame.Draw
 	public enum CgrafCopt { SPTitleposX, SPTitleposY, SPRectleft, SPRectbottom, SPRectright, SPRectbase, SPRecttop, SPRowsecsz, SPColsecsz, SPWindowsizeX, SPWindowsizeY }
 
@@ -1738,7 +1737,7 @@ class Root
 				Tools.comVector.extractdelimiter=Tools.SkipSpace();							// Delimit the first character that is not blank
 				// The cursor is moved past the skipped space so that the expression starts at the
 				// first non-blank character.
-				nctPos[Tools.comVector.parameter[38]]=nctPos[Tools.comVector.parameter[38]]+1;
+				nctPos[Tools.comVector.parameter[38]]++;
 			}
 			// "q", "quit", "e" and "end" exit only when written as a bare statement ending in ';';
 			// otherwise they are treated as an expression.

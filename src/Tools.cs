@@ -1460,7 +1460,7 @@ public partial class Tools
 		}
 
 		int[] copyparameter = comVector.parameter;
-		Root.nctPos[copyparameter[38]] = Root.nctPos[copyparameter[38]] + 1;
+		Root.nctPos[copyparameter[38]]++;
 		
 		
 		if (copyparameter[6] > 16)
@@ -2024,7 +2024,7 @@ public partial class Tools
 		}
 		
 		// The character is only peeked: TakeChar advanced, and this steps back.
-		Root.nctPos[comVector.parameter[38]] = Root.nctPos[comVector.parameter[38]] - 1;
+		Root.nctPos[comVector.parameter[38]]--;
 		
 		int[] copyparameter4 = comVector.parameter;
 		if (mode == 0)

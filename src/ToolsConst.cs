@@ -13,7 +13,6 @@ public partial class Tools
 	public const int DOUBLE = 4;
 
 	public const int SPACE = 32;
-	public const int COMMAND = 32;
 	public const int SHARP = 35;
 	public const int OP_PAREN = 40;
 	public const int CL_PAREN = 41;
